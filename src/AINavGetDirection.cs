@@ -1,0 +1,40 @@
+using UnityEngine;
+using HutongGames.PlayMaker;
+
+[ActionCategory("ZalveLor/AI")]
+public class AINavGetDirection : AIPlayerStateAction
+{
+	// ===========================================
+	public FsmVector2 velocity;
+	public FsmBool everyFrame;
+	// ===========================================
+
+	public override void Reset() {
+		velocity = null;
+		everyFrame = false;
+	}
+ 
+	public override void OnEnter() {
+		updateVelocity();
+
+		if (everyFrame.Value == false) Finish();
+	}
+
+	public override void OnUpdate() {
+		updateVelocity();
+	}
+
+	private void updateVelocity() {
+		Vector3 unityVelocity = navMeshAgent.velocity;
+		// Uses the agent's y velocity, not z, so on flat ground movement in depth reads as zero.
+		float x = Mathf.Clamp(unityVelocity.x, -1, 1);
+		float y = Mathf.Clamp(unityVelocity.y, -1, 1);
+
+		// Values under 0.1 in magnitude are zeroed so small drift does not count as input.
+		x = Mathf.Abs(x) < 0.1f ? 0 : x;
+		y = Mathf.Abs(y) < 0.1f ? 0 : y;
+
+		velocity.Value = new Vector2(x, y);
+
+	}
+}

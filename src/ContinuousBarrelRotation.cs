@@ -1,0 +1,15 @@
+using HutongGames.PlayMaker;
+using UnityEngine;
+
+[ActionCategory("ZalveLor")]
+public class ContinuousBarrelRotation : FsmStateAction
+{
+	public FsmFloat rotationRate = 150f;
+
+    public override void OnFixedUpdate()
+    {
+		// Two rotations are applied in each fixed step.
+		Owner.transform.Rotate(Vector3.up, rotationRate.Value);
+		Owner.transform.rotation = Quaternion.Euler(Owner.transform.rotation.x, Owner.transform.rotation.y, Owner.transform.rotation.z + rotationRate.Value);
+    }
+}

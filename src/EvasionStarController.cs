@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour; it only marks an object in the scene.
+/// </summary>
+public class EvasionStarController : MonoBehaviour
+{}

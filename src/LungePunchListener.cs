@@ -1,0 +1,85 @@
+using System.Linq;
+using HutongGames.PlayMaker;
+using UnityEngine;
+
+[ActionCategory("ZalveLor")]
+public class LungePunchListener : PlayerStateAction
+{
+    /// <summary>
+    /// A punch counts as a lunge only if it comes within 0.2 s of a horizontal tap.
+    /// </summary>
+    private const float TAP_OFFSET = 0.2f; // Maximum time after the tap that the punch can be pressed
+
+    public FsmEvent inputEvent = null;
+    
+    public FsmFloat fromTime;
+    
+    protected ZalveLor.BaseInputController inputCtrl = null;
+
+
+    public override void Reset()
+    {
+        fromTime = 0;
+        inputEvent = null;
+    }
+
+    public override void OnEnter()
+    {
+        inputCtrl = playerCtrl.GetComponent<ZalveLor.BaseInputController>();
+
+        // With no start delay the buffer is checked at once, so input pressed before the state
+        // began still counts; after that each new input triggers a check.
+        if (fromTime.Value <= 0)
+            checkInput();
+
+        inputCtrl.Input += onInput;
+    }
+
+    public override void OnExit()
+    {
+        inputCtrl.Input -= onInput;
+    }
+
+    private void onInput(ZalveLor.InputEntry inputEntry)
+    {
+        checkInput();
+    }
+
+    private void checkInput()
+    {
+        // Only the most recent tap is looked at; SingleOrDefault throws if peekInputs returns more
+        // than one.
+        ZalveLor.InputEntry tapInput = inputCtrl.peekInputs(1, ZalveLor.InputEntry.Type.Tap).SingleOrDefault();
+        if (tapInput != null)
+        {
+            bool isValidTapDirection = ( tapInput.inputName == ZalveLor.InputManager.InputAction.MoveHorizontal.ToString() );
+            bool isValidTime = ( Time.time - tapInput.time < TAP_OFFSET );
+
+            if ( isValidTapDirection && isValidTime )
+            {
+                // The two newest down inputs are searched for a horizontal press and a punch made
+                // after the tap.
+                System.Collections.Generic.IEnumerable<ZalveLor.InputEntry> downInputs = inputCtrl.peekInputs(2, ZalveLor.InputEntry.Type.Down);
+
+                ZalveLor.InputEntry moveInputAfterTap = downInputs.FirstOrDefault(i => ( i.inputName == ZalveLor.InputManager.InputAction.MoveHorizontal.ToString() && i.time > tapInput.time ));
+                ZalveLor.InputEntry punchInputAfterTap = downInputs.FirstOrDefault(i => ( i.inputName == ZalveLor.InputManager.InputAction.Punch.ToString() && i.time > tapInput.time ));
+
+                // A later horizontal press in the tap's direction means the stick is being held
+                // rather than tapped, which cancels the lunge.
+                bool isSameAsTap = moveInputAfterTap != null && moveInputAfterTap.value * tapInput.value > 0; // For changing button without releasing it
+
+                if ( !isSameAsTap && punchInputAfterTap != null)
+                {
+                    // One tap and two downs are taken out of the buffer so the same inputs cannot
+                    // set off a second lunge.
+                    inputCtrl.popInput(ZalveLor.InputEntry.Type.Tap);
+                    inputCtrl.popInput(ZalveLor.InputEntry.Type.Down);
+                    inputCtrl.popInput(ZalveLor.InputEntry.Type.Down);
+
+                    Fsm.Event(inputEvent);
+                    Finish();
+                }
+            }
+        }
+    }
+}

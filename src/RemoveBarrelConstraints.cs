@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// OnEnter is empty, so Init and RemoveConstraints are never reached by this action.
+/// </summary>
+public class RemoveBarrelConstraints : PlayerStateAction
+{
+    public HutongGames.PlayMaker.FsmString triggerName = "Triggers/BarrelRunSensor";
+
+    BarrelLandSensor _barrelLandSensor;
+
+    public override void OnEnter()
+    {
+    }
+
+    void Init()
+    {
+        var landSensor = Owner.transform.Find(triggerName.Value);
+        _barrelLandSensor = landSensor.GetComponent<BarrelLandSensor>();
+    }
+
+    /// <summary>
+    /// Needs Init to have run first; clears every position and rotation lock on the sensed barrel.
+    /// </summary>
+    void RemoveConstraints()
+    {
+        var go = _barrelLandSensor.BarrelToken;
+        if (go == null)
+            return;
+
+        var rb = go.GetComponent<Rigidbody>();
+        rb.constraints = RigidbodyConstraints.None;
+    }
+}

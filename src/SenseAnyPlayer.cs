@@ -1,0 +1,7 @@
+using HutongGames.PlayMaker;
+
+public class SenseAnyPlayer : PlayerStateAction {
+
+	public override void OnEnter() {
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries only a sort key set in the inspector.
+/// </summary>
+public class TutorialStepController : MonoBehaviour
+{
+    public int sortId;
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Linq;
+using ZalveLor.Sensors;
+using UnityEngine;
+
+namespace ZalveLor
+{
+    [RequireComponent(typeof(PlayerSensor))]
+    public class DeathTriggerCtrl : BaseBehaviour
+    {
+        public bool killsEveryone;
+        public PlayerController.Character[] killableCharacters;
+        public string reactionName;
+
+        private PlayerSensor _ps;
+
+        private void Awake()
+        {
+            _ps = GetComponent<PlayerSensor>();
+
+        }
+
+        private void OnEnable()
+        {
+            _ps.PlayerFound += OnPlayerFound;
+        }
+
+        private void OnDisable()
+        {
+            _ps.PlayerFound -= OnPlayerFound;
+        }
+
+        private void OnPlayerFound(object sender, PlayerSensorEventArgs e)
+        {
+            // A character is killed when killsEveryone is set or its character appears in
+            // killableCharacters. That array must be assigned when killsEveryone is false, or
+            // Contains throws.
+            if (killsEveryone || killableCharacters.Contains(e.player.character))
+            {
+                // Life is forced to zero before Die so anything reading life during death already
+                // sees the player as dead.
+                e.player.life = 0.0f;
+                e.player.Die();
+            }
+        }
+    }
+
+}

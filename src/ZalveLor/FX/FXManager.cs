@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ZalveLor.FX
+{
+    public class FXManager : MonoBehaviour
+    {
+    }
+}

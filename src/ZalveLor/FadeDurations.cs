@@ -1,0 +1,10 @@
+namespace ZalveLor
+{
+	/// <summary>
+	/// Transition length in seconds used in game.
+	/// </summary>
+	public class FadeDurations
+	{
+		public static float INGAME_TRANSITION=0.3f;
+	}
+}

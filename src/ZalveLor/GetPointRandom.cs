@@ -1,0 +1,31 @@
+using HutongGames.PlayMaker;
+using System.Linq;
+using UnityEngine;
+
+namespace ZalveLor
+{
+    public class GetPointRandom : FsmStateAction
+    {
+        public string[] pointNames;
+        public FsmVector3 storePosition;
+        public FsmGameObject storeObject;
+
+        public override void OnEnter()
+        {
+            // pointNames is not read; any PointCtrl in the scene can be picked.
+            var points = Object.FindObjectsOfType<PointCtrl>();
+            // Random.Range with ints excludes the upper bound, so every index is valid; with no
+            // points ElementAt throws.
+            var randomPoint = points.ElementAt(Random.Range(0, points.Length));
+
+
+            if (!storePosition.IsNone) {
+                storePosition.Value = randomPoint.transform.position;
+            }
+            if (!storeObject.IsNone) {
+                storeObject.Value = randomPoint.gameObject;
+            }
+            Finish();
+        }
+    }
+}

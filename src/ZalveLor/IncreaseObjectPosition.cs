@@ -1,0 +1,86 @@
+using System.Linq;
+using HutongGames.PlayMaker;
+using UnityEngine;
+
+namespace ZalveLor
+{
+    [ActionCategory("ZalveLor/Transform")]
+    public class IncreaseObjectPosition : PlayerStateAction
+    {
+        public FsmOwnerDefault target;
+        [ArrayEditor(VariableType.GameObject)]
+        public FsmArray otherTargets;
+        public FsmFloat X;
+        public FsmFloat Y;
+        public FsmFloat Z;
+        public Space space;
+
+
+        private GameObject _target;
+
+        public override void Reset()
+        {
+            space = Space.Self;
+        }
+
+        /// <summary>
+        /// Sets a position on the owner target and on every extra target, then finishes in the same
+        /// frame.
+        /// </summary>
+        public override void OnEnter()
+        {
+            _target = Fsm.GetOwnerDefaultTarget(target);
+
+            if (_target != null)
+            {
+                SetPosition(_target);
+            }
+
+            // Every entry must be a GameObject or the cast throws; null entries are logged and
+            // skipped.
+            foreach (var o in otherTargets.Values.Cast<GameObject>())
+            {
+                SetPosition(o);
+            }
+            
+            Finish();
+        }
+
+        private void SetPosition(GameObject o)
+        {
+            if (o == null)
+            {
+                Debug.Log(LogTag + "An object was null");
+                return;
+            }
+
+            // Axes set to None keep their current value. Despite the name, the given values
+            // replace the coordinates instead of adding to them.
+            var position = space == Space.World ? o.transform.position : o.transform.localPosition;
+
+            if (!X.IsNone)
+            {
+                position.x = X.Value;
+            }
+            
+            if (!Y.IsNone)
+            {
+                position.y = Y.Value;
+            }
+            
+            if (!Z.IsNone)
+            {
+                position.z = Z.Value;
+            }
+        
+            if (space == Space.World)
+            {
+                o.transform.position = position;
+            }
+            else
+            {
+                o.transform.localPosition = position;
+            }
+        }
+    }
+}

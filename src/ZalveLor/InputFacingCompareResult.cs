@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace ZalveLor
+{
+    /// <summary>
+    /// Outcome of comparing input direction with facing, with Undefined as a third outcome.
+    /// </summary>
+    public enum InputFacingCompareResult
+    {
+        Coincide,
+        Differ,
+        Undefined
+    }
+
+}

@@ -1,0 +1,9 @@
+namespace ZalveLor
+{
+	/// <summary>
+	/// Holds no members.
+	/// </summary>
+	public class Jumping
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace ZalveLor
+{
+	/// <summary>
+	/// Marker component with no behaviour; it is located by type.
+	/// </summary>
+	public class PushableObjectCtrl : BaseBehaviour
+	{
+
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace ZalveLor {
+    public class QTEManager : BaseBehaviour {
+    }
+}

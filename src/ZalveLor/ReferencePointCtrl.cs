@@ -1,0 +1,10 @@
+namespace ZalveLor
+{
+	/// <summary>
+	/// Marker component with no behaviour.
+	/// </summary>
+	public class ReferencePointCtrl : BaseBehaviour
+	{
+		
+	}
+}

@@ -1,0 +1,13 @@
+using ZalveLor.Settings;
+using UnityEngine;
+using Rewired;
+
+namespace ZalveLor
+{
+	/// <summary>
+	/// Settings page controller; holds no members and adds no behaviour.
+	/// </summary>
+	public class SettingsPageCtrl : BaseBehaviour
+	{
+	}
+}

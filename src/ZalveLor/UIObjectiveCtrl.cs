@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ZalveLor
+{
+	public class UIObjectiveCtrl : MonoBehaviour
+	{
+	}
+}
