@@ -1,5 +1,4 @@
 using HutongGames.PlayMaker;
-using AI.AIStateMachine;
 using ZalveLor;
 
 [ActionCategory("ZalveLor/AI")]

@@ -303,7 +303,7 @@ public class ActionTrigger : PlayerStateAction
         {
             if(addCoinRewardToHitPlayers.Value)
             {
-                ComboSequenceTargetCtrl comboSequenceTargetCtrl = trigger.lastHitPlayer.GetComponentInChildren<ComboSequenceTargetCtrl>();
+                ZalveLor.ComboSequenceTargetCtrl comboSequenceTargetCtrl = trigger.lastHitPlayer.GetComponentInChildren<ZalveLor.ComboSequenceTargetCtrl>();
                 if(comboSequenceTargetCtrl == null)
                 {
                     return;
@@ -346,7 +346,7 @@ public class ActionTrigger : PlayerStateAction
             // The hit sound plays at most once per state entry, however many players are hit.
             if (this.playSoundOnHit.Value && !this._soundPlayedOnce)
             {
-                ZalveLor.AudioManager.Instance.Play(this.soundOnHit, position: playerCtrl.transform.position);
+                ZalveLor.AudioManager.Instance.Play(this.soundOnHit, spawnPosition: playerCtrl.transform.position);
                 this._soundPlayedOnce = true;
             }
 

@@ -8,7 +8,8 @@ public class AdjustDirectionWhenHit : PlayerStateAction
     public enum EDirection
     {
         PlayerFront,
-        PlayerBack
+        PlayerBack,
+        TOWARDS_ATTACKER = PlayerFront
     };
 
     [HutongGames.PlayMaker.Tooltip("GameObject who hits this character")]

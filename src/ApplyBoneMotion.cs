@@ -7,7 +7,6 @@ using Spine.Unity;
 using HutongGames.PlayMaker;
 
 using HutongGames.PlayMaker.Actions;
-using ZalveLor.Utilities;
 
 
 

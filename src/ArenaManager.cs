@@ -100,7 +100,7 @@ public class ArenaManager : MonoBehaviour {
 		sheepCountdownText.text = "OVERTIME!!";
 
         // Kill enemies and disable spawning
-        var waveManagers = FindObjectsOfType<WaveManager>();
+        var waveManagers = FindObjectsOfType<SpawnWavesManager>();
         foreach (var waveManager in waveManagers)
         {
             waveManager.enabled = false;

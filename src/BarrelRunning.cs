@@ -41,7 +41,7 @@ public class BarrelRunning : PlayerStateAction
         // Unfreezes all rotation that SetBarrelRotation applied on entry.
         playerCtrl.rigidbody.constraints = RigidbodyConstraints.None;
         
-        AudioManager.Instance.Play(endRunRollingSound, position: playerCtrl.transform.position);
+        AudioManager.Instance.Play(endRunRollingSound, spawnPosition: playerCtrl.transform.position);
         
         _audio.Stop();
         

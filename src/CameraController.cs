@@ -11,7 +11,6 @@ using System.Linq;
 using Rewired.Utils.Libraries.TinyJson;
 using UnityStandardAssets.ImageEffects;
 using Debug = UnityEngine.Debug;
-using ZalveLor.Parallax;
 
 public class CameraController : BaseBehaviour {
 	

@@ -1,6 +1,5 @@
 using System;
 using ZalveLor;
-using ZalveLor.TutorialModule;
 using UnityEngine;
 
 /// <summary>

@@ -25,7 +25,7 @@ public class EnableAfter : MonoBehaviour
     PlayerController playerCtrl = target.GetComponent<PlayerController>();
     if(playerCtrl != null)
     {
-	    if(playerCtrl.character == PlayerCharacter.Dost)
+	    if(playerCtrl.character == PlayerController.Character.Rhino)
 	    {
 		    // The event is sent twice, 0.1 seconds apart, only for Dost.
 		    playerCtrl.actionsFsm.SendEvent("G_VERTICAL_HAMMER");

@@ -1,7 +1,5 @@
 using TMPro;
 using ZalveLor;
-using MDA;
-using ZallelorUtils;
 using UnityEngine;
 using Slate;
 
@@ -56,7 +54,7 @@ public class EvasionOwnerControllerUI : MonoBehaviour
 		if (_streeks != null)
 		{
 			Animator streeksAnim = _streeks.GetComponent<Animator>();
-			PlayAnimation(streeksAnim, GameMode.SinglePlayer);
+			PlayAnimation(streeksAnim, PlayersManager.PlayMode.SinglePlayer);
 		}
 
 		if (_text != null)
@@ -67,11 +65,11 @@ public class EvasionOwnerControllerUI : MonoBehaviour
 
 			textMesh.text = stringSentence;
 
-			PlayAnimation(textAnim, GameMode.SinglePlayer);
+			PlayAnimation(textAnim, PlayersManager.PlayMode.SinglePlayer);
 		}
 	}
 
-	private void PlayAnimation(Animator anim, GameMode usage)
+	private void PlayAnimation(Animator anim, PlayersManager.PlayMode usage)
 	{
 		anim.SetTrigger(Play);
 	}

@@ -14,7 +14,7 @@ public class LungePunchListener : PlayerStateAction
     
     public FsmFloat fromTime;
     
-    protected ZalveLor.BaseInputController inputCtrl = null;
+    protected BaseInputController inputCtrl = null;
 
 
     public override void Reset()
@@ -25,7 +25,7 @@ public class LungePunchListener : PlayerStateAction
 
     public override void OnEnter()
     {
-        inputCtrl = playerCtrl.GetComponent<ZalveLor.BaseInputController>();
+        inputCtrl = playerCtrl.GetComponent<BaseInputController>();
 
         // With no start delay the buffer is checked at once, so input pressed before the state
         // began still counts; after that each new input triggers a check.
@@ -40,7 +40,7 @@ public class LungePunchListener : PlayerStateAction
         inputCtrl.Input -= onInput;
     }
 
-    private void onInput(ZalveLor.InputEntry inputEntry)
+    private void onInput(InputEntry inputEntry)
     {
         checkInput();
     }
@@ -49,20 +49,20 @@ public class LungePunchListener : PlayerStateAction
     {
         // Only the most recent tap is looked at; SingleOrDefault throws if peekInputs returns more
         // than one.
-        ZalveLor.InputEntry tapInput = inputCtrl.peekInputs(1, ZalveLor.InputEntry.Type.Tap).SingleOrDefault();
+        InputEntry tapInput = inputCtrl.peekInputs(1, InputEntry.Type.Tap).SingleOrDefault();
         if (tapInput != null)
         {
-            bool isValidTapDirection = ( tapInput.inputName == ZalveLor.InputManager.InputAction.MoveHorizontal.ToString() );
+            bool isValidTapDirection = ( tapInput.inputName == InputManager.InputAction.MoveHorizontal.ToString() );
             bool isValidTime = ( Time.time - tapInput.time < TAP_OFFSET );
 
             if ( isValidTapDirection && isValidTime )
             {
                 // The two newest down inputs are searched for a horizontal press and a punch made
                 // after the tap.
-                System.Collections.Generic.IEnumerable<ZalveLor.InputEntry> downInputs = inputCtrl.peekInputs(2, ZalveLor.InputEntry.Type.Down);
+                System.Collections.Generic.IEnumerable<InputEntry> downInputs = inputCtrl.peekInputs(2, InputEntry.Type.Down);
 
-                ZalveLor.InputEntry moveInputAfterTap = downInputs.FirstOrDefault(i => ( i.inputName == ZalveLor.InputManager.InputAction.MoveHorizontal.ToString() && i.time > tapInput.time ));
-                ZalveLor.InputEntry punchInputAfterTap = downInputs.FirstOrDefault(i => ( i.inputName == ZalveLor.InputManager.InputAction.Punch.ToString() && i.time > tapInput.time ));
+                InputEntry moveInputAfterTap = downInputs.FirstOrDefault(i => ( i.inputName == InputManager.InputAction.MoveHorizontal.ToString() && i.time > tapInput.time ));
+                InputEntry punchInputAfterTap = downInputs.FirstOrDefault(i => ( i.inputName == InputManager.InputAction.Punch.ToString() && i.time > tapInput.time ));
 
                 // A later horizontal press in the tap's direction means the stick is being held
                 // rather than tapped, which cancels the lunge.
@@ -72,9 +72,9 @@ public class LungePunchListener : PlayerStateAction
                 {
                     // One tap and two downs are taken out of the buffer so the same inputs cannot
                     // set off a second lunge.
-                    inputCtrl.popInput(ZalveLor.InputEntry.Type.Tap);
-                    inputCtrl.popInput(ZalveLor.InputEntry.Type.Down);
-                    inputCtrl.popInput(ZalveLor.InputEntry.Type.Down);
+                    inputCtrl.popInput(InputEntry.Type.Tap);
+                    inputCtrl.popInput(InputEntry.Type.Down);
+                    inputCtrl.popInput(InputEntry.Type.Down);
 
                     Fsm.Event(inputEvent);
                     Finish();

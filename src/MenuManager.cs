@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using ZenroNix.Utility;
 using UnityEngine;
 using ZalveLor;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalveLor;
 using ZalveLor.CharacterSpecific;
-using ZalveLor.Data.Source.Enumerations;
 using ZalveLor.NewZalveLor.Scripts.Controllers;
 using ZalveLor.NewZalveLor.Scripts.Utilities;
 using ZalveLor.SaveGame;
@@ -603,7 +602,18 @@ public class PlayerController : ZalveLor.EntityCtrl
         Rat,
         Slime,
         Junkie,
-        BoarRotten
+        BoarRotten,
+
+        // Other names the scripts use for the hero.
+        Blue = Rhino,
+        Host = Rhino,
+        Mike = Rhino,
+        Mime = Rhino,
+        Monokuma = Rhino,
+        Monster = Rhino,
+        Player = Rhino,
+        Tonton = Rhino,
+        Vikings = Rhino
     }
 
     public enum SkeletonFlashMaterials
@@ -677,7 +687,7 @@ public class PlayerController : ZalveLor.EntityCtrl
         if (versions.Length == 0) yield break;
 
         var verIndex = versions[defaultVersionIndex];
-        bool rhinoTransformed = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.G_Rhino_Transformed);
+        bool rhinoTransformed = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.G_Rhino_Transformed, false);
 
         var targetVersion = rhinoTransformed ? "Angry" : "Normal";
 
@@ -784,7 +794,7 @@ public class PlayerController : ZalveLor.EntityCtrl
         // AddCoins.
         this.Coins = 0;
 
-        bool rhinoTransformed = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.G_Rhino_Transformed);
+        bool rhinoTransformed = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.G_Rhino_Transformed, false);
 
         var targetVersion = rhinoTransformed ? "Angry" : "Normal";
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [ActionCategory("ZalveLor")]
-public class Projectile : ZalveLor.PlayerStateAction
+public class Projectile : PlayerStateAction
 {
     public override void OnEnter()
     {

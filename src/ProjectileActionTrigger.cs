@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [ActionCategory("ZalveLor")]
-public class ProjectileActionTrigger : ZalveLor.PlayerStateAction
+public class ProjectileActionTrigger : PlayerStateAction
 {
     public override void Reset()
     {
@@ -63,15 +63,15 @@ public class ProjectileActionTrigger : ZalveLor.PlayerStateAction
     private void prepareTriggerData()
     {
         // The data is captured on entry, so later FSM variable changes are not picked up.
-        this.triggerData = new ZalveLor.ActionTriggerData
+        this.triggerData = new ActionTriggerData
         {
             triggerName = this.trigger.name,
             reactionName = this.reactionName.Value,
             damage = this.damage.Value,
             knockback = this.knockback.Value,
-            specificReactions = new List<ZalveLor.ActionTriggerData.Reaction>(),
+            specificReactions = new List<ActionTriggerData.Reaction>(),
             blockBreak = this.blockBreak.Value,
-            exclude = ((!(this.exclude.Value != null)) ? null : this.exclude.Value.GetComponent<ZalveLor.PlayerController>()),
+            exclude = ((!(this.exclude.Value != null)) ? null : this.exclude.Value.GetComponent<PlayerController>()),
             actionName = base.State.Name,
             actionTimestamp = Time.time
         };
@@ -93,10 +93,10 @@ public class ProjectileActionTrigger : ZalveLor.PlayerStateAction
 
     public FsmBool blockBreak;
 
-    [CheckForComponent(typeof(ZalveLor.PlayerController))]
+    [CheckForComponent(typeof(PlayerController))]
     public FsmGameObject exclude;
 
-    private ZalveLor.ActionTriggerData triggerData;
+    private ActionTriggerData triggerData;
 
     private ZalveLor.ProjectileTrigger trigger;
 }

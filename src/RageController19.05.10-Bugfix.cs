@@ -1,5 +1,4 @@
 using JetBrains.Annotations;
-using Shapes2D_dir;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.Playables;

@@ -19,7 +19,7 @@ public class SetCameraTarget : PlayerStateAction {
     private bool _ignore;
 
     public override void OnEnter() {
-        _cc = FindObjectOfType<CameraController>();
+        _cc = UnityEngine.Object.FindObjectOfType<CameraController>();
         // Only a player the camera is already following may hand the camera over; otherwise the
         // action does nothing and OnExit is skipped.
         if (!_cc.targetPlayers.Contains(playerCtrl)) {

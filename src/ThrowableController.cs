@@ -86,7 +86,7 @@ public class ThrowableController : MonoBehaviour
 
         if (impactSound != null)
         {
-            AudioManager.Instance.Play(impactSound, position: gameObject.transform.position);
+            AudioManager.Instance.Play(impactSound, spawnPosition: gameObject.transform.position);
         }
 
         if (explodeParticlesPrefab != null)

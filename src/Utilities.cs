@@ -3,7 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.SceneManagement;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
 using UnityEngine.Timeline;
 using ZalveLor;
 using ZalveLor.SaveGame;
@@ -210,6 +212,54 @@ public static class Utilities
         return owner.position.y < other.position.y;
     }
 
+    /// <summary>
+    /// Like GetComponent, but throws when the object has no such component.
+    /// </summary>
+    public static T GetRequiredComponent<T>(this GameObject owner) where T : Component
+    {
+        var component = owner.GetComponent<T>();
+        if (component == null)
+        {
+            throw new InvalidOperationException(owner.name + " has no " + typeof(T).Name);
+        }
+        return component;
+    }
+
+    public static T GetRequiredComponentInChildren<T>(this GameObject owner) where T : Component
+    {
+        var component = owner.GetComponentInChildren<T>();
+        if (component == null)
+        {
+            throw new InvalidOperationException(owner.name + " has no " + typeof(T).Name + " in its children");
+        }
+        return component;
+    }
+
+    /// <summary>
+    /// The NavMesh path from this transform's position to the other's.
+    /// </summary>
+    public static NavMeshPath PathTo(this Transform owner, Transform other)
+    {
+        var path = new NavMeshPath();
+        NavMesh.CalculatePath(owner.position, other.position, NavMesh.AllAreas, path);
+        return path;
+    }
+
+    /// <summary>
+    /// The length of the NavMesh path to the other transform: the sum of its corner-to-corner
+    /// segments, 0 when there is no path.
+    /// </summary>
+    public static float NavDistanceTo(this Transform owner, Transform other)
+    {
+        var corners = owner.PathTo(other).corners;
+        var distance = 0f;
+        for (var i = 1; i < corners.Length; i++)
+        {
+            distance += Vector3.Distance(corners[i - 1], corners[i]);
+        }
+        return distance;
+    }
+
     public static PlayerController GetClosestCharacter(GameObject owner, PlayerController.Character character)
     {
         var players = UnityEngine.Object.FindObjectsOfType<PlayerController>().Where(p => p.character == character);
@@ -393,7 +443,7 @@ public static class Utilities
     /// </summary>
     /// <param name="target"></param>
     /// <returns></returns>
-    public static float? GetDistanceFromGround(GameObject target)
+    public static float? GetDistanceFromGround(this GameObject target)
     {
         // The ray goes along the target's local down. RaycastAll does not sort hits by distance,
         // so this is the first Ground-tagged hit in the array.

@@ -40,7 +40,7 @@ namespace DefaultNamespace
                 _comboController.AddRagePoints(points.Value);
             }
             
-            _messages = FindObjectOfType<ZalveLor.ComboMessagesCtrl>();
+            _messages = Object.FindObjectOfType<ZalveLor.ComboMessagesCtrl>();
             if (_messages != null)
             {
                 // E.g. 5 temporary points shows "+ 5 TEMPORARY RAGE".

@@ -31,7 +31,7 @@ namespace ZalveLor
                 targetPlayerCtrl.BeforeHit -= onBeforeHit;
         }
 
-        void onBeforeHit(object sender, HitEventArgs e)
+        void onBeforeHit(object sender, global::HitEventArgs e)
         {
             // Bounds of a disabled collider are empty, so the collider is enabled just long enough
             // to read them and then restored to its previous state.

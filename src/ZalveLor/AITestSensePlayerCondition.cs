@@ -2,7 +2,6 @@ using HutongGames.PlayMaker;
 
 
 using ZalveLor.Conditions;
-using ZalveLor.Utilities;
 
 namespace ZalveLor
 {

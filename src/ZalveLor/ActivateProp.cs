@@ -14,7 +14,7 @@ namespace ZalveLor
         
         public override void OnEnter()
         {
-            _pm = FindObjectOfType<PropsManager>();
+            _pm = Object.FindObjectOfType<PropsManager>();
             if (_pm == null)
             {
                 Debug.LogError(LogTag + "PropsManager is not in this scene.");

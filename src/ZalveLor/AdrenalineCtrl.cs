@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Achievements;
 using UnityEngine;
 
 namespace ZalveLor

@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using System.Linq;
-using ZalveLor.Extensions;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
-using Utilities;
 using Object = System.Object;
 using Random = UnityEngine.Random;
 

@@ -1,6 +1,5 @@
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
-using PlayMaker;
 using UnityEngine;
 
 namespace ZalveLor {

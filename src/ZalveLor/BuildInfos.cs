@@ -1,5 +1,5 @@
 using UnityEngine;
-using Utilities;
+using static Utilities;
 
 namespace ZalveLor
 {

@@ -9,7 +9,8 @@ namespace ZalveLor
         {
             Nothing,
             ResetToLast,
-            ResetToDefault
+            ResetToDefault,
+            KeepLast = Nothing
         }
 
         [Header("Movement")]

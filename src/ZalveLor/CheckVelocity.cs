@@ -1,3 +1,4 @@
+using ZalveLor.Conditions;
 using UnityEngine;
 using HutongGames.PlayMaker;
 

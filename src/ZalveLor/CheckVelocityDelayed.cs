@@ -1,3 +1,4 @@
+using ZalveLor.Conditions;
 using ZalveLor;
 using HutongGames.PlayMaker;
 using UnityEngine;

@@ -54,7 +54,7 @@ namespace ZalveLor
         private void OnPlayerFound(object sender, PlayerSensorEventArgs e)
         {
             // Other characters passing a checkpoint leave the last one unchanged.
-            if (e.player.character != PlayerCharacters.P1)
+            if (e.player.character != PlayerController.Character.Rhino)
                 return;
             LastCheckpoint = ((SpawnPointCtrl) sender);
             Debug.Log("Last checkpoint updated: " + LastCheckpoint.name);

@@ -1,5 +1,4 @@
 using System.Collections;
-using ZenroNix.Taube;
 using UnityEngine;
 using UnityEngine.UI;
 

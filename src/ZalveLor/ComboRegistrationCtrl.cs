@@ -45,7 +45,7 @@ namespace ZalveLor
 			}
 
 			// Only hits by Dost that do damage count; each adds a move worth a fixed 3.
-			if(pc.character == PlayerCharacter.Dost && e.damage > 0)
+			if(pc.character == PlayerController.Character.Rhino && e.damage > 0)
 			{
 				ComboController dostCombo = e.offender.GetComponentInChildren<ComboController>();
 				if(dostCombo != null)
@@ -65,7 +65,7 @@ namespace ZalveLor
 		/// </summary>
 		private void OnAfterHitReceived(object sender, HitDetectedEventArgs e)
         {
-            if(e.offender.character == PlayerCharacter.Dost)
+            if(e.offender.character == PlayerController.Character.Rhino)
             {
                 ComboController dostCombo = e.offender.GetComponentInChildren<ComboController>();
                 if(dostCombo != null)

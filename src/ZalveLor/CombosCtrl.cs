@@ -36,7 +36,7 @@ namespace ZalveLor
 		#region Private Fields
 		private PlayerController _pc;
 		private int _playerIndex;
-		private Player _inputPlayer;
+		private Rewired.Player _inputPlayer;
 
 		private bool _countingPause;
 		private float _currentStartTime;

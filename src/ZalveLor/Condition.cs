@@ -21,7 +21,8 @@ namespace ZalveLor
         Swedish,
         Norwegian,
         Icelandic,
-        Chinese
+        Chinese,
+        ENGLISH = English
     }
 }
 

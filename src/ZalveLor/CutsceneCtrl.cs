@@ -218,7 +218,7 @@ namespace ZalveLor
         {
             // Only the Gatto character starts the scene; other players entering the sensor are
             // ignored.
-            if (e.player.character == PlayableCharacter.Gatto)
+            if (e.player.character == PlayerController.Character.Rhino)
             {
                 Play();
             }
@@ -379,7 +379,7 @@ namespace ZalveLor
 
             foreach(SpawnWavesManager.GateStateTrigger g in gateStatesStart)
             {
-                if (g.targetState == SpawnWavesManager.GateState.Open)
+                if (g.targetState == GateCtrl.BinaryPropState.Open)
                 {
                     g.gate.OpenDoor(false);
                 }
@@ -548,7 +548,7 @@ namespace ZalveLor
 
             foreach (SpawnWavesManager.GateStateTrigger g in gateStatesEnd)
             {
-                if (g.targetState == SpawnWavesManager.GateState.Open)
+                if (g.targetState == GateCtrl.BinaryPropState.Open)
                 {
                     g.gate.OpenDoor(false);
                 }

@@ -1,5 +1,4 @@
 using System;
-using ZalveLor.Commands;
 using UnityEngine;
 
 namespace ZalveLor
@@ -41,7 +40,7 @@ namespace ZalveLor
                     if(_player2 != null)
                         _player2.Enable(true);
                 } 
-                else if (cutscene.type == CutsceneCtrl.CutsceneType.CutsceneType_Cutscene)
+                else if (cutscene.type == CutsceneType.Playable)
                 {
                     _player1.Enable(false);
                     if(_player2 != null)

@@ -83,7 +83,7 @@ namespace ZalveLor
         {
             // _sequenceStarted stops repeated sensor hits from starting the sequence again;
             // playOnAwake and direct PlayCutscenes calls do not set it.
-            if (e.player.character == PlayableCharacter.Gatto && !_sequenceStarted)
+            if (e.player.character == PlayerController.Character.Rhino && !_sequenceStarted)
             {
                 _sequenceStarted = true;
                 PlayCutscenes();

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using ZalveLor.NewZalveLor.Scripts.Utilities;
 using UnityEngine;
-using Utilities = ZalveLor.NewZalveLor.Scripts.Utilities.Utilities;
 
 namespace ZalveLor
 {
@@ -27,7 +26,8 @@ namespace ZalveLor
 		public enum DashState
 		{
 			Started,
-			Ended
+			Ended,
+			Input = Started
 		}
 
 		public class DashPerformedEventArgs : EventArgs

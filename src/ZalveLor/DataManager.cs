@@ -74,16 +74,16 @@ public class DataManager : Singleton<DataManager>
     {
         return new SettingsData()
         {
-            resolution = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.RESOLUTION, SettingsSaveIds.DefaultResolution, SettingsSaveIds.PATH),
-            motionBlur = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.MOTION_BLUR, SettingsSaveIds.DefaultMotionBlur, SettingsSaveIds.PATH),
-            vsync = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.VSYNC, SettingsSaveIds.DefaultVsync, SettingsSaveIds.PATH),
-            masterVolume = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.MASTER_VOLUME, SettingsSaveIds.DefaultMasterVolume, SettingsSaveIds.PATH),
-            musicVolume = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.MUSIC_VOLUME, SettingsSaveIds.DefaultMusicVolume, SettingsSaveIds.PATH),
-            sfxVolume = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.SFX_VOLUME, SettingsSaveIds.DefaultSfxVolume, SettingsSaveIds.PATH),
-            voiceVolume = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.VOICE_VOLUME, SettingsSaveIds.DefaultVoiceVolume, SettingsSaveIds.PATH),
-            quality = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.QUALITY, SettingsSaveIds.DefaultQuality, SettingsSaveIds.PATH),
-            language = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.LANGUAGE, SettingsSaveIds.DefaultLanguage, SettingsSaveIds.PATH),
-            retroFilter = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.RETRO_FILTER, SettingsSaveIds.DefaultRetroFilter, SettingsSaveIds.PATH),
+            resolution = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.RESOLUTION, global::SettingsSaveIds.DefaultResolution, global::SettingsSaveIds.PATH),
+            motionBlur = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.MOTION_BLUR, global::SettingsSaveIds.DefaultMotionBlur, global::SettingsSaveIds.PATH),
+            vsync = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.VSYNC, global::SettingsSaveIds.DefaultVsync, global::SettingsSaveIds.PATH),
+            masterVolume = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.MASTER_VOLUME, global::SettingsSaveIds.DefaultMasterVolume, global::SettingsSaveIds.PATH),
+            musicVolume = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.MUSIC_VOLUME, global::SettingsSaveIds.DefaultMusicVolume, global::SettingsSaveIds.PATH),
+            sfxVolume = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.SFX_VOLUME, global::SettingsSaveIds.DefaultSfxVolume, global::SettingsSaveIds.PATH),
+            voiceVolume = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.VOICE_VOLUME, global::SettingsSaveIds.DefaultVoiceVolume, global::SettingsSaveIds.PATH),
+            quality = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.QUALITY, global::SettingsSaveIds.DefaultQuality, global::SettingsSaveIds.PATH),
+            language = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.LANGUAGE, global::SettingsSaveIds.DefaultLanguage, global::SettingsSaveIds.PATH),
+            retroFilter = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.RETRO_FILTER, global::SettingsSaveIds.DefaultRetroFilter, global::SettingsSaveIds.PATH),
         };
     }
 
@@ -102,16 +102,16 @@ public class DataManager : Singleton<DataManager>
         currentSettings.quality = data.quality;
         currentSettings.retroFilter = data.retroFilter;
 
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.RESOLUTION, currentSettings.resolution, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.MOTION_BLUR, currentSettings.motionBlur, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.VSYNC, currentSettings.vsync, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.MASTER_VOLUME, currentSettings.masterVolume, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.MUSIC_VOLUME, currentSettings.musicVolume, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.SFX_VOLUME, currentSettings.sfxVolume, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.VOICE_VOLUME, currentSettings.voiceVolume, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.QUALITY, currentSettings.quality, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.LANGUAGE, currentSettings.language, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.RETRO_FILTER, currentSettings.retroFilter, SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.RESOLUTION, currentSettings.resolution, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.MOTION_BLUR, currentSettings.motionBlur, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.VSYNC, currentSettings.vsync, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.MASTER_VOLUME, currentSettings.masterVolume, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.MUSIC_VOLUME, currentSettings.musicVolume, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.SFX_VOLUME, currentSettings.sfxVolume, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.VOICE_VOLUME, currentSettings.voiceVolume, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.QUALITY, currentSettings.quality, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.LANGUAGE, currentSettings.language, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.RETRO_FILTER, currentSettings.retroFilter, global::SettingsSaveIds.PATH);
     }
 
     public void SaveSettings() {
@@ -125,16 +125,16 @@ public class DataManager : Singleton<DataManager>
     /// called again.
     /// </summary>
     public void ResetSettings() {
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.RESOLUTION, SettingsSaveIds.DefaultResolution, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.MOTION_BLUR, SettingsSaveIds.DefaultMotionBlur, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.VSYNC, SettingsSaveIds.DefaultVsync, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.MASTER_VOLUME, SettingsSaveIds.DefaultMasterVolume, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.MUSIC_VOLUME, SettingsSaveIds.DefaultMusicVolume, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.SFX_VOLUME, SettingsSaveIds.DefaultSfxVolume, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.VOICE_VOLUME, SettingsSaveIds.DefaultVoiceVolume, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.QUALITY, SettingsSaveIds.DefaultQuality, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.LANGUAGE, SettingsSaveIds.DefaultLanguage, SettingsSaveIds.PATH);
-        SaveGameManager.SaveStringIdentifier(SettingsSaveIds.RETRO_FILTER, SettingsSaveIds.DefaultRetroFilter, SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.RESOLUTION, global::SettingsSaveIds.DefaultResolution, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.MOTION_BLUR, global::SettingsSaveIds.DefaultMotionBlur, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.VSYNC, global::SettingsSaveIds.DefaultVsync, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.MASTER_VOLUME, global::SettingsSaveIds.DefaultMasterVolume, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.MUSIC_VOLUME, global::SettingsSaveIds.DefaultMusicVolume, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.SFX_VOLUME, global::SettingsSaveIds.DefaultSfxVolume, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.VOICE_VOLUME, global::SettingsSaveIds.DefaultVoiceVolume, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.QUALITY, global::SettingsSaveIds.DefaultQuality, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.LANGUAGE, global::SettingsSaveIds.DefaultLanguage, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.RETRO_FILTER, global::SettingsSaveIds.DefaultRetroFilter, global::SettingsSaveIds.PATH);
     }
 }
 }

@@ -1,4 +1,3 @@
-using ZalveLor.NewZalveLor.Scripts.Cutscene;
 
 namespace ZalveLor
 {

@@ -97,7 +97,7 @@ namespace ZalveLor
 
         private void OnPlayerFound(object sender, PlayerSensorEventArgs e)
         {
-            if (e.player.character != PlayerCharacters.P1 || _dm.dialogueHappening)
+            if (e.player.character != PlayerController.Character.Rhino || _dm.dialogueHappening)
                 return;
 
             if (promptBeforeStart)

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ZalveLor;
-using ZalveLor.Game;
 using UnityEngine;
 
 namespace ZalveLor

@@ -1,7 +1,6 @@
 using ZalveLor.NewZalveLor.Scripts.Utilities;
 using ZalveLor.SaveGame;
 using UnityEngine;
-using Utilities = ZalveLor.NewZalveLor.Scripts.Utilities.Utilities;
 
 namespace ZalveLor
 {

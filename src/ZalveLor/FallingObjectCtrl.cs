@@ -117,7 +117,7 @@ namespace ZalveLor
             _grounded = true;
             EZCameraShake.CameraShaker.Instance.ShakeOnce(magnitude, roughness, fadeInTime, fadeOutTime,
                 positionInfluence, rotationInfluence);
-            AudioManager.Instance.Play(impactSound, position: transform.position);
+            AudioManager.Instance.Play(impactSound, spawnPosition: transform.position);
 
             var go = _vfxm.GetFX(impactFxName);
 

@@ -40,7 +40,7 @@ namespace ZalveLor
         private Coroutine _mover;
 
         private PlayerController _targetPlayer;
-        private UIManager _uiMgr;
+        private ZenroNix.UI.UIManager _uiMgr;
         
         private AudioSourceController _currentTravelSound;
 
@@ -58,7 +58,7 @@ namespace ZalveLor
             if (door != null)
                 door.SetActive(false);
 
-            _uiMgr = FindObjectOfType<UIManager>();
+            _uiMgr = FindObjectOfType<ZenroNix.UI.UIManager>();
         }
 
         private void OnEnable()

@@ -37,14 +37,14 @@ namespace ZalveLor {
 
 			yield return new WaitForEndOfFrame();
 
-			var levelOp = SceneManager.LoadSceneAsync( firstLevel.sceneName );
+			var levelOp = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync( firstLevel.sceneName );
 			// All three loads are held at 90% so the scenes activate in a set order below.
 			levelOp.allowSceneActivation = false;
 
-			var uiOp = SceneManager.LoadSceneAsync( UISceneName, LoadSceneMode.Additive );
+			var uiOp = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync( UISceneName, LoadSceneMode.Additive );
 			uiOp.allowSceneActivation = false;
 
-			var mainOp = SceneManager.LoadSceneAsync( MainSceneName, LoadSceneMode.Additive );
+			var mainOp = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync( MainSceneName, LoadSceneMode.Additive );
 			mainOp.allowSceneActivation = false;
 
 			_operations.Add( levelOp );

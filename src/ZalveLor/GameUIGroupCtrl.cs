@@ -1,4 +1,3 @@
-using ZenroNix.Taube;
 using UnityEngine;
 using ZalveLor.SaveGame;
 using Rewired;
@@ -35,7 +34,7 @@ namespace ZalveLor
             if(!Utilities.IsFirstLevel() || !_isFirstRun)
                 EnableProperLifeBar();
 
-            _keyBorderObtained = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.BR_Arena_Done);
+            _keyBorderObtained = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.BR_Arena_Done, false);
 
             ShowBorderKey(_keyBorderObtained);
         }
@@ -60,7 +59,7 @@ namespace ZalveLor
         {
             // The normal bar is shown only once all specials are unlocked; otherwise the weak bar
             // is shown.
-            var isBossRhinoReady = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.G_All_Specials_Unlocked);
+            var isBossRhinoReady = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.G_All_Specials_Unlocked, false);
 
             normalRhinoLifebarGroup.SetActive(isBossRhinoReady);
             weakRhinoLifebarGroup.SetActive(!isBossRhinoReady);

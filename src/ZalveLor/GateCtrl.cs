@@ -22,7 +22,12 @@ namespace ZalveLor
         public enum BinaryPropState
         {
             Active,
-            Inactive
+            Inactive,
+            OPENED = Active,
+            Open = Active,
+            On = Active,
+            Closed = Inactive,
+            Off = Inactive
         }
 
         public GameObject door;

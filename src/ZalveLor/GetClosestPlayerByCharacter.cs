@@ -12,7 +12,7 @@ namespace ZalveLor
         {
             // Stores the nearest player of targetCharacter to this player, or null when there is
             // none. The caller counts too, at distance zero, if its own character matches.
-            storeValue.Value = FindObjectsOfType<PlayerController>()
+            storeValue.Value = Object.FindObjectsOfType<PlayerController>()
                 .Where(p => p != null)
                 .Where(p => p.character == targetCharacter)
                 .OrderBy(p => Vector3.Distance(playerCtrl.transform.position, p.transform.position))

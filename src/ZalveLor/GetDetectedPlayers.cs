@@ -76,7 +76,7 @@ namespace ZalveLor
                         .Where(p => p != playerCtrl)
                         .Where(p => !(!includeKoPlayers.Value && p.knockedOut))
                         .Where(p => !(mustExcludeInstance.Value && p.gameObject.GetInstanceID() == excludeInstance.Value.GetInstanceID()))
-                        .Where(p => conditions.Verified(playerCtrl, p))
+                        .Where(p => Utilities.Conditions.Verified(conditions, playerCtrl, p))
                         .Select(p => p.gameObject)
                         .ToList();
 
@@ -110,7 +110,7 @@ namespace ZalveLor
                     .Where(p => p != playerCtrl)
                     .Where(p => !(!includeKoPlayers.Value && p.knockedOut))
                     .Where(p => !(mustExcludeInstance.Value && p.gameObject.GetInstanceID() == excludeInstance.Value.GetInstanceID()))
-                    .Where(p => conditions.Verified(playerCtrl, p))
+                    .Where(p => Utilities.Conditions.Verified(conditions, playerCtrl, p))
                     .Select(p => p.gameObject)
                     .ToArray();
 

@@ -9,7 +9,8 @@ namespace ZalveLor
         public enum GrabState
         {
             Started,
-            Ended
+            Ended,
+            Pressed = Started
         }
 
         public class GrabPerformedEventArgs : EventArgs

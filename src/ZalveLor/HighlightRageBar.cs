@@ -10,7 +10,7 @@ namespace ZalveLor
 
         public override void OnEnter()
         {
-            var rageBarControllers = FindObjectsOfType<RageBarController>();
+            var rageBarControllers = Object.FindObjectsOfType<RageBarController>();
 
             // Matching is by GameObject name. SingleOrDefault throws when more than one
             // controller's player has the same name, and it returns null when none does.

@@ -95,7 +95,7 @@ namespace ZalveLor
             // One attack overlapping several zones arrives as several trigger enters; matching
             // action name and timestamp drops all but the first.
             var sameActionName = trigger.data.actionName == lastActionName;     
-            var isSameTimestamp = Math.Abs(trigger.data.actionTimestamp - lastActionTimestamp) < float.Epsilon;
+            var isSameTimestamp = System.Math.Abs(trigger.data.actionTimestamp - lastActionTimestamp) < float.Epsilon;
             if ( sameActionName && isSameTimestamp ) return;
 
             if (BeforeHitReceived != null)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using ZalveLor.Commands;
 using UnityEngine;
 
 namespace ZalveLor

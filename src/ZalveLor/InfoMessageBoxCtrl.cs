@@ -9,8 +9,8 @@ namespace ZalveLor {
 
 		// Public
 		public TextMeshProUGUI text;
-		public Action confirmAction;
-		public Action cancelAction;
+		public System.Action confirmAction;
+		public System.Action cancelAction;
 		public Image circularProgressImage;
 		public float amountToDismiss;
 		public float increaseRate;
@@ -30,7 +30,7 @@ namespace ZalveLor {
 			UpdateDialogueDismiss();
 		}
 
-		public void Show( string messageText, Action confirmAction, Action cancelAction ) {
+		public void Show( string messageText, System.Action confirmAction, System.Action cancelAction ) {
 			this.confirmAction = confirmAction;
 			this.cancelAction = cancelAction;
 			text.text = messageText;

@@ -9,7 +9,11 @@ namespace ZalveLor
     {
         Coincide,
         Differ,
-        Undefined
+        Undefined,
+        FacingDirectionMatchesInput = Coincide,
+        FacingDirectionDoesNotMatchInput = Differ,
+        Forward = Coincide,
+        Equal = Coincide
     }
 
 }

@@ -63,13 +63,13 @@ namespace ZalveLor {
 		}
 
 		bool IsPad() {
-			Player player = ReInput.players.GetPlayer( PlayersManager.Instance.MainPlayer.playerID );
+			Rewired.Player player = ReInput.players.GetPlayer( PlayersManager.Instance.MainPlayer.playerID );
 			Controller lastController = player.controllers.GetLastActiveController();
 			return lastController.type == ControllerType.Joystick;
 		}
 
 		bool IsMouseAndKeyboard() {
-			Player player = ReInput.players.GetPlayer( PlayersManager.Instance.MainPlayer.playerID );
+			Rewired.Player player = ReInput.players.GetPlayer( PlayersManager.Instance.MainPlayer.playerID );
 			Controller lastController = player.controllers.GetLastActiveController();
 			// With no active controller yet, keyboard and mouse icons are shown.
 			return lastController == null || lastController.type == ControllerType.Keyboard || lastController.type == ControllerType.Mouse;

@@ -11,7 +11,7 @@ namespace ZalveLor
         public override void OnEnter()
         {
             // Fires only if the axis reads zero on entry; this is never rechecked.
-            if (Math.Abs(
+            if (System.Math.Abs(
                 InputManager.GetInput(
                     playerCtrl.SpecificInputCtrl.inputSource, action
                 )

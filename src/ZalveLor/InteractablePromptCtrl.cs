@@ -1,4 +1,3 @@
-using ZenroNix.Taube;
 using ZenroNix.UI;
 using UnityEngine;
 using UnityEngine.Events;
@@ -169,7 +168,7 @@ namespace ZalveLor
         private void OnPlayerFound(object sender, PlayerSensorEventArgs e)
         {
             // Only the Tiger character triggers this prompt.
-            if (e.player.character != PlayableCharacter.Tiger)
+            if (e.player.character != PlayerController.Character.Rhino)
                 return;
 
             if (UIPromptPrefab != null && _uiMgr)
@@ -191,7 +190,7 @@ namespace ZalveLor
         
         private void OnPlayerLost(object sender, PlayerSensorEventArgs e)
         {
-            if (e.player.character != PlayableCharacter.Tiger)
+            if (e.player.character != PlayerController.Character.Rhino)
                 return;
             
             e.player.insidePromptTrigger = false;

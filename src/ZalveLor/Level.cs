@@ -34,7 +34,7 @@ namespace ZalveLor {
 
 			// English always uses displayName. For other languages, the last matching entry wins,
 			// and displayName is the fallback.
-			if( _lm.CurrentLanguage != SystemLanguage.English ) {
+			if( _lm.CurrentLanguage != Language.English ) {
 				foreach( var locStr in localizedDisplayNames ) {
 					if( locStr.language == _lm.CurrentLanguage ) {
 						localized = locStr.value;

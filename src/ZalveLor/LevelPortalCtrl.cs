@@ -103,7 +103,7 @@ namespace ZalveLor {
 
 			// When already in the target level, the player is only moved to the spawn point unless
 			// reloadIfSameLevel is set.
-			if( SceneManager.GetActiveScene().name == level.sceneName ) {
+			if( UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == level.sceneName ) {
 				if( reloadIfSameLevel ) {
 					_wm.LoadLevelAsync( level, spawnPointId, 0.3f, skipLoadingScene );
 				}

@@ -33,7 +33,7 @@ namespace ZalveLor {
         }
 
 		private IEnumerator PreloadLevel() {
-			AsyncOperation op = SceneManager.LoadSceneAsync (targetLevel.sceneName);
+			AsyncOperation op = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync (targetLevel.sceneName);
             // With activation held back, Unity stops the load at progress 0.9 and isDone stays
             // false until activation is allowed.
             op.allowSceneActivation = false;

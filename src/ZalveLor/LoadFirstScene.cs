@@ -23,18 +23,18 @@ namespace ZalveLor
 			// synchronously, whatever async says.
 			if (sceneName.Value == null)
 			{
-				SceneManager.LoadScene("TrainCrash_Game");
+				UnityEngine.SceneManagement.SceneManager.LoadScene("TrainCrash_Game");
 			}
 			else
 			{
 				string text = ((sceneName.Value == string.Empty) ? "TrainCrash_Game" : sceneName.Value);
 				if (async.Value)
 				{
-					SceneManager.LoadSceneAsync(text);
+					UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(text);
 				}
 				else
 				{
-					SceneManager.LoadScene(text);
+					UnityEngine.SceneManagement.SceneManager.LoadScene(text);
 				}
 			}
 			Finish();

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using ZalveLor.Conditions;
 using ZalveLor.SaveGame;
-using ZalveLor.Utilities;
 using UnityEngine;
 
 namespace ZalveLor
@@ -33,7 +32,7 @@ namespace ZalveLor
         {
             // Key comes from the object name, so renaming or duplicating names changes what is
             // remembered.
-            _pickedUp = SaveGameManager.LoadStringIdentifier(this.gameObject.name.GetBase64PickupIdentifier(), false);
+            _pickedUp = SaveGameManager.LoadStringIdentifier(Utilities.SaveGame.GetBase64PickupIdentifier(this.gameObject.name), false);
             if (_pickedUp)
             {
                 Destroy(gameObject);
@@ -74,7 +73,7 @@ namespace ZalveLor
             if (ConditionsVerified(e.player))
             {
                 e.player.AddShotgunBullets(bullets);
-                SaveGameManager.SaveStringIdentifier(gameObject.name.GetBase64PickupIdentifier(), true);
+                SaveGameManager.SaveStringIdentifier(Utilities.SaveGame.GetBase64PickupIdentifier(gameObject.name), true);
                 Destroy(gameObject);
             }
         }

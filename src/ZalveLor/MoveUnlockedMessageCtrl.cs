@@ -32,14 +32,14 @@ namespace ZalveLor
         private SpecialMovesManager _smm;
 
         private NewZalveLor.Scripts._Legacy.Managers.SpecialMovesUnlockedTutorialMessageCtrl _specialTutMessageCtrl;
-        private UIManager _uiManager;
+        private ZenroNix.UI.UIManager _uiManager;
 
         private void Awake()
         {
             _animator = GetComponent<Animator>();
             _smm = FindObjectOfType<SpecialMovesManager>();
             _specialTutMessageCtrl = FindObjectOfType<NewZalveLor.Scripts._Legacy.Managers.SpecialMovesUnlockedTutorialMessageCtrl>();
-            _uiManager = FindObjectOfType<UIManager>();
+            _uiManager = FindObjectOfType<ZenroNix.UI.UIManager>();
         }
 
         private void OnEnable()

@@ -28,7 +28,7 @@ namespace ZalveLor
         // Private variables
         private bool triggersEnabled;
         private List<Trigger> triggers;
-        private List<ZalveLor.ActionTriggerData> triggersData;
+        private List<ActionTriggerData> triggersData;
 
         public override void Reset()
         {
@@ -99,13 +99,13 @@ namespace ZalveLor
 
         private void prepareTriggersData()
         {
-            triggersData = triggers.Select(t => new ZalveLor.ActionTriggerData
+            triggersData = triggers.Select(t => new ActionTriggerData
             {
                 triggerName = t.name,
                 reactionName = reactionName.Value,
                 damage = damage.Value,
                 knockback = knockback.Value,
-                specificReactions = new List<ZalveLor.ActionTriggerData.Reaction>(),
+                specificReactions = new List<ActionTriggerData.Reaction>(),
                 blockBreak = blockBreak.Value,
                 exclude = exclude.Value != null ? exclude.Value.GetComponent<PlayerController>() : null,
                 actionName = State.Name,

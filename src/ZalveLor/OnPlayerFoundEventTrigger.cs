@@ -37,7 +37,7 @@ namespace ZalveLor
         private void OnPlayerFound(object sender, PlayerSensorEventArgs e)
         {
             // Any other character is ignored.
-            if (e.player.character != PlayerCharacter.MANGO)
+            if (e.player.character != PlayerController.Character.Rhino)
             {
                 return;
             }

@@ -13,7 +13,7 @@ namespace ZalveLor
 		public void ResetSaveData()
 		{
 			SaveGameManager.SaveIdentifier(SaveGameIdentifier.G_Fresh_Restart, true, string.Empty);
-			SceneManager.LoadScene(sceneBuildIndex: 0);
+			UnityEngine.SceneManagement.SceneManager.LoadScene(sceneBuildIndex: 0);
 		}
 	}
 }

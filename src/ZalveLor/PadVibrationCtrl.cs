@@ -18,7 +18,7 @@ namespace ZalveLor
 		public float damageVibrationLevel;
 		public float damageVibrationDuration;
 		
-		private Player _p;
+		private Rewired.Player _p;
 
 		void OnEnable()
 		{

@@ -1,4 +1,3 @@
-using ZenroNix.Taube;
 using UnityEngine.SceneManagement;
 
 namespace ZalveLor
@@ -21,17 +20,17 @@ namespace ZalveLor
                 UnityEngine.Time.timeScale = 0f;
                 
                 // The level is stored in memory
-                SceneManager.LoadSceneAsync(pauseMenuSceneName, LoadSceneMode.Additive);
+                UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(pauseMenuSceneName, LoadSceneMode.Additive);
 
                 // Subscribes again on every press, so repeated presses add duplicate handlers
                 // until OnDisable.
-                SceneManager.sceneLoaded += OnSceneLoaded;
+                UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
             }
         }
 
         private void OnDisable()
         {
-            SceneManager.sceneLoaded -= OnSceneLoaded;
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnSceneLoaded;
         }
 
         private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
@@ -40,9 +39,9 @@ namespace ZalveLor
             // scene.
             if (scene.name == pauseMenuSceneName)
             {
-                var loadedScene = SceneManager.GetSceneByName(pauseMenuSceneName);
+                var loadedScene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(pauseMenuSceneName);
 
-                SceneManager.SetActiveScene(loadedScene);
+                UnityEngine.SceneManagement.SceneManager.SetActiveScene(loadedScene);
             }
         }
     }

@@ -16,7 +16,7 @@ namespace ZalveLor
 
 		public override void OnEnter()
 		{
-			string name = SceneManager.GetActiveScene().name;
+			string name = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 			// Random.Range with ints excludes the top value, giving a 1 in 100 chance on each
 			// entry.
 			bool flag = Random.Range(0, 100) == 0;

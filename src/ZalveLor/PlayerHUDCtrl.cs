@@ -1,9 +1,6 @@
 using ZalveLor.SaveGame;
-using ZalveLor.Utilities;
-using UI.DigitalRuby.RainMaker;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Effects;
 
 namespace ZalveLor
 {

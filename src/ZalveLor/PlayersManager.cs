@@ -33,7 +33,7 @@ namespace ZalveLor {
         private WorldManager _wm;
         private CheckpointsManager _cm;
         private bool _awoken;
-        private UIManager _uiManager;
+        private ZenroNix.UI.UIManager _uiManager;
         public float splitPersonalityDuration = 5.0f;
         public float respawnTime = 3.0f;
 
@@ -68,7 +68,7 @@ namespace ZalveLor {
             
             _wm = FindObjectOfType<WorldManager>();
             _cm = FindObjectOfType<CheckpointsManager>();
-            _uiManager = FindObjectOfType<UIManager>();
+            _uiManager = FindObjectOfType<ZenroNix.UI.UIManager>();
             
             // The load event is unsubscribed in OnDisable, but the Death handler is not. Each
             // enable adds another Death subscription to the same player.
@@ -241,7 +241,7 @@ namespace ZalveLor {
             SlowMotionManager.Instance.Disable();
             string nextLevelName =
                 SaveGame.SaveGameManager.LoadIdentifier(SaveGame.SaveGameIdentifier.G_Next_Level_Name, String.Empty);
-            string currentLevelName = SceneManager.GetActiveScene().name;
+            string currentLevelName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
             SoundtrackManager soundtrackManager = FindObjectOfType<SoundtrackManager>();
             // The soundtrack position is saved so the music can resume after the reload. This
             // throws if the scene has no SoundtrackManager.
@@ -261,7 +261,7 @@ namespace ZalveLor {
             else
                 id = _cm.LastCheckpoint.id;
             WorldManager.Instance.LoadLevelAsync(currentLevelName, id,
-                nextLevelName, 0.3f, keepMusicPitch, false);
+                nextLevelName, 0.3f, skipLoadingScene: false, keepPitchUnchanged: keepMusicPitch);
             // The player is respawned and listeners are notified right after the async load
             // starts, not after it completes.
             MainPlayer.Respawn();

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UV.Interfaces;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.PostProcessing;
@@ -82,7 +81,7 @@ namespace ZalveLor
 
         private void OnEnable()
         {
-            var currentLevel = SceneManager.GetActiveScene().name;
+            var currentLevel = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
             // SingleOrDefault throws when two pairs share a scene name, so each scene may appear
             // at most once.
             var defaultPair = defaultProfiles.SingleOrDefault(p => p.level.sceneName == currentLevel);
@@ -272,7 +271,7 @@ namespace ZalveLor
             var effectSetPair = effectsData.FirstOrDefault(ed => ed.effectId == fxId);
             if (effectSetPair != null)
             {
-                var currentSceneName = SceneManager.GetActiveScene().name;
+                var currentSceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
                 var overrideMatch = effectSetPair.levelOverrides.FirstOrDefault(o => o.level.sceneName == currentSceneName);
                 return overrideMatch != null ? overrideMatch.dataOverride : effectSetPair.data;
             }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using UnityEngine;
 using DarkTonic.MasterAudio;
-using Curves = ZalveLor.Utilities.Curves;
 using EZCameraShake;
 
 namespace ZalveLor
@@ -120,7 +119,7 @@ namespace ZalveLor
 				return;
 
 			CameraShaker.Instance.ShakeOnce(magnitude, roughness, fadeInTime, fadeOutTime, positionInfluence, rotationInfluence);
-			AudioManager.Instance.Play(impactSound, pos: transform.position);
+			AudioManager.Instance.Play(impactSound, spawnPosition: transform.position);
 			// A bin stops the descent: the press returns from where it is instead of finishing the
 			// stroke.
 			e.trashBin.SetCompressed(true);
@@ -264,7 +263,7 @@ namespace ZalveLor
 
 			CameraShaker.Instance.ShakeOnce(magnitude, roughness, fadeInTime, fadeOutTime, positionInfluence, rotationInfluence);
 
-			AudioManager.Instance.Play(impactSound, pos: transform.position);
+			AudioManager.Instance.Play(impactSound, spawnPosition: transform.position);
 	    	// Damage ends at impact, so only the descent can kill.
 	    	_canDoDamage = false;
 

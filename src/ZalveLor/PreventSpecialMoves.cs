@@ -1,5 +1,4 @@
 using DarkTonic.MasterAudio;
-using ZalveLor.ScriptableObjects;
 using Rewired;
 using UnityEngine;
 

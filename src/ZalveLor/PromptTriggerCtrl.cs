@@ -62,7 +62,7 @@ namespace ZalveLor
 		private void OnPlayerFound(object sender, PlayerSensorEventArgs e)
 		{
 			// Other characters entering or leaving are ignored entirely, including input freezing.
-			if (e.player.character != Character.Marcello)
+			if (e.player.character != PlayerController.Character.Rhino)
 				return;
 
 			if(freezePlayer)
@@ -75,7 +75,7 @@ namespace ZalveLor
 
 		private void OnPlayerLost(object sender, PlayerSensorEventArgs e)
 		{
-			if (e.player.character != Character.Marcello)
+			if (e.player.character != PlayerController.Character.Rhino)
 				return;
 			
 			if(freezePlayer)
@@ -103,7 +103,7 @@ namespace ZalveLor
 			
 			foreach (SpawnWavesManager.GateStateTrigger g in gatesToTrigger)
 			{
-				if(g.targetState == ControlledGateState.Open)
+				if(g.targetState == GateCtrl.BinaryPropState.Open)
 					g.gate.OpenDoor(false);
 				else
 					g.gate.CloseDoor(false);
@@ -116,7 +116,7 @@ namespace ZalveLor
 
 			if (levelToLoad != null)
 			{
-				_wm.LoadLevelAsync(levelToLoad);
+				_wm.LoadLevelAsync(levelToLoad, string.Empty);
 			}
 
 			// Input is re-enabled whether or not freezePlayer disabled it, since this object is

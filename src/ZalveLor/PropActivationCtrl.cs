@@ -1,7 +1,6 @@
 using DarkTonic.MasterAudio;
 using ZalveLor.Sensors;
 using UnityEngine;
-using Utilities;
 
 namespace ZalveLor
 {

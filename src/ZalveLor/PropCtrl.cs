@@ -1,7 +1,6 @@
 using ZalveLor;
 using ZalveLor.Sensors;
 using UnityEngine;
-using Utilities;
 
 namespace ZalveLor
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Utilities;
 
 namespace ZalveLor
 {
@@ -71,12 +70,12 @@ namespace ZalveLor
                 RectTransform prefabRt = instantiated.GetComponent<RectTransform>();
                 prefabRt.anchoredPosition = new Vector2
                 {
-                    x = Math.Normalize01(stepData.position, _backgroundRt.sizeDelta.x),
+                    x = Utilities.Math.Normalize01(stepData.position, _backgroundRt.sizeDelta.x),
                     y = _cursorRt.anchoredPosition.y
                 };
 
                 Vector2 currSizeDelta = prefabRt.sizeDelta;
-                currSizeDelta.x = Math.Normalize01(stepData.width, _backgroundRt.sizeDelta.x);
+                currSizeDelta.x = Utilities.Math.Normalize01(stepData.width, _backgroundRt.sizeDelta.x);
                 prefabRt.sizeDelta = currSizeDelta;
                 
                 _slider.InstantiatedSteps.Add(instantiated.GetComponent<QTESliderStepCtrl>());
@@ -87,7 +86,7 @@ namespace ZalveLor
         {
             _cursorRt.anchoredPosition = new Vector2
             {
-                x = Math.Normalize01(_slider.CurrentCursorPosition, _backgroundRt.sizeDelta.x),
+                x = Utilities.Math.Normalize01(_slider.CurrentCursorPosition, _backgroundRt.sizeDelta.x),
                 y = _cursorRt.anchoredPosition.y
             };
         }

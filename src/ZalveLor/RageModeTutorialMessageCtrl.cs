@@ -32,14 +32,14 @@ namespace ZalveLor
         private PlayableDirector _pd;
         private float _currentAmount;
         private bool _increasing;
-        private UIManager _uiManager;
+        private ZenroNix.UI.UIManager _uiManager;
         #endregion
 
         #region Mono methods
         void Awake()
         {
             _pd = GetComponent<PlayableDirector>();
-            _uiManager = FindObjectOfType<UIManager>();
+            _uiManager = FindObjectOfType<ZenroNix.UI.UIManager>();
             Available = false;
         }
         #endregion

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ZalveLor.Sensors;
 using UnityEngine;
-using Utilities;
 
 namespace ZalveLor
 {
@@ -124,13 +123,13 @@ namespace ZalveLor
 			{
 				// A roll heading away from the other gate is ignored. For example, rolling left
 				// while the next gate is to the right does not teleport.
-				if (direction == Vector3.left && nextGate.transform.OnTheRight(p.transform)) return;
-				if (direction == Vector3.right && nextGate.transform.OnTheLeft(p.transform)) return;
+				if (direction == Vector3.left && Utilities.Object.OnTheRight(nextGate.transform, p.transform)) return;
+				if (direction == Vector3.right && Utilities.Object.OnTheLeft(nextGate.transform, p.transform)) return;
 			}
 			else
 			{
-				if (direction == Vector3.forward && nextGate.transform.Downwards(p.transform)) return;
-				if (direction == -Vector3.forward && nextGate.transform.Upwards(p.transform)) return;
+				if (direction == Vector3.forward && Utilities.Object.Downwards(nextGate.transform, p.transform)) return;
+				if (direction == -Vector3.forward && Utilities.Object.Upwards(nextGate.transform, p.transform)) return;
 			}
 			
 			p.SetPosition(nextGate.transform);
@@ -151,13 +150,13 @@ namespace ZalveLor
 			
 			if (rollAllowed == RollCtrl.RollGenericType.Horizontal)
 			{
-				if (direction == Vector3.left && nextGate.transform.OnTheRight(p.transform)) return;
-				if (direction == Vector3.right && nextGate.transform.OnTheLeft(p.transform)) return;
+				if (direction == Vector3.left && Utilities.Object.OnTheRight(nextGate.transform, p.transform)) return;
+				if (direction == Vector3.right && Utilities.Object.OnTheLeft(nextGate.transform, p.transform)) return;
 			}
 			else
 			{
-				if (direction == Vector3.forward && nextGate.transform.Downwards(p.transform)) return;
-				if (direction == -Vector3.forward && nextGate.transform.Upwards(p.transform)) return;
+				if (direction == Vector3.forward && Utilities.Object.Downwards(nextGate.transform, p.transform)) return;
+				if (direction == -Vector3.forward && Utilities.Object.Upwards(nextGate.transform, p.transform)) return;
 			}
 			
 			p.ShowSkeletonGhost();

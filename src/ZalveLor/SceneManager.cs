@@ -239,7 +239,7 @@ namespace ZalveLor {
             SceneLoad(instance.eventArgs);
 
             // Fades in with a duration of 0, so the new scene appears at once.
-            yield return Fader.FadeToTransparent(false, 0f);
+            yield return Fader.FadeToTransparent(0f, false);
             SceneLoaded(instance.eventArgs);
 
 

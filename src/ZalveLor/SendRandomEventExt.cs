@@ -2,7 +2,6 @@ using ZalveLor;
 using ZalveLor.Conditions;
 using HutongGames.PlayMaker;
 using UnityEngine;
-using Utilities;
 
 namespace ZalveLor
 {

@@ -170,7 +170,7 @@ namespace ZalveLor
 				}
 				catch (InvalidCastException)
 				{
-					ZalveLor.Logger.Log(ZalveLor.Channel.PlayerControllerStateMachine, ZalveLor.Priority.Error, LogTag + "Invalid cast in SensePlayerCondition, check the conditions that you used");
+					Logger.Log(Channel.PlayerControllerStateMachine, Priority.Error, LogTag + "Invalid cast in SensePlayerCondition, check the conditions that you used");
 					continue;
 				}
 				playerCheck.Add(c);

@@ -11,7 +11,7 @@ namespace ZalveLor
     {
         [RequiredField]
         [CheckForComponent(typeof(Animator))]
-        [Tooltip("The target. An Animator component is required")]
+        [HutongGames.PlayMaker.Tooltip("The target. An Animator component is required")]
         public FsmOwnerDefault gameObject;
 
         [UIHint(UIHint.FsmBool)]
@@ -19,7 +19,7 @@ namespace ZalveLor
 
         [RequiredField]
         [UIHint(UIHint.AnimatorTrigger)]
-        [Tooltip("The trigger name")]
+        [HutongGames.PlayMaker.Tooltip("The trigger name")]
         public FsmString trigger;
 
         private Animator _animator;

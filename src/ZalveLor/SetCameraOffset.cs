@@ -34,7 +34,7 @@ namespace ZalveLor {
                 }
                 : offset.Value;
             
-            _cc = FindObjectOfType<CameraController>();
+            _cc = Object.FindObjectOfType<CameraController>();
             // The previous offset is kept so OnExit can restore it, but only when the state
             // entered the normal way.
             _oldOffset = _cc.offset;

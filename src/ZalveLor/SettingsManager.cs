@@ -31,7 +31,7 @@ public class SettingsManager : BaseBehaviour
     private void SetMotionBlur()
     {
 
-        string strValue = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.MOTION_BLUR, SettingsSaveIds.DefaultMotionBlur, SettingsSaveIds.PATH);
+        string strValue = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.MOTION_BLUR, global::SettingsSaveIds.DefaultMotionBlur, global::SettingsSaveIds.PATH);
         AmplifyMotionEffect[] objects = FindObjectsOfType<AmplifyMotionEffect>();
 
         // Stored flags are compared with the exact text "Yes"; any other value, including "yes",
@@ -47,7 +47,7 @@ public class SettingsManager : BaseBehaviour
     private void SetResolution()
     {
 
-         var value = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.RESOLUTION, SettingsSaveIds.DefaultResolution, SettingsSaveIds.PATH);
+         var value = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.RESOLUTION, global::SettingsSaveIds.DefaultResolution, global::SettingsSaveIds.PATH);
 
          // Expects "WIDTHxHEIGHT", e.g. "1280x720"; a malformed value throws in int.Parse.
          string[] tmp = value.Split('x');
@@ -60,21 +60,21 @@ public class SettingsManager : BaseBehaviour
 
     private void SetGraphicQuality()
     {
-        var value = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.QUALITY, SettingsSaveIds.DefaultQuality, SettingsSaveIds.PATH);
+        var value = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.QUALITY, global::SettingsSaveIds.DefaultQuality, global::SettingsSaveIds.PATH);
         // An unknown name gives index -1 from IndexOf.
         QualitySettings.SetQualityLevel(_qualitySettingsNames.IndexOf(value));
     }
 
     private void SetMasterVolume()
     {
-        var strValue = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.MASTER_VOLUME, SettingsSaveIds.DefaultMasterVolume, SettingsSaveIds.PATH);
+        var strValue = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.MASTER_VOLUME, global::SettingsSaveIds.DefaultMasterVolume, global::SettingsSaveIds.PATH);
         var value = float.Parse(strValue);
         ChangeMixerChannelVolume("Master", value);
     }
 
     private void SetMusicVolume()
     {
-        var strValue = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.MUSIC_VOLUME, SettingsSaveIds.DefaultMusicVolume, SettingsSaveIds.PATH);
+        var strValue = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.MUSIC_VOLUME, global::SettingsSaveIds.DefaultMusicVolume, global::SettingsSaveIds.PATH);
         var value = float.Parse(strValue);
        
         ChangeMixerChannelVolume("Music", value);
@@ -83,7 +83,7 @@ public class SettingsManager : BaseBehaviour
 
     private void SetSfxVolume()
     {
-        var strValue = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.SFX_VOLUME, SettingsSaveIds.DefaultSfxVolume, SettingsSaveIds.PATH);
+        var strValue = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.SFX_VOLUME, global::SettingsSaveIds.DefaultSfxVolume, global::SettingsSaveIds.PATH);
         var value = float.Parse(strValue);
         ChangeMixerChannelVolume("SFX", value);
     }
@@ -103,7 +103,7 @@ public class SettingsManager : BaseBehaviour
 
     private void SetLanguage()
     {
-        var strValue = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.LANGUAGE, SettingsSaveIds.DefaultLanguage, SettingsSaveIds.PATH);
+        var strValue = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.LANGUAGE, global::SettingsSaveIds.DefaultLanguage, global::SettingsSaveIds.PATH);
         Language lang;
         try {
             // A stored name that matches no Language value is logged and the current language
@@ -124,7 +124,7 @@ public class SettingsManager : BaseBehaviour
 
         if (ppm)
         {
-            var strValue = SaveGameManager.LoadStringIdentifier(SettingsSaveIds.RETRO_FILTER, SettingsSaveIds.DefaultRetroFilter, SettingsSaveIds.PATH);
+            var strValue = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.RETRO_FILTER, global::SettingsSaveIds.DefaultRetroFilter, global::SettingsSaveIds.PATH);
             ppm.ApplyCameraEffect("Retro", strValue == "Yes");
         }
     }

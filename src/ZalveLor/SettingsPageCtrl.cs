@@ -1,4 +1,3 @@
-using ZalveLor.Settings;
 using UnityEngine;
 using Rewired;
 

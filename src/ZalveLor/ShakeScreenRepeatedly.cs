@@ -72,7 +72,7 @@ namespace ZalveLor {
             }
             var i = Vector3.zero;
             i.x = i.y = i.z = intensity;
-            CameraController.Instance.Shake(0.6f, 11, 0.01f, 0.3f, i, i);
+            CameraController.Instance.Shake(0.6f, 11, 0.01f, 0.3f, i, i, 0f);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace ZalveLor {
 			}
 
 			// Ammo is not decreased in the LevelLoading_Game scene.
-			var decrease = SceneManager.GetActiveScene().name != Scenes.LevelLoading_Game;
+			var decrease = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != Scenes.LevelLoading_Game;
 			_weapon = inv.GetWeaponByName(WeaponsManager.WeaponType.Shotgun);
             _weapon.Shoot(decrease);
 		}

@@ -28,7 +28,7 @@ namespace ZalveLor
         private EventSystem _eventSystem;
 
         private PlayersManager _pm;
-        private UIManager _uiManager;
+        private ZenroNix.UI.UIManager _uiManager;
 
         private void Awake()
         {
@@ -38,7 +38,7 @@ namespace ZalveLor
             _allItems = GetComponentsInChildren<ShopItemCtrl>();
             // This needs a RewiredStandaloneInputModule in the scene, or Awake throws.
             _eventSystem = FindObjectOfType<RewiredStandaloneInputModule>().GetComponent<EventSystem>();
-            _uiManager = FindObjectOfType<UIManager>();
+            _uiManager = FindObjectOfType<ZenroNix.UI.UIManager>();
 
             ShopDataManager = FindObjectOfType<ShopDataManager>();
 
@@ -83,7 +83,7 @@ namespace ZalveLor
             Time.timeScale = 1f;
             _pm.EnablePlayersInput(true);
 
-            SceneManager.UnloadSceneAsync(Scenes.UI_Shop);
+            UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(Scenes.UI_Shop);
             
             
             if (_uiManager != null)

@@ -23,7 +23,7 @@ namespace ZalveLor
         private InfoMessageBoxCtrl _info;
         private PlayerSensor _sensor;
         private PlayersManager _pm;
-        private UIManager _uiManager;
+        private ZenroNix.UI.UIManager _uiManager;
         private ShopDataManager _sdm;
         private bool _canPressDialogKey;
 
@@ -33,7 +33,7 @@ namespace ZalveLor
             _pm = FindObjectOfType<PlayersManager>();
             _sdm = FindObjectOfType<ShopDataManager>();
             _sensor = GetComponent<PlayerSensor>();
-            _uiManager = FindObjectOfType<UIManager>();
+            _uiManager = FindObjectOfType<ZenroNix.UI.UIManager>();
 
             if (shopPromptSprite != null)
                 shopPromptSprite.GetComponent<SpriteRenderer>().enabled = false;
@@ -123,7 +123,7 @@ namespace ZalveLor
         private IEnumerator DoShowShop()
         {
             yield return Fader.FadeToColor(0.3f, false, true);
-            SceneManager.LoadScene(Scenes.UI_Shop, LoadSceneMode.Additive);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.UI_Shop, LoadSceneMode.Additive);
         }
 
         private void DoNothing()

@@ -25,14 +25,14 @@ public class ShotgunUnlockedTutorialMessageCtrl : BaseBehaviour
     private PlayableDirector _pd;
     private float _currentAmount;
     private bool _increasing;
-    private UIManager _uiManager;
+    private ZenroNix.UI.UIManager _uiManager;
 
     public bool Available { get; set; }
 
     private void Awake()
     {
         _pd = GetComponent<PlayableDirector>();
-        _uiManager = FindObjectOfType<UIManager>();
+        _uiManager = FindObjectOfType<ZenroNix.UI.UIManager>();
         Available = false;
     }
     

@@ -9,7 +9,7 @@ namespace ZalveLor {
         BottomIconCtrl _bottomIcon;
 
         public override void OnEnter() {
-            _bottomIcon = FindObjectOfType<BottomIconCtrl>();
+            _bottomIcon = Object.FindObjectOfType<BottomIconCtrl>();
 
             // The icon shows only when the controller, the clip and the sprite are all present;
             // otherwise it finishes at once.

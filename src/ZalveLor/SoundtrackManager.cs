@@ -80,7 +80,7 @@ namespace ZalveLor
 			{
 				if (soundtrack.defaultForLevel != null)
 				{
-					string currLevel = SceneManager.GetActiveScene().name;
+					string currLevel = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
 					if (soundtrack.defaultForLevel.sceneName == currLevel ||
 					    (soundtrack.alsoDefaultFor.Select(d => d.sceneName)).Contains(currLevel))

@@ -25,7 +25,7 @@ namespace ZalveLor
         /// <summary>
         /// Always Rewired player 0, so the shown text follows the first player's controller only.
         /// </summary>
-        private Player _p;
+        private Rewired.Player _p;
         private LocalizationManager _lm;
 
         private void Awake()
@@ -98,7 +98,7 @@ namespace ZalveLor
             }
         }
 
-        private void OnActiveControllerChanged(Player player, Controller controller)
+        private void OnActiveControllerChanged(Rewired.Player player, Controller controller)
         {
             if (controller == null)
             {
@@ -123,7 +123,7 @@ namespace ZalveLor
         private void UpdateCurrentLanguage(string defaultString, LocalizedString[] localizedStrings)
         {
             var value = defaultString;
-            if (localizedStrings != null && _lm.CurrentLanguage != LocalizationManager.Language.English)
+            if (localizedStrings != null && _lm.CurrentLanguage != Language.English)
             {
                 foreach(var t in localizedStrings)
                 {

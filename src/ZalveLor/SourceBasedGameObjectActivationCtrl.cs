@@ -12,7 +12,7 @@ namespace ZalveLor
         public GameObject[] objectsPc;
         public GameObject[] objectsXbox;
 
-        private Player _p;
+        private Rewired.Player _p;
 
         private void Awake()
         {
@@ -93,7 +93,7 @@ namespace ZalveLor
         /// <summary>
         /// Holds the same rules as Update, so the two must be changed together.
         /// </summary>
-        private void OnActiveControllerChanged(Player player, Controller controller)
+        private void OnActiveControllerChanged(Rewired.Player player, Controller controller)
         {
             if (controller == null)
             {

@@ -19,7 +19,7 @@ namespace ZalveLor
         private Image _sr;
         private Coroutine _listenerEnabler;
 
-        private Player _p;
+        private Rewired.Player _p;
 
         /// <summary>
         /// Cached in Awake because OnEnable needs _p and runs right after it.
@@ -87,7 +87,7 @@ namespace ZalveLor
         /// <summary>
         /// Applies the same mapping when Rewired reports a change.
         /// </summary>
-        private void OnActiveControllerChanged(Player player, Controller controller)
+        private void OnActiveControllerChanged(Rewired.Player player, Controller controller)
         {
             if (controller == null)
             {

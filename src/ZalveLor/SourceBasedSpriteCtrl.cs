@@ -21,7 +21,7 @@ namespace ZalveLor
         /// <summary>
         /// Always Rewired player 0.
         /// </summary>
-        private Player _p;
+        private Rewired.Player _p;
 
         private void Awake()
         {
@@ -83,7 +83,7 @@ namespace ZalveLor
         /// No controller gives the gamepad sprite. Mouse or Keyboard gives the keyboard sprite, and
         /// anything else the gamepad one.
         /// </summary>
-        private void OnActiveControllerChanged(Player player, Controller controller)
+        private void OnActiveControllerChanged(Rewired.Player player, Controller controller)
         {
             if (controller == null)
             {

@@ -283,7 +283,7 @@ namespace ZalveLor {
 
         IEnumerator LateReleaseObject (GameObject go, float delay) {
             yield return new WaitForSeconds (delay);
-            PoolManager.release (go, "Everything");
+            global::PoolManager.release (go, "Everything");
         }
 
         public void Begin () {
@@ -577,14 +577,14 @@ namespace ZalveLor {
                     // PreloadAllWaves creates pools with the same names (_0, _1, ...) because its
                     // counter advances once per wave.
                     string poolName = gameObject.name + "_" + CurrentWave;
-                    inst = PoolManager.instantiate(prefab, true, poolName);
+                    inst = global::PoolManager.instantiate(prefab, true, poolName);
                     // With spawners, the spawner places the instance and receives startEvent
                     // itself. The reactions event below is skipped for it.
                     s.SpawnInstance(inst, el.startEvent);
                 } else {
                     randomSpawn = el.availableSpawnPoints[UnityEngine.Random.Range (0, el.availableSpawnPoints.Length)];
 
-                    inst = PoolManager.instantiate (el.prefab, false, gameObject.name + "_" + CurrentWave);
+                    inst = global::PoolManager.instantiate (el.prefab, false, gameObject.name + "_" + CurrentWave);
                 }
 
                 // Every wave prefab must carry a PlayerController. Without one the exception ends
@@ -667,7 +667,7 @@ namespace ZalveLor {
 
         IEnumerator LateDestroyPlayerIfWinCondition () {
             yield return new WaitForSeconds (_currentWinConditionDestroyDelay);
-            PoolManager.release (_currentWinConditionPlayer.gameObject, "Everything");
+            global::PoolManager.release (_currentWinConditionPlayer.gameObject, "Everything");
             _currentWinConditionPlayer = null;
         }
 

@@ -46,7 +46,7 @@ namespace ZalveLor
                 prtc.transform.position = e.player.transform.position;
 
                 foreach (var clip in explosionProfile.explosionSounds)
-                    AudioManager.Instance.Play(clip, 1f, 0, 0, 1f, pos: e.player.transform.position);
+                    AudioManager.Instance.Play(clip, 1f, 0, 0, 1f, spawnPosition: e.player.transform.position);
 
                 // Die runs before the pool release, while the player object is still active.
                 e.player.Die();

@@ -1,4 +1,3 @@
-using ZalveLor.Commands;
 using UnityEngine;
 
 namespace ZalveLor

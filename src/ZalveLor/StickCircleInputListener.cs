@@ -5,7 +5,7 @@ using System.Linq;
 using HutongGames.PlayMaker;
 using RewiredConsts;
 using UnityEngine;
-using InputAction = ZalveLor.InputManager.InputAction;
+using InputAction = InputManager.InputAction;
 
 namespace ZalveLor
 {

@@ -93,7 +93,7 @@ namespace ZalveLor
 			var explosion = PoolManager.instantiate(explosionParticles, true, "Everything");
 			explosion.transform.position = transform.position;
 
-			AudioManager.Instance.Play(explosionSound, volume: _audio.volume, pos: transform.position);
+			AudioManager.Instance.Play(explosionSound, volume: _audio.volume, spawnPosition: transform.position);
 
 			CameraShaker.Instance.ShakeOnce(magnitude, roughness, fadeInTime, fadeOutTime, positionInfluence, rotationInfluence);
 
@@ -106,7 +106,7 @@ namespace ZalveLor
 		/// </summary>
 		public void Throw_Enter()
 		{
-			var direction = Utilities.Math.GetDirection3ToCharacter(gameObject);
+			var direction = Utilities.Math.GetDirection3ToCharacter(gameObject, PlayerController.Character.Rhino, Vector3.zero);
 			_rb.AddForce(direction.Mul(spawnForceMultiplier), ForceMode.VelocityChange);
 			StateMachine.ChangeState(States.Ignite);
 		}

@@ -50,7 +50,7 @@ namespace ZalveLor
 
             yield return new WaitForSeconds(delay);
 
-            AsyncOperation op = SceneManager.LoadSceneAsync(nextLevel.sceneName);
+            AsyncOperation op = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(nextLevel.sceneName);
             // With activation off, progress stops at 0.9 and isDone stays false until activation
             // is allowed.
             op.allowSceneActivation = false;

@@ -12,11 +12,11 @@ namespace ZalveLor
     {
         public FsmEvent inputEvent;
 
-        private UIManager _uiMgr;
+        private ZenroNix.UI.UIManager _uiMgr;
 
         public override void OnEnter()
         {
-            _uiMgr = Object.FindObjectOfType<UIManager>();
+            _uiMgr = Object.FindObjectOfType<ZenroNix.UI.UIManager>();
             // Checked on entry as well as in OnUpdate, so a press in the entry frame is not lost.
             CheckInput();
         }

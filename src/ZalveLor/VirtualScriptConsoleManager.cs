@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ZalveLor.Commands;
 using ZenroNix.UI;
 using Rewired.Integration.UnityUI;
 using TMPro;
@@ -33,7 +32,7 @@ namespace ZalveLor
         private GameObject _previousFocused;
         private TMP_InputField _inputField;
         private PlayersManager _pm;
-        private UIManager _ui;
+        private ZenroNix.UI.UIManager _ui;
 
         static readonly Dictionary<LogType, Color> logTypeColors = new Dictionary<LogType, Color>
         {
@@ -71,7 +70,7 @@ namespace ZalveLor
             // UIManager in the scene. If any is missing, this throws.
             _es = FindObjectOfType<RewiredStandaloneInputModule>().GetComponent<EventSystem>();
             _inputField = consoleInputField.GetComponentInParent<TMP_InputField>();
-            _ui = FindObjectOfType<UIManager>();
+            _ui = FindObjectOfType<ZenroNix.UI.UIManager>();
         }
 
         private void OnEnable()

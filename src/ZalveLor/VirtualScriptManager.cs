@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using EZCameraShake;
 using ZalveLor.Localization;
-using ZalveLor.NewZalveLor.Controllers;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -234,7 +233,7 @@ namespace ZalveLor
                         return;
                     }
 
-                    player.AnimationCtrl.FlashSkeleton(times: 4, color: Color.red);
+                    player.AnimationCtrl.FlashSkeleton(blinkCount: 4, fillShader: null, flashColor: Color.red, delay: 0f);
                     _console.LogMessage($"[VirtualScript] Flashing {pName}'s skeleton.");
                  }
             },
@@ -333,7 +332,7 @@ namespace ZalveLor
                         // still finishes without a message.
                         for (int i = 0; i < countInt; i++)
                         {
-                            player.HealCtrl.RefillBottle(isFull);
+                            player.HealCtrl.RefillBottle();
                         }
                     }
                 }
@@ -1174,7 +1173,7 @@ namespace ZalveLor
                     SlowMotionManager.Instance.Disable();
                     // LoadScene with the active scene's build index reloads the current scene in
                     // single mode, unloading all other loaded scenes.
-                    SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
+                    UnityEngine.SceneManagement.SceneManager.LoadScene(UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
                 }
             },
             {
@@ -1193,7 +1192,7 @@ namespace ZalveLor
                     SlowMotionManager.Instance.Disable();
                     // The asynchronous variant returns at once; the console message is printed
                     // before the load completes.
-                    SceneManager.LoadSceneAsync(SceneManager.GetActiveScene().buildIndex);
+                    UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
                 }
             },
             {
@@ -1214,7 +1213,7 @@ namespace ZalveLor
                     SlowMotionManager.Instance.Disable();
                     // The level is loaded by scene name or path. Unity logs an error and loads
                     // nothing if the scene is not in the build settings.
-                    SceneManager.LoadSceneAsync(level);
+                    UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(level);
                 }
             },
             {
@@ -1232,7 +1231,7 @@ namespace ZalveLor
                     var level = args[1];
 
                     SlowMotionManager.Instance.Disable();
-                    SceneManager.LoadSceneAsync(level);
+                    UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(level);
                 }
             },
             {
@@ -1411,11 +1410,11 @@ namespace ZalveLor
 
                     // sceneCount includes every scene currently loaded additively, not only the
                     // active one.
-                    int sceneCount = SceneManager.sceneCount;
+                    int sceneCount = UnityEngine.SceneManagement.SceneManager.sceneCount;
                     List<string> loadedSceneNames = new List<string>();
                     for (int i = 0; i < sceneCount; i ++)
                     {
-                        loadedSceneNames.Add(SceneManager.GetSceneAt(i).name);
+                        loadedSceneNames.Add(UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).name);
                     }
 
 
@@ -1466,7 +1465,7 @@ namespace ZalveLor
                 "start_debug_ui_fsm",
                 (commandName, args) =>
                 {
-                    var ui = FindObjectOfType<UIManager>();
+                    var ui = FindObjectOfType<ZenroNix.UI.UIManager>();
 
                     // Unity's bool conversion on the object also treats destroyed objects as
                     // missing. The success message is logged even when no UIManager exists.
@@ -1481,7 +1480,7 @@ namespace ZalveLor
                 "stop_debug_ui_fsm",
                 (commandName, args) =>
                 {
-                    var ui = FindObjectOfType<UIManager>();
+                    var ui = FindObjectOfType<ZenroNix.UI.UIManager>();
 
                     if (ui)
                     {

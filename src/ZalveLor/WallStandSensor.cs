@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ZalveLor.Sensors;
-using ZalveLor.Utilities;
 using UnityEngine;
 
 namespace ZalveLor

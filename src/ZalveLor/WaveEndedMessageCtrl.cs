@@ -11,13 +11,13 @@ namespace ZalveLor
         public float slowMotionDuration;
 
         private PlayableDirector _pd;
-        private UIManager _uim;
+        private ZenroNix.UI.UIManager _uim;
 
 
         void Awake()
         {
             _pd = GetComponent<PlayableDirector>();
-            _uim = FindObjectOfType<UIManager>();
+            _uim = FindObjectOfType<ZenroNix.UI.UIManager>();
         }
 
         public void ShowMessage()

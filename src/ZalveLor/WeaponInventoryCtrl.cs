@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ZalveLor.Utilities;
 using UnityEngine;
 
 namespace ZalveLor

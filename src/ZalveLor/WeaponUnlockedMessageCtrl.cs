@@ -16,13 +16,13 @@ namespace ZalveLor
         private WeaponsManager _wm;
         private PlayableDirector _pd;
         private ShotgunUnlockedTutorialMessageCtrl _shotgunUnlockedMessageCtrl;
-        private UIManager _uiManager;
+        private ZenroNix.UI.UIManager _uiManager;
 
         void Awake()
         {
             _wm = FindObjectOfType<WeaponsManager>();
             _pd = GetComponent<PlayableDirector>();
-            _uiManager = FindObjectOfType<UIManager>();
+            _uiManager = FindObjectOfType<ZenroNix.UI.UIManager>();
             _shotgunUnlockedMessageCtrl = FindObjectOfType<ShotgunUnlockedTutorialMessageCtrl>();
         }
 

@@ -5,7 +5,6 @@ using ZalveLor.SaveGame;
 using ZenroNix.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Logger = Chronos.Logger;
 
 namespace ZalveLor {
 
@@ -62,7 +61,7 @@ namespace ZalveLor {
         private PlayersManager _pm;
         private const string DefaultSpawnPointName = "Default";
         private ScreenFader _sf;
-        private UIManager _uiManager;
+        private ZenroNix.UI.UIManager _uiManager;
         private GameObject _showMovesText;
 
         private void Awake() {
@@ -77,7 +76,7 @@ namespace ZalveLor {
         private void OnEnable() {
             _pm = FindObjectOfType<PlayersManager>();
             _sf = FindObjectOfType<ScreenFader>();
-            _uiManager = FindObjectOfType<UIManager>();
+            _uiManager = FindObjectOfType<ZenroNix.UI.UIManager>();
             
             StartCoroutine(DoOnEnable());
         }
@@ -86,7 +85,7 @@ namespace ZalveLor {
             yield return new WaitForSecondsRealtime(time);
             Time.timeScale = 1f;
             
-            _pm.EnablePlayersInput();
+            _pm.EnablePlayersInput(true);
         }
         
         /// <summary>
@@ -103,7 +102,7 @@ namespace ZalveLor {
                 yield break;
             }
 
-            var currLevel = SceneManager.GetActiveScene().name;
+            var currLevel = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
             
             // The loading scene runs its own flow, so no freeze or fade happens here.
             if (currLevel == Scenes.LevelLoading_Game) {
@@ -157,7 +156,7 @@ namespace ZalveLor {
         private IEnumerator DisableInputOnLevelStart() {
             _pm.EnablePlayersInput(false);
             yield return new WaitForSeconds(0.8f);
-            _pm.EnablePlayersInput();
+            _pm.EnablePlayersInput(true);
         }
       
         private void PreloadLevelEntities() {
@@ -229,10 +228,10 @@ namespace ZalveLor {
             // loading in Single mode replaces every open scene.
             PreloadLevel(level.sceneName, LoadSceneMode.Single, () => {
 
-                var loadedScene = SceneManager.GetSceneByName(level.sceneName);
+                var loadedScene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(level.sceneName);
                 // GetSceneByName finds only a loaded scene, so with the loading scene in between
                 // this may not be the target level.
-                SceneManager.SetActiveScene(loadedScene);
+                UnityEngine.SceneManagement.SceneManager.SetActiveScene(loadedScene);
                 _firstSceneLoaded = true;
 
                 LevelLoadingEnded?.Invoke(this, new LevelLoadingEventArgs {nextLevel = level, spawnPoint = spawnPoint});
@@ -289,8 +288,8 @@ namespace ZalveLor {
             
             PreloadLevel(levelName, LoadSceneMode.Single, () => {
 
-                var loadedScene = SceneManager.GetSceneByName(levelName);
-                SceneManager.SetActiveScene(loadedScene);
+                var loadedScene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(levelName);
+                UnityEngine.SceneManagement.SceneManager.SetActiveScene(loadedScene);
                 _firstSceneLoaded = true;
 
                 LevelLoadingEnded?.Invoke(this, new LevelLoadingEventArgs { nextLevel = null, spawnPoint = spawnPoint});
@@ -340,7 +339,7 @@ namespace ZalveLor {
             // The second argument differs from the async paths' fade call.
             yield return Fader.FadeToColor(screenFadeInTime + 0.1f, true);
 
-            SceneManager.LoadScene(level.sceneName);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(level.sceneName);
             _firstSceneLoaded = true;
             
             LevelLoadingEnded?.Invoke(this, new LevelLoadingEventArgs { nextLevel = level });
@@ -349,7 +348,7 @@ namespace ZalveLor {
             _canLoadLevel = true;
         }
 
-        public void PreloadLevel(string levelName, LoadSceneMode loadMode, Action onLevelPreloadingComplete = null, bool skipLoadingScene = false) {
+        public void PreloadLevel(string levelName, LoadSceneMode loadMode, System.Action onLevelPreloadingComplete = null, bool skipLoadingScene = false) {
             if (_uiManager != null) {
                 _uiManager.PreventPauseMenuLoading = true;
                 _uiManager.PreventPauseMenuStack.Push(true);
@@ -359,8 +358,8 @@ namespace ZalveLor {
             StartCoroutine(PreloadLevelAsyncAndSwitch(levelName, loadMode, onLevelPreloadingComplete, skipLoadingScene));
         }
         
-        private IEnumerator PreloadLevelAsync(string levelName, LoadSceneMode loadMode, Action onLevelLoadingCompleted = null) {
-            var operation = SceneManager.LoadSceneAsync(levelName, loadMode);
+        private IEnumerator PreloadLevelAsync(string levelName, LoadSceneMode loadMode, System.Action onLevelLoadingCompleted = null) {
+            var operation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(levelName, loadMode);
             operation.allowSceneActivation = false;
 
             _loadingOperations.Add(operation);
@@ -375,13 +374,13 @@ namespace ZalveLor {
             }
         }
         
-        private IEnumerator PreloadLevelAsyncAndSwitch(string levelName, LoadSceneMode loadMode, Action onLevelPreloadingComplete, bool skipLoadingScene = false) {
+        private IEnumerator PreloadLevelAsyncAndSwitch(string levelName, LoadSceneMode loadMode, System.Action onLevelPreloadingComplete, bool skipLoadingScene = false) {
             
             // Saves the real target, which the loading scene can read, before switching to the
             // loading scene.
             SaveGameManager.SaveIdentifier(SaveGameIdentifier.G_Next_Level_Preload, levelName);
             
-            var operation = SceneManager.LoadSceneAsync(skipLoadingScene ? levelName : loadSceneName, loadMode);
+            var operation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(skipLoadingScene ? levelName : loadSceneName, loadMode);
             operation.allowSceneActivation = true;
 
             _loadingOperations.Add(operation);
@@ -394,7 +393,7 @@ namespace ZalveLor {
         }
 
         private IEnumerator LoadAdditionalScenes() {
-            var mainOp = SceneManager.LoadSceneAsync("MainScene", LoadSceneMode.Additive);
+            var mainOp = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("MainScene", LoadSceneMode.Additive);
             mainOp.allowSceneActivation = true;
 
             while (!mainOp.isDone) {
@@ -402,7 +401,7 @@ namespace ZalveLor {
                 Debug.Log(LogTag + "Main scene loaded successfully");
             }
 
-            var uiOp = SceneManager.LoadSceneAsync("UI_Game", LoadSceneMode.Additive);
+            var uiOp = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("UI_Game", LoadSceneMode.Additive);
             uiOp.allowSceneActivation = true;
 
             while (!uiOp.isDone) {
@@ -412,7 +411,7 @@ namespace ZalveLor {
         }
 
         private IEnumerator TryLoadAdditionalScenes() {
-            var uiOp = SceneManager.LoadSceneAsync("UI_Game", LoadSceneMode.Additive);
+            var uiOp = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("UI_Game", LoadSceneMode.Additive);
             uiOp.allowSceneActivation = true;
 
             while (!uiOp.isDone) {

@@ -4,6 +4,7 @@ using UnityEngine.SceneManagement;
 
 namespace ZalveLor.CharacterSpecific
 {
+    using SceneManager = UnityEngine.SceneManagement.SceneManager;
     /// <summary>
     /// Disables the player's input while the standalone menu scene is loaded and re-enables it when
     /// that scene unloads.

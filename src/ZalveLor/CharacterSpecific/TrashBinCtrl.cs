@@ -182,7 +182,7 @@ namespace ZalveLor.CharacterSpecific
             // A non-MANGO player ends the loop and the remaining players get no reaction.
             foreach (var player in reactionRangeSensor.detectedPlayers)
             {
-                if (player.character != PlayerCharacter.MANGO)
+                if (player.character != PlayerController.Character.Rhino)
                 {
                     return;
                 }

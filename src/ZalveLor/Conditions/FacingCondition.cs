@@ -24,7 +24,7 @@ namespace ZalveLor.Conditions
 				Debug.LogError ("FacingCondition - otherPlayer is null");
 			}
 
-			return equality == FacingEquality.Equals 
+			return equality == FacingEquality.Same 
 					? currPlayer.facingRight == otherPlayer.facingRight
                     : currPlayer.facingRight != otherPlayer.facingRight;
 		}

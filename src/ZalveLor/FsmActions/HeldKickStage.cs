@@ -54,6 +54,7 @@ namespace ZalveLor.FsmActions
             timer = new Timer()
             {
                 time = stageDuration.Value,
+                unscaledTime = false,
                 finishEvent = nextStageEvent
             };
 
@@ -70,7 +71,7 @@ namespace ZalveLor.FsmActions
         public override void OnUpdate()
         {
             // The timer is driven only by this action's update.
-            timer.OnUpdate();
+            timer.OnFixedUpdate();
         }
 
         public override void OnExit()

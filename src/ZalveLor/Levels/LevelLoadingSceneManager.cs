@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 
 namespace ZalveLor.Levels {
+    using UIManager = ZenroNix.UI.UIManager;
     /// <summary>
     /// While a loading scene is active, it blocks the pause menu and resets the mixer pitch.
     /// </summary>

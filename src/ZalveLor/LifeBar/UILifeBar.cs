@@ -2,7 +2,6 @@ using System.Collections;
 using ZenroNix.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using Utilities;
 
 namespace ZalveLor.LifeBar
 {
@@ -90,7 +89,7 @@ namespace ZalveLor.LifeBar
             var distance = Vector3.Distance(renderCamera.transform.position, player.transform.position);
 
             var normalizedDistance =
-                Math.Normalize(distance,
+                Utilities.Math.Normalize(distance,
                     settings.closestCameraDistance, settings.furthestCameraDistance,
                     0f, 1f);
 

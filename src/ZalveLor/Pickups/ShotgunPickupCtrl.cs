@@ -31,7 +31,7 @@ namespace ZalveLor.Pickups
 
         private void OnPlayerFound(object sender, PlayerSensorEventArgs e)
         {
-            if (e.player.character != GameData.Characters.Player1)
+            if (e.player.character != PlayerController.Character.Rhino)
             {
                 return;
             }

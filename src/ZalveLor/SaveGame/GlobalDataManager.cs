@@ -67,7 +67,7 @@ namespace ZalveLor.SaveGame {
         }
 
         void OnApplicationQuit() {
-            string currentScene = SceneManager.GetActiveScene().name;
+            string currentScene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
             // Only scenes whose name contains "game", ignoring case, are saved as the last scene.
             // Menus and loaders are skipped.
             if(currentScene.ToLower().Contains("game"))

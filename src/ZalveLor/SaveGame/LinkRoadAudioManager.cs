@@ -6,8 +6,6 @@ using UnityEngine.Audio;
 using ZalveLor.Sensors;
 using static Utilities.Math;
 using static Curves;
-using static WorldManager;
-using static CutscenesManager;
 
 namespace ZalveLor.SaveGame
 {
@@ -258,7 +256,7 @@ namespace ZalveLor.SaveGame
         private void OnMarioSecretPlayerFound(object sender, PlayerSensorEventArgs e)
         {
             // The sensor also fires for other characters. Only Mario changes the filter.
-            if (e.player.character != PlayerCharacter.Mario)
+            if (e.player.character != PlayerController.Character.Rhino)
             {
                 return;
             }
@@ -271,7 +269,7 @@ namespace ZalveLor.SaveGame
 
         private void OnMarioSecretPlayerLost(object sender, PlayerSensorEventArgs e)
         {
-            if (e.player.character != PlayerCharacter.Mario)
+            if (e.player.character != PlayerController.Character.Rhino)
             {
                 return;
             }

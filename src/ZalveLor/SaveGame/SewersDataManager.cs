@@ -21,7 +21,7 @@ namespace ZalveLor.SaveGame
         /// </summary>
         void OnEnable()
         {
-            levelEndTorpedoPlatDestroyed = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SW_Platform_Torpedo_End_Destroyed);
+            levelEndTorpedoPlatDestroyed = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SW_Platform_Torpedo_End_Destroyed, false);
 
             if (levelEndTorpedoPlatDestroyed)
             {
@@ -34,7 +34,7 @@ namespace ZalveLor.SaveGame
 
             // The uppercut platform is restored the same way as the torpedo platform, from its own
             // save key.
-            levelEndUppercutPlatDestroyed = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SW_Platform_Uppercut_End_Destroyed);
+            levelEndUppercutPlatDestroyed = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SW_Platform_Uppercut_End_Destroyed, false);
 
             if (levelEndUppercutPlatDestroyed)
             {

@@ -83,8 +83,8 @@ namespace ZalveLor.SaveGame
             _ostMaxVolume = musicVolumeBetweenWaves;
 
             // Register arenas save data
-            _firstArenaDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_At_Least_One_Arena_Done);
-            _slimeArenaDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_WaveSlime_Done);
+            _firstArenaDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_At_Least_One_Arena_Done, false);
+            _slimeArenaDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_WaveSlime_Done, false);
 
             // Once the slime arena is saved as done, the level track starts at once at
             // between-waves volumes instead of waiting for the first wave.

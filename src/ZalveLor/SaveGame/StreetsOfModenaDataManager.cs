@@ -128,16 +128,16 @@ namespace ZalveLor.SaveGame
             _p1 = _pm.MainPlayer;
 
             // Load save game data
-            junkieSequenceDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_JunkieSequence_Done);
-            slime1Destroyed = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_Slime1_Destroyed);
-            waveSlimeDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_WaveSlime_Done);
-            waveCornerDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_WaveCorner_Done);
-            waveStileDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_WaveStile_Done);
-            platStileDestroyed = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_Plat_PileDriver_Stile_Destroyed);
-            barrelPuzzleDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_Barrel_Puzzle_Done);
-            igorDefeated = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.BR_Arena_Done);
-            bombExploded = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.TS_Bomb_Exploded);
-            barricadeCutsceneDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_Barricade_Cutscene_Played);
+            junkieSequenceDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_JunkieSequence_Done, false);
+            slime1Destroyed = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_Slime1_Destroyed, false);
+            waveSlimeDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_WaveSlime_Done, false);
+            waveCornerDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_WaveCorner_Done, false);
+            waveStileDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_WaveStile_Done, false);
+            platStileDestroyed = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_Plat_PileDriver_Stile_Destroyed, false);
+            barrelPuzzleDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_Barrel_Puzzle_Done, false);
+            igorDefeated = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.BR_Arena_Done, false);
+            bombExploded = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.TS_Bomb_Exploded, false);
+            barricadeCutsceneDone = SaveGameManager.LoadIdentifier<bool>(SaveGameIdentifier.SM_Barricade_Cutscene_Played, false);
 
             // The value (666, 666, 666) is the default meaning no position was saved. In that case
             // the bin keeps its scene position. A bin actually saved at exactly that point would

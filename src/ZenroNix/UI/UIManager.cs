@@ -6,6 +6,8 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
+using Action = System.Action;
 using UnityEngine.UI;
 using Rewired;
 using ZalveLor;
@@ -194,7 +196,7 @@ namespace ZenroNix.UI {
     void OnSceneUnloaded(Scene scene) {
       if ((scene.name == menuSceneName) || (scene.name == Scenes.UI_Shop)) {
 
-        Fader.FadeToTransparent(FadeDurations.INGAME_TRANSITION, argParent: true, argDelaySeconds: 0, argIgnoreCutscenePause: true);
+        Fader.FadeToTransparent(FadeDurations.INGAME_TRANSITION, forceStartColor: true, delay: 0, showLoadingAnimation: true);
 
         var curPage = GetPageById(initialPageId);
         curPage.gameObject.SetActive(true);

@@ -11,7 +11,7 @@ namespace ZalveLor.Conditions.Generic
 
 		public override bool Check () 
 		{
-			var currentScene = SceneManager.GetActiveScene ();
+			var currentScene = UnityEngine.SceneManagement.SceneManager.GetActiveScene ();
 
 			// Case-insensitive substring test: "boss" matches a scene named "Level2_Boss".
 			var result = currentScene.name.ToLower ().Contains (contains.ToLower ());

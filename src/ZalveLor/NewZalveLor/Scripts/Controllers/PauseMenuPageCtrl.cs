@@ -12,6 +12,8 @@ using ZenroNix.UI;
 
 namespace ZalveLor.NewZalveLor.Scripts.Controllers
 {
+    using SceneManager = UnityEngine.SceneManagement.SceneManager;
+    using UIManager = ZenroNix.UI.UIManager;
     /// <summary>
     /// Carries no data; used only to signal page activation changes.
     /// </summary>

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 
 namespace ZalveLor.NewZalveLor.Scripts._Legacy.Managers
 {
+    using UIManager = ZenroNix.UI.UIManager;
     /// <summary>
     /// Plays a timeline, freezes the game at a set point and resumes only after the confirm button
     /// is held long enough.

@@ -1,0 +1,9 @@
+/// <summary>
+/// The counter moves that can avoid an attack.
+/// </summary>
+public enum CounterType
+{
+    Parry,
+    Evasion,
+    ParryAndEvasion
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Where the players last died: in the boar or the ram fight, or anywhere else (Normal).
+/// </summary>
+public enum DeathSituation
+{
+    Normal,
+    Boar,
+    Ram
+}
