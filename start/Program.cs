@@ -10,6 +10,8 @@ using ZalveLor;
 
 public static class Program
 {
+    static string lastState;
+
     public static int Main(string[] args)
     {
         string script = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "walk.input");
@@ -23,6 +25,11 @@ public static class Program
             Engine.Frame();
             if (frame == 1)
                 Console.WriteLine("[start] settings: resolution " + Screen.width + "x" + Screen.height + ", quality " + QualitySettings.GetQualityLevel() + ", vsync " + QualitySettings.vSyncCount);
+            var player = PlayersManager.Instance != null ? PlayersManager.Instance.MainPlayer : null;
+            var state = player != null ? player.actionsFsm.ActiveStateName : null;
+            if (state != lastState && player != null)
+                Console.WriteLine("[start] frame " + frame + ": " + player.name + " ActionTree " + lastState + " -> " + state);
+            lastState = state;
             if (frame % 30 == 0)
                 Report(frame);
         }

@@ -175,5 +175,7 @@ public static class Scenes
         listener.input = InputManager.InputAction.Punch;
         listener.inputType = InputEntry.Type.Down;
         listener.inputEvent = punch;
+        listener.waitAnimationEnd = false;
+        listener.toTime = float.MaxValue;
     }
 }
