@@ -53,13 +53,12 @@ public class BarrelExplosionCountdown : FsmStateAction
 
     IEnumerator StartCountdown()
     {
-        // This copies the reference, so decrementing also changes countDownSteps; a second entry
-        // starts from zero and explodes at once. Example: 3 steps at 1 second explode after 3
-        // seconds.
-        FsmInt currentSeconds = countDownSteps;
-        while (currentSeconds.Value > 0)
+        // Counts a copy of the value, so every entry runs all steps. Example: 3 steps at 1 second
+        // explode after 3 seconds.
+        int currentSeconds = countDownSteps.Value;
+        while (currentSeconds > 0)
         {
-            currentSeconds.Value--;
+            currentSeconds--;
             // Each blink runs on its own, so a multiplier above 1 makes blinks overlap the next
             // step.
             StartCoroutine(ChangeColor());

@@ -14,24 +14,19 @@ namespace DefaultNamespace
         
         public override void OnEnter()
         {
-            if (storedLastTip.Value == null)
+            // The upper bound of the integer Random.Range is exclusive, so every index of
+            // availableTips can be picked.
+            LocalizedTip tip = availableTips[Random.Range(0, availableTips.Length)];
+            LocalizedTip lastTip = (LocalizedTip)storedLastTip.Value;
+            // Keeps drawing until the text differs from the previous tip, so this loops
+            // forever if every tip gives the same text.
+            while (lastTip != null && tip.GetLocalizedValue() == lastTip.GetLocalizedValue())
             {
-                // The upper bound of the integer Random.Range is exclusive, so every index of
-                // availableTips can be picked.
-                storedValue.Value = availableTips[Random.Range(0, availableTips.Length)].GetLocalizedValue();
+                tip = availableTips[Random.Range(0, availableTips.Length)];
             }
-            else
-            {
-                storedValue.Value = availableTips[Random.Range(0, availableTips.Length)].GetLocalizedValue();
-                LocalizedTip lastTip = (LocalizedTip)storedLastTip.Value;
-                // Keeps drawing until the text differs from the previous tip, so this loops
-                // forever if every tip gives the same text.
-                while(storedValue.Value == lastTip.GetLocalizedValue())
-                {
-                    storedValue.Value = availableTips[Random.Range(0, availableTips.Length)].GetLocalizedValue();
-                }
-                Finish();
-            }
+            storedValue.Value = tip.GetLocalizedValue();
+            storedLastTip.Value = tip;
+            Finish();
         }
     }
 }

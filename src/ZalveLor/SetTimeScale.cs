@@ -18,6 +18,7 @@ namespace ZalveLor
         private SlowMotionManager _slowMotion;
 
         private float _oldTimeScale = 1f;
+        private float _oldFixedDeltaTime = 0.02f;
 
         public override void OnEnter()
         {
@@ -32,9 +33,8 @@ namespace ZalveLor
 
                 if (setFixedTimeScale.Value)
                 {
-                    // fixedDeltaTime receives timeScale.Value; the fixedTimeScale field is not
-                    // read.
-                    Time.fixedDeltaTime = timeScale.Value;
+                    _oldFixedDeltaTime = Time.fixedDeltaTime;
+                    Time.fixedDeltaTime = fixedTimeScale.Value;
                 }
             }
         }
@@ -46,7 +46,7 @@ namespace ZalveLor
                 Time.timeScale = _oldTimeScale;
                 if (setFixedTimeScale.Value)
                 {
-                    Time.fixedDeltaTime = _oldTimeScale;
+                    Time.fixedDeltaTime = _oldFixedDeltaTime;
                 }
             }
             // The managed-by-other-script flag is always released on exit, even when resetOnExit

@@ -94,7 +94,8 @@ namespace HutongGames.PlayMaker
                 if (f.GetValue(action) != null)
                     continue;
                 var t = f.FieldType;
-                if (t.IsArray && (typeof(NamedVariable).IsAssignableFrom(t.GetElementType()) || t.GetElementType() == typeof(FsmEvent)))
+                if (t.IsArray && (typeof(NamedVariable).IsAssignableFrom(t.GetElementType()) || t.GetElementType() == typeof(FsmEvent)
+                    || typeof(UnityEngine.Object).IsAssignableFrom(t.GetElementType()) || t.GetElementType().IsEnum))
                     f.SetValue(action, Array.CreateInstance(t.GetElementType(), 0));
                 else if (!t.IsAbstract && (typeof(NamedVariable).IsAssignableFrom(t) || t == typeof(FsmOwnerDefault) || t == typeof(FsmVar) || t == typeof(FsmAnimationCurve)))
                     f.SetValue(action, Activator.CreateInstance(t));

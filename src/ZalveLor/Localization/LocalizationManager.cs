@@ -14,20 +14,20 @@ namespace ZalveLor.Localization {
         private Language _currentLanguage;
         
         /// <summary>
-        /// Raises LanguageChanged only for a real change and before the field updates, so handlers
-        /// reading CurrentLanguage still see the old value.
+        /// Raises LanguageChanged only for a real change, after the field updates, so handlers
+        /// reading CurrentLanguage see the new value.
         /// </summary>
         public Language CurrentLanguage {
             get => _currentLanguage;
             set {
-                if (value != _currentLanguage) {
+                var oldLanguage = _currentLanguage;
+                _currentLanguage = value;
+                if (value != oldLanguage) {
                     LanguageChanged?.Invoke(this, new LanguageChangedEventArgs {
-                        oldLanguage = _currentLanguage,
+                        oldLanguage = oldLanguage,
                         newLanguage = value
                     });
                 }
-
-                _currentLanguage = value;
             }
         }
 

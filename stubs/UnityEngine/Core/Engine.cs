@@ -396,8 +396,14 @@ namespace UnityEngine
                 foreach (var child in go.transform.children.ToArray())
                     DestroyNow(child.gameObject);
                 bool active = go.activeInHierarchy;
-                foreach (var c in go.components.ToArray())
-                    DestroyComponent(c, active);
+                var components = go.components.ToArray();
+                foreach (var b in components.OfType<MonoBehaviour>())
+                    Disable(b, active);
+                foreach (var b in components.OfType<MonoBehaviour>())
+                    if (b.awoken)
+                        Send(b, "OnDestroy");
+                foreach (var c in components)
+                    Forget(c);
                 go.transform.Detach();
                 go.destroyed = true;
                 objects.Remove(go);
@@ -408,7 +414,13 @@ namespace UnityEngine
                     DestroyNow(c.gameObject);
                 else
                 {
-                    DestroyComponent(c, c.gameObject.activeInHierarchy);
+                    if (c is MonoBehaviour b)
+                    {
+                        Disable(b, c.gameObject.activeInHierarchy);
+                        if (b.awoken)
+                            Send(b, "OnDestroy");
+                    }
+                    Forget(c);
                     c.gameObject.components.Remove(c);
                 }
             }
@@ -420,18 +432,18 @@ namespace UnityEngine
             }
         }
 
-        static void DestroyComponent(Component c, bool active)
+        static void Disable(MonoBehaviour b, bool active)
+        {
+            StopCoroutines(b, x => true);
+            CancelInvoke(b, null);
+            if (active && b.enabled && b.awoken)
+                Send(b, "OnDisable");
+        }
+
+        static void Forget(Component c)
         {
             if (c is MonoBehaviour b)
-            {
-                StopCoroutines(b, x => true);
-                CancelInvoke(b, null);
-                if (active && b.enabled && b.awoken)
-                    Send(b, "OnDisable");
-                if (b.awoken)
-                    Send(b, "OnDestroy");
                 behaviours.Remove(b);
-            }
             c.destroyed = true;
         }
 

@@ -321,9 +321,10 @@ namespace ZalveLor.NewZalveLor.Scripts.Controllers
         private void ApplyResolution(string val)
         {
             // Expects "WxH @RHZ": "1920x1080 @60HZ" gives width 1920, height 1080 and 60 from the
-            // part before the first 'h'.
+            // part before the first 'h'. The stored default "WxH" has no rate: the frame rate goes
+            // back to the platform default (-1).
             var resolutionRes = val.Trim().Split('@')[0];
-            var resolutionHz = val.Trim().Split('@')[1];
+            var resolutionHz = val.Contains("@") ? val.Trim().Split('@')[1] : "-1hz";
             var resolutionHzVal = resolutionHz.ToLower().Split('h')[0];
             var resWidth = int.Parse(resolutionRes.Split('x')[0]);
             var resHeight = int.Parse(resolutionRes.Split('x')[1]);

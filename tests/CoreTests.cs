@@ -1,0 +1,430 @@
+using System.Collections.Generic;
+using DefaultNamespace;
+using HutongGames.PlayMaker;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
+using UnityEngine.Playables;
+using UnityEngine.UI;
+using Xunit;
+using ZalveLor;
+using ZalveLor.Localization;
+using ZalveLor.NewZalveLor.Scripts.Controllers;
+using ZalveLor.SaveGame;
+using SceneManager = UnityEngine.SceneManagement.SceneManager;
+
+/// <summary>Small levels and the loading scene, built from src/'s classes, shared by the Core tests.</summary>
+public abstract class CoreTest : GameTest
+{
+    protected const string Loading = "LevelLoading_Game";
+
+    /// <summary>What the game keeps across scene loads: the localization manager and the screen fader.</summary>
+    protected static void Ui()
+    {
+        Engine.Build(() =>
+        {
+            var ui = new GameObject("UI");
+            Object.DontDestroyOnLoad(ui);
+            ui.AddComponent<LocalizationManager>();
+            var fader = ui.AddComponent<Fader>();
+            fader.overlay = ui.AddComponent<Image>();
+            fader.CanvasGroup = ui.AddComponent<CanvasGroup>();
+            var loadingImage = new GameObject("LoadingImage");
+            loadingImage.transform.SetParent(ui.transform);
+            var animated = loadingImage.AddComponent<AnimatedImageCtrl>();
+            animated.targetImage = loadingImage.AddComponent<Image>();
+            animated.spriteSequence = ScriptableObject.CreateInstance<SpriteSequence>();
+            animated.spriteSequence.frames = new Sprite[2];
+            animated.fps = 12f;
+            fader.animatedLoadingImage = animated;
+        });
+    }
+
+    /// <summary>Registers a level: ground, spawn points (id, x, facing right), Rhino at x 0 and the level's managers.</summary>
+    protected static void AddLevel(string name, params (string id, float x, bool right)[] spawnPoints)
+    {
+        SceneManager.AddScene(name, () =>
+        {
+            new GameObject("Input").AddComponent<InputManager>();
+            var ground = new GameObject("Ground");
+            ground.transform.position = new Vector3(0f, -1.5f, 0f);
+            ground.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
+
+            var level = new GameObject("Level");
+            level.AddComponent<SpawnPointsCtrl>();
+            foreach (var sp in spawnPoints)
+            {
+                var go = new GameObject("SP_" + sp.id);
+                go.transform.SetParent(level.transform);
+                go.transform.position = new Vector3(sp.x, 0f, 0f);
+                go.AddComponent<SphereCollider>().isTrigger = true;
+                var point = go.AddComponent<SpawnPointCtrl>();
+                point.id = sp.id;
+                point.playerFacingRightOnSpawn = sp.right;
+            }
+
+            var rhino = new GameObject("Rhino");
+            rhino.AddComponent<Rigidbody>();
+            rhino.AddComponent<CapsuleCollider>();
+            var player = rhino.AddComponent<PlayerController>();
+            player.character = PlayerController.Character.Rhino;
+            player.maxLife = 1000f;
+            rhino.AddComponent<InputController>().inputSource = InputManager.InputSource.Player1;
+            rhino.AddComponent<PlayableCharacterCtrl>().id = 0;
+            rhino.AddComponent<HealCtrl>();
+
+            var mixer = new AudioMixer();
+            var managers = new GameObject("MainManagers");
+            managers.AddComponent<WorldManager>().loadSceneName = Loading;
+            var players = managers.AddComponent<PlayersManager>();
+            players.respawnTime = 0.5f;
+            managers.AddComponent<CheckpointsManager>();
+            managers.AddComponent<GlobalDataManager>();
+            managers.AddComponent<SlowMotionManager>();
+            managers.AddComponent<PostProcessingManager>().disableGlobally = true;
+            managers.AddComponent<AudioManager>().mixer = mixer;
+            managers.AddComponent<AudioSource>();
+            managers.AddComponent<SoundtrackManager>().soundtracks = new SoundtrackManager.Soundtrack[0];
+        });
+    }
+
+    /// <summary>The loading scene: it resets the pitch and moves on by itself to the level the WorldManager saved as next.</summary>
+    protected static void AddLoadingScene()
+    {
+        SceneManager.AddScene(Loading, () =>
+        {
+            var go = new GameObject("Loading");
+            go.AddComponent<ZalveLor.Levels.LevelLoadingSceneManager>().mixer = new AudioMixer();
+            var transition = go.AddComponent<TransitionSceneManager>();
+            transition.autoTransition = true;
+            transition.nextLevel = LevelAsset(SaveGameManager.LoadIdentifier(SaveGameIdentifier.G_Next_Level_Preload, ""));
+        });
+    }
+
+    protected static Level LevelAsset(string sceneName)
+    {
+        var level = ScriptableObject.CreateInstance<Level>();
+        level.sceneName = sceneName;
+        level.displayName = sceneName;
+        level.localizedDisplayNames = new LocalizedString[0];
+        return level;
+    }
+
+    /// <summary>Loads a level as the game does after the title, so WorldManager's start-of-level fade runs.</summary>
+    protected static void Enter(string level)
+    {
+        SaveGameManager.SaveIdentifier(SaveGameIdentifier.G_Already_Played_Game, true);
+        SceneManager.LoadScene(level);
+        Engine.RunFrames(60);
+    }
+
+    protected static PlayerController Rhino
+    {
+        get { return PlayersManager.Instance.MainPlayer; }
+    }
+}
+
+/// <summary>J2: the player is placed at the spawn point and, after death, back at the last checkpoint.</summary>
+public class SpawnAndCheckpointTests : CoreTest
+{
+    [Fact]
+    public void PlayerDyingAfterTouchingACheckpointRespawnsThere()
+    {
+        Ui();
+        AddLoadingScene();
+        AddLevel("Yard_Game", ("Default", 5f, true), ("Bridge", -20f, false));
+        Enter("Yard_Game");
+        Assert.Equal(5f, Rhino.transform.position.x, 3);
+
+        Rhino.SetPosition(new Vector3(-20f, 0f, 0f));
+        Engine.RunFrames(5);
+        Assert.Equal("Bridge", CheckpointsManager.Instance.LastCheckpoint.id);
+        Rhino.SetPosition(new Vector3(30f, 0f, 0f));
+        Rhino.Die();
+        Engine.RunFrames(240);
+
+        Assert.Equal("Yard_Game", SceneManager.GetActiveScene().name);
+        Assert.Equal(-20f, Rhino.transform.position.x, 3);
+        Assert.False(Rhino.facingRight);
+    }
+
+    [Fact]
+    public void WithNoNextSpawnPointTheLevelStartsAtTheLastCheckpoint()
+    {
+        Ui();
+        AddLevel("Yard_Game", ("Default", 5f, true), ("Bridge", -20f, false));
+        SaveGameManager.SaveIdentifier(SaveGameIdentifier.G_Next_SpawnPoint, "");
+        SaveGameManager.SaveIdentifier(SaveGameIdentifier.G_Last_Checkpoint_Name, " bridge");
+
+        Enter("Yard_Game");
+
+        Assert.Equal(-20f, Rhino.transform.position.x, 3);
+    }
+}
+
+/// <summary>J3: a portal takes the player through the loading scene to the next level's spawn point, with coins kept.</summary>
+public class LevelChangeTests : CoreTest
+{
+    [Fact]
+    public void PortalLoadsTheNextLevelThroughTheLoadingScene()
+    {
+        Ui();
+        AddLoadingScene();
+        AddLevel("Yard_Game", ("Default", 0f, true));
+        AddLevel("Station_Game", ("Default", 0f, true), ("Gate", 40f, false));
+        Enter("Yard_Game");
+        Rhino.Coins = 12;
+        Engine.Build(() =>
+        {
+            var portal = new GameObject("Portal");
+            portal.transform.position = new Vector3(10f, 0f, 0f);
+            portal.AddComponent<SphereCollider>().isTrigger = true;
+            var ctrl = portal.AddComponent<LevelPortalCtrl>();
+            ctrl.level = LevelAsset("Station_Game");
+            ctrl.spawnPointId = "Gate";
+            ctrl.async = true;
+        });
+
+        var scenes = new List<string>();
+        Rhino.SetPosition(new Vector3(10f, 0f, 0f));
+        for (int i = 0; i < 240; i++)
+        {
+            Engine.Frame();
+            scenes.Add(SceneManager.GetActiveScene().name);
+        }
+
+        Assert.Contains(Loading, scenes);
+        Assert.Equal("Station_Game", SceneManager.GetActiveScene().name);
+        Assert.Equal(40f, Rhino.transform.position.x, 3);
+        Assert.Equal(12, Rhino.Coins);
+    }
+}
+
+/// <summary>J4: save ids written, tested, read and cleared by the SaveGame* FSM actions; saved progress restored at level start.</summary>
+public class SaveGameTests : CoreTest
+{
+    [Fact]
+    public void SaveGameActionsSaveCheckLoadAndClearAnId()
+    {
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            fsm = new GameObject("Save").AddComponent<PlayMakerFSM>();
+            fsm.FsmVariables.GetFsmInt("coins").Value = 42;
+            var save = fsm.Fsm.AddState("Save").AddAction<SaveGameSaveIdentifier>();
+            save.id = SaveGameIdentifier.G_Rhino_Coins;
+            save.value = new FsmVar { NamedVar = fsm.FsmVariables.GetFsmInt("coins") };
+            fsm.Fsm.GetState("Save").AddTransition(FsmEvent.Finished.Name, "Exists");
+            Exists(fsm, "Exists").AddTransition("YES", "Load");
+            var load = fsm.Fsm.AddState("Load").AddAction<SaveGameLoadIdentifier>();
+            load.id = SaveGameIdentifier.G_Rhino_Coins;
+            load.defaultValue = new FsmVar { NamedVar = fsm.FsmVariables.GetFsmInt("loaded") };
+            fsm.Fsm.GetState("Load").AddTransition(FsmEvent.Finished.Name, "Clear");
+            fsm.Fsm.AddState("Clear").AddAction<SaveGameClearSlot>().slotName = "Default";
+        });
+        Engine.RunFrames(10);
+
+        Assert.Equal(42, fsm.FsmVariables.GetFsmInt("loaded").Value);
+        Assert.Equal("Clear", fsm.ActiveStateName);
+        Assert.False(SaveGameManager.ExistsIdentifier(SaveGameIdentifier.G_Rhino_Coins));
+    }
+
+    [Fact]
+    public void GlobalDataManagerRestoresSavedLifeAndCoins()
+    {
+        Ui();
+        AddLevel("Yard_Game", ("Default", 0f, true));
+        SaveGameManager.SaveIdentifier(SaveGameIdentifier.G_Rhino_Coins, 7);
+        SaveGameManager.SaveIdentifier(SaveGameIdentifier.G_Rhino_Hp, 300f);
+
+        Enter("Yard_Game");
+
+        Assert.Equal(7, Rhino.Coins);
+        Assert.Equal(300f, Rhino.life);
+    }
+
+    static FsmState Exists(PlayMakerFSM fsm, string name)
+    {
+        var state = fsm.Fsm.AddState(name);
+        var exists = state.AddAction<SaveGameExistsIdentifier>();
+        exists.identifier = SaveGameIdentifier.G_Rhino_Coins;
+        exists.trueEvent = FsmEvent.GetFsmEvent("YES");
+        exists.falseEvent = FsmEvent.GetFsmEvent("NO");
+        return state;
+    }
+}
+
+/// <summary>J5: the options page of the pause menu: sliders apply their choice, leaving the page saves, the next boot applies.</summary>
+public class SettingsMenuTests : CoreTest
+{
+    [Fact]
+    public void OptionsPageAppliesSavesAndTheNextStartRestoresTheSettings()
+    {
+        Ui();
+        var mixer = new AudioMixer();
+        PauseMenuPageCtrl main = null;
+        SettingsMenuSliderCtrl master = null, language = null;
+        Engine.Build(() =>
+        {
+            var managers = new GameObject("Managers");
+            managers.AddComponent<DataManager>();
+            managers.AddComponent<LocalizationManager>();
+            var events = new GameObject("EventSystem");
+            events.AddComponent<EventSystem>();
+            events.AddComponent<Rewired.Integration.UnityUI.RewiredStandaloneInputModule>();
+            var pause = new GameObject("PauseMenu");
+            pause.AddComponent<PlayableDirector>();
+            var pauseCtrl = pause.AddComponent<PauseMenuCtrl>();
+            main = Page(pause, "Main");
+            var options = Page(pause, "Options");
+            var settings = options.gameObject.AddComponent<SettingsMenuCtrl>();
+            settings.mixer = mixer;
+            settings.resolutionSlider = Slider(options, "1920x1080 @60HZ");
+            settings.motionBlurSlider = Slider(options, "No", "Yes");
+            settings.qualitySlider = Slider(options, QualitySettings.names);
+            settings.languageSlider = language = Slider(options, "English", "Italian");
+            settings.masterSlider = master = Slider(options, "0", "5", "10");
+            settings.musicSlider = Slider(options, "0", "5", "10");
+            settings.sfxSlider = Slider(options, "0", "5", "10");
+            settings.retroFilterSlider = Slider(options, "No", "Yes");
+            pauseCtrl.Pages = new List<PauseMenuCtrl.PageConfig>
+            {
+                new PauseMenuCtrl.PageConfig { page = PauseMenuCtrl.Page.Main, pageCtrl = main },
+                new PauseMenuCtrl.PageConfig { page = PauseMenuCtrl.Page.Options, pageCtrl = options }
+            };
+        });
+        Engine.RunFrames(2);
+
+        main.TransitionToOptions();
+        Engine.RunFrames(2);
+        Assert.Equal("5", Shown(master));
+        Click(master, SettingsMenuSliderButtonCtrl.Direction.Next);
+        Click(language, SettingsMenuSliderButtonCtrl.Direction.Next);
+        Assert.True(mixer.GetFloat("Master", out float db));
+        Assert.Equal(0f, db, 3);
+        Assert.Equal(Language.Italian, Object.FindObjectOfType<LocalizationManager>().CurrentLanguage);
+        Object.FindObjectOfType<SettingsMenuCtrl>().GetComponent<PauseMenuPageCtrl>().TransitionToMain();
+        Engine.RunFrames(2);
+
+        Engine.Reset();
+        Engine.Build(() =>
+        {
+            var managers = new GameObject("Managers");
+            managers.AddComponent<DataManager>();
+            managers.AddComponent<SettingsManager>().mixer = new AudioMixer();
+            managers.AddComponent<LocalizationManager>();
+        });
+        Assert.Equal("10", DataManager.Instance.currentSettings.masterVolume);
+        Assert.Equal(Language.Italian, Object.FindObjectOfType<LocalizationManager>().CurrentLanguage);
+    }
+
+    static PauseMenuPageCtrl Page(GameObject menu, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(menu.transform);
+        var page = go.AddComponent<PauseMenuPageCtrl>();
+        page.UIElements = new List<Selectable>();
+        return page;
+    }
+
+    static SettingsMenuSliderCtrl Slider(PauseMenuPageCtrl page, params string[] options)
+    {
+        var go = new GameObject("Slider");
+        go.transform.SetParent(page.transform);
+        go.AddComponent<Slider>();
+        var text = new GameObject("Text");
+        text.transform.SetParent(go.transform);
+        text.AddComponent<TextMeshPro>();
+        var highlight = new GameObject("Highlight");
+        highlight.transform.SetParent(go.transform);
+        foreach (var direction in new[] { SettingsMenuSliderButtonCtrl.Direction.Prev, SettingsMenuSliderButtonCtrl.Direction.Next })
+        {
+            var button = new GameObject(direction.ToString());
+            button.transform.SetParent(go.transform);
+            button.AddComponent<Image>();
+            button.AddComponent<SettingsMenuSliderButtonCtrl>().buttonDirection = direction;
+        }
+        var slider = go.AddComponent<SettingsMenuSliderCtrl>();
+        slider.options = new List<string>(options);
+        slider.backgroundHighlight = highlight.AddComponent<Image>();
+        return slider;
+    }
+
+    static void Click(SettingsMenuSliderCtrl slider, SettingsMenuSliderButtonCtrl.Direction direction)
+    {
+        foreach (var button in slider.GetComponentsInChildren<SettingsMenuSliderButtonCtrl>())
+            if (button.buttonDirection == direction)
+                button.OnPointerDown(null);
+    }
+
+    static string Shown(SettingsMenuSliderCtrl slider)
+    {
+        return slider.GetComponentInChildren<TextMeshPro>().text;
+    }
+}
+
+/// <summary>J6: texts and tips follow the current language.</summary>
+public class LocalizationTests : CoreTest
+{
+    [Fact]
+    public void LocalizedTextFollowsTheLanguage()
+    {
+        LocalizationManager lm = null;
+        TextMeshProUGUI text = null;
+        Engine.Build(() =>
+        {
+            lm = new GameObject("Localization").AddComponent<LocalizationManager>();
+            var go = new GameObject("Label");
+            text = go.AddComponent<TextMeshProUGUI>();
+            var ctrl = go.AddComponent<LocalizedTextCtrl>();
+            ctrl.defaultLanguageString = "Continue";
+            ctrl.localizedStrings = new[] { new LocalizedString { language = Language.Italian, value = "Continua" } };
+        });
+        Engine.RunFrames(1);
+        Assert.Equal("Continue", text.text);
+
+        lm.CurrentLanguage = Language.Italian;
+        Assert.Equal("Continua", text.text);
+        lm.CurrentLanguage = Language.German;
+        Assert.Equal("Continue", text.text);
+    }
+
+    [Fact]
+    public void RandomTipIsLocalizedAndNeverRepeatsTheLastOne()
+    {
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            new GameObject("Localization").AddComponent<LocalizationManager>().CurrentLanguage = Language.Italian;
+            fsm = new GameObject("Tips").AddComponent<PlayMakerFSM>();
+            var tip = fsm.Fsm.AddState("Tip").AddAction<GetRandomTip>();
+            tip.availableTips = new[] { Tip("Jump", "Salta"), Tip("Punch", "Colpisci") };
+            tip.storedValue = fsm.FsmVariables.GetFsmString("tip");
+            tip.storedLastTip = fsm.FsmVariables.GetFsmObject("lastTip");
+            fsm.Fsm.GetState("Tip").AddTransition(FsmEvent.Finished.Name, "Shown");
+            fsm.Fsm.AddState("Shown").AddTransition("NEXT", "Tip");
+        });
+        Engine.RunFrames(1);
+
+        var shown = new List<string>();
+        for (int i = 0; i < 6; i++)
+        {
+            Assert.Equal("Shown", fsm.ActiveStateName);
+            shown.Add(fsm.FsmVariables.GetFsmString("tip").Value);
+            fsm.SendEvent("NEXT");
+        }
+
+        Assert.All(shown, t => Assert.Contains(t, new[] { "Salta", "Colpisci" }));
+        for (int i = 1; i < shown.Count; i++)
+            Assert.NotEqual(shown[i - 1], shown[i]);
+    }
+
+    static LocalizedTip Tip(string english, string italian)
+    {
+        var tip = ScriptableObject.CreateInstance<LocalizedTip>();
+        tip.defaultLanguageValue = english;
+        tip.localizedValues = new[] { new LocalizedString { language = Language.Italian, value = italian } };
+        return tip;
+    }
+}

@@ -1,0 +1,446 @@
+using HutongGames.PlayMaker;
+using Rewired;
+using Spine.Unity;
+using UnityEngine;
+using Xunit;
+using ZalveLor;
+
+/// <summary>Shared setup: a level with InputManager, ground and one player driven by Rewired player 0.</summary>
+public abstract class MovementTest : GameTest
+{
+    protected static PlayerController player;
+
+    /// <summary>Builds the level; extra(playerObject, actionTree) adds states and parts inside the same build batch.</summary>
+    protected static PlayerController Level(System.Action<GameObject, PlayMakerFSM> extra = null, bool virtualInput = false)
+    {
+        Engine.Build(() =>
+        {
+            new GameObject("Input").AddComponent<InputManager>();
+            var ground = new GameObject("Ground");
+            ground.transform.position = new Vector3(0f, -1.5f, 0f);
+            ground.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
+
+            var go = new GameObject("Rhino");
+            go.AddComponent<Rigidbody>();
+            go.AddComponent<CapsuleCollider>();
+            go.AddComponent<PlayerController>().maxLife = 100f;
+            if (virtualInput)
+                go.AddComponent<VirtualInputController>();
+            else
+                go.AddComponent<InputController>().inputSource = InputManager.InputSource.Player1;
+            var skeleton = new GameObject("Skeleton");
+            skeleton.transform.SetParent(go.transform, false);
+            var data = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+            data.GetSkeletonData(true).AddAnimation("idle", 1f);
+            skeleton.AddComponent<MeshRenderer>();
+            skeleton.AddComponent<SkeletonAnimation>().skeletonDataAsset = data;
+            skeleton.AddComponent<AnimationController>();
+            var fsm = go.AddComponent<PlayMakerFSM>();
+            fsm.FsmName = "ActionTree";
+            if (extra != null)
+                extra(go, fsm);
+        });
+        player = Object.FindObjectOfType<PlayerController>();
+        Engine.RunFrames(2);
+        return player;
+    }
+
+    protected static void Press(string action, float value = 1f)
+    {
+        InputScript.Set(0, action, value);
+    }
+
+    protected static string State
+    {
+        get { return player.actionsFsm.ActiveStateName; }
+    }
+}
+
+public class WalkTests : MovementTest
+{
+    /// <summary>Issue 3: Idle and Walk from DirectionalInputListener and TargetVelocity on a PlayerController fed by input.</summary>
+    internal static void IdleWalk(GameObject go, PlayMakerFSM fsm)
+    {
+        var direction = fsm.FsmVariables.GetFsmVector3("dir");
+        var idle = fsm.Fsm.AddState("Idle");
+        var idleInput = idle.AddAction<DirectionalInputListener>();
+        idleInput.direction = direction;
+        idleInput.horizontalGreaterEvent = FsmEvent.GetFsmEvent("WALK");
+        idleInput.verticalGreaterEvent = FsmEvent.GetFsmEvent("WALK");
+        idle.AddTransition("WALK", "Walk");
+
+        var walk = fsm.Fsm.AddState("Walk");
+        var walkInput = walk.AddAction<DirectionalInputListener>();
+        walkInput.direction = direction;
+        walkInput.idleEvent = FsmEvent.GetFsmEvent("IDLE");
+        var velocity = walk.AddAction<TargetVelocity>();
+        velocity.targetVelocity = direction;
+        velocity.multiplier = new Vector3(4f, 1f, 4f);
+        velocity.ignoreY = true;
+        walk.AddTransition("IDLE", "Idle");
+    }
+
+    [Fact]
+    public void StickWalksThePlayerTurnsItAndReleaseReturnsToIdle()
+    {
+        Level(IdleWalk);
+        Assert.Equal("Idle", State);
+
+        Press("MoveHorizontal", -1f);
+        Engine.RunFrames(30);
+        Assert.Equal("Walk", State);
+        Assert.False(player.facingRight);
+        Assert.True(player.transform.position.x < -1.5f, "moved left: " + player.transform.position);
+        Assert.Equal(-4f, player.rigidbody.velocity.x, 3);
+        Assert.Equal(XMovement.West, player.xMovement);
+
+        Press("MoveHorizontal", 0f);
+        Engine.RunFrames(3);
+        Assert.Equal("Idle", State);
+    }
+
+    [Fact]
+    public void StickBelowTheDeadZoneDoesNotWalk()
+    {
+        Level(IdleWalk);
+        Press("MoveVertical", 0.4f);
+        Engine.RunFrames(10);
+        Assert.Equal("Idle", State);
+
+        Press("MoveVertical", 0.8f);
+        Engine.RunFrames(20);
+        Assert.Equal("Walk", State);
+        Assert.True(player.transform.position.z > 0.5f, "moved along z: " + player.transform.position);
+        Assert.True(player.facingRight, "vertical input keeps facing");
+    }
+}
+
+public class InputTests : MovementTest
+{
+    static System.Collections.Generic.List<InputEntry> Record(BaseInputController ctrl)
+    {
+        var entries = new System.Collections.Generic.List<InputEntry>();
+        ctrl.Input += e => { if (e.inputName == "Punch") entries.Add(e); };
+        return entries;
+    }
+
+    static string Types(System.Collections.Generic.List<InputEntry> entries)
+    {
+        return string.Join(",", entries.ConvertAll(e => e.type.ToString()));
+    }
+
+    /// <summary>Issue 4: a Rewired button press reaches InputManager and the InputController turns it into entries.</summary>
+    [Fact]
+    public void RewiredPressBecomesDownTapUpAndDoubleTap()
+    {
+        Level();
+        var entries = Record(player.SpecificInputCtrl);
+
+        Press("Punch");
+        Engine.Frame();
+        Assert.Equal(1f, InputManager.GetInput(InputManager.InputSource.Player1, "Punch"));
+        Press("Punch", 0f);
+        Engine.Frame();
+        Press("Punch");
+        Engine.Frame();
+        Press("Punch", 0f);
+        Engine.Frame();
+
+        Assert.Equal("Down,Tap,Up,Down,Tap,DoubleTap,Up", Types(entries));
+        Assert.Equal(0f, InputManager.GetInput(InputManager.InputSource.Player2, "Punch"));
+    }
+
+    [Fact]
+    public void AIVirtualInputWalksTheCharacter()
+    {
+        Level((go, fsm) =>
+        {
+            WalkTests.IdleWalk(go, fsm);
+            var ai = go.AddComponent<PlayMakerFSM>();
+            ai.FsmName = "AIDecisionTree";
+            ai.Fsm.AddState("Engage").AddAction<AIConstantDirection>().direction = new Vector2(1f, 0f);
+        }, virtualInput: true);
+        Press("MoveHorizontal", -1f);
+        Engine.RunFrames(20);
+
+        Assert.Equal("Walk", State);
+        Assert.True(player.facingRight);
+        Assert.True(player.transform.position.x > 1f, "moved right: " + player.transform.position);
+    }
+
+    [Fact]
+    public void IconsFollowTheLastActiveController()
+    {
+        var pc = new Sprite();
+        var pad = new Sprite();
+        SpriteRenderer renderer = null;
+        Engine.Build(() =>
+        {
+            var go = new GameObject("PunchIcon");
+            renderer = go.AddComponent<SpriteRenderer>();
+            var ctrl = go.AddComponent<SourceBasedSpriteCtrl>();
+            ctrl.spritePc = pc;
+            ctrl.spriteXbox = pad;
+        });
+        Engine.Frame();
+        Assert.Same(pc, renderer.sprite);
+
+        InputScript.SetController(0, ControllerType.Joystick);
+        Assert.Same(pad, renderer.sprite);
+        Engine.Frame();
+        Assert.Same(pad, renderer.sprite);
+    }
+
+    [Fact]
+    public void LongPressBecomesHoldThenRelease()
+    {
+        Level();
+        var entries = Record(player.SpecificInputCtrl);
+
+        Press("Punch");
+        Engine.RunFrames(25);
+        Press("Punch", 0f);
+        Engine.Frame();
+
+        Assert.Equal("Down,Hold,Release,Up", Types(entries));
+    }
+}
+
+public class JumpTests : MovementTest
+{
+    /// <summary>Idle -JUMP-> Jump (SetVelocity with the JumpListener's force, CheckGrounded) -LAND-> Idle; GroundChecker at the feet.</summary>
+    static void JumpTree(GameObject go, PlayMakerFSM fsm)
+    {
+        go.layer = 8;
+        go.AddComponent<JumpCtrl>();
+        var feet = new GameObject("GroundChecker");
+        feet.transform.SetParent(go.transform, false);
+        feet.transform.localPosition = new Vector3(0f, -1f, 0f);
+        var checker = feet.AddComponent<GroundChecker>();
+        checker.mask = 1;
+        checker.sensorDiameter = 0.2f;
+
+        var force = fsm.FsmVariables.GetFsmVector3("jumpForce");
+        var idle = fsm.Fsm.AddState("Idle");
+        var listener = idle.AddAction<JumpListener>();
+        listener.jumpForce = force;
+        listener.jumpEvent = FsmEvent.GetFsmEvent("JUMP");
+        idle.AddTransition("JUMP", "Jump");
+
+        var jump = fsm.Fsm.AddState("Jump");
+        jump.AddAction<SetVelocity>().targetVelocity = force;
+        var grounded = jump.AddAction<CheckGrounded>();
+        grounded.delayed = true;
+        grounded.groundedEvent = FsmEvent.GetFsmEvent("LAND");
+        jump.AddTransition("LAND", "Idle");
+    }
+
+    [Fact]
+    public void JumpPressLiftsThePlayerAndLandingReturnsToIdle()
+    {
+        Level(JumpTree);
+        Engine.RunFrames(20);
+        Assert.True(player.grounded, "standing on the ground");
+        var ground = player.transform.position.y;
+
+        Press("Jump");
+        Engine.Frame();
+        Press("Jump", 0f);
+        Engine.RunFrames(10);
+        Assert.Equal("Jump", State);
+        Assert.Equal(14f, player.actionsFsm.FsmVariables.GetFsmVector3("jumpForce").Value.y, 3);
+        Assert.False(player.grounded);
+        Assert.True(player.transform.position.y > ground + 1f, "in the air: " + player.transform.position);
+
+        Engine.RunFrames(120);
+        Assert.Equal("Idle", State);
+        Assert.True(player.grounded);
+        Assert.Equal(ground, player.transform.position.y, 1);
+    }
+
+    [Fact]
+    public void JumpKeepsHorizontalSpeedPointedTheWayThePlayerFaces()
+    {
+        Level(JumpTree);
+        Engine.RunFrames(20);
+        player.facingRight = false;
+        player.rigidbody.velocity = new Vector3(3f, 0f, 0f);
+
+        Press("Jump");
+        Engine.Frame();
+
+        Assert.Equal(-3f, player.actionsFsm.FsmVariables.GetFsmVector3("jumpForce").Value.x, 1);
+    }
+}
+
+public class CoyoteTests : MovementTest
+{
+    /// <summary>Idle -FALL-> Fall -JUMP-> Jump; only CoyoteCounterCtrl sends JUMP, for a short while after leaving the ground.</summary>
+    static void FallTree(GameObject go, PlayMakerFSM fsm)
+    {
+        go.layer = 8;
+        var feet = new GameObject("GroundChecker");
+        feet.transform.SetParent(go.transform, false);
+        feet.transform.localPosition = new Vector3(0f, -1f, 0f);
+        var checker = feet.AddComponent<GroundChecker>();
+        checker.mask = 1;
+        var coyote = feet.AddComponent<CoyoteCounterCtrl>();
+        coyote.maxTimeForJump = 0.2f;
+        coyote.jumpEvent = "JUMP";
+
+        var idle = fsm.Fsm.AddState("Idle");
+        var grounded = idle.AddAction<CheckGrounded>();
+        grounded.delayed = true;
+        grounded.airborneEvent = FsmEvent.GetFsmEvent("FALL");
+        idle.AddTransition("FALL", "Fall");
+        fsm.Fsm.AddState("Fall").AddTransition("JUMP", "Jump");
+        fsm.Fsm.AddState("Jump");
+    }
+
+    [Theory]
+    [InlineData(3, "Jump")]
+    [InlineData(30, "Fall")]
+    public void JumpIsAllowedShortlyAfterLeavingTheGround(int framesOff, string expected)
+    {
+        Level(FallTree);
+        Engine.RunFrames(10);
+        Assert.True(player.grounded);
+        Assert.Equal("Idle", State);
+
+        GameObject.Find("Ground").SetActive(false);
+        Engine.RunFrames(framesOff);
+        Assert.Equal("Fall", State);
+        Press("Jump");
+        Engine.Frame();
+
+        Assert.Equal(expected, State);
+    }
+}
+
+public class DashTests : MovementTest
+{
+    /// <summary>Idle -DASH-> Dash -END-> Idle, from DashCtrl through DashListenerOneButton; the Dash state also carries Ducking, whose flag must live exactly as long as the state.</summary>
+    static void DashTree(GameObject go, PlayMakerFSM fsm)
+    {
+        go.AddComponent<DashCtrl>().dashCooldown = 0.5f;
+        var idle = fsm.Fsm.AddState("Idle");
+        idle.AddAction<DashListenerOneButton>().pressedEvent = FsmEvent.GetFsmEvent("DASH");
+        idle.AddTransition("DASH", "Dash");
+        var dash = fsm.Fsm.AddState("Dash");
+        dash.AddAction<DashListenerOneButton>().releasedEvent = FsmEvent.GetFsmEvent("END");
+        dash.AddAction<Ducking>();
+        dash.AddTransition("END", "Idle");
+    }
+
+    [Fact]
+    public void DashButtonEntersDashAndReleaseLeavesIt()
+    {
+        Level(DashTree);
+        Press("Dash");
+        Engine.Frame();
+        Assert.Equal("Dash", State);
+        Assert.True(player.DashCtrl.DashActive);
+        Assert.True(player.ducking);
+
+        Press("Dash", 0f);
+        Engine.Frame();
+        Assert.Equal("Idle", State);
+        Assert.False(player.DashCtrl.DashActive);
+        Assert.False(player.ducking);
+    }
+
+    [Fact]
+    public void DashPressDuringCooldownIsIgnored()
+    {
+        Level(DashTree);
+        Press("Dash");
+        Engine.Frame();
+        Press("Dash", 0f);
+        Engine.Frame();
+        Press("Dash");
+        Engine.Frame();
+        Assert.Equal("Idle", State);
+
+        Press("Dash", 0f);
+        Engine.RunFrames(40);
+        Press("Dash");
+        Engine.Frame();
+        Assert.Equal("Dash", State);
+    }
+}
+
+public class MoveInputTests : MovementTest
+{
+    static void Tap(string action)
+    {
+        Press(action);
+        Engine.Frame();
+        Press(action, 0f);
+        Engine.Frame();
+    }
+
+    static PlayerController Listening(System.Action<FsmState> listener)
+    {
+        return Level((go, fsm) =>
+        {
+            var idle = fsm.Fsm.AddState("Idle");
+            listener(idle);
+            idle.AddTransition("MOVE", "Move");
+            fsm.Fsm.AddState("Move");
+        });
+    }
+
+    [Fact]
+    public void InputListenerSendsItsEventForTheRightButtonInsideTheWindow()
+    {
+        Listening(idle =>
+        {
+            var listener = idle.AddAction<InputListener>();
+            listener.input = InputManager.InputAction.Punch;
+            listener.inputType = InputEntry.Type.Down;
+            listener.toTime = 10f;
+            listener.waitAnimationEnd = false;
+            listener.inputEvent = FsmEvent.GetFsmEvent("MOVE");
+        });
+        Tap("Kick");
+        Assert.Equal("Idle", State);
+        Tap("Punch");
+        Assert.Equal("Move", State);
+    }
+
+    [Fact]
+    public void InputListenerIgnoresAPressAfterItsWindow()
+    {
+        Listening(idle =>
+        {
+            var listener = idle.AddAction<InputListener>();
+            listener.input = InputManager.InputAction.Punch;
+            listener.inputType = InputEntry.Type.Down;
+            listener.toTime = 0.2f;
+            listener.waitAnimationEnd = false;
+            listener.inputEvent = FsmEvent.GetFsmEvent("MOVE");
+        });
+        Engine.RunFrames(30);
+        Tap("Punch");
+        Assert.Equal("Idle", State);
+    }
+
+    [Fact]
+    public void MultipleTapListenerNeedsAllItsTaps()
+    {
+        Listening(idle =>
+        {
+            var listener = idle.AddAction<MultipleTapListener>();
+            listener.input = InputManager.InputAction.Punch;
+            listener.taps = 3;
+            listener.toTime = 5f;
+            listener.waitAnimationEnd = false;
+            listener.inputEvent = FsmEvent.GetFsmEvent("MOVE");
+        });
+        Tap("Punch");
+        Tap("Punch");
+        Assert.Equal("Idle", State);
+        Tap("Punch");
+        Assert.Equal("Move", State);
+    }
+}
