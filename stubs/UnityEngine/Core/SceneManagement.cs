@@ -359,6 +359,7 @@ namespace UnityEngine.SceneManagement
 
         internal static void Reset()
         {
+            builders.Clear();
             scenes.Clear();
             pendingLoads.Clear();
             asyncQueue.Clear();

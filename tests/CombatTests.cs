@@ -1,0 +1,712 @@
+using HutongGames.PlayMaker;
+using Rewired;
+using UnityEngine;
+using Xunit;
+using ZalveLor;
+using ZalveLor.CharacterSpecific;
+
+/// <summary>Shared setup: two characters built from src/'s classes, side by side, with hit boxes and FSMs.</summary>
+public abstract class CombatTest : GameTest
+{
+    /// <summary>A character with a kinematic body, a PlayerController, ActionTree and Reactions FSMs (empty), a HitController,
+    /// one HitCollider zone ("Body") and one attack trigger ("Fist") reaching 1 m in front.</summary>
+    protected static GameObject Character(string name, PlayerController.Character character, float x)
+    {
+        var go = new GameObject(name);
+        go.transform.position = new Vector3(x, 0f, 0f);
+        go.AddComponent<Rigidbody>().isKinematic = true;
+        go.AddComponent<CapsuleCollider>();
+        var player = go.AddComponent<PlayerController>();
+        player.character = character;
+        player.maxLife = 1000f;
+        go.AddComponent<PlayMakerFSM>().FsmName = "ActionTree";
+        go.AddComponent<PlayMakerFSM>().FsmName = "Reactions";
+        go.AddComponent<FsmCtrl>();
+        go.AddComponent<HitController>();
+        var body = Child(go, "Body", 0f);
+        body.AddComponent<BoxCollider>().isTrigger = true;
+        body.AddComponent<HitCollider>();
+        var fist = Child(go, "Fist", 1f);
+        fist.AddComponent<BoxCollider>().isTrigger = true;
+        fist.AddComponent<ZalveLor.Trigger>().name = "Fist";
+        return go;
+    }
+
+    protected static GameObject Child(GameObject parent, string name, float x)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        child.transform.localPosition = new Vector3(x, 0f, 0f);
+        return child;
+    }
+
+    protected static PlayMakerFSM Fsm(GameObject go, string name)
+    {
+        foreach (var fsm in go.GetComponents<PlayMakerFSM>())
+            if (fsm.FsmName == name)
+                return fsm;
+        return null;
+    }
+
+    /// <summary>Attacker's ActionTree: Idle --ATTACK--> Attack (ActionTrigger on "Fist") --HIT--> Landed.</summary>
+    protected static ActionTrigger Attack(GameObject attacker, float damage, bool blockBreak = false)
+    {
+        var fsm = Fsm(attacker, "ActionTree").Fsm;
+        fsm.AddState("Idle").AddTransition("ATTACK", "Attack");
+        var trigger = fsm.AddState("Attack").AddAction<ActionTrigger>();
+        trigger.triggerName = "Fist";
+        trigger.reactionName = "HIT_HIGH";
+        trigger.damage = damage;
+        trigger.blockBreak = blockBreak;
+        trigger.hitEvent = FsmEvent.GetFsmEvent("HIT");
+        fsm.GetState("Attack").AddTransition("HIT", "Landed");
+        fsm.AddState("Landed");
+        return trigger;
+    }
+
+    /// <summary>Victim's Reactions FSM: Ready --HIT_HIGH--> Hurt, Ready --REACTION--> Default, Ready --DEATH--> Dead.</summary>
+    protected static void Reactions(GameObject victim)
+    {
+        var fsm = Fsm(victim, "Reactions").Fsm;
+        fsm.AddState("Ready").AddTransition("HIT_HIGH", "Hurt").AddTransition("REACTION", "Default");
+        fsm.AddState("Hurt");
+        fsm.AddState("Default");
+        fsm.AddGlobalTransition("DEATH", "Dead");
+        fsm.AddState("Dead");
+    }
+
+    protected static void AddInput()
+    {
+        new GameObject("Input").AddComponent<InputManager>();
+    }
+
+    protected static void Press(string action, float value, int frames = 1)
+    {
+        InputScript.Set(0, action, value);
+        Engine.RunFrames(frames);
+    }
+
+    protected static string State(GameObject go, string fsm)
+    {
+        return Fsm(go, fsm).ActiveStateName;
+    }
+
+    protected static PlayerController Player(GameObject go)
+    {
+        return go.GetComponent<PlayerController>();
+    }
+}
+
+public class HitTests : CombatTest
+{
+    GameObject rhino, sheep;
+
+    void Fight()
+    {
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1f);
+            Attack(rhino, 30f);
+            Reactions(sheep);
+        });
+        Engine.RunFrames(2);
+    }
+
+    [Fact]
+    public void ActionTriggerOpensTheHitBoxAndTheHitDamagesAndReacts()
+    {
+        Fight();
+        Assert.Equal(1000f, Player(sheep).life);
+
+        Fsm(rhino, "ActionTree").SendEvent("ATTACK");
+        Engine.RunFrames(3);
+
+        Assert.Equal(970f, Player(sheep).life);
+        Assert.Equal("Hurt", State(sheep, "Reactions"));
+        Assert.Equal("Landed", State(rhino, "ActionTree"));
+        Assert.Equal(rhino, sheep.GetComponentInChildren<HitCollider>().lastOffender);
+    }
+}
+
+public class HitRuleTests : CombatTest
+{
+    [Fact]
+    public void OneAttackOverlappingTwoZonesDamagesOnce()
+    {
+        GameObject rhino = null, sheep = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1f);
+            var head = Child(sheep, "Head", 0f);
+            head.AddComponent<BoxCollider>().isTrigger = true;
+            head.AddComponent<HitCollider>().position = HitCollider.Position.BackUpper;
+            Attack(rhino, 30f);
+            Reactions(sheep);
+        });
+        Engine.RunFrames(2);
+
+        Fsm(rhino, "ActionTree").SendEvent("ATTACK");
+        Engine.RunFrames(3);
+
+        Assert.Equal(970f, Player(sheep).life);
+    }
+
+    [Fact]
+    public void TriggerReactionHitsTheTargetAndAnUnknownReactionFallsBackToReaction()
+    {
+        GameObject rhino = null, sheep = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 5f);
+            Reactions(sheep);
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("SLAM", "Slam");
+            var reaction = fsm.AddState("Slam").AddAction<TriggerReaction>();
+            reaction.player = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject };
+            reaction.player.GameObject.Value = sheep;
+            reaction.reactionName = "SPIN_AROUND";
+            reaction.damage = 40f;
+            reaction.delay = 0.1f;
+        });
+        Engine.RunFrames(2);
+
+        Fsm(rhino, "ActionTree").SendEvent("SLAM");
+        Engine.RunFrames(2);
+        Assert.Equal(1000f, Player(sheep).life);
+        Engine.RunFrames(10);
+
+        Assert.Equal(960f, Player(sheep).life);
+        Assert.Equal("Default", State(sheep, "Reactions"));
+    }
+
+    [Fact]
+    public void ApplyDamageGoesThroughTheDamageManagerAfterItsDelay()
+    {
+        GameObject sheep = null;
+        Engine.Build(() =>
+        {
+            new GameObject("Damage").AddComponent<DamageManager>();
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 0f);
+            var fsm = Fsm(sheep, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("BURN", "Burn");
+            var damage = fsm.AddState("Burn").AddAction<ApplyDamage>();
+            damage.damage = 25f;
+            damage.delay = 0.5f;
+        });
+        Engine.RunFrames(2);
+
+        Fsm(sheep, "ActionTree").SendEvent("BURN");
+        Engine.RunFrames(20);
+        Assert.Equal(1000f, Player(sheep).life);
+        Engine.RunFrames(15);
+
+        Assert.Equal(975f, Player(sheep).life);
+    }
+
+    [Fact]
+    public void MultipleActionTriggerOpensEveryNamedHitBox()
+    {
+        GameObject rhino = null, sheep = null, goat = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            var back = Child(rhino, "Elbow", -1f);
+            back.AddComponent<BoxCollider>().isTrigger = true;
+            back.AddComponent<ZalveLor.Trigger>().name = "Elbow";
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1f);
+            goat = Character("Goat", PlayerController.Character.SheepNew, -1f);
+            Reactions(sheep);
+            Reactions(goat);
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("SPIN", "Spin");
+            var triggers = fsm.AddState("Spin").AddAction<MultipleActionTrigger>();
+            triggers.triggersNames = new FsmArray { Values = new object[] { "Fist", "Elbow" } };
+            triggers.reactionName = "HIT_HIGH";
+            triggers.damage = 10f;
+        });
+        Engine.RunFrames(2);
+
+        Fsm(rhino, "ActionTree").SendEvent("SPIN");
+        Engine.RunFrames(3);
+
+        Assert.Equal(990f, Player(sheep).life);
+        Assert.Equal(990f, Player(goat).life);
+        Assert.Equal("Hurt", State(goat, "Reactions"));
+    }
+}
+
+public class DeathTests : CombatTest
+{
+    [Fact]
+    public void ALethalHitKillsRaisesDeathSendsDeathAndDestroysTheListedParts()
+    {
+        GameObject rhino = null, sheep = null, horns = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1f);
+            Player(sheep).deathSendsEvent = true;
+            horns = Child(sheep, "Horns", 0f);
+            var destroy = sheep.AddComponent<DeathDestroyCtrl>();
+            destroy.toDestroy = new[] { horns };
+            destroy.onDestroy = new UnityEngine.Events.UnityEvent();
+            Attack(rhino, 5000f);
+            Reactions(sheep);
+        });
+        Engine.RunFrames(2);
+        Player(sheep).grounded = true;
+        int deaths = 0;
+        Player(sheep).Death += p => deaths++;
+
+        Fsm(rhino, "ActionTree").SendEvent("ATTACK");
+        Engine.RunFrames(3);
+
+        Assert.Equal(0f, Player(sheep).life);
+        Assert.True(Player(sheep).dead);
+        Assert.Equal(1, deaths);
+        Assert.Equal("Dead", State(sheep, "Reactions"));
+        Assert.True(horns == null);
+        Assert.Equal(1, Player(rhino).score.sheepKilled);
+    }
+
+    [Fact]
+    public void KillPlayerActionRaisesDeath()
+    {
+        GameObject sheep = null;
+        Engine.Build(() =>
+        {
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 0f);
+            var fsm = Fsm(sheep, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("FALL", "Fall");
+            fsm.AddState("Fall").AddAction<KillPlayer>();
+        });
+        Engine.RunFrames(2);
+        int deaths = 0;
+        Player(sheep).Death += p => deaths++;
+
+        Fsm(sheep, "ActionTree").SendEvent("FALL");
+        Engine.RunFrames(1);
+
+        Assert.Equal(1, deaths);
+    }
+
+    [Fact]
+    public void DeathTriggerKillsOnlyTheKillableCharacters()
+    {
+        GameObject rhino = null, sheep = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 20f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 20f);
+            var pit = new GameObject("Pit");
+            pit.transform.position = new Vector3(20f, 0f, 0f);
+            pit.AddComponent<BoxCollider>().isTrigger = true;
+            pit.AddComponent<ZalveLor.Sensors.PlayerSensor>();
+            pit.AddComponent<DeathTriggerCtrl>().killableCharacters = new[] { PlayerController.Character.SheepNew };
+        });
+        Engine.RunFrames(3);
+
+        Assert.Equal(0f, Player(sheep).life);
+        Assert.True(Player(sheep).dead);
+        Assert.Equal(1000f, Player(rhino).life);
+    }
+}
+
+public class DefenceTests : CombatTest
+{
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void BlockingStopsAHitUnlessItBreaksTheBlock(bool blockBreak)
+    {
+        GameObject rhino = null, sheep = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1f);
+            Attack(rhino, 30f, blockBreak);
+            Reactions(sheep);
+            var fsm = Fsm(sheep, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("GUARD", "Guard");
+            fsm.AddState("Guard").AddAction<Blocking>().allCollidersBlock = true;
+            fsm.GetState("Guard").AddTransition(FsmEvents.BLOCK, "Blocked");
+            fsm.AddState("Blocked");
+        });
+        Engine.RunFrames(2);
+        Fsm(sheep, "ActionTree").SendEvent("GUARD");
+
+        Fsm(rhino, "ActionTree").SendEvent("ATTACK");
+        Engine.RunFrames(3);
+
+        Assert.Equal(blockBreak ? 970f : 1000f, Player(sheep).life);
+        Assert.Equal(blockBreak ? "Hurt" : "Ready", State(sheep, "Reactions"));
+        if (!blockBreak)
+            Assert.Equal("Blocked", State(sheep, "ActionTree"));
+    }
+
+    GameObject Rhino<T>() where T : Component
+    {
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            AddInput();
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            rhino.AddComponent<InputController>().inputSource = InputManager.InputSource.Player1;
+            rhino.AddComponent<T>();
+        });
+        Engine.RunFrames(2);
+        return rhino;
+    }
+
+    [Fact]
+    public void TechCtrlFollowsTheTechButton()
+    {
+        var tech = Rhino<TechCtrl>().GetComponent<TechCtrl>();
+        var states = new System.Collections.Generic.List<TechCtrl.TechState>();
+        tech.TechPerformed += (s, e) => states.Add(e.state);
+
+        Press("Tech", 1f);
+        Assert.True(tech.TechActive);
+        Press("Tech", 0f);
+
+        Assert.False(tech.TechActive);
+        Assert.Equal(new[] { TechCtrl.TechState.Started, TechCtrl.TechState.Ended }, states);
+    }
+
+    [Fact]
+    public void ParryNeedsTheTransformationAndAQuickRelease()
+    {
+        var parry = Rhino<ParryCtrl>().GetComponent<ParryCtrl>();
+        parry.maxTimeToRelease = 0.15f;
+        int parries = 0;
+        parry.ParryPerformed += (s, e) => parries++;
+
+        Press("Tech", 1f);
+        Press("Tech", 0f);
+        Assert.Equal(0, parries);
+
+        ZalveLor.SaveGame.SaveGameManager.SaveIdentifier(ZalveLor.SaveGame.SaveGameIdentifier.G_Rhino_Transformed, true);
+        Press("Tech", 1f, 30);
+        Press("Tech", 0f);
+        Assert.Equal(0, parries);
+        Press("Tech", 1f);
+        Press("Tech", 0f);
+
+        Assert.Equal(1, parries);
+    }
+
+    [Fact]
+    public void EvasionNeedsTheTransformationAndFiresOncePerTechWithStickDown()
+    {
+        var evasion = Rhino<EvasionCtrl>().GetComponent<EvasionCtrl>();
+        int evasions = 0;
+        evasion.EvasionPerformed += (s, e) => evasions++;
+
+        InputScript.Set(0, "MoveVertical", -1f);
+        Press("Tech", 1f, 3);
+        Assert.Equal(0, evasions);
+        Press("Tech", 0f);
+
+        ZalveLor.SaveGame.SaveGameManager.SaveIdentifier(ZalveLor.SaveGame.SaveGameIdentifier.G_Rhino_Transformed, true);
+        Press("Tech", 1f, 10);
+        Assert.Equal(1, evasions);
+        InputScript.Set(0, "MoveVertical", 0f);
+        Press("Tech", 0f);
+        InputScript.Set(0, "MoveVertical", -1f);
+        Press("Tech", 1f);
+
+        Assert.Equal(2, evasions);
+    }
+}
+
+public class GrabTests : CombatTest
+{
+    [Fact]
+    public void GrabbingMarksTheTargetHoldsTheFrontLockAndLetsGoWhenTheTargetDies()
+    {
+        GameObject rhino = null, sheep = null;
+        TargetLock front = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            front = Child(rhino, "LockFront", 1f).AddComponent<TargetLock>();
+            front.position = TargetLock.Position.Front;
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1f);
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("GRAB", "Hold");
+            var grab = fsm.AddState("Hold").AddAction<Grabbing>();
+            grab.targetPlayer = sheep;
+            grab.targetDeathEvent = FsmEvent.GetFsmEvent("TARGET_DEAD");
+            fsm.GetState("Hold").AddTransition("TARGET_DEAD", "Idle");
+        });
+        Engine.RunFrames(2);
+
+        Fsm(rhino, "ActionTree").SendEvent("GRAB");
+        Engine.RunFrames(1);
+        Assert.Equal(Player(rhino), sheep.GetComponent<GrabTarget>().grabber);
+        Assert.False(front.available);
+
+        Player(sheep).Die();
+        Engine.RunFrames(1);
+
+        Assert.Equal("Idle", State(rhino, "ActionTree"));
+        Assert.True(sheep.GetComponent<GrabTarget>() == null);
+        Assert.True(front.available);
+    }
+
+    [Fact]
+    public void GrabCtrlFollowsTheGrabButton()
+    {
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            AddInput();
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            rhino.AddComponent<InputController>().inputSource = InputManager.InputSource.Player1;
+            rhino.AddComponent<GrabCtrl>();
+        });
+        Engine.RunFrames(2);
+        var grab = rhino.GetComponent<GrabCtrl>();
+        var states = new System.Collections.Generic.List<GrabCtrl.GrabState>();
+        grab.GrabPerformed += (s, e) => states.Add(e.state);
+
+        Press("Grab", 1f);
+        Assert.True(grab.GrabActive);
+        Press("Grab", 0f);
+
+        Assert.False(grab.GrabActive);
+        Assert.Equal(new[] { GrabCtrl.GrabState.Started, GrabCtrl.GrabState.Ended }, states);
+    }
+}
+
+public class PullAndBinTests : CombatTest
+{
+    [Fact]
+    public void PullPlayerBringsTheTargetToTheOffsetAndHoldsItByAJointUntilTheStateEnds()
+    {
+        GameObject rhino = null, sheep = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 4f);
+            Child(rhino, "WallCheck", 0f).AddComponent<WallCheckController>();
+            Child(sheep, "WallCheck", 0f).AddComponent<WallCheckController>();
+            rhino.transform.localScale = new Vector3(-1f, 1f, 1f);
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("PULL", "Pull");
+            var pull = fsm.AddState("Pull").AddAction<PullPlayer>();
+            pull.player = sheep;
+            pull.offset = new Vector3(1.5f, 0f, 0f);
+            fsm.GetState("Pull").AddTransition("DROP", "Idle");
+        });
+        Engine.RunFrames(2);
+        var actions = Fsm(rhino, "ActionTree");
+
+        actions.SendEvent("PULL");
+        Engine.RunFrames(1);
+        Assert.Equal(-1.5f, sheep.transform.position.x, 3);
+        var joint = rhino.GetComponent<FixedJoint>();
+        Assert.Equal(sheep.GetComponent<Rigidbody>(), joint.connectedBody);
+
+        actions.SendEvent("DROP");
+        Engine.RunFrames(1);
+
+        Assert.True(rhino.GetComponent<FixedJoint>() == null);
+    }
+
+    [Fact]
+    public void ACompressedTrashBinSwapsItsFormAndMakesNearbyRhinosReact()
+    {
+        GameObject rhino = null, mesh = null, flat = null;
+        TrashBinCtrl bin = null;
+        Engine.Build(() =>
+        {
+            new GameObject("Events").AddComponent<EventsManager>();
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 1f);
+            Reactions(rhino);
+            Fsm(rhino, "Reactions").Fsm.GetState("Ready").AddTransition("SQUASHED", "Squashed");
+            Fsm(rhino, "Reactions").Fsm.AddState("Squashed");
+            var go = new GameObject("TrashBin");
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            bin = go.AddComponent<TrashBinCtrl>();
+            bin.mainCollider = go.AddComponent<BoxCollider>();
+            bin.mainCompressedCollider = Child(go, "FlatCollider", 0f).AddComponent<BoxCollider>();
+            bin.mesh = mesh = Child(go, "Mesh", 0f);
+            bin.compressedMesh = flat = Child(go, "FlatMesh", 0f);
+            bin.colliders = Child(go, "Colliders", 0f);
+            bin.compressedColliders = Child(go, "FlatColliders", 0f);
+            bin.groundHitParticles = Child(go, "Dust", 0f);
+            Child(go, "Ground", 0f).AddComponent<SquareGroundChecker>();
+            var range = Child(go, "Range", 0f);
+            range.AddComponent<SphereCollider>().radius = 3f;
+            range.GetComponent<SphereCollider>().isTrigger = true;
+            bin.reactionRangeSensor = range.AddComponent<ZalveLor.Sensors.PlayerSensor>();
+            bin.grabberOnCompressedReaction = "SQUASHED";
+        });
+        Engine.RunFrames(2);
+        Assert.True(mesh.activeSelf);
+        Assert.False(flat.activeSelf);
+        bool announced = false;
+        EventsManager.StartListening("TrashBinPressed", () => announced = true);
+
+        bin.SetCompressed();
+
+        Assert.False(mesh.activeSelf);
+        Assert.True(flat.activeSelf);
+        Assert.False(bin.mainCollider.enabled);
+        Assert.True(bin.mainCompressedCollider.enabled);
+        Assert.True(announced);
+        Assert.Equal("Squashed", State(rhino, "Reactions"));
+    }
+}
+
+public class ComboTests : CombatTest
+{
+    [Fact]
+    public void HitsCountInTheComboGiveAdrenalineThenALockModeThatRunsOut()
+    {
+        ZalveLor.SaveGame.SaveGameManager.SaveIdentifier(ZalveLor.SaveGame.SaveGameIdentifier.G_All_Specials_Unlocked, true);
+        GameObject rhino = null, sheep = null;
+        ComboController combo = null;
+        AdrenalineCtrl adrenaline = null;
+        TMPro.TextMeshProUGUI counter = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            rhino.AddComponent<PlayableCharacterCtrl>().id = 0;
+            rhino.AddComponent<ZalveLor.NewZalveLor.Scripts.Controllers.SpecialMovesFsmCtrl>();
+            var comboGo = Child(rhino, "Combo", 0f);
+            combo = comboGo.AddComponent<ComboController>();
+            combo.maxRage = 30f;
+            combo.timeBeforeReset = 5f;
+            adrenaline = comboGo.AddComponent<AdrenalineCtrl>();
+            adrenaline.maintenanceModeHits = 1;
+            adrenaline.maintenanceAdrenalineIncrease = 5f;
+            adrenaline.lockModeHits = 2;
+            adrenaline.lockModeDuration = 1f;
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1f);
+            sheep.AddComponent<ComboRegistrationCtrl>();
+            Reactions(sheep);
+            Attack(rhino, 10f);
+            Fsm(rhino, "ActionTree").Fsm.GetState("Landed").AddTransition("ATTACK", "Attack");
+
+            var ui = new GameObject("HitCounter");
+            counter = ui.AddComponent<TMPro.TextMeshProUGUI>();
+            ui.AddComponent<Animator>();
+            var bar = Child(ui, "Bar", 0f).AddComponent<UnityEngine.UI.Image>();
+            ui.AddComponent<HitCounterUICtrl>().counterImageBar = bar;
+        });
+        Engine.RunFrames(2);
+        var rhinoFsm = Fsm(rhino, "ActionTree");
+
+        rhinoFsm.SendEvent("ATTACK");
+        Engine.RunFrames(3);
+        Assert.Equal("1", counter.text);
+        Assert.Equal(5f, combo.rageLevel);
+        Assert.False(combo.IsInLockMode);
+
+        rhinoFsm.SendEvent("ATTACK");
+        Engine.RunFrames(3);
+        Assert.Equal("2", counter.text);
+        Assert.True(combo.IsInLockMode);
+        Assert.Equal(30f, combo.rageLevel);
+
+        Engine.RunFrames(150);
+        Assert.False(combo.IsInLockMode);
+    }
+}
+
+public class SpecialMoveTests : CombatTest
+{
+    [Fact]
+    public void AMoveIsGatedUntilUnlockedAndTheUnlockIsAnnounced()
+    {
+        GameObject rhino = null;
+        SpecialMovesManager manager = null;
+        Engine.Build(() =>
+        {
+            manager = new GameObject("Specials").AddComponent<SpecialMovesManager>();
+            manager.specialMoves = new[] { new SpecialMovesManager.SpecialMove { name = SpecialMovesManager.SpecialMoveType.Torpedo } };
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            rhino.AddComponent<ZalveLor.NewZalveLor.Scripts.Controllers.SpecialMovesFsmCtrl>();
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("TRY", "Check").AddTransition("LEARN", "Learn");
+            var check = fsm.AddState("Check").AddAction<CanPerformSpecialMove>();
+            check.move = SpecialMovesManager.SpecialMoveType.Torpedo;
+            check.canEvent = FsmEvent.GetFsmEvent("CAN");
+            check.cannotEvent = FsmEvent.GetFsmEvent("CANNOT");
+            fsm.GetState("Check").AddTransition("CAN", "Torpedo").AddTransition("CANNOT", "Idle");
+            fsm.AddState("Learn").AddAction<UnlockSpecialMove>().move = SpecialMovesManager.SpecialMoveType.Torpedo;
+            fsm.GetState("Learn").AddTransition(FsmEvent.Finished.Name, "Idle");
+            fsm.AddState("Torpedo");
+        });
+        Engine.RunFrames(2);
+        var actions = Fsm(rhino, "ActionTree");
+        SpecialMovesManager.SpecialMove announced = null;
+        manager.SpecialMoveUnlocked += (s, e) => announced = e.move;
+
+        actions.SendEvent("TRY");
+        Assert.Equal("Idle", actions.ActiveStateName);
+
+        actions.SendEvent("LEARN");
+        Engine.RunFrames(1);
+        Assert.Equal(SpecialMovesManager.SpecialMoveType.Torpedo, announced.name);
+        actions.SendEvent("TRY");
+
+        Assert.Equal("Torpedo", actions.ActiveStateName);
+    }
+
+    [Fact]
+    public void ABonusMoveStaysValidFor2Point3Seconds()
+    {
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            rhino.AddComponent<ZalveLor.NewZalveLor.Scripts.Controllers.SpecialMovesFsmCtrl>();
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("BONUS", "Bonus");
+            fsm.AddState("Bonus").AddAction<SetBonusSpecialMove>().targetMove = SpecialMovesManager.SpecialMoveType.Stomp;
+        });
+        Engine.RunFrames(2);
+        var specials = rhino.GetComponent<ZalveLor.NewZalveLor.Scripts.Controllers.SpecialMovesFsmCtrl>();
+
+        Fsm(rhino, "ActionTree").SendEvent("BONUS");
+        Engine.RunFrames(130);
+        Assert.True(specials.isBonusSpecialMoveValid);
+        Assert.Equal(SpecialMovesManager.SpecialMoveType.Stomp, specials.currentBonusSpecialMove);
+        Engine.RunFrames(15);
+
+        Assert.False(specials.isBonusSpecialMoveValid);
+    }
+
+    [Fact]
+    public void CanPerformSpecialMovesFollowsThePlayersFlag()
+    {
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("TRY", "Check");
+            var check = fsm.AddState("Check").AddAction<CanPerformSpecialMoves>();
+            check.can = FsmEvent.GetFsmEvent("CAN");
+            check.cannot = FsmEvent.GetFsmEvent("CANNOT");
+            fsm.GetState("Check").AddTransition("CAN", "Special").AddTransition("CANNOT", "Idle");
+            fsm.AddState("Special");
+        });
+        Engine.RunFrames(2);
+        var actions = Fsm(rhino, "ActionTree");
+
+        Player(rhino).canPerformSpecialMoves = false;
+        actions.SendEvent("TRY");
+        Assert.Equal("Idle", actions.ActiveStateName);
+        Player(rhino).canPerformSpecialMoves = true;
+        actions.SendEvent("TRY");
+
+        Assert.Equal("Special", actions.ActiveStateName);
+    }
+}
