@@ -134,7 +134,7 @@ namespace ZalveLor
             }
             else
             {
-                PoolManager.release(source.gameObject, "Everything");
+                PoolManager.release(source.gameObject, PoolNames.Audio);
             }
         }
 

@@ -89,7 +89,7 @@ namespace ZalveLor
                 yield return null;
             }
 
-            PoolManager.release(gameObject, "Everything");
+            PoolManager.release(gameObject, PoolNames.Audio);
         }
     }
 }

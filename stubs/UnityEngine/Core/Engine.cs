@@ -393,20 +393,23 @@ namespace UnityEngine
                 return;
             if (obj is GameObject go)
             {
-                foreach (var child in go.transform.children.ToArray())
-                    DestroyNow(child.gameObject);
+                // As in Unity, the whole hierarchy is disabled before anything in it is destroyed.
                 bool active = go.activeInHierarchy;
-                var components = go.components.ToArray();
+                var hierarchy = go.SelfAndDescendants(true).ToArray();
+                var components = hierarchy.SelectMany(g => g.components).ToArray();
                 foreach (var b in components.OfType<MonoBehaviour>())
-                    Disable(b, active);
+                    Disable(b, active && b.gameObject.activeInHierarchy);
                 foreach (var b in components.OfType<MonoBehaviour>())
                     if (b.awoken)
                         Send(b, "OnDestroy");
-                foreach (var c in components)
-                    Forget(c);
                 go.transform.Detach();
-                go.destroyed = true;
-                objects.Remove(go);
+                foreach (var g in hierarchy)
+                {
+                    foreach (var c in g.components)
+                        Forget(c);
+                    g.destroyed = true;
+                    objects.Remove(g);
+                }
             }
             else if (obj is Component c)
             {
