@@ -40,7 +40,7 @@ public static class Scenes
     }
 
     /// <summary>The first level: input, one spawn point, the player (Rhino), one enemy (Sheep) and the managers.</summary>
-    static void BuildFirstLevel()
+    public static void BuildFirstLevel()
     {
         new GameObject("Input").AddComponent<InputManager>();
 
@@ -101,7 +101,7 @@ public static class Scenes
         return child;
     }
 
-    static GameObject Character(string name, PlayerController.Character character, Vector3 position)
+    public static GameObject Character(string name, PlayerController.Character character, Vector3 position)
     {
         var go = new GameObject(name);
         go.transform.position = position;
@@ -133,7 +133,7 @@ public static class Scenes
     }
 
     /// <summary>The "ActionTree" FSM: Idle, Walk and Punch, from src/'s input and movement actions.</summary>
-    static void ActionTree(GameObject go)
+    public static void ActionTree(GameObject go)
     {
         var fsm = go.AddComponent<PlayMakerFSM>();
         fsm.FsmName = "ActionTree";

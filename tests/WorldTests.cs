@@ -1,6 +1,5 @@
 using System;
 using Action = System.Action;
-using System.Reflection;
 using HutongGames.PlayMaker;
 using PathologicalGames;
 using Rewired;
@@ -19,11 +18,9 @@ public abstract class WorldTest : GameTest
     protected static void BootWith(Action extras)
     {
         Scenes.Register();
-        var firstLevel = (Action)Delegate.CreateDelegate(typeof(Action),
-            typeof(Scenes).GetMethod("BuildFirstLevel", BindingFlags.NonPublic | BindingFlags.Static));
         SceneManager.AddScene(Scenes.FirstLevel, () =>
         {
-            firstLevel();
+            Scenes.BuildFirstLevel();
             LevelManagers();
             extras();
         });
@@ -185,7 +182,7 @@ public class PickupsTests : WorldTest
         Assert.True(finished);
     }
 
-    // J19: walking over a wine bottle and a coin collects them (and saves them as taken); Heal drinks the bottle.
+    // J19: walking over a wine bottle and a coin collects them (the coin count is saved); Heal drinks the bottle.
     [Fact]
     public void BottleAndCoinArePickedUpAndHealDrinksTheBottle()
     {
@@ -297,10 +294,8 @@ public class WavesTests : WorldTest
     /// <summary>An inactive enemy prefab built like the start's characters (PlayerController, FsmCtrl, Reactions and ActionTree FSMs).</summary>
     static GameObject EnemyPrefab()
     {
-        var character = typeof(Scenes).GetMethod("Character", BindingFlags.NonPublic | BindingFlags.Static);
-        var actionTree = typeof(Scenes).GetMethod("ActionTree", BindingFlags.NonPublic | BindingFlags.Static);
-        var prefab = (GameObject)character.Invoke(null, new object[] { "Junkie", PlayerController.Character.SheepNew, new Vector3(0f, -50f, 0f) });
-        actionTree.Invoke(null, new object[] { prefab });
+        var prefab = Scenes.Character("Junkie", PlayerController.Character.SheepNew, new Vector3(0f, -50f, 0f));
+        Scenes.ActionTree(prefab);
         var hurtbox = Child(prefab, "Hurtbox");
         hurtbox.AddComponent<BoxCollider>().isTrigger = true;
         hurtbox.AddComponent<HitCollider>();
