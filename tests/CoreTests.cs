@@ -319,15 +319,6 @@ public class SettingsMenuTests : CoreTest
         Assert.Equal(Language.Italian, Object.FindObjectOfType<LocalizationManager>().CurrentLanguage);
     }
 
-    static PauseMenuPageCtrl Page(GameObject menu, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(menu.transform);
-        var page = go.AddComponent<PauseMenuPageCtrl>();
-        page.UIElements = new List<Selectable>();
-        return page;
-    }
-
     static SettingsMenuSliderCtrl Slider(PauseMenuPageCtrl page, params string[] options)
     {
         var go = new GameObject("Slider");

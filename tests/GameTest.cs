@@ -33,4 +33,14 @@ public abstract class GameTest : IDisposable
         UnityEngine.SceneManagement.SceneManager.LoadScene(0);
         Engine.RunFrames(3);
     }
+
+    /// <summary>A pause-menu page under the menu object, with no UI elements yet.</summary>
+    protected static ZalveLor.NewZalveLor.Scripts.Controllers.PauseMenuPageCtrl Page(GameObject menu, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(menu.transform);
+        var page = go.AddComponent<ZalveLor.NewZalveLor.Scripts.Controllers.PauseMenuPageCtrl>();
+        page.UIElements = new System.Collections.Generic.List<UnityEngine.UI.Selectable>();
+        return page;
+    }
 }

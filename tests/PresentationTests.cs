@@ -218,15 +218,6 @@ public class PauseMenuPagesTests : GameTest
         Engine.RunFrames(25);
         Assert.True(main.IsActive);
     }
-
-    static PauseMenuPageCtrl Page(GameObject menu, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(menu.transform);
-        var page = go.AddComponent<PauseMenuPageCtrl>();
-        page.UIElements = new System.Collections.Generic.List<UnityEngine.UI.Selectable>();
-        return page;
-    }
 }
 
 /// <summary>J44: a console command sets a player's life and is logged on the console.</summary>

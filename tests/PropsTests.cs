@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Colorful;
 using HutongGames.PlayMaker;
-using Spine.Unity;
 using UnityEngine;
 using UnityEngine.PostProcessing;
 using Xunit;
@@ -15,24 +14,8 @@ public abstract class PropsTest : GameTest
     /// <summary>A character as the start builds one: body, PlayerController, FsmCtrl, a Reactions FSM and a Spine skeleton.</summary>
     protected static GameObject Character(string name, PlayerController.Character character, Vector3 position)
     {
-        var go = new GameObject(name);
-        go.transform.position = position;
-        go.AddComponent<Rigidbody>().useGravity = false;
-        go.AddComponent<CapsuleCollider>();
-        var player = go.AddComponent<PlayerController>();
-        player.character = character;
-        player.maxLife = 1000f;
-        go.AddComponent<FsmCtrl>();
-        var reactions = go.AddComponent<PlayMakerFSM>();
-        reactions.FsmName = "Reactions";
-        reactions.Fsm.AddState("Ready");
-        var skeleton = new GameObject("Skeleton");
-        skeleton.transform.SetParent(go.transform, false);
-        var data = ScriptableObject.CreateInstance<SkeletonDataAsset>();
-        data.GetSkeletonData(true).AddAnimation("idle", 1f);
-        skeleton.AddComponent<MeshRenderer>();
-        skeleton.AddComponent<SkeletonAnimation>().skeletonDataAsset = data;
-        skeleton.AddComponent<AnimationController>();
+        var go = Scenes.Character(name, character, position);
+        go.GetComponent<Rigidbody>().useGravity = false;
         return go;
     }
 
