@@ -173,6 +173,43 @@ public class PauseTests : GameTest
     }
 }
 
+/// <summary>J39: closing the separate pause-menu scene turns the main camera back on, lifts the low-pass and unblocks pausing.</summary>
+public class PauseMenuSceneTests : GameTest
+{
+    [Fact]
+    public void ClosingThePauseMenuSceneRestoresCameraSoundAndPausing()
+    {
+        Boot();
+        UnityEngine.SceneManagement.SceneManager.AddScene("PauseMenu", () => { });
+        PlayersManager.Instance.MainPlayer.gameObject.AddComponent<ZalveLor.CharacterSpecific.RhinoCtrl>();
+        var mixer = new AudioMixer();
+        ZenroNix.UI.UIManager ui = null;
+        Engine.Build(() =>
+        {
+            GameUi.Create();
+            OldMenu.SceneTransitions();
+            new GameObject("SlowMotion").AddComponent<SlowMotionManager>();
+            ui = Object.FindObjectOfType<ZenroNix.UI.UIManager>();
+            ui.menuIsSeparateScene = true;
+            ui.menuSceneName = "PauseMenu";
+            ui.mainMixer = mixer;
+        });
+        var camera = Camera.main.gameObject;
+        Engine.RunFrames(200);
+
+        ui.TryLoadMainMenu(true);
+        Engine.RunFrames(2);
+        Assert.False(camera.activeSelf);
+
+        ui.TryLoadMainMenu(false);
+        Engine.RunFrames(5);
+        Assert.True(camera.activeSelf);
+        mixer.GetFloat("SfxLowpassCutoff", out var cutoff);
+        Assert.Equal(22000f, cutoff);
+        Assert.False(ui.PreventPauseMenuLoading);
+    }
+}
+
 /// <summary>J39: pause menu pages switch through their transition timelines, and Back returns to the main page.</summary>
 public class PauseMenuPagesTests : GameTest
 {

@@ -330,10 +330,11 @@ namespace UnityEngine.SceneManagement
             foreach (var go in Of(d).GetRootGameObjects())
                 Engine.DestroyNow(go);
             d.loaded = false;
-            scenes.Remove(d);
             if (active == d)
                 active = scenes.FirstOrDefault(s => s.loaded && s.buildIndex != -2);
+            // As in Unity, listeners still read the unloaded scene's name; the scene is forgotten after them.
             sceneUnloaded?.Invoke(Of(d));
+            scenes.Remove(d);
         }
 
         internal static void ProcessPendingLoads()
