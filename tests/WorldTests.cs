@@ -289,6 +289,32 @@ public class FsmSwitchingTests : WorldTest
     }
 }
 
+public class TimerTests : GameTest
+{
+    // An unscaled Timer rings after one real second in half-speed slow motion.
+    [Fact]
+    public void UnscaledTimerRingsAfterOneRealSecondInSlowMotion()
+    {
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            fsm = new GameObject("Timer").AddComponent<PlayMakerFSM>();
+            var timer = fsm.Fsm.AddState("Wait").AddAction<Timer>();
+            timer.time = 1f;
+            timer.unscaledTime = true;
+            timer.finishEvent = FsmEvent.GetFsmEvent("RING");
+            fsm.Fsm.GetState("Wait").AddTransition("RING", "Rang");
+            fsm.Fsm.AddState("Rang");
+        });
+        Time.timeScale = 0.5f;
+
+        Engine.RunFrames(57);
+        Assert.Equal("Wait", fsm.ActiveStateName);
+        Engine.RunFrames(6);
+        Assert.Equal("Rang", fsm.ActiveStateName);
+    }
+}
+
 public class WavesTests : WorldTest
 {
     /// <summary>An inactive enemy prefab built like the start's characters (PlayerController, FsmCtrl, Reactions and ActionTree FSMs).</summary>

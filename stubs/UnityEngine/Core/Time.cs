@@ -16,7 +16,14 @@ namespace UnityEngine
         public static float fixedTime { get; internal set; }
         public static float fixedUnscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
+        static float unscaledDelta;
+
+        /// <summary>Inside a fixed step, as in Unity, the unscaled fixed delta.</summary>
+        public static float unscaledDeltaTime
+        {
+            get { return inFixedStep ? fixedUnscaledDeltaTime : unscaledDelta; }
+            internal set { unscaledDelta = value; }
+        }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float timeScale { get; set; } = 1f;
