@@ -98,6 +98,21 @@ public class BarrelTests : PropsTest
     }
 
     [Fact]
+    public void BarrelLyingAtXNinetyIsHorizontal()
+    {
+        BarrelProperties barrel = null;
+        Engine.Build(() =>
+        {
+            var go = new GameObject("Barrel");
+            go.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            barrel = go.AddComponent<BarrelProperties>();
+        });
+        Engine.Frame();
+
+        Assert.True(barrel.IsHorizontal);
+    }
+
+    [Fact]
     public void ARearmedBarrelCountsDownAllItsStepsAgain()
     {
         PlayMakerFSM fsm = null;

@@ -27,14 +27,17 @@ namespace UnityEngine
             get
             {
                 // Rotation matrix entries of R = Ry * Rx * Rz.
+                // x from its sine and cosine (row 1 is cos x sin z, cos x cos z, -sin x): Asin loses precision near the poles.
                 float m12 = 2f * (y * z - w * x);
-                float ex = Mathf.Asin(Mathf.Clamp(-m12, -1f, 1f));
+                float m10 = 2f * (x * y + w * z);
+                float m11 = 1f - 2f * (x * x + z * z);
+                float ex = Mathf.Atan2(-m12, Mathf.Sqrt(m10 * m10 + m11 * m11));
                 float ey;
                 float ez;
                 if (Mathf.Abs(m12) < 0.9999f)
                 {
                     ey = Mathf.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
-                    ez = Mathf.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
+                    ez = Mathf.Atan2(m10, m11);
                 }
                 else
                 {
