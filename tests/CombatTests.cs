@@ -129,6 +129,45 @@ public class HitTests : CombatTest
     }
 }
 
+public class VomitTests : CombatTest
+{
+    // Vomit particles flying along the system's forward hurt the player they reach, once they have flown that far.
+    [Fact]
+    public void VomitHurtsThePlayerItsParticlesReach()
+    {
+        GameObject sheep = null, rhino = null;
+        ParticleSystem vomit = null;
+        Engine.Build(() =>
+        {
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 0f);
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 3f);
+            Reactions(rhino);
+            var fx = Child(sheep, "Vomit", 1f);
+            fx.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+            vomit = fx.AddComponent<ParticleSystem>();
+            var main = vomit.main;
+            main.startSpeedMultiplier = 10f;
+            main.startLifetimeMultiplier = 0.4f;
+            var collision = vomit.collision;
+            collision.enabled = true;
+            collision.sendCollisionMessages = true;
+            var ctrl = fx.AddComponent<VomitFXCtrl>();
+            ctrl.reactionData = new ReactionData { reactionName = "HIT_HIGH", damage = 5f };
+            ctrl.offender = sheep;
+        });
+        Engine.RunFrames(2);
+
+        vomit.Play();
+        Engine.RunFrames(6);
+        Assert.Equal(1000f, Player(rhino).life);
+        Engine.RunFrames(24);
+
+        Assert.True(Player(rhino).life < 1000f);
+        Assert.Equal("Hurt", State(rhino, "Reactions"));
+        Assert.Equal(1000f, Player(sheep).life);
+    }
+}
+
 public class HitRuleTests : CombatTest
 {
     [Fact]

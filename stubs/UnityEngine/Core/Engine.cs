@@ -92,6 +92,7 @@ namespace UnityEngine
             ResumeCoroutines(Phase.Update);
             SceneManagement.SceneManager.UpdateAsyncLoads();
             RunStarts();
+            ParticleSystem.SendCollisionMessages();
             CallAll("LateUpdate");
             ResumeCoroutines(Phase.EndOfFrame);
             ProcessDestroys();

@@ -1,8 +1,15 @@
 // Stand-in for UnityEngine.ParticleSystem (Unity engine): no particles are simulated; settings and the play state are kept, timed on Time.time.
+// With the collision module on and collision messages sent, a playing system's particles fly along its forward
+// (start speed x start lifetime) and stop at the first non-trigger collider: each frame that collider's object gets
+// OnParticleCollision(system's object), and the system's object gets OnParticleCollision(collider's object).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
+        static readonly List<ParticleSystem> played = new List<ParticleSystem>();
+
         bool playing;
         float playStart;
         float aliveUntil = float.NegativeInfinity;
@@ -11,6 +18,10 @@ namespace UnityEngine
         bool loop = true;
         bool playOnAwake = true;
         float startLifetime = 5f;
+        float startSpeed = 5f;
+        bool collisionEnabled;
+        bool sendCollisionMessages;
+        LayerMask collidesWith = new LayerMask { value = -1 };
         bool colorOverLifetimeEnabled;
         MinMaxGradient colorOverLifetimeColor = new MinMaxGradient(Color.white);
 
@@ -22,6 +33,11 @@ namespace UnityEngine
         public ColorOverLifetimeModule colorOverLifetime
         {
             get { return new ColorOverLifetimeModule(this); }
+        }
+
+        public CollisionModule collision
+        {
+            get { return new CollisionModule(this); }
         }
 
         // Emits for duration seconds (for ever when looping), until Stop.
@@ -36,6 +52,8 @@ namespace UnityEngine
                 return;
             playing = true;
             playStart = Time.time;
+            if (!played.Contains(this))
+                played.Add(this);
         }
 
         // Emission ends; the particles already out live on for their lifetime.
@@ -52,6 +70,27 @@ namespace UnityEngine
                 return true;
             float end = playing ? playStart + duration + startLifetime : aliveUntil;
             return Time.time < end;
+        }
+
+        // Called by the frame loop after Update.
+        internal static void SendCollisionMessages()
+        {
+            played.RemoveAll(ps => !ps || !ps.isPlaying);
+            foreach (var ps in played.ToArray())
+            {
+                if (!ps.gameObject.activeInHierarchy || !ps.collisionEnabled || !ps.sendCollisionMessages)
+                    continue;
+                float travelled = Mathf.Min(Time.time - ps.playStart, ps.startLifetime) * ps.startSpeed;
+                RaycastHit nearest = default(RaycastHit);
+                foreach (var hit in Physics.RaycastAll(ps.transform.position, ps.transform.forward, travelled, ps.collidesWith))
+                    if (!hit.collider.isTrigger && (nearest.collider == null || hit.distance < nearest.distance))
+                        nearest = hit;
+                if (nearest.collider == null)
+                    continue;
+                var other = nearest.collider.gameObject;
+                ps.gameObject.SendMessage("OnParticleCollision", other, SendMessageOptions.DontRequireReceiver);
+                other.SendMessage("OnParticleCollision", ps.gameObject, SendMessageOptions.DontRequireReceiver);
+            }
         }
 
         public struct MainModule
@@ -85,6 +124,40 @@ namespace UnityEngine
             {
                 get { return system.startLifetime; }
                 set { system.startLifetime = value; }
+            }
+
+            public float startSpeedMultiplier
+            {
+                get { return system.startSpeed; }
+                set { system.startSpeed = value; }
+            }
+        }
+
+        public struct CollisionModule
+        {
+            readonly ParticleSystem system;
+
+            internal CollisionModule(ParticleSystem system)
+            {
+                this.system = system;
+            }
+
+            public bool enabled
+            {
+                get { return system.collisionEnabled; }
+                set { system.collisionEnabled = value; }
+            }
+
+            public bool sendCollisionMessages
+            {
+                get { return system.sendCollisionMessages; }
+                set { system.sendCollisionMessages = value; }
+            }
+
+            public LayerMask collidesWith
+            {
+                get { return system.collidesWith; }
+                set { system.collidesWith = value; }
             }
         }
 
