@@ -265,30 +265,55 @@ public class ConsoleTests : GameTest
     {
         Boot();
         VirtualScriptConsoleManager console = null;
-        TextMeshProUGUI log = null;
-        Engine.Build(() =>
-        {
-            var es = new GameObject("EventSystem");
-            es.AddComponent<EventSystem>();
-            es.AddComponent<RewiredStandaloneInputModule>();
-            var go = new GameObject("Console");
-            go.AddComponent<Animator>();
-            go.AddComponent<VirtualScriptManager>();
-            var field = new GameObject("Field");
-            field.transform.SetParent(go.transform);
-            field.AddComponent<TMP_InputField>();
-            var input = new GameObject("Text");
-            input.transform.SetParent(field.transform);
-            log = go.AddComponent<TextMeshProUGUI>();
-            console = go.AddComponent<VirtualScriptConsoleManager>();
-            console.consoleInputField = input.AddComponent<TextMeshProUGUI>();
-            console._logText = log;
-        });
+        Engine.Build(() => console = VirtualConsole());
 
         console.RegisterCommand("set_life Rhino 250");
 
         Assert.Equal(250f, PlayersManager.Instance.MainPlayer.life);
-        Assert.Contains("Rhino", log.text);
+        Assert.Contains("Rhino", console._logText.text);
+    }
+
+    // The IMGUI console, opened with its key as when the game is started with -d: a typed command runs on Return, another on its Enter button.
+    [Fact]
+    public void CommandsTypedIntoTheInGameConsoleRunOnReturnAndOnItsEnterButton()
+    {
+        Boot();
+        Engine.Build(() =>
+        {
+            VirtualConsole();
+            var console = new GameObject("InGameConsole").AddComponent<InGameConsoleManager>();
+            typeof(InGameConsoleManager).GetField("_debugArg", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(console, true);
+        });
+
+        InputScript.LoadText("1 key BackQuote\n3 type set_life Rhino 250\n5 key Return\n7 type set_life Sheep 400\n9 click Enter");
+        for (int frame = 0; frame < 11; frame++)
+        {
+            InputScript.ApplyFrame(frame);
+            Engine.Frame();
+        }
+
+        Assert.Equal(250f, PlayersManager.Instance.MainPlayer.life);
+        Assert.Equal(400f, GameObject.Find("Sheep").GetComponent<PlayerController>().life);
+    }
+
+    /// <summary>The VirtualScript console (TextMeshPro field and log) with its command manager; call inside Engine.Build.</summary>
+    static VirtualScriptConsoleManager VirtualConsole()
+    {
+        var es = new GameObject("EventSystem");
+        es.AddComponent<EventSystem>();
+        es.AddComponent<RewiredStandaloneInputModule>();
+        var go = new GameObject("Console");
+        go.AddComponent<Animator>();
+        go.AddComponent<VirtualScriptManager>();
+        var field = new GameObject("Field");
+        field.transform.SetParent(go.transform);
+        field.AddComponent<TMP_InputField>();
+        var input = new GameObject("Text");
+        input.transform.SetParent(field.transform);
+        var console = go.AddComponent<VirtualScriptConsoleManager>();
+        console.consoleInputField = input.AddComponent<TextMeshProUGUI>();
+        console._logText = go.AddComponent<TextMeshProUGUI>();
+        return console;
     }
 }
 

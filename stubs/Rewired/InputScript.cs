@@ -15,6 +15,9 @@ namespace Rewired
     /// named in the script reads 0 in frames no line covers (the last covering line wins).
     /// "FROM-TO controller Joystick [player]" makes that controller type the player's last active
     /// controller during those frames (Keyboard otherwise). '#' starts a comment; player defaults to 0.
+    /// Keyboard and GUI lines (no player): "FROM-TO key KEYCODE" holds that UnityEngine.KeyCode during those frames
+    /// (Input.GetKey/GetKeyDown/GetKeyUp and GUI key events); "FRAME type TEXT" types the rest of the line into the
+    /// focused GUI text field, and "FRAME click LABEL" clicks the GUI button with that label (in each frame covered).
     /// "Previous" values are those the game saw at its last read in an earlier frame: the first
     /// read in a new Time.frameCount rolls them over.
     /// </summary>
@@ -28,6 +31,8 @@ namespace Rewired
             public string action;
             public float value;
             public ControllerType controller;
+            public KeyCode key;
+            public string text;
         }
 
         private static readonly Dictionary<int, Dictionary<string, float>> current = new Dictionary<int, Dictionary<string, float>>();
@@ -49,7 +54,7 @@ namespace Rewired
             return Read(current, playerId, action);
         }
 
-        /// <summary>Sets every value to 0, forgets the loaded script and resets controllers to Keyboard.</summary>
+        /// <summary>Sets every value to 0, forgets the loaded script, releases the keyboard and resets controllers to Keyboard.</summary>
         public static void Clear()
         {
             foreach (Dictionary<string, float> values in current.Values)
@@ -61,6 +66,7 @@ namespace Rewired
             }
             dirty = true;
             lines.Clear();
+            Input.Reset();
             foreach (int id in ReInput.players.CreatedIds())
             {
                 SetController(id, ControllerType.Keyboard);
@@ -88,7 +94,7 @@ namespace Rewired
                 {
                     continue;
                 }
-                if (parts.Length < 3 || parts.Length > 4)
+                if (parts.Length < 3)
                 {
                     throw new FormatException("InputScript: bad line '" + raw.Trim() + "'");
                 }
@@ -97,7 +103,22 @@ namespace Rewired
                 line.from = int.Parse(range[0], CultureInfo.InvariantCulture);
                 line.to = range.Length > 1 ? int.Parse(range[1], CultureInfo.InvariantCulture) : line.from;
                 line.action = parts[1];
-                if (IsControllerLine(line))
+                if (Is(line, "type") || Is(line, "click"))
+                {
+                    string rest = text.Trim().Substring(parts[0].Length).TrimStart();
+                    line.text = rest.Substring(parts[1].Length + 1);
+                    lines.Add(line);
+                    continue;
+                }
+                if (parts.Length > 4)
+                {
+                    throw new FormatException("InputScript: bad line '" + raw.Trim() + "'");
+                }
+                if (Is(line, "key"))
+                {
+                    line.key = (KeyCode)Enum.Parse(typeof(KeyCode), parts[2], true);
+                }
+                else if (IsControllerLine(line))
                 {
                     line.controller = (ControllerType)Enum.Parse(typeof(ControllerType), parts[2], true);
                 }
@@ -114,10 +135,28 @@ namespace Rewired
         public static void ApplyFrame(int frame)
         {
             Dictionary<(int, string), Line?> actions = new Dictionary<(int, string), Line?>();
+            Dictionary<KeyCode, bool> keys = new Dictionary<KeyCode, bool>();
             foreach (Line line in lines)
             {
-                (int, string) key = (line.player, IsControllerLine(line) ? null : line.action);
                 bool covers = frame >= line.from && frame <= line.to;
+                if (Is(line, "key"))
+                {
+                    keys[line.key] = covers || (keys.TryGetValue(line.key, out bool held) && held);
+                    continue;
+                }
+                if (line.text != null)
+                {
+                    if (covers && Is(line, "type"))
+                    {
+                        Input.Type(line.text);
+                    }
+                    else if (covers)
+                    {
+                        Input.Click(line.text);
+                    }
+                    continue;
+                }
+                (int, string) key = (line.player, IsControllerLine(line) ? null : line.action);
                 if (covers || !actions.ContainsKey(key))
                 {
                     actions[key] = covers ? line : (Line?)null;
@@ -133,6 +172,10 @@ namespace Rewired
                 {
                     Set(pair.Key.Item1, pair.Key.Item2, pair.Value.HasValue ? pair.Value.Value.value : 0f);
                 }
+            }
+            foreach (KeyValuePair<KeyCode, bool> key in keys)
+            {
+                Input.SetKey(key.Key, key.Value);
             }
         }
 
@@ -164,7 +207,12 @@ namespace Rewired
 
         private static bool IsControllerLine(Line line)
         {
-            return string.Equals(line.action, "controller", StringComparison.OrdinalIgnoreCase);
+            return Is(line, "controller");
+        }
+
+        private static bool Is(Line line, string kind)
+        {
+            return string.Equals(line.action, kind, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

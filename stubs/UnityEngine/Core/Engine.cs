@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop (not a Unity API): the object registry, the MonoBehaviour lifecycle
-// (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy), coroutines, Invoke, Destroy and Instantiate.
+// (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnGUI, OnDisable, OnDestroy), coroutines, Invoke, Destroy and Instantiate.
 // The start program and the tests drive it with Engine.Frame() / Engine.RunFrames(n).
 using System;
 using System.Collections;
@@ -94,6 +94,7 @@ namespace UnityEngine
             RunStarts();
             ParticleSystem.SendCollisionMessages();
             CallAll("LateUpdate");
+            RunGUI();
             ResumeCoroutines(Phase.EndOfFrame);
             ProcessDestroys();
         }
@@ -236,6 +237,28 @@ namespace UnityEngine
             foreach (var b in behaviours.ToArray())
                 if (b.started && b.enabled && !b.destroyed && b.gameObject.activeInHierarchy)
                     Send(b, message);
+        }
+
+        // IMGUI: OnGUI once per event of the frame (see IMGUI.cs), each after a layout pass.
+        static void RunGUI()
+        {
+            foreach (var e in Event.TakeFrameEvents())
+            {
+                foreach (var pass in new[] { new Event { type = EventType.Layout }, e })
+                {
+                    Event.current = pass;
+                    GUI.BeginPass();
+                    foreach (var b in behaviours.ToArray())
+                    {
+                        if (!b.started || !b.enabled || b.destroyed || !b.gameObject.activeInHierarchy || FindMethod(b.GetType(), "OnGUI") == null)
+                            continue;
+                        GUI.BeginControls(b);
+                        Send(b, "OnGUI");
+                    }
+                    GUI.EndPass();
+                }
+            }
+            Event.current = new Event { type = EventType.Layout };
         }
 
         internal static MethodInfo FindMethod(Type type, string name)

@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine.Input and KeyCode (Unity engine): no device is read; nothing is pressed unless a test or script calls Input.SetKey.
+// Stand-in for UnityEngine.Input and KeyCode (Unity engine): no device is read; nothing is pressed unless a test or the input
+// script (Rewired.InputScript: key, type and click lines) calls Input.SetKey, Input.Type or Input.Click, which also give
+// the GUI its key, character and click events in the next frame (see IMGUI.cs).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -41,10 +43,41 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool pressed)
         {
             Sync();
-            if (pressed && held.Add(key))
-                nextDown.Add(key);
-            else if (!pressed && held.Remove(key))
-                nextUp.Add(key);
+            bool changed = pressed ? held.Add(key) : held.Remove(key);
+            if (!changed)
+                return;
+            (pressed ? nextDown : nextUp).Add(key);
+            if (key < KeyCode.Mouse0)
+                Event.Queue(new Event { type = pressed ? EventType.KeyDown : EventType.KeyUp, keyCode = key });
+        }
+
+        /// <summary>Stand-in API: types text; each character reaches the focused GUI text field in the next frame.</summary>
+        public static void Type(string text)
+        {
+            foreach (char c in text)
+                Event.Queue(new Event { type = EventType.KeyDown, character = c });
+        }
+
+        /// <summary>Stand-in API: clicks the GUI button (or toggle) with this label in the next frame.</summary>
+        public static void Click(string label)
+        {
+            Event.Queue(new Event { type = EventType.MouseUp, clicked = label });
+        }
+
+        // Releases every key and forgets the GUI events not yet handled (InputScript.Clear).
+        internal static void Reset()
+        {
+            held.Clear();
+            down.Clear();
+            up.Clear();
+            nextDown.Clear();
+            nextUp.Clear();
+            Event.Reset();
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            return held.Contains(key);
         }
 
         public static bool GetKeyDown(KeyCode key)
