@@ -91,12 +91,45 @@ public class WalkTests : MovementTest
         Assert.Equal("Walk", State);
         Assert.False(player.facingRight);
         Assert.True(player.transform.position.x < -1.5f, "moved left: " + player.transform.position);
-        Assert.Equal(-4f, player.rigidbody.velocity.x, 3);
+        // TargetVelocity sets -4 each step; the ground's friction (0.6) then takes up to 0.6 g dt of it.
+        Assert.InRange(player.rigidbody.velocity.x, -4f, -3.8f);
         Assert.Equal(XMovement.West, player.xMovement);
 
         Press("MoveHorizontal", 0f);
         Engine.RunFrames(3);
         Assert.Equal("Idle", State);
+    }
+
+    // Issue 11.1: friction on the ground stops the start's Rhino once the stick is released.
+    [Fact]
+    public void ReleasedStickLetsGroundFrictionStopTheStartsRhino()
+    {
+        Boot();
+        var rhino = PlayersManager.Instance.MainPlayer;
+        Press("MoveHorizontal", 1f);
+        Engine.RunFrames(10);
+        Press("MoveHorizontal", 0f);
+        Engine.RunFrames(45);
+        Assert.Equal("Idle", rhino.actionsFsm.ActiveStateName);
+        Assert.Equal(0f, rhino.rigidbody.velocity.x, 3);
+
+        float x = rhino.transform.position.x;
+        Engine.RunFrames(30);
+        Assert.Equal(x, rhino.transform.position.x, 3);
+    }
+
+    // Issue 11.1: the collider's material counts: a frictionless one set by SetPhysicMaterial (Minimum combine) lets the player slide on.
+    [Fact]
+    public void FrictionlessMaterialFromSetPhysicMaterialLetsThePlayerSlide()
+    {
+        var ice = new PhysicMaterial { dynamicFriction = 0f, staticFriction = 0f, frictionCombine = PhysicMaterialCombine.Minimum };
+        Level((go, fsm) => fsm.Fsm.AddState("Slide").AddAction<SetPhysicMaterial>().physicMaterial = new FsmObject { Value = ice });
+        Engine.RunFrames(10);
+        player.rigidbody.velocity = new Vector3(3f, 0f, 0f);
+        Engine.RunFrames(30);
+
+        Assert.Same(ice, player.MainCollider.material);
+        Assert.Equal(3f, player.rigidbody.velocity.x, 3);
     }
 
     [Fact]
@@ -269,7 +302,8 @@ public class JumpTests : MovementTest
         Press("Jump");
         Engine.Frame();
 
-        Assert.Equal(-3f, player.actionsFsm.FsmVariables.GetFsmVector3("jumpForce").Value.x, 1);
+        // The speed set is 3; one step of ground friction (0.6 g dt) has taken a little of it before the jump reads it.
+        Assert.InRange(player.actionsFsm.FsmVariables.GetFsmVector3("jumpForce").Value.x, -3f, -2.8f);
     }
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine physics value types (Unity engine): ForceMode, RigidbodyConstraints, RaycastHit, ContactPoint, Collision, LayerMask, PhysicMaterial.
+// Stand-in for UnityEngine physics value types (Unity engine): ForceMode, RigidbodyConstraints, RaycastHit, ContactPoint, Collision, LayerMask, PhysicMaterial (friction).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -53,8 +53,29 @@ namespace UnityEngine
         public GameObject gameObject => body != null ? body.gameObject : collider.gameObject;
     }
 
+    public enum PhysicMaterialCombine
+    {
+        Average,
+        Minimum,
+        Multiply,
+        Maximum
+    }
+
+    // Unity's defaults: 0.6 static and dynamic friction, averaged with the other collider's.
     public class PhysicMaterial : Object
     {
+        public float dynamicFriction = 0.6f;
+        public float staticFriction = 0.6f;
+        public PhysicMaterialCombine frictionCombine = PhysicMaterialCombine.Average;
+
+        public PhysicMaterial()
+        {
+        }
+
+        public PhysicMaterial(string name)
+        {
+            this.name = name;
+        }
     }
 
     public struct LayerMask

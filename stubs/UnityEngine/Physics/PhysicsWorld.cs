@@ -16,6 +16,8 @@ namespace UnityEngine
             public Collision[] collisions;
         }
 
+        private static readonly PhysicMaterial DefaultMaterial = new PhysicMaterial();
+
         private static Dictionary<long, Pair> previous = new Dictionary<long, Pair>();
 
         // Called by the engine frame loop once per fixed step, after FixedUpdate.
@@ -240,13 +242,16 @@ namespace UnityEngine
                 normal[axis] = sign;
                 point[axis] = sign > 0f ? ba.min[axis] : ba.max[axis];
                 float push = Mathf.Max(depth, 0f) * (da && db ? 0.5f : 1f);
+                float staticFriction, dynamicFriction;
+                Friction(a.sharedMaterial, b.sharedMaterial, out staticFriction, out dynamicFriction);
+                Vector3 va = ra != null ? ra.velocity : Vector3.zero, vb = rb != null ? rb.velocity : Vector3.zero;
                 if (da)
                 {
-                    Separate(ra, normal, push, axis);
+                    Separate(ra, normal, push, axis, vb, staticFriction, dynamicFriction);
                 }
                 if (db)
                 {
-                    Separate(rb, -normal, push, axis);
+                    Separate(rb, -normal, push, axis, va, staticFriction, dynamicFriction);
                 }
             }
             return new[]
@@ -261,17 +266,57 @@ namespace UnityEngine
             return (body.constraints & (RigidbodyConstraints)(2 << axis)) != 0;
         }
 
-        private static void Separate(Rigidbody body, Vector3 normal, float push, int axis)
+        // Stops the body's motion into the contact; friction then takes from its sliding speed (relative to the other
+        // body) at most the friction coefficient times the speed stopped: static friction holds it when that is enough.
+        private static void Separate(Rigidbody body, Vector3 normal, float push, int axis, Vector3 otherVelocity, float staticFriction, float dynamicFriction)
         {
             if (push > 0f)
             {
                 body.transform.position += normal * push;
             }
             Vector3 v = body.velocity;
-            if (v[axis] * normal[axis] < 0f)
+            float into = v[axis] * normal[axis];
+            if (into < 0f)
             {
                 v[axis] = 0f;
+                Vector3 slide = v - otherVelocity;
+                slide[axis] = 0f;
+                float speed = slide.magnitude;
+                if (speed <= staticFriction * -into)
+                {
+                    v -= slide;
+                }
+                else
+                {
+                    v -= slide * (Mathf.Min(dynamicFriction * -into, speed) / speed);
+                }
                 body.velocity = v;
+            }
+        }
+
+        // Unity's default material (0.6, averaged) where a collider has none; the two combine modes use the
+        // higher of Average < Minimum < Multiply < Maximum.
+        private static void Friction(PhysicMaterial a, PhysicMaterial b, out float staticFriction, out float dynamicFriction)
+        {
+            a = a ?? DefaultMaterial;
+            b = b ?? DefaultMaterial;
+            PhysicMaterialCombine mode = (PhysicMaterialCombine)Mathf.Max((int)a.frictionCombine, (int)b.frictionCombine);
+            staticFriction = Combine(a.staticFriction, b.staticFriction, mode);
+            dynamicFriction = Combine(a.dynamicFriction, b.dynamicFriction, mode);
+        }
+
+        private static float Combine(float x, float y, PhysicMaterialCombine mode)
+        {
+            switch (mode)
+            {
+                case PhysicMaterialCombine.Minimum:
+                    return Mathf.Min(x, y);
+                case PhysicMaterialCombine.Multiply:
+                    return x * y;
+                case PhysicMaterialCombine.Maximum:
+                    return Mathf.Max(x, y);
+                default:
+                    return (x + y) * 0.5f;
             }
         }
 
