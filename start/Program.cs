@@ -1,6 +1,6 @@
 // The start: stands in for Unity starting the game. It registers the scenes, loads build scene 0, then runs frames at 60 fps with
-// input read from a script file (lines "FROM-TO ACTION VALUE [player]"), printing the game's own log lines and, every 30 frames,
-// where the player and the enemy are.
+// input read from a script file (lines "FROM-TO ACTION VALUE [player]"), printing the game's own log lines, the changes of
+// Rhino's ActionTree and the Sheep's Reactions states and, every 30 frames, where the player and the enemy are and the Sheep's life.
 using System;
 using System.IO;
 using Rewired;
@@ -11,6 +11,7 @@ using ZalveLor;
 public static class Program
 {
     static string lastState;
+    static string lastReaction;
 
     public static int Main(string[] args)
     {
@@ -30,11 +31,24 @@ public static class Program
             if (state != lastState && player != null)
                 Console.WriteLine("[start] frame " + frame + ": " + player.name + " ActionTree " + lastState + " -> " + state);
             lastState = state;
+            var sheep = GameObject.Find("Sheep");
+            var reaction = sheep != null ? Reactions(sheep.GetComponent<PlayerController>()) : null;
+            if (reaction != lastReaction && sheep != null)
+                Console.WriteLine("[start] frame " + frame + ": Sheep Reactions " + lastReaction + " -> " + reaction
+                    + ", life " + sheep.GetComponent<PlayerController>().life);
+            lastReaction = reaction;
             if (frame % 30 == 0)
                 Report(frame);
         }
         Engine.Quit();
         return 0;
+    }
+
+    // The Reactions FSM's state, or "off" while it is stopped (the ActionTree is the current FSM again).
+    static string Reactions(PlayerController character)
+    {
+        var state = character.reactionsFsm.ActiveStateName;
+        return string.IsNullOrEmpty(state) ? "off" : state;
     }
 
     static void Report(int frame)
@@ -52,7 +66,9 @@ public static class Program
         if (sheep != null)
         {
             var target = sheep.GetComponentInChildren<AITargetCtrl>().bestTarget;
-            line += "; Sheep at " + sheep.transform.position + ", target " + (target != null ? target.name : "none");
+            var enemy = sheep.GetComponent<PlayerController>();
+            line += "; Sheep at " + sheep.transform.position + ", target " + (target != null ? target.name : "none")
+                + ", life " + enemy.life + ", Reactions " + Reactions(enemy);
         }
         Console.WriteLine(line);
     }

@@ -1,32 +1,43 @@
 // The scenes of the boot path. Scene files are Unity data and are not in src/, so each scene is built here from src/'s own classes,
 // with the fields set that their code reads, and registered with the SceneManager stand-in under the name the game loads.
+using DefaultNamespace;
 using HutongGames.PlayMaker;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.PostProcessing;
+using UnityEngine.UI;
 using SceneManager = UnityEngine.SceneManagement.SceneManager;
 using ZalveLor;
+using ZalveLor.Levels;
 using ZalveLor.Localization;
+using ZalveLor.SaveGame;
 using ZalveLor.Sensors;
 
 public static class Scenes
 {
     public const string Boot = "Boot";
     public const string FirstLevel = "TrainCrash_Game";
+    public const string Loading = "LevelLoading_Game";
+
+    // The game's one audio mixer asset, shared by the scenes that refer to it.
+    static AudioMixer mixer;
 
     public static void Register()
     {
+        mixer = new AudioMixer();
+        mixer.name = "Mixer";
         SceneManager.AddScene(Boot, BuildBoot);
         SceneManager.AddScene(FirstLevel, BuildFirstLevel);
-        SceneManager.AddScene("LevelLoading_Game", () => { });
+        SceneManager.AddScene(Loading, BuildLoading);
     }
 
-    /// <summary>Build scene 0: settings, localization and the boot FSM (LoadGameSettings, then LoadFirstScene).</summary>
+    /// <summary>Build scene 0: settings and localization (kept for the whole game by Persistent) and the boot FSM
+    /// (LoadGameSettings, then LoadFirstScene).</summary>
     static void BuildBoot()
     {
-        var mixer = new AudioMixer();
-        mixer.name = "Mixer";
         var managers = new GameObject("Managers");
+        managers.AddComponent<Persistent>();
         managers.AddComponent<DataManager>();
         managers.AddComponent<SettingsManager>().mixer = mixer;
         managers.AddComponent<LocalizationManager>();
@@ -39,7 +50,24 @@ public static class Scenes
         fsm.Fsm.AddState("Load").AddAction<LoadFirstScene>().sceneName = "";
     }
 
-    /// <summary>The first level: input, one spawn point, the player (Rhino), one enemy (Sheep) and the managers.</summary>
+    /// <summary>The loading scene: it reads the level WorldManager saved as the one to preload and loads it.</summary>
+    static void BuildLoading()
+    {
+        var go = new GameObject("Loading");
+        go.AddComponent<LevelLoadingSceneManager>().mixer = mixer;
+        var fsm = go.AddComponent<PlayMakerFSM>();
+        fsm.FsmName = "Loading";
+        var level = fsm.FsmVariables.GetFsmString("level");
+        var read = fsm.Fsm.AddState("Read").AddAction<SaveGameLoadIdentifier>();
+        read.id = SaveGameIdentifier.G_Next_Level_Preload;
+        read.defaultValue = new FsmVar { NamedVar = level };
+        fsm.Fsm.GetState("Read").AddTransition(FsmEvent.Finished.Name, "Load");
+        var load = fsm.Fsm.AddState("Load").AddAction<LoadFirstScene>();
+        load.sceneName = level;
+        load.async = true;
+    }
+
+    /// <summary>The first level: input, one spawn point, the player (Rhino), one enemy (Sheep), the managers and the fader.</summary>
     public static void BuildFirstLevel()
     {
         new GameObject("Input").AddComponent<InputManager>();
@@ -54,16 +82,15 @@ public static class Scenes
         spawn.transform.SetParent(level.transform);
         spawn.transform.position = new Vector3(5f, 0f, 0f);
         var spawnTrigger = spawn.AddComponent<SphereCollider>();
+        spawnTrigger.isTrigger = true;
         var spawnPoint = spawn.AddComponent<SpawnPointCtrl>();
         spawnPoint.id = "Default";
         spawnPoint.playerFacingRightOnSpawn = true;
-        // The checkpoint's trigger stays off: touching it saves the song time of a SoundtrackManager, which this level has not.
-        spawnTrigger.isTrigger = true;
-        spawnTrigger.enabled = false;
 
         var rhino = Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
         rhino.AddComponent<InputController>().inputSource = InputManager.InputSource.Player1;
         rhino.AddComponent<PlayableCharacterCtrl>().id = 0;
+        Child(rhino, "Heal").AddComponent<HealCtrl>();
         ActionTree(rhino);
         Lock(rhino, "LockFront", TargetLock.Position.Front, 1f);
         Lock(rhino, "LockBack", TargetLock.Position.Back, -1f);
@@ -71,6 +98,7 @@ public static class Scenes
         var sheep = Character("Sheep", PlayerController.Character.SheepNew, new Vector3(12f, 0f, 0f));
         sheep.AddComponent<VirtualInputController>();
         ActionTree(sheep);
+        HitReactions(sheep);
         var targeting = Child(sheep, "Targeting");
         var sensorCollider = targeting.AddComponent<SphereCollider>();
         sensorCollider.isTrigger = true;
@@ -84,14 +112,83 @@ public static class Scenes
         var ai = Child(sheep, "AI");
         var aiFsm = ai.AddComponent<PlayMakerFSM>();
         aiFsm.FsmName = "AIDecisionTree";
-        aiFsm.Fsm.AddState("Idle").AddTransition("TGT_ACQUIRED", "Engage");
-        aiFsm.Fsm.AddState("Engage").AddTransition("TGT_LOST", "Idle");
-        aiFsm.Fsm.GetState("Engage").AddAction<AIConstantDirection>().direction = new Vector2(-1f, 0f);
+        // The tree (at its start, after each hit reaction, and whenever the sensed target changes) takes the best target
+        // lock as its current target and engages it, or idles without one.
+        var check = aiFsm.Fsm.AddState("Check");
+        var checkTarget = check.AddAction<AICheckTarget>();
+        checkTarget.hasTargetEvent = FsmEvent.GetFsmEvent("ENGAGE");
+        checkTarget.noTargetEvent = FsmEvent.GetFsmEvent("IDLE");
+        check.AddTransition("ENGAGE", "Engage").AddTransition("IDLE", "Idle");
+        aiFsm.Fsm.AddState("Idle").AddTransition("TGT_ACQUIRED", "Check");
+        // Engaged, the sheep steers to its target lock, kept a little out in front of it: the direction written each
+        // frame is the input it walks by, and it is zero within the margin, which is wider than half its slide on stopping.
+        var engage = aiFsm.Fsm.AddState("Engage").AddTransition("TGT_LOST", "Check").AddTransition("TGT_CHANGED", "Check");
+        var steering = aiFsm.FsmVariables.GetFsmVector2("direction");
+        var toTarget = engage.AddAction<AIGetDirectionToTarget>();
+        toTarget.direction = steering;
+        toTarget.offset = 0.6f;
+        toTarget.distanceMargin = new Vector2(0.8f, 0.8f);
+        engage.AddAction<AIConstantDirection>().direction = steering;
         ai.AddComponent<AIDecisionCtrl>();
 
+        var asset = ScriptableObject.CreateInstance<Level>();
+        asset.sceneName = FirstLevel;
+        asset.displayName = FirstLevel;
+        asset.localizedDisplayNames = new LocalizedString[0];
+        var camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.AddComponent<PostProcessingBehaviour>();
+
         var managers = new GameObject("MainManagers");
-        managers.AddComponent<WorldManager>().loadSceneName = "LevelLoading_Game";
+        managers.AddComponent<WorldManager>().loadSceneName = Loading;
         managers.AddComponent<PlayersManager>();
+        managers.AddComponent<CheckpointsManager>();
+        managers.AddComponent<SlowMotionManager>();
+        var postProcessing = managers.AddComponent<PostProcessingManager>();
+        postProcessing.sourceCamera = camera.GetComponent<Camera>();
+        postProcessing.defaultProfiles = new[]
+        {
+            new PostProcessingManager.PostProcessingLevelPair { level = asset, profile = ScriptableObject.CreateInstance<PostProcessingProfile>() }
+        };
+        // Post-processing is switched off: nothing is drawn here.
+        postProcessing.disableGlobally = true;
+        managers.AddComponent<AudioManager>().mixer = mixer;
+        managers.AddComponent<AudioSource>();
+        managers.AddComponent<SoundtrackManager>().soundtracks = new[]
+        {
+            new SoundtrackManager.Soundtrack { id = "train", clip = new AudioClip { length = 120f }, loop = true, defaultForLevel = asset, alsoDefaultFor = new Level[0] }
+        };
+        Fader();
+    }
+
+    /// <summary>The screen fader WorldManager fades through on a level change or respawn, with its loading animation.</summary>
+    static void Fader()
+    {
+        var go = new GameObject("Fader");
+        var fader = go.AddComponent<Fader>();
+        fader.overlay = go.AddComponent<Image>();
+        fader.CanvasGroup = go.AddComponent<CanvasGroup>();
+        var loadingImage = Child(go, "LoadingImage");
+        var animated = loadingImage.AddComponent<AnimatedImageCtrl>();
+        animated.targetImage = loadingImage.AddComponent<Image>();
+        animated.spriteSequence = ScriptableObject.CreateInstance<SpriteSequence>();
+        animated.spriteSequence.frames = new Sprite[2];
+        animated.fps = 12f;
+        fader.animatedLoadingImage = animated;
+    }
+
+    /// <summary>The Reactions FSM's answer to a hit: from any state a high hit plays "hit", then hands back to the ActionTree.</summary>
+    static void HitReactions(GameObject go)
+    {
+        var fsm = PlayMakerFSM.FindFsmOnGameObject(go, "Reactions");
+        fsm.Fsm.AddGlobalTransition("HIT_HIGH", "Hit");
+        var hit = fsm.Fsm.AddState("Hit");
+        var animation = hit.AddAction<PlayAnimation>();
+        animation.name = "hit";
+        animation.finishEvent = FsmEvent.GetFsmEvent("HIT_OVER");
+        hit.AddTransition("HIT_OVER", "HandBack");
+        fsm.Fsm.AddState("HandBack").AddAction<GoToActionsFSM>();
     }
 
     static GameObject Child(GameObject parent, string name)
@@ -111,14 +208,28 @@ public static class Scenes
         player.character = character;
         player.maxLife = 1000f;
         go.AddComponent<FsmCtrl>();
+        go.AddComponent<HitController>();
         var reactions = go.AddComponent<PlayMakerFSM>();
         reactions.FsmName = "Reactions";
         reactions.Fsm.AddState("Ready");
+        // The body zone hits land on, and the fist's hitbox, which the punch opens.
+        var body = Child(go, "Body");
+        var bodyBox = body.AddComponent<BoxCollider>();
+        bodyBox.size = new Vector3(1f, 2f, 1f);
+        bodyBox.isTrigger = true;
+        body.AddComponent<HitCollider>();
+        var fist = Child(go, "Fist");
+        fist.transform.localPosition = new Vector3(1f, 0f, 0f);
+        var fistBox = fist.AddComponent<BoxCollider>();
+        fistBox.size = new Vector3(0.8f, 1f, 1f);
+        fistBox.isTrigger = true;
+        fist.AddComponent<ZalveLor.Trigger>().name = "Fist";
         var skeleton = Child(go, "Skeleton");
         var data = ScriptableObject.CreateInstance<SkeletonDataAsset>();
         data.GetSkeletonData(true).AddAnimation("idle", 1f);
         data.GetSkeletonData(true).AddAnimation("walk", 0.8f);
         data.GetSkeletonData(true).AddAnimation("punch", 0.4f, (0.1f, "HIT_START"), (0.25f, "HIT_END"));
+        data.GetSkeletonData(true).AddAnimation("hit", 0.5f);
         skeleton.AddComponent<MeshRenderer>();
         skeleton.AddComponent<SkeletonAnimation>().skeletonDataAsset = data;
         skeleton.AddComponent<AnimationController>();
@@ -166,6 +277,12 @@ public static class Scenes
         var animation = attack.AddAction<PlayAnimation>();
         animation.name = "punch";
         animation.finishEvent = FsmEvent.GetFsmEvent("PUNCH_END");
+        // The fist's hitbox is open between the punch animation's HIT_START and HIT_END events.
+        var hitbox = attack.AddAction<ActionTrigger>();
+        hitbox.triggerName = "Fist";
+        hitbox.reactionName = "HIT_HIGH";
+        hitbox.damage = 100f;
+        hitbox.useAnimationEvents = true;
         attack.AddTransition("PUNCH_END", "Idle");
     }
 

@@ -129,6 +129,27 @@ public class HitTests : CombatTest
     }
 }
 
+public class StartLevelHitTests : CombatTest
+{
+    // Issue 10: in the start's first level, Rhino's punch opens his fist's hitbox on the animation's HIT_START, and the Sheep
+    // in front of him loses life and plays its hit reaction.
+    [Fact]
+    public void RhinosPunchInTheStartsLevelTakesTheSheepsLife()
+    {
+        Boot();
+        var sheep = GameObject.Find("Sheep");
+        Player(sheep).SetPosition(new Vector3(6.6f, 0f, 0f));
+        Engine.RunFrames(10);
+        Assert.Equal(1000f, Player(sheep).life);
+
+        Press("Punch", 1f);
+        Press("Punch", 0f, 15);
+
+        Assert.Equal(900f, Player(sheep).life);
+        Assert.Equal("Hit", State(sheep, "Reactions"));
+    }
+}
+
 public class HitRuleTests : CombatTest
 {
     [Fact]

@@ -149,6 +149,30 @@ public class SpawnAndCheckpointTests : CoreTest
         Assert.False(Rhino.facingRight);
     }
 
+    // Issue 10: in the start's first level, a killed Rhino goes through the loading scene and is back at the spawn point.
+    [Fact]
+    public void RhinoKilledInTheStartsLevelIsBackAtTheSpawnPointAfterTheLoadingScene()
+    {
+        Boot();
+        var dead = Rhino;
+        dead.SetPosition(new Vector3(0f, 0f, 0f));
+        Engine.RunFrames(5);
+        dead.life = 0f;
+
+        var scenes = new List<string>();
+        for (int i = 0; i < 300; i++)
+        {
+            Engine.Frame();
+            scenes.Add(SceneManager.GetActiveScene().name);
+        }
+
+        Assert.Contains(Loading, scenes);
+        Assert.Equal(Scenes.FirstLevel, SceneManager.GetActiveScene().name);
+        Assert.NotSame(dead, Rhino);
+        Assert.Equal(5f, Rhino.transform.position.x, 3);
+        Assert.Equal(1000f, Rhino.life);
+    }
+
     [Fact]
     public void WithNoNextSpawnPointTheLevelStartsAtTheLastCheckpoint()
     {

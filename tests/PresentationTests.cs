@@ -159,9 +159,11 @@ public class PauseTests : GameTest
     public void PauseButtonStopsTimeAndOpensThePauseScene()
     {
         Boot();
+        // The game's pause menu scene: the level's SlowMotionManager puts time back to full speed on any other scene load.
+        var pauseScene = ZalveLor.Scenes.UI_Menu_Standalone;
         var pauseSceneBuilt = false;
-        UnityEngine.SceneManagement.SceneManager.AddScene("PauseMenu", () => pauseSceneBuilt = true);
-        Engine.Build(() => new GameObject("Pause").AddComponent<PauseSceneManager>().pauseMenuSceneName = "PauseMenu");
+        UnityEngine.SceneManagement.SceneManager.AddScene(pauseScene, () => pauseSceneBuilt = true);
+        Engine.Build(() => new GameObject("Pause").AddComponent<PauseSceneManager>().pauseMenuSceneName = pauseScene);
         Engine.RunFrames(1);
 
         InputScript.Set(0, "Pause", 1f);
@@ -169,7 +171,7 @@ public class PauseTests : GameTest
 
         Assert.Equal(0f, Time.timeScale);
         Assert.True(pauseSceneBuilt);
-        Assert.Equal("PauseMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(pauseScene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 }
 
@@ -336,20 +338,25 @@ static class OldMenu
         return menu;
     }
 
-    /// <summary>Builds the Fader and ZalveLor.SceneManager; call inside Engine.Build.</summary>
+    /// <summary>Builds ZalveLor.SceneManager and, where the level has none (the start's first level has one), the Fader;
+    /// call inside Engine.Build.</summary>
     public static void SceneTransitions()
     {
-        var fader = new GameObject("Fader").AddComponent<Fader>();
+        var fader = Object.FindObjectOfType<Fader>();
+        if (fader == null)
+        {
+            fader = new GameObject("Fader").AddComponent<Fader>();
+            fader.CanvasGroup = fader.gameObject.AddComponent<CanvasGroup>();
+            fader.overlay = fader.gameObject.AddComponent<UnityEngine.UI.Image>();
+            var loading = new GameObject("Loading");
+            var animated = loading.AddComponent<AnimatedImageCtrl>();
+            animated.targetImage = loading.AddComponent<UnityEngine.UI.Image>();
+            animated.spriteSequence = ScriptableObject.CreateInstance<SpriteSequence>();
+            animated.spriteSequence.frames = new Sprite[3];
+            animated.fps = 12f;
+            fader.animatedLoadingImage = animated;
+        }
         fader.fadeTime = 0.1f;
-        fader.CanvasGroup = fader.gameObject.AddComponent<CanvasGroup>();
-        fader.overlay = fader.gameObject.AddComponent<UnityEngine.UI.Image>();
-        var loading = new GameObject("Loading");
-        var animated = loading.AddComponent<AnimatedImageCtrl>();
-        animated.targetImage = loading.AddComponent<UnityEngine.UI.Image>();
-        animated.spriteSequence = ScriptableObject.CreateInstance<SpriteSequence>();
-        animated.spriteSequence.frames = new Sprite[3];
-        animated.fps = 12f;
-        fader.animatedLoadingImage = animated;
         // The game's SceneManager registers once per process (a static flag); each test starts a fresh world.
         typeof(ZalveLor.SceneManager).GetField("awoken", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         new GameObject("Scenes").AddComponent<ZalveLor.SceneManager>();

@@ -141,7 +141,7 @@ public class PickupsTests : WorldTest
 
     static void BottleLevelAt(float x)
     {
-        var heal = Child(GameObject.Find("Rhino"), "Heal").AddComponent<HealCtrl>();
+        var heal = GameObject.Find("Rhino").GetComponentInChildren<HealCtrl>();
         heal.healHpPercent = 0.5f;
         var bottle = Pickup("Bottle", x).AddComponent<LifeBottleCtrl>();
         bottle.wineMesh = Child(bottle.gameObject, "Wine");
@@ -188,8 +188,7 @@ public class PickupsTests : WorldTest
     {
         BootWith(() =>
         {
-            var rhino = GameObject.Find("Rhino");
-            var heal = Child(rhino, "Heal").AddComponent<HealCtrl>();
+            var heal = GameObject.Find("Rhino").GetComponentInChildren<HealCtrl>();
             heal.healHpPercent = 0.5f;
             heal.healCooldown = 1f;
 
@@ -244,16 +243,20 @@ public class EnemyAITests : WorldTest
         Assert.Equal("Idle", AiTree.ActiveStateName);
     }
 
-    // J22: engaged, the AI's constant direction drives the sheep's virtual input, so its ActionTree walks it left; disengaged it idles.
+    // J22: engaged, the AI's direction to its target drives the sheep's virtual input, so its ActionTree walks it left to the
+    // target and stops there; disengaged it idles.
     [Fact]
     public void EngagedEnemySteersThroughVirtualInputAndIdlesWhenDisengaged()
     {
         Boot();
         var sheep = Sheep;
-        PutRhinoAt(9f);
-        Engine.RunFrames(20);
+        PutRhinoAt(8f);
+        Engine.RunFrames(10);
         Assert.Equal("Walk", ActionTree(sheep.gameObject).ActiveStateName);
         Assert.True(sheep.transform.position.x < 11.5f);
+        Engine.RunFrames(60);
+        Assert.Equal("Idle", ActionTree(sheep.gameObject).ActiveStateName);
+        Assert.InRange(sheep.transform.position.x, 9.6f - 0.8f, 9.6f + 0.8f);
 
         PutRhinoAt(-30f);
         Assert.Equal("Idle", ActionTree(sheep.gameObject).ActiveStateName);

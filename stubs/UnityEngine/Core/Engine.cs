@@ -21,6 +21,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static int suspended;
         static readonly List<GameObject> suspendedObjects = new List<GameObject>();
+        static readonly List<MonoBehaviour> suspendedBehaviours = new List<MonoBehaviour>();
         static float fixedAccumulator;
 
         /// <summary>Length of one frame in real seconds (60 fps).</summary>
@@ -29,7 +30,8 @@ namespace UnityEngine
         /// <summary>Raised at the start of every frame, before Start and FixedUpdate (input scripts hook here).</summary>
         public static event Action FrameStarting;
 
-        /// <summary>Builds objects as Unity loads a scene: Awake/OnEnable wait until every object of the batch exists.</summary>
+        /// <summary>Builds objects as Unity loads a scene: Awake/OnEnable wait until every object of the batch exists; components
+        /// the batch adds to objects that already existed (e.g. kept from an earlier scene) are woken after them.</summary>
         public static void Build(Action build)
         {
             suspended++;
@@ -42,11 +44,15 @@ namespace UnityEngine
                 if (--suspended == 0)
                 {
                     var created = suspendedObjects.ToArray();
+                    var added = suspendedBehaviours.ToArray();
                     suspendedObjects.Clear();
+                    suspendedBehaviours.Clear();
                     foreach (var go in created)
                         if (go && go.activeInHierarchy)
                             foreach (var b in go.components.OfType<MonoBehaviour>().ToArray())
                                 Activate(b);
+                    foreach (var b in added)
+                        Activate(b);
                 }
             }
         }
@@ -117,6 +123,8 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             pendingDestroy.Clear();
+            suspendedObjects.Clear();
+            suspendedBehaviours.Clear();
             FrameStarting = null;
             fixedAccumulator = 0f;
             Time.timeScale = 1f;
@@ -159,7 +167,9 @@ namespace UnityEngine
             if (b == null)
                 return;
             behaviours.Add(b);
-            if (suspended == 0 && b.gameObject.activeInHierarchy)
+            if (suspended > 0 && !suspendedObjects.Contains(b.gameObject))
+                suspendedBehaviours.Add(b);
+            else if (suspended == 0 && b.gameObject.activeInHierarchy)
                 Activate(b);
         }
 
