@@ -149,7 +149,8 @@ public class SpawnAndCheckpointTests : CoreTest
         Assert.False(Rhino.facingRight);
     }
 
-    // Issue 10: in the start's first level, a killed Rhino goes through the loading scene and is back at the spawn point.
+    // Issue 10: in the start's first level, a killed Rhino goes through the loading scene and is back at the spawn point;
+    // the boot managers are still there.
     [Fact]
     public void RhinoKilledInTheStartsLevelIsBackAtTheSpawnPointAfterTheLoadingScene()
     {
@@ -171,6 +172,7 @@ public class SpawnAndCheckpointTests : CoreTest
         Assert.NotSame(dead, Rhino);
         Assert.Equal(5f, Rhino.transform.position.x, 3);
         Assert.Equal(1000f, Rhino.life);
+        Assert.NotNull(Object.FindObjectOfType<LocalizationManager>());
     }
 
     [Fact]
