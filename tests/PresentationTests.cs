@@ -220,6 +220,56 @@ public class PauseMenuPagesTests : GameTest
     }
 }
 
+/// <summary>J39: Back in MenuNavigationManager returns to the menu the current one was entered from.</summary>
+public class MenuNavigationTests : GameTest
+{
+    [Fact]
+    public void BackFromANestedMenuShowsTheMenuItWasEnteredFrom()
+    {
+        Boot();
+        MenuNavigationManager navigation = null;
+        NavigationMenuCtrl root = null, options = null, audio = null;
+        Engine.Build(() =>
+        {
+            GameUi.Create();
+            StoryTests.Create(PlayersManager.Instance.MainPlayer);
+            new GameObject("SlowMotion").AddComponent<SlowMotionManager>();
+            NavigationMenuCtrl Menu(string name, int depth)
+            {
+                var menu = new GameObject(name).AddComponent<NavigationMenuCtrl>();
+                menu.depth = depth;
+                return menu;
+            }
+            root = Menu("Root", 1);
+            options = Menu("Options", 2);
+            audio = Menu("Audio", 3);
+            navigation = new GameObject("Navigation").AddComponent<MenuNavigationManager>();
+            navigation.showRootInput = InputManager.InputAction.Pause;
+            navigation.hideRootInput = InputManager.InputAction.Back;
+            navigation.submitInput = InputManager.InputAction.Submit;
+            navigation.root = root;
+            navigation.gameUI = new GameObject("GameUI");
+        });
+        Engine.RunFrames(1);
+
+        InputScript.Set(0, "Pause", 1f);
+        Engine.RunFrames(1);
+        InputScript.Set(0, "Pause", 0f);
+        Assert.True(root.gameObject.activeSelf);
+        navigation.NavigateTo(options);
+        navigation.NavigateTo(audio);
+
+        InputScript.Set(0, "Back", 1f);
+        Engine.RunFrames(1);
+        InputScript.Set(0, "Back", 0f);
+        Engine.RunFrames(1);
+
+        Assert.False(audio.gameObject.activeSelf);
+        Assert.True(options.gameObject.activeSelf);
+        Assert.False(root.gameObject.activeSelf);
+    }
+}
+
 /// <summary>J44: a console command sets a player's life and is logged on the console.</summary>
 public class ConsoleTests : GameTest
 {
@@ -590,28 +640,8 @@ public class StoryTests : GameTest
         Engine.Build(() =>
         {
             GameUi.Create();
-            story = new GameObject("Story").AddComponent<StoryManager>();
-            story.rhino = rhino;
-            story.doIntro = false;
-            story.checkpoints = new CheckpointCtrl[0];
+            story = Create(rhino);
             story.levelAudioClip = music;
-            story.pauseMenuManager = OldMenu.Create();
-            story.playerOneUI = new GameObject("P1UI");
-            story.playerTwoUI = new GameObject("P2UI");
-            story.pressStartToJoinText = new GameObject("PressStart");
-            story.boarLifeBar = new GameObject("BoarLife");
-            story.ramLifeBar = new GameObject("RamLife");
-            story.ramCutsceneInstance = new GameObject("RamCutscene");
-            story.boarPlayerInstance = Idle("Boar");
-            story.ramPlayerInstance = Idle("Ram");
-            story.fleshZombieCutsceneInstance = Idle("FleshZombie");
-            story.endSensor = Sensor(1000f);
-            story.levelStartCutsceneSensor = Sensor(1000f);
-            story.bombCutsceneSensor = Sensor(1000f);
-            story.ramCutsceneSensor = Sensor(1000f);
-            story.fallDeathSensor = Sensor(1000f);
-            story.hintWallJumpTextSensor = Sensor(1000f);
-            story.levelAreaSensor = Sensor(rhino.transform.position.x);
         });
         PlayerEnteredAreaEventArgs entered = null;
         story.PlayerEnteredLevelArea += e => entered = e;
@@ -622,6 +652,33 @@ public class StoryTests : GameTest
         Assert.True(story.playerOneUI.activeSelf);
         Assert.True(story.pressStartToJoinText.activeSelf);
         Assert.Same(music, entered.newClip);
+    }
+
+    /// <summary>The train-station StoryManager for Rhino, its sensors far away except the level area at Rhino; call inside Engine.Build after GameUi.Create.</summary>
+    internal static StoryManager Create(PlayerController rhino)
+    {
+        var story = new GameObject("Story").AddComponent<StoryManager>();
+        story.rhino = rhino;
+        story.doIntro = false;
+        story.checkpoints = new CheckpointCtrl[0];
+        story.pauseMenuManager = OldMenu.Create();
+        story.playerOneUI = new GameObject("P1UI");
+        story.playerTwoUI = new GameObject("P2UI");
+        story.pressStartToJoinText = new GameObject("PressStart");
+        story.boarLifeBar = new GameObject("BoarLife");
+        story.ramLifeBar = new GameObject("RamLife");
+        story.ramCutsceneInstance = new GameObject("RamCutscene");
+        story.boarPlayerInstance = Idle("Boar");
+        story.ramPlayerInstance = Idle("Ram");
+        story.fleshZombieCutsceneInstance = Idle("FleshZombie");
+        story.endSensor = Sensor(1000f);
+        story.levelStartCutsceneSensor = Sensor(1000f);
+        story.bombCutsceneSensor = Sensor(1000f);
+        story.ramCutsceneSensor = Sensor(1000f);
+        story.fallDeathSensor = Sensor(1000f);
+        story.hintWallJumpTextSensor = Sensor(1000f);
+        story.levelAreaSensor = Sensor(rhino.transform.position.x);
+        return story;
     }
 
     static PlayerController Idle(string name)

@@ -126,10 +126,10 @@ namespace ZalveLor
                 }
                 else
                 {
-                    // The pop removes the current menu. Stack.Last() in LINQ returns the oldest
-                    // entry, the bottom of the stack, and the setter then pushes that menu again.
+                    // The first pop removes the current menu, the second takes the previous one,
+                    // and the setter then pushes that menu again.
                     _menusHistory.Pop();
-                    CurrentMenu = _menusHistory.Last();
+                    CurrentMenu = _menusHistory.Pop();
                 }
             }
         }
