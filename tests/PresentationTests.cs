@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using HutongGames.PlayMaker;
 using Rewired;
 using Rewired.Integration.UnityUI;
 using TMPro;
@@ -364,6 +365,95 @@ public class MessageBoxTests : GameTest
         Assert.Equal(1f, Time.timeScale);
         Engine.RunFrames(70);
         Assert.Empty(Object.FindObjectsOfType<MessageBoxCtrl>());
+    }
+}
+
+/// <summary>J40: a ShowQTESlider state puts a quick-time slider over Rhino and moves its FSM on success or failure.</summary>
+public class QteTests : GameTest
+{
+    /// <summary>Rhino's "QTE" FSM: Wait --QTE--> Slider (ShowQTESlider, Punch at the given step positions) --WON/LOST--> Won / Lost.
+    /// The slider prefab itself is set to fail after 2 s with a cursor of 0.05 a frame.</summary>
+    static PlayMakerFSM SliderFsm(float maxTime, float cursorSpeed, params float[] stepPositions)
+    {
+        GameObject prefab = null;
+        Engine.Build(() =>
+        {
+            GameUi.Create();
+            Object.FindObjectOfType<ZenroNix.UI.UIManager>().gameObject.AddComponent<Canvas>();
+            new GameObject("Everything").AddComponent<PathologicalGames.SpawnPool>();
+            var icons = new GameObject("Icons").AddComponent<InputIconsManager>();
+            icons.pairs = new[] { new InputIconPair { input = InputManager.InputAction.Punch, icon = new InputIcon() } };
+            new GameObject("QTE").AddComponent<QTEManager>();
+
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var step = new GameObject("Step");
+            step.transform.SetParent(prefabs.transform);
+            step.AddComponent<RectTransform>();
+            step.AddComponent<QTESliderStepCtrl>();
+            GameUi.Image(step).gameObject.AddComponent<AdaptiveInputIconCtrl>();
+            prefab = new GameObject("Slider");
+            prefab.transform.SetParent(prefabs.transform);
+            var slider = prefab.AddComponent<QTESliderCtrl>();
+            slider.maxTimeToComplete = 2f;
+            slider.cursorSpeed = 0.05f;
+            var ui = prefab.AddComponent<QTESliderUICtrl>();
+            ui.background = GameUi.Image(prefab);
+            ui.background.gameObject.AddComponent<RectTransform>();
+            ui.cursor = GameUi.Image(prefab);
+            ui.cursor.gameObject.AddComponent<RectTransform>();
+            ui.stepPrefab = step;
+        });
+        var fsm = PlayersManager.Instance.MainPlayer.gameObject.AddComponent<PlayMakerFSM>();
+        fsm.FsmName = "QTE";
+        fsm.Fsm.AddState("Wait").AddTransition("QTE", "Slider");
+        var show = fsm.Fsm.AddState("Slider").AddAction<ShowQTESlider>();
+        show.prefab.Value = prefab;
+        show.maxTimeToComplete.Value = maxTime;
+        show.cursorSpeed.Value = cursorSpeed;
+        show.inputChoices = new[] { InputManager.InputAction.Punch };
+        show.steps = stepPositions.Select(x => new QTESliderStepData { position = x, width = 0.2f }).ToArray();
+        show.successEvent = FsmEvent.GetFsmEvent("WON");
+        show.failEvent = FsmEvent.GetFsmEvent("LOST");
+        fsm.Fsm.GetState("Slider").AddTransition("WON", "Won").AddTransition("LOST", "Lost");
+        fsm.Fsm.AddState("Won");
+        fsm.Fsm.AddState("Lost");
+        Engine.RunFrames(1);
+        fsm.SendEvent("QTE");
+        return fsm;
+    }
+
+    [Fact]
+    public void HittingEveryStepOfATwoStepSliderSucceeds()
+    {
+        Boot();
+        var fsm = SliderFsm(4f, 0.05f, 0.1f, 0.6f);
+
+        for (int i = 0; i < 20 && fsm.ActiveStateName == "Slider"; i++)
+        {
+            InputScript.Set(0, "Punch", 1f);
+            Engine.RunFrames(1);
+            InputScript.Set(0, "Punch", 0f);
+            Engine.RunFrames(1);
+        }
+
+        Assert.Equal("Won", fsm.ActiveStateName);
+        Assert.Empty(Object.FindObjectsOfType<QTESliderCtrl>());
+    }
+
+    [Fact]
+    public void TheSliderTakesItsTimeLimitAndCursorSpeedFromTheState()
+    {
+        Boot();
+        var fsm = SliderFsm(4f, 0.01f, 0.6f);
+        Engine.RunFrames(10);
+        var slider = Object.FindObjectOfType<QTESliderCtrl>();
+        Assert.InRange(slider.CurrentCursorPosition, 0.09f, 0.11f);
+
+        Engine.RunFrames(170);
+        Assert.Equal("Slider", fsm.ActiveStateName);
+        Engine.RunFrames(70);
+        Assert.Equal("Lost", fsm.ActiveStateName);
     }
 }
 

@@ -101,9 +101,6 @@ namespace ZalveLor
                     StepCompleted?.Invoke(this, new QTEStepEventArgs() { step = current });
                     
                     if (debug) Debug.Log(LogTag + "Input correct");
-                    // Any correct input destroys the slider right away, even when other steps
-                    // remain.
-                    Remove();
                 }
             }
 
