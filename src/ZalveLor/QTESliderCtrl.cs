@@ -67,9 +67,12 @@ namespace ZalveLor
                 StopCoroutine(_failChecker);
                 _failChecker = null;
             }
+        }
 
-            // The timer uses real time, so it keeps running while the game's timescale is paused
-            // or slowed.
+        private void Start()
+        {
+            // The timer starts once whoever created the slider has set maxTimeToComplete. It uses
+            // real time, so it keeps running while the game's timescale is paused or slowed.
             _failChecker = StartCoroutine(CheckTimeFail());
         }
 

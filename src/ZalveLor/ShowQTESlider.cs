@@ -38,6 +38,8 @@ namespace ZalveLor
 			component.offset = this.offset.Value;
 
 			this._slider = component.GetComponent<QTESliderCtrl>();
+			this._slider.maxTimeToComplete = this.maxTimeToComplete.Value;
+			this._slider.cursorSpeed = this.cursorSpeed.Value;
 
 			// The step data assets are changed in place, so the inputs and positions chosen here
 			// stay on those objects. inputChoices must not be empty.
