@@ -316,9 +316,9 @@ public class PlayerController : ZalveLor.EntityCtrl
                 var playerKiller = hitColliderWithOffender.lastOffender != null ? hitColliderWithOffender.lastOffender.GetComponent<PlayerController>() : null;
                 if (playerKiller != null)
                 {
-                    // Killing a Rhino counts as playerKilled, and every other character counts
-                    // toward sheepKilled.
-                    if (this.character == Character.Rhino)
+                    // Killing a Rhino or a MetalRhino counts as playerKilled, and every other
+                    // character counts toward sheepKilled.
+                    if (this.character == Character.Rhino || this.character == Character.MetalRhino)
                     {
                         playerKiller.score.playerKilled += 1;
                     }

@@ -273,6 +273,27 @@ public class DeathTests : CombatTest
     }
 
     [Fact]
+    public void KnockingOutTheSecondPlayerCountsAsAPlayerKill()
+    {
+        GameObject rhino = null, metalRhino = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            metalRhino = Character("MetalRhino", PlayerController.Character.MetalRhino, 1f);
+            Attack(rhino, 5000f);
+            Reactions(metalRhino);
+        });
+        Engine.RunFrames(2);
+
+        Fsm(rhino, "ActionTree").SendEvent("ATTACK");
+        Engine.RunFrames(3);
+
+        Assert.True(Player(metalRhino).dead);
+        Assert.Equal(1, Player(rhino).score.playerKilled);
+        Assert.Equal(0, Player(rhino).score.sheepKilled);
+    }
+
+    [Fact]
     public void KillPlayerActionRaisesDeath()
     {
         GameObject sheep = null;
