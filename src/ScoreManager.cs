@@ -104,7 +104,7 @@ public class ScoreManager : MonoBehaviour
 
     /// <summary>
     /// Counts up linearly from 0 to value over time seconds, e.g. 400 over 0.8 s shows 200 at t =
-    /// 0.4 once scaled; as written it multiplies by t, not t/time.
+    /// 0.4.
     /// </summary>
     public IEnumerator incrementalNumber(UnityEngine.UI.Text text, int value, float time) {
         text.text = "0";
@@ -112,7 +112,7 @@ public class ScoreManager : MonoBehaviour
         for (float t = 0; t < time; t += Time.deltaTime) {
             yield return null;
 
-            int incrementalValue = (int) (value * t);
+            int incrementalValue = (int) (value * t / time);
             text.text = incrementalValue.ToString();
         }
         // Writes the exact final value, since the loop stops short of time and truncates along the

@@ -554,6 +554,30 @@ public class ScoreTests : GameTest
         Assert.True(scores.restartButton.gameObject.activeSelf);
     }
 
+    [Fact]
+    public void EachScoreCountsUpLinearlyOverItsTime()
+    {
+        ScoreManager scores = null;
+        Engine.Build(() =>
+        {
+            OldMenu.SceneTransitions();
+            scores = new GameObject("Scoreboard").AddComponent<ScoreManager>();
+            scores.restartButton = new GameObject("Restart").AddComponent<RectTransform>();
+            scores.rhinosTexts = Texts();
+            scores.metalRhinosTexts = Texts();
+        });
+        ScoreManager.rhinoScore = new Score { sheepKilled = 20 };
+        ScoreManager.metalRhinoScore = new Score();
+        Engine.RunFrames(1);
+
+        ZalveLor.SceneManager.transitionTo(null);
+        for (int i = 0; i < 300 && scores.rhinosTexts.sheepKilled.text != "0"; i++)
+            Engine.Frame();
+        Engine.RunFrames(25);
+
+        Assert.InRange(int.Parse(scores.rhinosTexts.sheepKilled.text), 950, 1050);
+    }
+
     static ScoreManager.PlayerScoreTexts Texts()
     {
         UnityEngine.UI.Text Text() => new GameObject("Text").AddComponent<UnityEngine.UI.Text>();
