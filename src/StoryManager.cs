@@ -1861,6 +1861,8 @@ public class StoryManager : BaseBehaviour {
 
 		metalRhino.life = metalRhino.maxLife;
 		metalRhino.gameObject.SetActive(true);
+		metalRhino.Death -= onPlayerDeath;
+		metalRhino.Death += onPlayerDeath;
 		// The second player joins 1.3 units further along z from Rhino, so the two do not overlap.
 		metalRhino.transform.position = new Vector3(rhino.transform.position.x, rhino.transform.position.y, rhino.transform.position.z + 1.3f);
 		playerTwoUI.gameObject.SetActive(true);

@@ -768,6 +768,51 @@ public class StoryTests : GameTest
         Assert.Same(music, entered.newClip);
     }
 
+    [Fact]
+    public void WhenBothPlayersFallAfterTheSecondJoinedBothRespawn()
+    {
+        PlayerController rhino = null, metalRhino = null;
+        Engine.Build(() =>
+        {
+            new GameObject("Input").AddComponent<InputManager>();
+            GameUi.Create();
+            Sound.Create();
+            new GameObject("SoundFX").AddComponent<SoundFXManager>();
+            var postProcessing = new GameObject("PostProcessing").AddComponent<PostProcessingManager>();
+            postProcessing.defaultProfiles = new PostProcessingManager.PostProcessingLevelPair[0];
+            postProcessing.effectsData = new PostProcessingManager.EffectDataPair[0];
+            PlayerController Player(string name, PlayerController.Character character, InputManager.InputSource source, float x)
+            {
+                var go = Scenes.Character(name, character, new Vector3(x, 0f, 0f));
+                go.GetComponent<Rigidbody>().useGravity = false;
+                go.AddComponent<InputController>().inputSource = source;
+                Scenes.ActionTree(go);
+                new GameObject("Body").AddComponent<ZalveLor.HitCollider>().transform.SetParent(go.transform, false);
+                return go.GetComponent<PlayerController>();
+            }
+            rhino = Player("Rhino", PlayerController.Character.Rhino, InputManager.InputSource.Player1, 0f);
+            metalRhino = Player("MetalRhino", PlayerController.Character.MetalRhino, InputManager.InputSource.Player2, 3f);
+            var story = Create(rhino);
+            story.metalRhino = metalRhino;
+            var checkpoint = Sensor(rhino.transform.position.x);
+            checkpoint.gameObject.AddComponent<CheckpointCtrl>();
+            story.checkpoints = new[] { checkpoint.GetComponent<CheckpointCtrl>() };
+        });
+        Engine.RunFrames(5);
+        InputScript.Set(1, "Pause", 1f);
+        Engine.RunFrames(1);
+        InputScript.Set(1, "Pause", 0f);
+        Assert.True(metalRhino.gameObject.activeSelf);
+
+        rhino.life = 0f;
+        metalRhino.life = 0f;
+        Engine.RunFrames(150);
+
+        Assert.False(rhino.dead);
+        Assert.False(metalRhino.dead);
+        Assert.Equal(1000f, metalRhino.life);
+    }
+
     /// <summary>The train-station StoryManager for Rhino, its sensors far away except the level area at Rhino; call inside Engine.Build after GameUi.Create.</summary>
     internal static StoryManager Create(PlayerController rhino)
     {
