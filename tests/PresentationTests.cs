@@ -333,6 +333,20 @@ public class EventsTests : GameTest
     }
 }
 
+/// <summary>J45: an achievement unlock reaches Steam's user stats and is stored.</summary>
+public class AchievementTests : GameTest
+{
+    [Fact]
+    public void EnablingAnAchievementObjectUnlocksItOnSteam()
+    {
+        Engine.Build(() => new GameObject("MeetBullocks").AddComponent<OnEnableAchievementUnlock>().achievement =
+            GenericAchievementsManager.Achievement.ACH_MEET_BULLOCKS);
+
+        Steamworks.SteamUserStats.GetAchievement("ACH_MEET_BULLOCKS", out var achieved);
+        Assert.True(achieved);
+    }
+}
+
 /// <summary>J40: a message box pauses the game through the menu manager; kick dismisses it and resumes.</summary>
 public class MessageBoxTests : GameTest
 {

@@ -34,10 +34,12 @@ namespace ZalveLor {
         }
 
         /// <summary>
-        /// The body is empty, so calling this currently has no effect; callers such as the
-        /// crossroad manager still call it on every enable.
+        /// Sets the Steam achievement of the same name and stores it; callers such as the
+        /// crossroad manager call it on every enable.
         /// </summary>
         public static void UnlockAchievement(Achievement ach) {
+            Steamworks.SteamUserStats.SetAchievement(ach.ToString());
+            Steamworks.SteamUserStats.StoreStats();
         }
     }
 }
