@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// OnEnter is empty, so Init and RemoveConstraints are never reached by this action.
+/// On entry, finds the barrel run sensor under the owner and frees the barrel it sensed.
 /// </summary>
 public class RemoveBarrelConstraints : PlayerStateAction
 {
@@ -11,6 +11,8 @@ public class RemoveBarrelConstraints : PlayerStateAction
 
     public override void OnEnter()
     {
+        Init();
+        RemoveConstraints();
     }
 
     void Init()

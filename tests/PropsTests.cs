@@ -123,6 +123,40 @@ public class BarrelTests : PropsTest
         Seconds(0.4f);
         Assert.Equal("Exploded", fsm.ActiveStateName);
     }
+
+    [Fact]
+    public void RemoveBarrelConstraintsFreesTheBarrelInTheRunSensor()
+    {
+        Rigidbody barrel = null;
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            var rhino = Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            var triggers = new GameObject("Triggers");
+            triggers.transform.SetParent(rhino.transform, false);
+            var sensor = new GameObject("BarrelRunSensor");
+            sensor.transform.SetParent(triggers.transform, false);
+            sensor.AddComponent<BoxCollider>().isTrigger = true;
+            sensor.AddComponent<BarrelLandSensor>();
+            var go = new GameObject("Barrel");
+            go.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+            go.AddComponent<MeshRenderer>();
+            go.AddComponent<BoxCollider>();
+            go.AddComponent<BarrelProperties>();
+            barrel = go.AddComponent<Rigidbody>();
+            barrel.useGravity = false;
+            barrel.constraints = RigidbodyConstraints.FreezeRotation;
+            fsm = Fsm(rhino, "ActionTree");
+            fsm.Fsm.AddState("Idle").AddTransition("RUN", "Run");
+            fsm.Fsm.AddState("Run").AddAction<RemoveBarrelConstraints>();
+        });
+        Engine.RunFrames(3);
+        Assert.Equal(RigidbodyConstraints.FreezeRotation, barrel.constraints);
+
+        fsm.SendEvent("RUN");
+
+        Assert.Equal(RigidbodyConstraints.None, barrel.constraints);
+    }
 }
 
 public class PropTests : PropsTest
