@@ -192,6 +192,40 @@ public class InputTests : MovementTest
     }
 
     [Fact]
+    public void PadVibrationRumblesThePlayersAndTheEnemysPadsAfterItsDelayForItsDuration()
+    {
+        GameObject enemy = null;
+        PlayMakerFSM actions = null;
+        PadVibration vibration = null;
+        Level((go, fsm) =>
+        {
+            actions = fsm;
+            enemy = new GameObject("MetalRhino");
+            enemy.AddComponent<PlayerController>();
+            enemy.AddComponent<InputController>().inputSource = InputManager.InputSource.Player2;
+            fsm.Fsm.AddState("Idle").AddTransition("HIT", "Hit");
+            vibration = fsm.Fsm.AddState("Hit").AddAction<PadVibration>();
+        });
+        vibration.enemyPlayer.Value = enemy;
+        vibration.lowIntensity.Value = 0.3f;
+        vibration.highIntensity.Value = 0.6f;
+        vibration.duration.Value = 0.5f;
+        vibration.delay.Value = 0.2f;
+        XInputDotNetPure.GamePad.SetVibration(XInputDotNetPure.PlayerIndex.One, 0f, 0f);
+        XInputDotNetPure.GamePad.SetVibration(XInputDotNetPure.PlayerIndex.Two, 0f, 0f);
+
+        actions.SendEvent("HIT");
+        Engine.RunFrames(6);
+        Assert.Equal(0f, XInputDotNetPure.GamePad.GetVibration(XInputDotNetPure.PlayerIndex.One).x);
+        Engine.RunFrames(10);
+        Assert.Equal(new Vector2(0.3f, 0.6f), XInputDotNetPure.GamePad.GetVibration(XInputDotNetPure.PlayerIndex.One));
+        Assert.Equal(new Vector2(0.3f, 0.6f), XInputDotNetPure.GamePad.GetVibration(XInputDotNetPure.PlayerIndex.Two));
+        Engine.RunFrames(30);
+        Assert.Equal(new Vector2(0f, 0f), XInputDotNetPure.GamePad.GetVibration(XInputDotNetPure.PlayerIndex.One));
+        Assert.Equal(new Vector2(0f, 0f), XInputDotNetPure.GamePad.GetVibration(XInputDotNetPure.PlayerIndex.Two));
+    }
+
+    [Fact]
     public void LongPressBecomesHoldThenRelease()
     {
         Level();
