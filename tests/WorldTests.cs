@@ -289,6 +289,42 @@ public class FsmSwitchingTests : WorldTest
     }
 }
 
+public class FsmChangeActionsTests : CombatTest
+{
+    // J23: FsmChangeActionsCtrl runs its reactions actions on the character when a hit makes Reactions current and reverts them on the way back.
+    [Fact]
+    public void AHitDisablesTheHitCollidersUntilTheActionsFsmIsBack()
+    {
+        GameObject rhino = null, sheep = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1f);
+            sheep.AddComponent<FsmChangeActionsCtrl>().onReactionsFsm = new ZalveLor.CustomAction.PlayerControllerAction[]
+            {
+                ScriptableObject.CreateInstance<ZalveLor.CustomAction.ADisableHitColliders>()
+            };
+            Attack(rhino, 30f);
+            Reactions(sheep);
+            Fsm(sheep, "Reactions").Fsm.GetState("Hurt").AddTransition("RECOVER", "Recover");
+            Fsm(sheep, "Reactions").Fsm.AddState("Recover").AddAction<GoToActionsFSM>();
+        });
+        Engine.RunFrames(2);
+        var body = sheep.GetComponentInChildren<HitCollider>().GetComponent<Collider>();
+
+        Fsm(rhino, "ActionTree").SendEvent("ATTACK");
+        Engine.RunFrames(3);
+        Assert.Equal("Hurt", State(sheep, "Reactions"));
+        Assert.False(body.enabled);
+        Assert.False(Player(sheep).hittable);
+
+        Fsm(sheep, "Reactions").SendEvent("RECOVER");
+        Engine.RunFrames(1);
+        Assert.Same(Player(sheep).actionsFsm, Player(sheep).FsmCtrl.CurrFsm);
+        Assert.True(body.enabled);
+    }
+}
+
 public class WavesTests : WorldTest
 {
     /// <summary>An inactive enemy prefab built like the start's characters (PlayerController, FsmCtrl, Reactions and ActionTree FSMs).</summary>

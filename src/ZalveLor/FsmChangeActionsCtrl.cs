@@ -1,4 +1,4 @@
-using ZalveLor.CustomAction.GenericAction;
+using ZalveLor.CustomAction;
 using UnityEngine;
 
 namespace ZalveLor
@@ -6,8 +6,8 @@ namespace ZalveLor
     [RequireComponent(typeof(FsmCtrl))]
     public class FsmChangeActionsCtrl : BaseBehaviour
     {
-        public GenericAction[] onActionsFsm;
-        public GenericAction[] onReactionsFsm;
+        public PlayerControllerAction[] onActionsFsm;
+        public PlayerControllerAction[] onReactionsFsm;
 
         private FsmCtrl _fsmCtrl;
 
@@ -27,8 +27,8 @@ namespace ZalveLor
         }
 
         /// <summary>
-        /// Execute runs for the state machine entered and Revert for the one left. In order:
-        /// actions execute, actions revert, reactions execute, reactions revert.
+        /// Execute runs on the FsmCtrl's character for the state machine entered and Revert for the
+        /// one left. In order: actions execute, actions revert, reactions execute, reactions revert.
         /// </summary>
         private void OnFsmChanged(object sender, FsmChangeEventArgs e)
         {
@@ -36,7 +36,7 @@ namespace ZalveLor
             {
                 foreach (var ga in onActionsFsm)
                 {
-                    ga.Execute();
+                    ga.Execute(_fsmCtrl.EntityCtrl as PlayerController);
                 }
             }
 
@@ -52,7 +52,7 @@ namespace ZalveLor
             {
                 foreach (var ga in onReactionsFsm)
                 {
-                    ga.Execute();
+                    ga.Execute(_fsmCtrl.EntityCtrl as PlayerController);
                 }
             }
 
