@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using HutongGames.PlayMaker;
 using Rewired;
 using Rewired.Integration.UnityUI;
 using TMPro;
@@ -258,6 +259,56 @@ public class PauseMenuPagesTests : GameTest
     }
 }
 
+/// <summary>J39: Back in MenuNavigationManager returns to the menu the current one was entered from.</summary>
+public class MenuNavigationTests : GameTest
+{
+    [Fact]
+    public void BackFromANestedMenuShowsTheMenuItWasEnteredFrom()
+    {
+        Boot();
+        MenuNavigationManager navigation = null;
+        NavigationMenuCtrl root = null, options = null, audio = null;
+        Engine.Build(() =>
+        {
+            GameUi.Create();
+            StoryTests.Create(PlayersManager.Instance.MainPlayer);
+            new GameObject("SlowMotion").AddComponent<SlowMotionManager>();
+            NavigationMenuCtrl Menu(string name, int depth)
+            {
+                var menu = new GameObject(name).AddComponent<NavigationMenuCtrl>();
+                menu.depth = depth;
+                return menu;
+            }
+            root = Menu("Root", 1);
+            options = Menu("Options", 2);
+            audio = Menu("Audio", 3);
+            navigation = new GameObject("Navigation").AddComponent<MenuNavigationManager>();
+            navigation.showRootInput = InputManager.InputAction.Pause;
+            navigation.hideRootInput = InputManager.InputAction.Back;
+            navigation.submitInput = InputManager.InputAction.Submit;
+            navigation.root = root;
+            navigation.gameUI = new GameObject("GameUI");
+        });
+        Engine.RunFrames(1);
+
+        InputScript.Set(0, "Pause", 1f);
+        Engine.RunFrames(1);
+        InputScript.Set(0, "Pause", 0f);
+        Assert.True(root.gameObject.activeSelf);
+        navigation.NavigateTo(options);
+        navigation.NavigateTo(audio);
+
+        InputScript.Set(0, "Back", 1f);
+        Engine.RunFrames(1);
+        InputScript.Set(0, "Back", 0f);
+        Engine.RunFrames(1);
+
+        Assert.False(audio.gameObject.activeSelf);
+        Assert.True(options.gameObject.activeSelf);
+        Assert.False(root.gameObject.activeSelf);
+    }
+}
+
 /// <summary>J44: a console command sets a player's life and is logged on the console.</summary>
 public class ConsoleTests : GameTest
 {
@@ -345,6 +396,20 @@ public class EventsTests : GameTest
     }
 }
 
+/// <summary>J45: an achievement unlock reaches Steam's user stats and is stored.</summary>
+public class AchievementTests : GameTest
+{
+    [Fact]
+    public void EnablingAnAchievementObjectUnlocksItOnSteam()
+    {
+        Engine.Build(() => new GameObject("MeetBullocks").AddComponent<OnEnableAchievementUnlock>().achievement =
+            GenericAchievementsManager.Achievement.ACH_MEET_BULLOCKS);
+
+        Steamworks.SteamUserStats.GetAchievement("ACH_MEET_BULLOCKS", out var achieved);
+        Assert.True(achieved);
+    }
+}
+
 /// <summary>J40: a message box pauses the game through the menu manager; kick dismisses it and resumes.</summary>
 public class MessageBoxTests : GameTest
 {
@@ -377,6 +442,95 @@ public class MessageBoxTests : GameTest
         Assert.Equal(1f, Time.timeScale);
         Engine.RunFrames(70);
         Assert.Empty(Object.FindObjectsOfType<MessageBoxCtrl>());
+    }
+}
+
+/// <summary>J40: a ShowQTESlider state puts a quick-time slider over Rhino and moves its FSM on success or failure.</summary>
+public class QteTests : GameTest
+{
+    /// <summary>Rhino's "QTE" FSM: Wait --QTE--> Slider (ShowQTESlider, Punch at the given step positions) --WON/LOST--> Won / Lost.
+    /// The slider prefab itself is set to fail after 2 s with a cursor of 0.05 a frame.</summary>
+    static PlayMakerFSM SliderFsm(float maxTime, float cursorSpeed, params float[] stepPositions)
+    {
+        GameObject prefab = null;
+        Engine.Build(() =>
+        {
+            GameUi.Create();
+            Object.FindObjectOfType<ZenroNix.UI.UIManager>().gameObject.AddComponent<Canvas>();
+            new GameObject("Everything").AddComponent<PathologicalGames.SpawnPool>();
+            var icons = new GameObject("Icons").AddComponent<InputIconsManager>();
+            icons.pairs = new[] { new InputIconPair { input = InputManager.InputAction.Punch, icon = new InputIcon() } };
+            new GameObject("QTE").AddComponent<QTEManager>();
+
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var step = new GameObject("Step");
+            step.transform.SetParent(prefabs.transform);
+            step.AddComponent<RectTransform>();
+            step.AddComponent<QTESliderStepCtrl>();
+            GameUi.Image(step).gameObject.AddComponent<AdaptiveInputIconCtrl>();
+            prefab = new GameObject("Slider");
+            prefab.transform.SetParent(prefabs.transform);
+            var slider = prefab.AddComponent<QTESliderCtrl>();
+            slider.maxTimeToComplete = 2f;
+            slider.cursorSpeed = 0.05f;
+            var ui = prefab.AddComponent<QTESliderUICtrl>();
+            ui.background = GameUi.Image(prefab);
+            ui.background.gameObject.AddComponent<RectTransform>();
+            ui.cursor = GameUi.Image(prefab);
+            ui.cursor.gameObject.AddComponent<RectTransform>();
+            ui.stepPrefab = step;
+        });
+        var fsm = PlayersManager.Instance.MainPlayer.gameObject.AddComponent<PlayMakerFSM>();
+        fsm.FsmName = "QTE";
+        fsm.Fsm.AddState("Wait").AddTransition("QTE", "Slider");
+        var show = fsm.Fsm.AddState("Slider").AddAction<ShowQTESlider>();
+        show.prefab.Value = prefab;
+        show.maxTimeToComplete.Value = maxTime;
+        show.cursorSpeed.Value = cursorSpeed;
+        show.inputChoices = new[] { InputManager.InputAction.Punch };
+        show.steps = stepPositions.Select(x => new QTESliderStepData { position = x, width = 0.2f }).ToArray();
+        show.successEvent = FsmEvent.GetFsmEvent("WON");
+        show.failEvent = FsmEvent.GetFsmEvent("LOST");
+        fsm.Fsm.GetState("Slider").AddTransition("WON", "Won").AddTransition("LOST", "Lost");
+        fsm.Fsm.AddState("Won");
+        fsm.Fsm.AddState("Lost");
+        Engine.RunFrames(1);
+        fsm.SendEvent("QTE");
+        return fsm;
+    }
+
+    [Fact]
+    public void HittingEveryStepOfATwoStepSliderSucceeds()
+    {
+        Boot();
+        var fsm = SliderFsm(4f, 0.05f, 0.1f, 0.6f);
+
+        for (int i = 0; i < 20 && fsm.ActiveStateName == "Slider"; i++)
+        {
+            InputScript.Set(0, "Punch", 1f);
+            Engine.RunFrames(1);
+            InputScript.Set(0, "Punch", 0f);
+            Engine.RunFrames(1);
+        }
+
+        Assert.Equal("Won", fsm.ActiveStateName);
+        Assert.Empty(Object.FindObjectsOfType<QTESliderCtrl>());
+    }
+
+    [Fact]
+    public void TheSliderTakesItsTimeLimitAndCursorSpeedFromTheState()
+    {
+        Boot();
+        var fsm = SliderFsm(4f, 0.01f, 0.6f);
+        Engine.RunFrames(10);
+        var slider = Object.FindObjectOfType<QTESliderCtrl>();
+        Assert.InRange(slider.CurrentCursorPosition, 0.09f, 0.11f);
+
+        Engine.RunFrames(170);
+        Assert.Equal("Slider", fsm.ActiveStateName);
+        Engine.RunFrames(70);
+        Assert.Equal("Lost", fsm.ActiveStateName);
     }
 }
 
@@ -480,6 +634,30 @@ public class ScoreTests : GameTest
         Assert.Equal("2300", scores.rhinosTexts.total.text);
         Assert.Equal("300", scores.metalRhinosTexts.total.text);
         Assert.True(scores.restartButton.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void EachScoreCountsUpLinearlyOverItsTime()
+    {
+        ScoreManager scores = null;
+        Engine.Build(() =>
+        {
+            OldMenu.SceneTransitions();
+            scores = new GameObject("Scoreboard").AddComponent<ScoreManager>();
+            scores.restartButton = new GameObject("Restart").AddComponent<RectTransform>();
+            scores.rhinosTexts = Texts();
+            scores.metalRhinosTexts = Texts();
+        });
+        ScoreManager.rhinoScore = new Score { sheepKilled = 20 };
+        ScoreManager.metalRhinoScore = new Score();
+        Engine.RunFrames(1);
+
+        ZalveLor.SceneManager.transitionTo(null);
+        for (int i = 0; i < 300 && scores.rhinosTexts.sheepKilled.text != "0"; i++)
+            Engine.Frame();
+        Engine.RunFrames(25);
+
+        Assert.InRange(int.Parse(scores.rhinosTexts.sheepKilled.text), 950, 1050);
     }
 
     static ScoreManager.PlayerScoreTexts Texts()
@@ -658,28 +836,8 @@ public class StoryTests : GameTest
         Engine.Build(() =>
         {
             GameUi.Create();
-            story = new GameObject("Story").AddComponent<StoryManager>();
-            story.rhino = rhino;
-            story.doIntro = false;
-            story.checkpoints = new CheckpointCtrl[0];
+            story = Create(rhino);
             story.levelAudioClip = music;
-            story.pauseMenuManager = OldMenu.Create();
-            story.playerOneUI = new GameObject("P1UI");
-            story.playerTwoUI = new GameObject("P2UI");
-            story.pressStartToJoinText = new GameObject("PressStart");
-            story.boarLifeBar = new GameObject("BoarLife");
-            story.ramLifeBar = new GameObject("RamLife");
-            story.ramCutsceneInstance = new GameObject("RamCutscene");
-            story.boarPlayerInstance = Idle("Boar");
-            story.ramPlayerInstance = Idle("Ram");
-            story.fleshZombieCutsceneInstance = Idle("FleshZombie");
-            story.endSensor = Sensor(1000f);
-            story.levelStartCutsceneSensor = Sensor(1000f);
-            story.bombCutsceneSensor = Sensor(1000f);
-            story.ramCutsceneSensor = Sensor(1000f);
-            story.fallDeathSensor = Sensor(1000f);
-            story.hintWallJumpTextSensor = Sensor(1000f);
-            story.levelAreaSensor = Sensor(rhino.transform.position.x);
         });
         PlayerEnteredAreaEventArgs entered = null;
         story.PlayerEnteredLevelArea += e => entered = e;
@@ -690,6 +848,78 @@ public class StoryTests : GameTest
         Assert.True(story.playerOneUI.activeSelf);
         Assert.True(story.pressStartToJoinText.activeSelf);
         Assert.Same(music, entered.newClip);
+    }
+
+    [Fact]
+    public void WhenBothPlayersFallAfterTheSecondJoinedBothRespawn()
+    {
+        PlayerController rhino = null, metalRhino = null;
+        Engine.Build(() =>
+        {
+            new GameObject("Input").AddComponent<InputManager>();
+            GameUi.Create();
+            Sound.Create();
+            new GameObject("SoundFX").AddComponent<SoundFXManager>();
+            var postProcessing = new GameObject("PostProcessing").AddComponent<PostProcessingManager>();
+            postProcessing.defaultProfiles = new PostProcessingManager.PostProcessingLevelPair[0];
+            postProcessing.effectsData = new PostProcessingManager.EffectDataPair[0];
+            PlayerController Player(string name, PlayerController.Character character, InputManager.InputSource source, float x)
+            {
+                var go = Scenes.Character(name, character, new Vector3(x, 0f, 0f));
+                go.GetComponent<Rigidbody>().useGravity = false;
+                go.AddComponent<InputController>().inputSource = source;
+                Scenes.ActionTree(go);
+                new GameObject("Body").AddComponent<ZalveLor.HitCollider>().transform.SetParent(go.transform, false);
+                return go.GetComponent<PlayerController>();
+            }
+            rhino = Player("Rhino", PlayerController.Character.Rhino, InputManager.InputSource.Player1, 0f);
+            metalRhino = Player("MetalRhino", PlayerController.Character.MetalRhino, InputManager.InputSource.Player2, 3f);
+            var story = Create(rhino);
+            story.metalRhino = metalRhino;
+            var checkpoint = Sensor(rhino.transform.position.x);
+            checkpoint.gameObject.AddComponent<CheckpointCtrl>();
+            story.checkpoints = new[] { checkpoint.GetComponent<CheckpointCtrl>() };
+        });
+        Engine.RunFrames(5);
+        InputScript.Set(1, "Pause", 1f);
+        Engine.RunFrames(1);
+        InputScript.Set(1, "Pause", 0f);
+        Assert.True(metalRhino.gameObject.activeSelf);
+
+        rhino.life = 0f;
+        metalRhino.life = 0f;
+        Engine.RunFrames(150);
+
+        Assert.False(rhino.dead);
+        Assert.False(metalRhino.dead);
+        Assert.Equal(1000f, metalRhino.life);
+    }
+
+    /// <summary>The train-station StoryManager for Rhino, its sensors far away except the level area at Rhino; call inside Engine.Build after GameUi.Create.</summary>
+    internal static StoryManager Create(PlayerController rhino)
+    {
+        var story = new GameObject("Story").AddComponent<StoryManager>();
+        story.rhino = rhino;
+        story.doIntro = false;
+        story.checkpoints = new CheckpointCtrl[0];
+        story.pauseMenuManager = OldMenu.Create();
+        story.playerOneUI = new GameObject("P1UI");
+        story.playerTwoUI = new GameObject("P2UI");
+        story.pressStartToJoinText = new GameObject("PressStart");
+        story.boarLifeBar = new GameObject("BoarLife");
+        story.ramLifeBar = new GameObject("RamLife");
+        story.ramCutsceneInstance = new GameObject("RamCutscene");
+        story.boarPlayerInstance = Idle("Boar");
+        story.ramPlayerInstance = Idle("Ram");
+        story.fleshZombieCutsceneInstance = Idle("FleshZombie");
+        story.endSensor = Sensor(1000f);
+        story.levelStartCutsceneSensor = Sensor(1000f);
+        story.bombCutsceneSensor = Sensor(1000f);
+        story.ramCutsceneSensor = Sensor(1000f);
+        story.fallDeathSensor = Sensor(1000f);
+        story.hintWallJumpTextSensor = Sensor(1000f);
+        story.levelAreaSensor = Sensor(rhino.transform.position.x);
+        return story;
     }
 
     static PlayerController Idle(string name)
