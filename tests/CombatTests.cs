@@ -517,49 +517,85 @@ public class PullAndBinTests : CombatTest
         Assert.True(rhino.GetComponent<FixedJoint>() == null);
     }
 
+    /// <summary>A kinematic trash bin at x 0 with its two forms and a 3 m reaction range that squashes Rhinos.</summary>
+    static TrashBinCtrl Bin()
+    {
+        var go = new GameObject("TrashBin");
+        go.AddComponent<Rigidbody>().isKinematic = true;
+        var bin = go.AddComponent<TrashBinCtrl>();
+        bin.mainCollider = go.AddComponent<BoxCollider>();
+        bin.mainCompressedCollider = Child(go, "FlatCollider", 0f).AddComponent<BoxCollider>();
+        bin.mesh = Child(go, "Mesh", 0f);
+        bin.compressedMesh = Child(go, "FlatMesh", 0f);
+        bin.colliders = Child(go, "Colliders", 0f);
+        bin.compressedColliders = Child(go, "FlatColliders", 0f);
+        bin.groundHitParticles = Child(go, "Dust", 0f);
+        Child(go, "Ground", 0f).AddComponent<SquareGroundChecker>();
+        var range = Child(go, "Range", 0f);
+        range.AddComponent<SphereCollider>().radius = 3f;
+        range.GetComponent<SphereCollider>().isTrigger = true;
+        bin.reactionRangeSensor = range.AddComponent<ZalveLor.Sensors.PlayerSensor>();
+        bin.grabberOnCompressedReaction = "SQUASHED";
+        return bin;
+    }
+
+    static GameObject SquashableRhino(float x)
+    {
+        var rhino = Character("Rhino", PlayerController.Character.Rhino, x);
+        Reactions(rhino);
+        Fsm(rhino, "Reactions").Fsm.GetState("Ready").AddTransition("SQUASHED", "Squashed");
+        Fsm(rhino, "Reactions").Fsm.AddState("Squashed");
+        return rhino;
+    }
+
     [Fact]
     public void ACompressedTrashBinSwapsItsFormAndMakesNearbyRhinosReact()
     {
-        GameObject rhino = null, mesh = null, flat = null;
+        GameObject rhino = null;
         TrashBinCtrl bin = null;
         Engine.Build(() =>
         {
             new GameObject("Events").AddComponent<EventsManager>();
-            rhino = Character("Rhino", PlayerController.Character.Rhino, 1f);
-            Reactions(rhino);
-            Fsm(rhino, "Reactions").Fsm.GetState("Ready").AddTransition("SQUASHED", "Squashed");
-            Fsm(rhino, "Reactions").Fsm.AddState("Squashed");
-            var go = new GameObject("TrashBin");
-            go.AddComponent<Rigidbody>().isKinematic = true;
-            bin = go.AddComponent<TrashBinCtrl>();
-            bin.mainCollider = go.AddComponent<BoxCollider>();
-            bin.mainCompressedCollider = Child(go, "FlatCollider", 0f).AddComponent<BoxCollider>();
-            bin.mesh = mesh = Child(go, "Mesh", 0f);
-            bin.compressedMesh = flat = Child(go, "FlatMesh", 0f);
-            bin.colliders = Child(go, "Colliders", 0f);
-            bin.compressedColliders = Child(go, "FlatColliders", 0f);
-            bin.groundHitParticles = Child(go, "Dust", 0f);
-            Child(go, "Ground", 0f).AddComponent<SquareGroundChecker>();
-            var range = Child(go, "Range", 0f);
-            range.AddComponent<SphereCollider>().radius = 3f;
-            range.GetComponent<SphereCollider>().isTrigger = true;
-            bin.reactionRangeSensor = range.AddComponent<ZalveLor.Sensors.PlayerSensor>();
-            bin.grabberOnCompressedReaction = "SQUASHED";
+            rhino = SquashableRhino(1f);
+            bin = Bin();
         });
         Engine.RunFrames(2);
-        Assert.True(mesh.activeSelf);
-        Assert.False(flat.activeSelf);
+        Assert.True(bin.mesh.activeSelf);
+        Assert.False(bin.compressedMesh.activeSelf);
         bool announced = false;
         EventsManager.StartListening("TrashBinPressed", () => announced = true);
 
         bin.SetCompressed();
 
-        Assert.False(mesh.activeSelf);
-        Assert.True(flat.activeSelf);
+        Assert.False(bin.mesh.activeSelf);
+        Assert.True(bin.compressedMesh.activeSelf);
         Assert.False(bin.mainCollider.enabled);
         Assert.True(bin.mainCompressedCollider.enabled);
         Assert.True(announced);
         Assert.Equal("Squashed", State(rhino, "Reactions"));
+    }
+
+    /// <summary>Issue 12.11: a Sheep in range before the Rhino no longer stops the Rhino's squash reaction.</summary>
+    [Fact]
+    public void ASheepInRangeFirstDoesNotSpareTheRhinoTheSquash()
+    {
+        GameObject sheep = null, rhino = null;
+        TrashBinCtrl bin = null;
+        Engine.Build(() =>
+        {
+            new GameObject("Events").AddComponent<EventsManager>();
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, -1f);
+            Reactions(sheep);
+            rhino = SquashableRhino(1f);
+            bin = Bin();
+        });
+        Engine.RunFrames(2);
+        Assert.Equal(sheep, System.Linq.Enumerable.First(bin.reactionRangeSensor.detectedPlayers).gameObject);
+
+        bin.SetCompressed();
+
+        Assert.Equal("Squashed", State(rhino, "Reactions"));
+        Assert.Equal("Ready", State(sheep, "Reactions"));
     }
 }
 

@@ -179,12 +179,12 @@ namespace ZalveLor.CharacterSpecific
 
         public void TriggerAreaReaction()
         {
-            // A non-MANGO player ends the loop and the remaining players get no reaction.
+            // Only Rhinos react; other players in range are skipped.
             foreach (var player in reactionRangeSensor.detectedPlayers)
             {
                 if (player.character != PlayerController.Character.Rhino)
                 {
-                    return;
+                    continue;
                 }
 
                 player.TriggerReaction(grabberOnCompressedReaction);
