@@ -499,9 +499,8 @@ public class StoryManager : BaseBehaviour {
 
 	private void OnFallenPlayerFound(object sender, PlayerSensorEventArgs e)
 	{
-		// Life is set to zero before Die, so the death handler counts this player as out.
+		// Setting life to zero raises Death, and the death handler counts this player as out.
 		e.player.life = 0;
-		e.player.Die();
 	}
 
 	private void OnRamDeath(PlayerController playerController)

@@ -313,6 +313,29 @@ public class DeathTests : CombatTest
         Assert.True(Player(sheep).dead);
         Assert.Equal(1000f, Player(rhino).life);
     }
+
+    /// <summary>Issue 12.9: a death trigger raises Death once, not once from the life setter and again from Die.</summary>
+    [Fact]
+    public void DeathTriggerRaisesDeathOnce()
+    {
+        GameObject sheep = null;
+        Engine.Build(() =>
+        {
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 20f);
+            var pit = new GameObject("Pit");
+            pit.transform.position = new Vector3(20f, 0f, 0f);
+            pit.AddComponent<BoxCollider>().isTrigger = true;
+            pit.AddComponent<ZalveLor.Sensors.PlayerSensor>();
+            pit.AddComponent<DeathTriggerCtrl>().killsEveryone = true;
+        });
+        int deaths = 0;
+        Player(sheep).Death += p => deaths++;
+
+        Engine.RunFrames(3);
+
+        Assert.True(Player(sheep).dead);
+        Assert.Equal(1, deaths);
+    }
 }
 
 public class DefenceTests : CombatTest

@@ -580,13 +580,10 @@ public class TutorialMessageTests : GameTest
 /// <summary>J43: the train-station story starts the level proper when Rhino first enters the level area.</summary>
 public class StoryTests : GameTest
 {
-    [Fact]
-    public void EnteringTheLevelAreaShowsThePlayerUiAndStartsTheLevelMusic()
+    /// <summary>The booted level's Rhino with a StoryManager whose level-area and fall-death sensors stand at the given x.</summary>
+    internal static StoryManager Story(PlayerController rhino, AudioClip music, float levelAreaX, float fallDeathX)
     {
-        Boot();
-        var rhino = PlayersManager.Instance.MainPlayer;
         StoryManager story = null;
-        var music = new AudioClip();
         Engine.Build(() =>
         {
             GameUi.Create();
@@ -609,10 +606,20 @@ public class StoryTests : GameTest
             story.levelStartCutsceneSensor = Sensor(1000f);
             story.bombCutsceneSensor = Sensor(1000f);
             story.ramCutsceneSensor = Sensor(1000f);
-            story.fallDeathSensor = Sensor(1000f);
+            story.fallDeathSensor = Sensor(fallDeathX);
             story.hintWallJumpTextSensor = Sensor(1000f);
-            story.levelAreaSensor = Sensor(rhino.transform.position.x);
+            story.levelAreaSensor = Sensor(levelAreaX);
         });
+        return story;
+    }
+
+    [Fact]
+    public void EnteringTheLevelAreaShowsThePlayerUiAndStartsTheLevelMusic()
+    {
+        Boot();
+        var rhino = PlayersManager.Instance.MainPlayer;
+        var music = new AudioClip();
+        var story = Story(rhino, music, rhino.transform.position.x, 1000f);
         PlayerEnteredAreaEventArgs entered = null;
         story.PlayerEnteredLevelArea += e => entered = e;
         Assert.False(story.playerOneUI.activeSelf);
@@ -639,5 +646,33 @@ public class StoryTests : GameTest
         trigger.isTrigger = true;
         trigger.radius = 2f;
         return go.AddComponent<PlayerSensor>();
+    }
+}
+
+/// <summary>J43 with J13: the story's fall sensor kills the player in a level with the managers that handle a death.</summary>
+public class StoryDeathTests : CoreTest
+{
+    /// <summary>Issue 12.9: falling into the story's death sensor kills Rhino with one Death.</summary>
+    [Fact]
+    public void FallingIntoTheDeathSensorRaisesDeathOnce()
+    {
+        Ui();
+        AddLevel("Yard_Game", ("Default", 0f, true));
+        Enter("Yard_Game");
+        Engine.Build(() =>
+        {
+            var body = new GameObject("Body");
+            body.transform.SetParent(Rhino.transform, false);
+            body.AddComponent<BoxCollider>().isTrigger = true;
+            body.AddComponent<HitCollider>();
+        });
+        StoryTests.Story(Rhino, new AudioClip(), 1000f, 0f);
+        int deaths = 0;
+        Rhino.Death += p => deaths++;
+
+        Engine.RunFrames(5);
+
+        Assert.Equal(0f, Rhino.life);
+        Assert.Equal(1, deaths);
     }
 }

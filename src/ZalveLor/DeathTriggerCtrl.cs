@@ -37,10 +37,9 @@ namespace ZalveLor
             // Contains throws.
             if (killsEveryone || killableCharacters.Contains(e.player.character))
             {
-                // Life is forced to zero before Die so anything reading life during death already
-                // sees the player as dead.
+                // Setting life to zero raises Death through the life setter, so Death handlers
+                // already see the player as dead.
                 e.player.life = 0.0f;
-                e.player.Die();
             }
         }
     }
