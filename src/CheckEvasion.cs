@@ -99,9 +99,10 @@ public class CheckEvasion : PlayerStateAction
             }
         }
 
-        // Only players found by OnPlayerFound get a BecameEvadable handler, not those in this
-        // snapshot. The set must exist before OnPlayerFound runs, or Add would throw.
+        // Players in this snapshot get a BecameEvadable handler here, later ones in OnPlayerFound.
+        // The set must exist before OnPlayerFound runs, or Add would throw.
         _evasionTargets = new HashSet<EvasionTargetController>(detectedPlayers);
+        foreach (var etc in _evasionTargets) etc.BecameEvadable += OnEvasionTargetBecameEvadable;
     }
 
     public override void OnExit()

@@ -443,6 +443,53 @@ public class DefenceTests : CombatTest
 
         Assert.Equal(2, evasions);
     }
+
+    /// <summary>Issue 12.10: an attacker already in the front sensor when the guard starts is evaded once its attack becomes avoidable.</summary>
+    [Fact]
+    public void GuardEvadesAnAttackerAlreadyInRangeWhenItsAttackBecomesAvoidable()
+    {
+        GameObject rhino = null, sheep = null;
+        Engine.Build(() =>
+        {
+            new GameObject("SlowMotion").AddComponent<SlowMotionManager>();
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            Child(rhino, "Skeleton", 0f).AddComponent<Spine.Unity.SkeletonAnimation>();
+            var front = Child(rhino, "FrontSensor", 1f);
+            front.AddComponent<SphereCollider>().isTrigger = true;
+            front.AddComponent<ZalveLor.Sensors.PlayerSensor>().excludeOwnerIfPlayer = true;
+            var guard = Fsm(rhino, "ActionTree");
+            guard.Fsm.AddState("Idle").AddTransition("GUARD", "Guard");
+            var evasion = guard.Fsm.AddState("Guard").AddAction<CheckEvasion>();
+            evasion.evasionEvent = FsmEvent.GetFsmEvent("EVADE");
+            evasion.counterType = CounterType.Evasion;
+            evasion.offender = guard.FsmVariables.GetFsmGameObject("offender");
+            guard.Fsm.GetState("Guard").AddTransition("EVADE", "Evade");
+            guard.Fsm.AddState("Evade");
+
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1.5f);
+            Child(sheep, "Evadable", 0f).AddComponent<EvasionTargetController>();
+            var attack = Fsm(sheep, "ActionTree").Fsm;
+            attack.AddState("Idle").AddTransition("ATTACK", "Attack");
+            var avoidable = attack.AddState("Attack").AddAction<SetAvoidable>();
+            avoidable.alwaysInState = true;
+            avoidable.customTargetIsCharacter = true;
+            avoidable.customCharacterTarget = PlayerController.Character.Rhino;
+            avoidable.allowedType = CounterType.Evasion;
+        });
+        Engine.RunFrames(2);
+        var angry = ScriptableObject.CreateInstance<PlayerVersion>();
+        angry.versionName = "Angry";
+        Player(rhino).SetPlayerVersion(angry);
+
+        Fsm(rhino, "ActionTree").SendEvent("GUARD");
+        Engine.RunFrames(1);
+        Assert.Equal("Guard", State(rhino, "ActionTree"));
+        Fsm(sheep, "ActionTree").SendEvent("ATTACK");
+        Engine.RunFrames(1);
+
+        Assert.Equal("Evade", State(rhino, "ActionTree"));
+        Assert.Equal(sheep, Fsm(rhino, "ActionTree").FsmVariables.GetFsmGameObject("offender").Value);
+    }
 }
 
 public class GrabTests : CombatTest
