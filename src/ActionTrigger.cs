@@ -126,12 +126,6 @@ public class ActionTrigger : PlayerStateAction
             return;
         }
 
-        // Subscribe before anything else can fail. OnExit unsubscribes under the same flag.
-        if(this.useAnimationEvents.Value)
-        {
-            this.playerCtrl.AnimationCtrl.trackEntry.Event += new Spine.AnimationState.TrackEntryEventDelegate(OnTrackEvent);
-        }
-
         _trigger = this.playerCtrl.GetComponentsInChildren<ZalveLor.Trigger>().FirstOrDefault(t => t.name == this.triggerName.Value);
 
         if (_trigger == null)
@@ -140,6 +134,12 @@ public class ActionTrigger : PlayerStateAction
 
             this.Finish();
             return;
+        }
+
+        // Subscribe once the hitbox is found. OnExit unsubscribes under the same flag.
+        if(this.useAnimationEvents.Value)
+        {
+            this.playerCtrl.AnimationCtrl.trackEntry.Event += new Spine.AnimationState.TrackEntryEventDelegate(OnTrackEvent);
         }
 
         // In the timed path, the hitbox starts closed and opens when CheckTrigger, or a HIT_START
@@ -164,6 +164,8 @@ public class ActionTrigger : PlayerStateAction
 
     public override void OnExit()
     {
+        // A hitbox that was not found on entry was never opened or subscribed.
+        if (_trigger == null) return;
         if (this.alwaysActiveInState.Value)
         {
             // Trigger is always enabled in this state, deactivate at end of state

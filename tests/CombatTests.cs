@@ -131,6 +131,41 @@ public class HitTests : CombatTest
 
 public class HitRuleTests : CombatTest
 {
+    /// <summary>Issue 12.8: an attack naming a hitbox the attacker lacks ignores the animation's hit events and still ends.</summary>
+    [Fact]
+    public void AnAttackWithAnUnknownHitBoxStillEndsWithItsAnimation()
+    {
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            rhino = Scenes.Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            var fist = Child(rhino, "Fist", 1f);
+            fist.AddComponent<BoxCollider>().isTrigger = true;
+            fist.AddComponent<ZalveLor.Trigger>().name = "Fist";
+            var fsm = rhino.AddComponent<PlayMakerFSM>();
+            fsm.FsmName = "ActionTree";
+            fsm.Fsm.AddState("Idle").AddTransition("ATTACK", "Kick");
+            var kick = fsm.Fsm.AddState("Kick");
+            var animation = kick.AddAction<PlayAnimation>();
+            animation.name = "punch";
+            animation.finishEvent = FsmEvent.GetFsmEvent("KICK_END");
+            var trigger = kick.AddAction<ActionTrigger>();
+            trigger.triggerName = "Kick";
+            trigger.useAnimationEvents = true;
+            kick.AddTransition("KICK_END", "Idle");
+        });
+        Engine.RunFrames(2);
+        var exceptions = new System.Collections.Generic.List<string>();
+        Application.RegisterLogCallback((message, trace, type) => { if (message.Contains("Exception")) exceptions.Add(message); });
+
+        Fsm(rhino, "ActionTree").SendEvent("ATTACK");
+        Engine.RunFrames(45);
+        Application.RegisterLogCallback(null);
+
+        Assert.Empty(exceptions);
+        Assert.Equal("Idle", State(rhino, "ActionTree"));
+    }
+
     [Fact]
     public void OneAttackOverlappingTwoZonesDamagesOnce()
     {
