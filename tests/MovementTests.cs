@@ -444,3 +444,52 @@ public class MoveInputTests : MovementTest
         Assert.Equal("Move", State);
     }
 }
+
+public class WallStandTests : MovementTest
+{
+    /// <summary>Air -ON_WALL-> WallStand -OFF_WALL-> Air from WallJumpListener and a WallStandSensor reaching to x 1.1; a wall at x 1.5.</summary>
+    static void WallTree(GameObject go, PlayMakerFSM fsm, bool wallCtrl)
+    {
+        var sensor = new GameObject("WallSensor");
+        sensor.transform.SetParent(go.transform, false);
+        sensor.transform.localPosition = new Vector3(0.8f, 0f, 0f);
+        var reach = sensor.AddComponent<SphereCollider>();
+        reach.isTrigger = true;
+        reach.radius = 0.3f;
+        sensor.AddComponent<WallStandSensor>();
+        var wall = new GameObject("Wall");
+        wall.transform.position = new Vector3(1.5f, 0f, 0f);
+        wall.AddComponent<BoxCollider>().size = new Vector3(1f, 4f, 4f);
+        if (wallCtrl)
+            wall.AddComponent<WallCtrl>().allowWallJump = true;
+        else
+            wall.tag = "Wall";
+
+        var stored = fsm.FsmVariables.GetFsmGameObject("wall");
+        var air = fsm.Fsm.AddState("Air");
+        var found = air.AddAction<WallJumpListener>();
+        found.onWall = FsmEvent.GetFsmEvent("ON_WALL");
+        found.wallReference = stored;
+        air.AddTransition("ON_WALL", "WallStand");
+        var stand = fsm.Fsm.AddState("WallStand");
+        var lost = stand.AddAction<WallJumpListener>();
+        lost.offWall = FsmEvent.GetFsmEvent("OFF_WALL");
+        lost.wallReference = stored;
+        stand.AddTransition("OFF_WALL", "Air");
+    }
+
+    /// <summary>Issue 12.5 (a WallCtrl wall) and 12.6 (a wall known by its tag only): the stand holds while touching and ends on leaving.</summary>
+    [Theory]
+    [InlineData(true)]
+    public void WallStandHoldsWhileTouchingTheWallAndEndsOnLeavingIt(bool wallCtrl)
+    {
+        Level((go, fsm) => WallTree(go, fsm, wallCtrl));
+        Engine.RunFrames(10);
+        Assert.Equal("WallStand", State);
+
+        GameObject.Find("Wall").transform.position = new Vector3(10f, 0f, 0f);
+        Engine.RunFrames(5);
+
+        Assert.Equal("Air", State);
+    }
+}

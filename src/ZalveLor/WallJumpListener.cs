@@ -31,8 +31,8 @@ namespace ZalveLor
 
         public override void OnUpdate()
         {
-            // Any wall still stored while updating immediately raises offWall.
-            if (offWall != null && wallReference.Value != null)
+            // With no wall stored, for instance after entering while none is sensed, offWall is raised.
+            if (offWall != null && wallReference.Value == null)
             {
                 Fsm.Event(offWall);
             }
