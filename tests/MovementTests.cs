@@ -481,6 +481,7 @@ public class WallStandTests : MovementTest
     /// <summary>Issue 12.5 (a WallCtrl wall) and 12.6 (a wall known by its tag only): the stand holds while touching and ends on leaving.</summary>
     [Theory]
     [InlineData(true)]
+    [InlineData(false)]
     public void WallStandHoldsWhileTouchingTheWallAndEndsOnLeavingIt(bool wallCtrl)
     {
         Level((go, fsm) => WallTree(go, fsm, wallCtrl));

@@ -79,7 +79,7 @@ namespace ZalveLor
             {
                 if (WallFound != null)
                 {
-                    var args = new WallStandEventArgs {wallRef = wall?.gameObject};
+                    var args = new WallStandEventArgs {wallRef = wall == null ? other : wall.gameObject};
                     WallFound(this, args);
                 }
             }
@@ -110,8 +110,7 @@ namespace ZalveLor
 
             if (allowJump && WallLost != null)
             {
-                // Falls back to the touched object, unlike the found event which sends null for
-                // tag-only walls.
+                // Falls back to the touched object, as the found event does, for tag-only walls.
                 var args = new WallStandEventArgs {wallRef = wall == null ? other : wall.gameObject};
                 WallLost(this, args);
             }
