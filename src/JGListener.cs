@@ -25,6 +25,7 @@ public class JGListener : PlayerStateAction
     public override void OnEnter()
     {
         inputCtrl = playerCtrl.GetComponent<BaseInputController>();
+        _inputOk = _eventTriggered = false;
         // A window that opens at zero or earlier lets input already held on entry count before any
         // new input arrives.
         if (fromTime.Value <= 0f)
@@ -58,9 +59,9 @@ public class JGListener : PlayerStateAction
 
     public override void OnUpdate()
     {
-        // Once waitAnimationEnd is set, this fires at exitTime whether or not input was verified;
-        // for example exitTime 0.8 fires at 80% of the clip.
-        if (waitAnimationEnd.Value)
+        // With waitAnimationEnd set, verified input fires at exitTime; for example exitTime 0.8
+        // fires at 80% of the clip.
+        if (waitAnimationEnd.Value && _inputOk)
         {
             // Progress is time over endTime, so an endTime of zero would divide by zero.
             float animationTime = animationCtrl.time / animationCtrl.endTime;

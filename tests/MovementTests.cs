@@ -443,6 +443,35 @@ public class MoveInputTests : MovementTest
         Tap("Punch");
         Assert.Equal("Move", State);
     }
+
+    /// <summary>Issue 12.7: JGListener waiting for the animation grabs at exitTime only after Punch and Jump together, on every entry.</summary>
+    [Fact]
+    public void JGListenerWaitingForTheAnimationGrabsOnlyAfterPunchAndJump()
+    {
+        Listening(idle =>
+        {
+            idle.AddAction<PlayAnimation>().name = "idle";
+            var listener = idle.AddAction<JGListener>();
+            listener.grabEvent = FsmEvent.GetFsmEvent("MOVE");
+            listener.waitAnimationEnd = true;
+            listener.fromTime = 0.1f;
+            listener.exitTime = 0.8f;
+        });
+        player.actionsFsm.Fsm.GetState("Move").AddTransition("BACK", "Idle");
+        Engine.RunFrames(70);
+        Assert.Equal("Idle", State);
+
+        Press("Punch");
+        Press("Jump");
+        Engine.Frame();
+        Assert.Equal("Move", State);
+
+        Press("Punch", 0f);
+        Press("Jump", 0f);
+        player.actionsFsm.SendEvent("BACK");
+        Engine.RunFrames(70);
+        Assert.Equal("Idle", State);
+    }
 }
 
 public class WallStandTests : MovementTest
