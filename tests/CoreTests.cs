@@ -230,6 +230,25 @@ public class SaveGameTests : CoreTest
         Assert.False(SaveGameManager.ExistsIdentifier(SaveGameIdentifier.G_Rhino_Coins));
     }
 
+    /// <summary>Issue 12.4: clearing a slot finishes its state, so the FINISHED transition after it is taken.</summary>
+    [Fact]
+    public void ClearingASlotFinishesTheState()
+    {
+        SaveGameManager.SaveIdentifier(SaveGameIdentifier.G_Rhino_Coins, 42);
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            fsm = new GameObject("Save").AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Clear").AddAction<SaveGameClearSlot>().slotName = "Default";
+            fsm.Fsm.GetState("Clear").AddTransition(FsmEvent.Finished.Name, "Cleared");
+            fsm.Fsm.AddState("Cleared");
+        });
+        Engine.RunFrames(2);
+
+        Assert.False(SaveGameManager.ExistsIdentifier(SaveGameIdentifier.G_Rhino_Coins));
+        Assert.Equal("Cleared", fsm.ActiveStateName);
+    }
+
     [Fact]
     public void GlobalDataManagerRestoresSavedLifeAndCoins()
     {

@@ -11,6 +11,7 @@ namespace DefaultNamespace
         public override void OnEnter()
         {
             BayatGames.SaveGamePro.SaveGame.Delete(slotName.Value);
+            Finish();
         }
     }
 }
