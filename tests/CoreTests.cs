@@ -277,13 +277,11 @@ public class SaveGameTests : CoreTest
 /// <summary>J5: the options page of the pause menu: sliders apply their choice, leaving the page saves, the next boot applies.</summary>
 public class SettingsMenuTests : CoreTest
 {
-    [Fact]
-    public void OptionsPageAppliesSavesAndTheNextStartRestoresTheSettings()
+    /// <summary>A pause menu with a main page and an options page holding every settings slider, with DataManager and LocalizationManager.</summary>
+    static SettingsMenuCtrl OptionsPage(AudioMixer mixer, out PauseMenuPageCtrl main)
     {
-        Ui();
-        var mixer = new AudioMixer();
-        PauseMenuPageCtrl main = null;
-        SettingsMenuSliderCtrl master = null, language = null;
+        PauseMenuPageCtrl mainPage = null;
+        SettingsMenuCtrl settings = null;
         Engine.Build(() =>
         {
             var managers = new GameObject("Managers");
@@ -295,24 +293,46 @@ public class SettingsMenuTests : CoreTest
             var pause = new GameObject("PauseMenu");
             pause.AddComponent<PlayableDirector>();
             var pauseCtrl = pause.AddComponent<PauseMenuCtrl>();
-            main = Page(pause, "Main");
+            mainPage = Page(pause, "Main");
             var options = Page(pause, "Options");
-            var settings = options.gameObject.AddComponent<SettingsMenuCtrl>();
+            settings = options.gameObject.AddComponent<SettingsMenuCtrl>();
             settings.mixer = mixer;
             settings.resolutionSlider = Slider(options, "1920x1080 @60HZ");
             settings.motionBlurSlider = Slider(options, "No", "Yes");
             settings.qualitySlider = Slider(options, QualitySettings.names);
-            settings.languageSlider = language = Slider(options, "English", "Italian");
-            settings.masterSlider = master = Slider(options, "0", "5", "10");
+            settings.languageSlider = Slider(options, "English", "Italian");
+            settings.masterSlider = Slider(options, "0", "5", "10");
             settings.musicSlider = Slider(options, "0", "5", "10");
             settings.sfxSlider = Slider(options, "0", "5", "10");
             settings.retroFilterSlider = Slider(options, "No", "Yes");
             pauseCtrl.Pages = new List<PauseMenuCtrl.PageConfig>
             {
-                new PauseMenuCtrl.PageConfig { page = PauseMenuCtrl.Page.Main, pageCtrl = main },
+                new PauseMenuCtrl.PageConfig { page = PauseMenuCtrl.Page.Main, pageCtrl = mainPage },
                 new PauseMenuCtrl.PageConfig { page = PauseMenuCtrl.Page.Options, pageCtrl = options }
             };
         });
+        main = mainPage;
+        return settings;
+    }
+
+    /// <summary>Opens the options page from the main page and leaves it again, touching nothing.</summary>
+    static void OpenAndLeave(SettingsMenuCtrl settings, PauseMenuPageCtrl main)
+    {
+        Engine.RunFrames(2);
+        main.TransitionToOptions();
+        Engine.RunFrames(2);
+        settings.GetComponent<PauseMenuPageCtrl>().TransitionToMain();
+        Engine.RunFrames(2);
+    }
+
+    [Fact]
+    public void OptionsPageAppliesSavesAndTheNextStartRestoresTheSettings()
+    {
+        Ui();
+        var mixer = new AudioMixer();
+        var settings = OptionsPage(mixer, out var main);
+        var master = settings.masterSlider;
+        var language = settings.languageSlider;
         Engine.RunFrames(2);
 
         main.TransitionToOptions();
@@ -336,6 +356,19 @@ public class SettingsMenuTests : CoreTest
         });
         Assert.Equal("10", DataManager.Instance.currentSettings.masterVolume);
         Assert.Equal(Language.Italian, Object.FindObjectOfType<LocalizationManager>().CurrentLanguage);
+    }
+
+    /// <summary>Issue 12.2: leaving the options page saves vsync and voice volume as they were, not null.</summary>
+    [Fact]
+    public void LeavingTheOptionsPageKeepsVsyncAndVoiceVolume()
+    {
+        Ui();
+        var settings = OptionsPage(new AudioMixer(), out var main);
+
+        OpenAndLeave(settings, main);
+
+        Assert.Equal("No", SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.VSYNC, "unset", global::SettingsSaveIds.PATH));
+        Assert.Equal("10", SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.VOICE_VOLUME, "unset", global::SettingsSaveIds.PATH));
     }
 
     static SettingsMenuSliderCtrl Slider(PauseMenuPageCtrl page, params string[] options)

@@ -107,11 +107,12 @@ namespace ZalveLor.NewZalveLor.Scripts.Controllers
             _newSettings.resolution = DataManager.Instance.currentSettings.resolution;
             _newSettings.motionBlur = DataManager.Instance.currentSettings.motionBlur;
             _newSettings.quality = DataManager.Instance.currentSettings.quality;
-            _newSettings.retroFilter = DataManager.Instance.currentSettings.retroFilter;
+            _newSettings.vsync = DataManager.Instance.currentSettings.vsync;
             _newSettings.language = DataManager.Instance.currentSettings.language;
             _newSettings.masterVolume = DataManager.Instance.currentSettings.masterVolume;
             _newSettings.musicVolume = DataManager.Instance.currentSettings.musicVolume;
             _newSettings.sfxVolume = DataManager.Instance.currentSettings.sfxVolume;
+            _newSettings.voiceVolume = DataManager.Instance.currentSettings.voiceVolume;
             _newSettings.retroFilter = DataManager.Instance.currentSettings.retroFilter;
         }
 
