@@ -371,6 +371,21 @@ public class SettingsMenuTests : CoreTest
         Assert.Equal("10", SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.VOICE_VOLUME, "unset", global::SettingsSaveIds.PATH));
     }
 
+    /// <summary>Issue 12.3: on a fresh profile, opening and leaving the options page keeps the resolution the boot applied.</summary>
+    [Fact]
+    public void LeavingTheOptionsPageKeepsTheResolutionTheBootApplied()
+    {
+        Boot();
+        Assert.Equal(1920, Screen.width);
+        var settings = OptionsPage(new AudioMixer(), out var main);
+
+        OpenAndLeave(settings, main);
+
+        Assert.Equal(1920, Screen.width);
+        Assert.Equal(1080, Screen.height);
+        Assert.Equal("1920x1080", SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.RESOLUTION, "unset", global::SettingsSaveIds.PATH));
+    }
+
     static SettingsMenuSliderCtrl Slider(PauseMenuPageCtrl page, params string[] options)
     {
         var go = new GameObject("Slider");

@@ -74,7 +74,7 @@ public class DataManager : Singleton<DataManager>
     {
         return new SettingsData()
         {
-            resolution = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.RESOLUTION, global::SettingsSaveIds.DefaultResolution, global::SettingsSaveIds.PATH),
+            resolution = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.RESOLUTION, ZalveLor.SettingsSaveIds.DefaultResolution, global::SettingsSaveIds.PATH),
             motionBlur = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.MOTION_BLUR, global::SettingsSaveIds.DefaultMotionBlur, global::SettingsSaveIds.PATH),
             vsync = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.VSYNC, global::SettingsSaveIds.DefaultVsync, global::SettingsSaveIds.PATH),
             masterVolume = SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.MASTER_VOLUME, global::SettingsSaveIds.DefaultMasterVolume, global::SettingsSaveIds.PATH),
@@ -125,7 +125,7 @@ public class DataManager : Singleton<DataManager>
     /// called again.
     /// </summary>
     public void ResetSettings() {
-        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.RESOLUTION, global::SettingsSaveIds.DefaultResolution, global::SettingsSaveIds.PATH);
+        SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.RESOLUTION, ZalveLor.SettingsSaveIds.DefaultResolution, global::SettingsSaveIds.PATH);
         SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.MOTION_BLUR, global::SettingsSaveIds.DefaultMotionBlur, global::SettingsSaveIds.PATH);
         SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.VSYNC, global::SettingsSaveIds.DefaultVsync, global::SettingsSaveIds.PATH);
         SaveGameManager.SaveStringIdentifier(global::SettingsSaveIds.MASTER_VOLUME, global::SettingsSaveIds.DefaultMasterVolume, global::SettingsSaveIds.PATH);
