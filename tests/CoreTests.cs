@@ -44,8 +44,15 @@ public abstract class CoreTest : GameTest
     /// <summary>Registers a level: ground, spawn points (id, x, facing right), Rhino at x 0 and the level's managers.</summary>
     protected static void AddLevel(string name, params (string id, float x, bool right)[] spawnPoints)
     {
+        AddLevel(name, null, spawnPoints);
+    }
+
+    /// <summary>The same level with first(), the level's own objects, built before everything else, so their Start runs first.</summary>
+    protected static void AddLevel(string name, System.Action first, params (string id, float x, bool right)[] spawnPoints)
+    {
         SceneManager.AddScene(name, () =>
         {
+            first?.Invoke();
             new GameObject("Input").AddComponent<InputManager>();
             var ground = new GameObject("Ground");
             ground.transform.position = new Vector3(0f, -1.5f, 0f);
@@ -261,6 +268,35 @@ public class SaveGameTests : CoreTest
 
         Assert.Equal(7, Rhino.Coins);
         Assert.Equal(300f, Rhino.life);
+    }
+
+    /// <summary>Issue 12.1: a saved transformation shows the villager and hides the tip, even when the level's data manager starts before the GlobalDataManager.</summary>
+    [Fact]
+    public void TrainCrashLevelFollowsTheSavedRhinoTransformation()
+    {
+        Ui();
+        TrainCrashDataManager level = null;
+        AddLevel("TrainCrash_Game", () =>
+        {
+            level = new GameObject("LevelData").AddComponent<TrainCrashDataManager>();
+            level.villagerCharacter = new GameObject("Villager");
+            level.villagerDialogue = new GameObject("VillagerDialogue");
+            level.questionMarkTip = new GameObject("Tip");
+            level.endTrainCollider = new GameObject("EndTrainCollider");
+            level.endTrainBlockCollider = new GameObject("EndTrainBlockCollider");
+            var generator = new GameObject("SheepGenerator");
+            generator.SetActive(false);
+            level.endTrainSheepGenerator = generator.AddComponent<PlayerGeneratorCtrl>();
+        }, ("Default", 0f, true));
+        SaveGameManager.SaveIdentifier(SaveGameIdentifier.G_Rhino_Transformed, true);
+
+        Enter("TrainCrash_Game");
+
+        Assert.True(level.villagerCharacter.activeSelf);
+        Assert.True(level.villagerDialogue.activeSelf);
+        Assert.False(level.questionMarkTip.activeSelf);
+        Assert.False(level.endTrainCollider.activeSelf);
+        Assert.True(level.endTrainBlockCollider.activeSelf);
     }
 
     static FsmState Exists(PlayMakerFSM fsm, string name)

@@ -22,6 +22,7 @@ namespace ZalveLor.SaveGame {
 
         void OnEnable() {
             _pm = FindObjectOfType<PlayersManager>();
+            rhinoTransformed = SaveGameManager.LoadIdentifier(SaveGameIdentifier.G_Rhino_Transformed, false);
         }
 
         /// <summary>
@@ -38,7 +39,6 @@ namespace ZalveLor.SaveGame {
         void Start() {
             _cm = FindObjectOfType<CheckpointsManager>();
             
-            rhinoTransformed = SaveGameManager.LoadIdentifier(SaveGameIdentifier.G_Rhino_Transformed, false);
             rhinoUppercutUnlocked = SaveGameManager.LoadIdentifier(SaveGameIdentifier.G_Rhino_Uppercut_Unlocked, false);
             rhinoTorpedoUnlocked = SaveGameManager.LoadIdentifier(SaveGameIdentifier.G_Rhino_Torpedo_Unlocked, false);
             rhinoAllSpecialMovesUnlocked =
