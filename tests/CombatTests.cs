@@ -191,6 +191,41 @@ public class StartLevelHitTests : CombatTest
 
 public class HitRuleTests : CombatTest
 {
+    /// <summary>Issue 12.8: an attack naming a hitbox the attacker lacks ignores the animation's hit events and still ends.</summary>
+    [Fact]
+    public void AnAttackWithAnUnknownHitBoxStillEndsWithItsAnimation()
+    {
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            rhino = Scenes.Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            var fist = Child(rhino, "Fist", 1f);
+            fist.AddComponent<BoxCollider>().isTrigger = true;
+            fist.AddComponent<ZalveLor.Trigger>().name = "Fist";
+            var fsm = rhino.AddComponent<PlayMakerFSM>();
+            fsm.FsmName = "ActionTree";
+            fsm.Fsm.AddState("Idle").AddTransition("ATTACK", "Kick");
+            var kick = fsm.Fsm.AddState("Kick");
+            var animation = kick.AddAction<PlayAnimation>();
+            animation.name = "punch";
+            animation.finishEvent = FsmEvent.GetFsmEvent("KICK_END");
+            var trigger = kick.AddAction<ActionTrigger>();
+            trigger.triggerName = "Kick";
+            trigger.useAnimationEvents = true;
+            kick.AddTransition("KICK_END", "Idle");
+        });
+        Engine.RunFrames(2);
+        var exceptions = new System.Collections.Generic.List<string>();
+        Application.RegisterLogCallback((message, trace, type) => { if (message.Contains("Exception")) exceptions.Add(message); });
+
+        Fsm(rhino, "ActionTree").SendEvent("ATTACK");
+        Engine.RunFrames(45);
+        Application.RegisterLogCallback(null);
+
+        Assert.Empty(exceptions);
+        Assert.Equal("Idle", State(rhino, "ActionTree"));
+    }
+
     [Fact]
     public void OneAttackOverlappingTwoZonesDamagesOnce()
     {
@@ -394,6 +429,29 @@ public class DeathTests : CombatTest
         Assert.True(Player(sheep).dead);
         Assert.Equal(1000f, Player(rhino).life);
     }
+
+    /// <summary>Issue 12.9: a death trigger raises Death once, not once from the life setter and again from Die.</summary>
+    [Fact]
+    public void DeathTriggerRaisesDeathOnce()
+    {
+        GameObject sheep = null;
+        Engine.Build(() =>
+        {
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 20f);
+            var pit = new GameObject("Pit");
+            pit.transform.position = new Vector3(20f, 0f, 0f);
+            pit.AddComponent<BoxCollider>().isTrigger = true;
+            pit.AddComponent<ZalveLor.Sensors.PlayerSensor>();
+            pit.AddComponent<DeathTriggerCtrl>().killsEveryone = true;
+        });
+        int deaths = 0;
+        Player(sheep).Death += p => deaths++;
+
+        Engine.RunFrames(3);
+
+        Assert.True(Player(sheep).dead);
+        Assert.Equal(1, deaths);
+    }
 }
 
 public class DefenceTests : CombatTest
@@ -501,6 +559,53 @@ public class DefenceTests : CombatTest
 
         Assert.Equal(2, evasions);
     }
+
+    /// <summary>Issue 12.10: an attacker already in the front sensor when the guard starts is evaded once its attack becomes avoidable.</summary>
+    [Fact]
+    public void GuardEvadesAnAttackerAlreadyInRangeWhenItsAttackBecomesAvoidable()
+    {
+        GameObject rhino = null, sheep = null;
+        Engine.Build(() =>
+        {
+            new GameObject("SlowMotion").AddComponent<SlowMotionManager>();
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            Child(rhino, "Skeleton", 0f).AddComponent<Spine.Unity.SkeletonAnimation>();
+            var front = Child(rhino, "FrontSensor", 1f);
+            front.AddComponent<SphereCollider>().isTrigger = true;
+            front.AddComponent<ZalveLor.Sensors.PlayerSensor>().excludeOwnerIfPlayer = true;
+            var guard = Fsm(rhino, "ActionTree");
+            guard.Fsm.AddState("Idle").AddTransition("GUARD", "Guard");
+            var evasion = guard.Fsm.AddState("Guard").AddAction<CheckEvasion>();
+            evasion.evasionEvent = FsmEvent.GetFsmEvent("EVADE");
+            evasion.counterType = CounterType.Evasion;
+            evasion.offender = guard.FsmVariables.GetFsmGameObject("offender");
+            guard.Fsm.GetState("Guard").AddTransition("EVADE", "Evade");
+            guard.Fsm.AddState("Evade");
+
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1.5f);
+            Child(sheep, "Evadable", 0f).AddComponent<EvasionTargetController>();
+            var attack = Fsm(sheep, "ActionTree").Fsm;
+            attack.AddState("Idle").AddTransition("ATTACK", "Attack");
+            var avoidable = attack.AddState("Attack").AddAction<SetAvoidable>();
+            avoidable.alwaysInState = true;
+            avoidable.customTargetIsCharacter = true;
+            avoidable.customCharacterTarget = PlayerController.Character.Rhino;
+            avoidable.allowedType = CounterType.Evasion;
+        });
+        Engine.RunFrames(2);
+        var angry = ScriptableObject.CreateInstance<PlayerVersion>();
+        angry.versionName = "Angry";
+        Player(rhino).SetPlayerVersion(angry);
+
+        Fsm(rhino, "ActionTree").SendEvent("GUARD");
+        Engine.RunFrames(1);
+        Assert.Equal("Guard", State(rhino, "ActionTree"));
+        Fsm(sheep, "ActionTree").SendEvent("ATTACK");
+        Engine.RunFrames(1);
+
+        Assert.Equal("Evade", State(rhino, "ActionTree"));
+        Assert.Equal(sheep, Fsm(rhino, "ActionTree").FsmVariables.GetFsmGameObject("offender").Value);
+    }
 }
 
 public class GrabTests : CombatTest
@@ -598,49 +703,85 @@ public class PullAndBinTests : CombatTest
         Assert.True(rhino.GetComponent<FixedJoint>() == null);
     }
 
+    /// <summary>A kinematic trash bin at x 0 with its two forms and a 3 m reaction range that squashes Rhinos.</summary>
+    static TrashBinCtrl Bin()
+    {
+        var go = new GameObject("TrashBin");
+        go.AddComponent<Rigidbody>().isKinematic = true;
+        var bin = go.AddComponent<TrashBinCtrl>();
+        bin.mainCollider = go.AddComponent<BoxCollider>();
+        bin.mainCompressedCollider = Child(go, "FlatCollider", 0f).AddComponent<BoxCollider>();
+        bin.mesh = Child(go, "Mesh", 0f);
+        bin.compressedMesh = Child(go, "FlatMesh", 0f);
+        bin.colliders = Child(go, "Colliders", 0f);
+        bin.compressedColliders = Child(go, "FlatColliders", 0f);
+        bin.groundHitParticles = Child(go, "Dust", 0f);
+        Child(go, "Ground", 0f).AddComponent<SquareGroundChecker>();
+        var range = Child(go, "Range", 0f);
+        range.AddComponent<SphereCollider>().radius = 3f;
+        range.GetComponent<SphereCollider>().isTrigger = true;
+        bin.reactionRangeSensor = range.AddComponent<ZalveLor.Sensors.PlayerSensor>();
+        bin.grabberOnCompressedReaction = "SQUASHED";
+        return bin;
+    }
+
+    static GameObject SquashableRhino(float x)
+    {
+        var rhino = Character("Rhino", PlayerController.Character.Rhino, x);
+        Reactions(rhino);
+        Fsm(rhino, "Reactions").Fsm.GetState("Ready").AddTransition("SQUASHED", "Squashed");
+        Fsm(rhino, "Reactions").Fsm.AddState("Squashed");
+        return rhino;
+    }
+
     [Fact]
     public void ACompressedTrashBinSwapsItsFormAndMakesNearbyRhinosReact()
     {
-        GameObject rhino = null, mesh = null, flat = null;
+        GameObject rhino = null;
         TrashBinCtrl bin = null;
         Engine.Build(() =>
         {
             new GameObject("Events").AddComponent<EventsManager>();
-            rhino = Character("Rhino", PlayerController.Character.Rhino, 1f);
-            Reactions(rhino);
-            Fsm(rhino, "Reactions").Fsm.GetState("Ready").AddTransition("SQUASHED", "Squashed");
-            Fsm(rhino, "Reactions").Fsm.AddState("Squashed");
-            var go = new GameObject("TrashBin");
-            go.AddComponent<Rigidbody>().isKinematic = true;
-            bin = go.AddComponent<TrashBinCtrl>();
-            bin.mainCollider = go.AddComponent<BoxCollider>();
-            bin.mainCompressedCollider = Child(go, "FlatCollider", 0f).AddComponent<BoxCollider>();
-            bin.mesh = mesh = Child(go, "Mesh", 0f);
-            bin.compressedMesh = flat = Child(go, "FlatMesh", 0f);
-            bin.colliders = Child(go, "Colliders", 0f);
-            bin.compressedColliders = Child(go, "FlatColliders", 0f);
-            bin.groundHitParticles = Child(go, "Dust", 0f);
-            Child(go, "Ground", 0f).AddComponent<SquareGroundChecker>();
-            var range = Child(go, "Range", 0f);
-            range.AddComponent<SphereCollider>().radius = 3f;
-            range.GetComponent<SphereCollider>().isTrigger = true;
-            bin.reactionRangeSensor = range.AddComponent<ZalveLor.Sensors.PlayerSensor>();
-            bin.grabberOnCompressedReaction = "SQUASHED";
+            rhino = SquashableRhino(1f);
+            bin = Bin();
         });
         Engine.RunFrames(2);
-        Assert.True(mesh.activeSelf);
-        Assert.False(flat.activeSelf);
+        Assert.True(bin.mesh.activeSelf);
+        Assert.False(bin.compressedMesh.activeSelf);
         bool announced = false;
         EventsManager.StartListening("TrashBinPressed", () => announced = true);
 
         bin.SetCompressed();
 
-        Assert.False(mesh.activeSelf);
-        Assert.True(flat.activeSelf);
+        Assert.False(bin.mesh.activeSelf);
+        Assert.True(bin.compressedMesh.activeSelf);
         Assert.False(bin.mainCollider.enabled);
         Assert.True(bin.mainCompressedCollider.enabled);
         Assert.True(announced);
         Assert.Equal("Squashed", State(rhino, "Reactions"));
+    }
+
+    /// <summary>Issue 12.11: a Sheep in range before the Rhino no longer stops the Rhino's squash reaction.</summary>
+    [Fact]
+    public void ASheepInRangeFirstDoesNotSpareTheRhinoTheSquash()
+    {
+        GameObject sheep = null, rhino = null;
+        TrashBinCtrl bin = null;
+        Engine.Build(() =>
+        {
+            new GameObject("Events").AddComponent<EventsManager>();
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, -1f);
+            Reactions(sheep);
+            rhino = SquashableRhino(1f);
+            bin = Bin();
+        });
+        Engine.RunFrames(2);
+        Assert.Equal(sheep, System.Linq.Enumerable.First(bin.reactionRangeSensor.detectedPlayers).gameObject);
+
+        bin.SetCompressed();
+
+        Assert.Equal("Squashed", State(rhino, "Reactions"));
+        Assert.Equal("Ready", State(sheep, "Reactions"));
     }
 }
 

@@ -44,8 +44,15 @@ public abstract class CoreTest : GameTest
     /// <summary>Registers a level: ground, spawn points (id, x, facing right), Rhino at x 0 and the level's managers.</summary>
     protected static void AddLevel(string name, params (string id, float x, bool right)[] spawnPoints)
     {
+        AddLevel(name, null, spawnPoints);
+    }
+
+    /// <summary>The same level with first(), the level's own objects, built before everything else, so their Start runs first.</summary>
+    protected static void AddLevel(string name, System.Action first, params (string id, float x, bool right)[] spawnPoints)
+    {
         SceneManager.AddScene(name, () =>
         {
+            first?.Invoke();
             new GameObject("Input").AddComponent<InputManager>();
             var ground = new GameObject("Ground");
             ground.transform.position = new Vector3(0f, -1.5f, 0f);
@@ -256,6 +263,25 @@ public class SaveGameTests : CoreTest
         Assert.False(SaveGameManager.ExistsIdentifier(SaveGameIdentifier.G_Rhino_Coins));
     }
 
+    /// <summary>Issue 12.4: clearing a slot finishes its state, so the FINISHED transition after it is taken.</summary>
+    [Fact]
+    public void ClearingASlotFinishesTheState()
+    {
+        SaveGameManager.SaveIdentifier(SaveGameIdentifier.G_Rhino_Coins, 42);
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            fsm = new GameObject("Save").AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Clear").AddAction<SaveGameClearSlot>().slotName = "Default";
+            fsm.Fsm.GetState("Clear").AddTransition(FsmEvent.Finished.Name, "Cleared");
+            fsm.Fsm.AddState("Cleared");
+        });
+        Engine.RunFrames(2);
+
+        Assert.False(SaveGameManager.ExistsIdentifier(SaveGameIdentifier.G_Rhino_Coins));
+        Assert.Equal("Cleared", fsm.ActiveStateName);
+    }
+
     [Fact]
     public void GlobalDataManagerRestoresSavedLifeAndCoins()
     {
@@ -268,6 +294,35 @@ public class SaveGameTests : CoreTest
 
         Assert.Equal(7, Rhino.Coins);
         Assert.Equal(300f, Rhino.life);
+    }
+
+    /// <summary>Issue 12.1: a saved transformation shows the villager and hides the tip, even when the level's data manager starts before the GlobalDataManager.</summary>
+    [Fact]
+    public void TrainCrashLevelFollowsTheSavedRhinoTransformation()
+    {
+        Ui();
+        TrainCrashDataManager level = null;
+        AddLevel("TrainCrash_Game", () =>
+        {
+            level = new GameObject("LevelData").AddComponent<TrainCrashDataManager>();
+            level.villagerCharacter = new GameObject("Villager");
+            level.villagerDialogue = new GameObject("VillagerDialogue");
+            level.questionMarkTip = new GameObject("Tip");
+            level.endTrainCollider = new GameObject("EndTrainCollider");
+            level.endTrainBlockCollider = new GameObject("EndTrainBlockCollider");
+            var generator = new GameObject("SheepGenerator");
+            generator.SetActive(false);
+            level.endTrainSheepGenerator = generator.AddComponent<PlayerGeneratorCtrl>();
+        }, ("Default", 0f, true));
+        SaveGameManager.SaveIdentifier(SaveGameIdentifier.G_Rhino_Transformed, true);
+
+        Enter("TrainCrash_Game");
+
+        Assert.True(level.villagerCharacter.activeSelf);
+        Assert.True(level.villagerDialogue.activeSelf);
+        Assert.False(level.questionMarkTip.activeSelf);
+        Assert.False(level.endTrainCollider.activeSelf);
+        Assert.True(level.endTrainBlockCollider.activeSelf);
     }
 
     static FsmState Exists(PlayMakerFSM fsm, string name)
@@ -284,13 +339,11 @@ public class SaveGameTests : CoreTest
 /// <summary>J5: the options page of the pause menu: sliders apply their choice, leaving the page saves, the next boot applies.</summary>
 public class SettingsMenuTests : CoreTest
 {
-    [Fact]
-    public void OptionsPageAppliesSavesAndTheNextStartRestoresTheSettings()
+    /// <summary>A pause menu with a main page and an options page holding every settings slider, with DataManager and LocalizationManager.</summary>
+    static SettingsMenuCtrl OptionsPage(AudioMixer mixer, out PauseMenuPageCtrl main)
     {
-        Ui();
-        var mixer = new AudioMixer();
-        PauseMenuPageCtrl main = null;
-        SettingsMenuSliderCtrl master = null, language = null;
+        PauseMenuPageCtrl mainPage = null;
+        SettingsMenuCtrl settings = null;
         Engine.Build(() =>
         {
             var managers = new GameObject("Managers");
@@ -302,24 +355,46 @@ public class SettingsMenuTests : CoreTest
             var pause = new GameObject("PauseMenu");
             pause.AddComponent<PlayableDirector>();
             var pauseCtrl = pause.AddComponent<PauseMenuCtrl>();
-            main = Page(pause, "Main");
+            mainPage = Page(pause, "Main");
             var options = Page(pause, "Options");
-            var settings = options.gameObject.AddComponent<SettingsMenuCtrl>();
+            settings = options.gameObject.AddComponent<SettingsMenuCtrl>();
             settings.mixer = mixer;
             settings.resolutionSlider = Slider(options, "1920x1080 @60HZ");
             settings.motionBlurSlider = Slider(options, "No", "Yes");
             settings.qualitySlider = Slider(options, QualitySettings.names);
-            settings.languageSlider = language = Slider(options, "English", "Italian");
-            settings.masterSlider = master = Slider(options, "0", "5", "10");
+            settings.languageSlider = Slider(options, "English", "Italian");
+            settings.masterSlider = Slider(options, "0", "5", "10");
             settings.musicSlider = Slider(options, "0", "5", "10");
             settings.sfxSlider = Slider(options, "0", "5", "10");
             settings.retroFilterSlider = Slider(options, "No", "Yes");
             pauseCtrl.Pages = new List<PauseMenuCtrl.PageConfig>
             {
-                new PauseMenuCtrl.PageConfig { page = PauseMenuCtrl.Page.Main, pageCtrl = main },
+                new PauseMenuCtrl.PageConfig { page = PauseMenuCtrl.Page.Main, pageCtrl = mainPage },
                 new PauseMenuCtrl.PageConfig { page = PauseMenuCtrl.Page.Options, pageCtrl = options }
             };
         });
+        main = mainPage;
+        return settings;
+    }
+
+    /// <summary>Opens the options page from the main page and leaves it again, touching nothing.</summary>
+    static void OpenAndLeave(SettingsMenuCtrl settings, PauseMenuPageCtrl main)
+    {
+        Engine.RunFrames(2);
+        main.TransitionToOptions();
+        Engine.RunFrames(2);
+        settings.GetComponent<PauseMenuPageCtrl>().TransitionToMain();
+        Engine.RunFrames(2);
+    }
+
+    [Fact]
+    public void OptionsPageAppliesSavesAndTheNextStartRestoresTheSettings()
+    {
+        Ui();
+        var mixer = new AudioMixer();
+        var settings = OptionsPage(mixer, out var main);
+        var master = settings.masterSlider;
+        var language = settings.languageSlider;
         Engine.RunFrames(2);
 
         main.TransitionToOptions();
@@ -343,6 +418,34 @@ public class SettingsMenuTests : CoreTest
         });
         Assert.Equal("10", DataManager.Instance.currentSettings.masterVolume);
         Assert.Equal(Language.Italian, Object.FindObjectOfType<LocalizationManager>().CurrentLanguage);
+    }
+
+    /// <summary>Issue 12.2: leaving the options page saves vsync and voice volume as they were, not null.</summary>
+    [Fact]
+    public void LeavingTheOptionsPageKeepsVsyncAndVoiceVolume()
+    {
+        Ui();
+        var settings = OptionsPage(new AudioMixer(), out var main);
+
+        OpenAndLeave(settings, main);
+
+        Assert.Equal("No", SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.VSYNC, "unset", global::SettingsSaveIds.PATH));
+        Assert.Equal("10", SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.VOICE_VOLUME, "unset", global::SettingsSaveIds.PATH));
+    }
+
+    /// <summary>Issue 12.3: on a fresh profile, opening and leaving the options page keeps the resolution the boot applied.</summary>
+    [Fact]
+    public void LeavingTheOptionsPageKeepsTheResolutionTheBootApplied()
+    {
+        Boot();
+        Assert.Equal(1920, Screen.width);
+        var settings = OptionsPage(new AudioMixer(), out var main);
+
+        OpenAndLeave(settings, main);
+
+        Assert.Equal(1920, Screen.width);
+        Assert.Equal(1080, Screen.height);
+        Assert.Equal("1920x1080", SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.RESOLUTION, "unset", global::SettingsSaveIds.PATH));
     }
 
     static SettingsMenuSliderCtrl Slider(PauseMenuPageCtrl page, params string[] options)

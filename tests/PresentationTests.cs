@@ -271,7 +271,7 @@ public class MenuNavigationTests : GameTest
         Engine.Build(() =>
         {
             GameUi.Create();
-            StoryTests.Create(PlayersManager.Instance.MainPlayer);
+            StoryTests.Create(PlayersManager.Instance.MainPlayer, PlayersManager.Instance.MainPlayer.transform.position.x);
             new GameObject("SlowMotion").AddComponent<SlowMotionManager>();
             NavigationMenuCtrl Menu(string name, int depth)
             {
@@ -826,19 +826,26 @@ public class TutorialMessageTests : GameTest
 /// <summary>J43: the train-station story starts the level proper when Rhino first enters the level area.</summary>
 public class StoryTests : GameTest
 {
+    /// <summary>The booted level's Rhino with a StoryManager whose level-area and fall-death sensors stand at the given x.</summary>
+    internal static StoryManager Story(PlayerController rhino, AudioClip music, float levelAreaX, float fallDeathX)
+    {
+        StoryManager story = null;
+        Engine.Build(() =>
+        {
+            GameUi.Create();
+            story = Create(rhino, levelAreaX, fallDeathX);
+            story.levelAudioClip = music;
+        });
+        return story;
+    }
+
     [Fact]
     public void EnteringTheLevelAreaShowsThePlayerUiAndStartsTheLevelMusic()
     {
         Boot();
         var rhino = PlayersManager.Instance.MainPlayer;
-        StoryManager story = null;
         var music = new AudioClip();
-        Engine.Build(() =>
-        {
-            GameUi.Create();
-            story = Create(rhino);
-            story.levelAudioClip = music;
-        });
+        var story = Story(rhino, music, rhino.transform.position.x, 1000f);
         PlayerEnteredAreaEventArgs entered = null;
         story.PlayerEnteredLevelArea += e => entered = e;
         Assert.False(story.playerOneUI.activeSelf);
@@ -874,7 +881,7 @@ public class StoryTests : GameTest
             }
             rhino = Player("Rhino", PlayerController.Character.Rhino, InputManager.InputSource.Player1, 0f);
             metalRhino = Player("MetalRhino", PlayerController.Character.MetalRhino, InputManager.InputSource.Player2, 3f);
-            var story = Create(rhino);
+            var story = Create(rhino, rhino.transform.position.x);
             story.metalRhino = metalRhino;
             var checkpoint = Sensor(rhino.transform.position.x);
             checkpoint.gameObject.AddComponent<CheckpointCtrl>();
@@ -895,8 +902,8 @@ public class StoryTests : GameTest
         Assert.Equal(1000f, metalRhino.life);
     }
 
-    /// <summary>The train-station StoryManager for Rhino, its sensors far away except the level area at Rhino; call inside Engine.Build after GameUi.Create.</summary>
-    internal static StoryManager Create(PlayerController rhino)
+    /// <summary>The train-station StoryManager for Rhino, its sensors far away except the level area and fall death at the given x; call inside Engine.Build after GameUi.Create.</summary>
+    internal static StoryManager Create(PlayerController rhino, float levelAreaX, float fallDeathX = 1000f)
     {
         var story = new GameObject("Story").AddComponent<StoryManager>();
         story.rhino = rhino;
@@ -916,9 +923,9 @@ public class StoryTests : GameTest
         story.levelStartCutsceneSensor = Sensor(1000f);
         story.bombCutsceneSensor = Sensor(1000f);
         story.ramCutsceneSensor = Sensor(1000f);
-        story.fallDeathSensor = Sensor(1000f);
+        story.fallDeathSensor = Sensor(fallDeathX);
         story.hintWallJumpTextSensor = Sensor(1000f);
-        story.levelAreaSensor = Sensor(rhino.transform.position.x);
+        story.levelAreaSensor = Sensor(levelAreaX);
         return story;
     }
 
@@ -937,5 +944,33 @@ public class StoryTests : GameTest
         trigger.isTrigger = true;
         trigger.radius = 2f;
         return go.AddComponent<PlayerSensor>();
+    }
+}
+
+/// <summary>J43 with J13: the story's fall sensor kills the player in a level with the managers that handle a death.</summary>
+public class StoryDeathTests : CoreTest
+{
+    /// <summary>Issue 12.9: falling into the story's death sensor kills Rhino with one Death.</summary>
+    [Fact]
+    public void FallingIntoTheDeathSensorRaisesDeathOnce()
+    {
+        Ui();
+        AddLevel("Yard_Game", ("Default", 0f, true));
+        Enter("Yard_Game");
+        Engine.Build(() =>
+        {
+            var body = new GameObject("Body");
+            body.transform.SetParent(Rhino.transform, false);
+            body.AddComponent<BoxCollider>().isTrigger = true;
+            body.AddComponent<HitCollider>();
+        });
+        StoryTests.Story(Rhino, new AudioClip(), 1000f, 0f);
+        int deaths = 0;
+        Rhino.Death += p => deaths++;
+
+        Engine.RunFrames(5);
+
+        Assert.Equal(0f, Rhino.life);
+        Assert.Equal(1, deaths);
     }
 }
