@@ -92,7 +92,7 @@ public abstract class WorldTest : GameTest
 
 public class WeaponsTests : WorldTest
 {
-    // J18: a magazine on the ground loads the shotgun; once unlocked, Gadget fires the ActionTree's shoot event.
+    // J18: a magazine on the ground loads the player's shells; once unlocked, Gadget fires the ActionTree's shoot event and the magazine check lets it fire.
     [Fact]
     public void MagazinePickupLoadsTheShotgunAndGadgetShootsOnceUnlocked()
     {
@@ -103,7 +103,6 @@ public class WeaponsTests : WorldTest
             var shotgun = Child(inventory.gameObject, "Shotgun").AddComponent<WeaponCtrl>();
             shotgun.weaponName = WeaponsManager.WeaponType.Shotgun;
             shotgun.effectsOnShoot = new ParticleSystem[0];
-            shotgun.bulletsAvailable = 1;
 
             var idle = ActionTree(rhino).Fsm.GetState("Idle");
             var listener = idle.AddAction<ShootListener>();
@@ -111,7 +110,13 @@ public class WeaponsTests : WorldTest
             listener.shootEvent = FsmEvent.GetFsmEvent("SHOOT");
             listener.denyIfFatalityWeapon = false;
             idle.AddTransition("SHOOT", "Shoot");
-            ActionTree(rhino).Fsm.AddState("Shoot");
+            var shoot = ActionTree(rhino).Fsm.AddState("Shoot");
+            var check = shoot.AddAction<CheckWeaponMagazine>();
+            check.canShootEvent = FsmEvent.GetFsmEvent("CAN_SHOOT");
+            check.emptyMagazineEvent = FsmEvent.GetFsmEvent("EMPTY");
+            shoot.AddTransition("CAN_SHOOT", "Fire");
+            shoot.AddTransition("EMPTY", "Idle");
+            ActionTree(rhino).Fsm.AddState("Fire");
 
             var magazine = Pickup("Magazine", 5f).AddComponent<MagazineCtrl>();
             magazine.bullets = 2;
@@ -128,7 +133,7 @@ public class WeaponsTests : WorldTest
 
         Rhino.UnlockShotgun();
         Press("Gadget");
-        Assert.Equal("Shoot", actions.ActiveStateName);
+        Assert.Equal("Fire", actions.ActiveStateName);
     }
 }
 

@@ -28,7 +28,7 @@ namespace ZalveLor {
 			}
 			
 			// On success the action does not finish; the sent event is expected to move the state.
-			Fsm.Event(_selectedWeapon.bulletsAvailable > 0 ? canShootEvent : emptyMagazineEvent);
+			Fsm.Event(playerCtrl.Bullets > 0 ? canShootEvent : emptyMagazineEvent);
 		}
 	}
 }

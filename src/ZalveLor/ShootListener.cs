@@ -52,7 +52,7 @@ namespace ZalveLor
 				}
 				// An empty weapon plays the dry sound and keeps listening, so another press can be
 				// checked on a later frame.
-				if (weaponByName.bulletsAvailable <= 0)
+				if (this.playerCtrl.Bullets <= 0)
 				{
 					this._am.Play(this.drySound, 1f, 0f, 0f, 1f, this.playerCtrl.transform.position, 0);
 				}
