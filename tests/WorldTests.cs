@@ -187,6 +187,22 @@ public class PickupsTests : WorldTest
         Assert.True(finished);
     }
 
+    // J19: a coin placed near Rhino flies to him and is counted once, though his touch and the coin's own distance check reach it in one frame.
+    [Fact]
+    public void CoinFlyingToRhinoCountsOnce()
+    {
+        BootWith(() =>
+        {
+            var coin = Pickup("Coin", 7.2f);
+            coin.GetComponent<SphereCollider>().radius = 0.1f;
+            coin.AddComponent<Rigidbody>();
+            coin.AddComponent<CoinCtrl>().pickable = true;
+        });
+        Engine.RunFrames(30);
+        Assert.Null(GameObject.Find("Coin"));
+        Assert.Equal(1, Rhino.Coins);
+    }
+
     // J19: walking over a wine bottle and a coin collects them (the coin count is saved); Heal drinks the bottle.
     [Fact]
     public void BottleAndCoinArePickedUpAndHealDrinksTheBottle()

@@ -108,6 +108,8 @@ namespace ZalveLor
         /// </summary>
         void GiveCoin(PlayerController p)
         {
+            if (_pickedUp) return;
+            _pickedUp = true;
             p.AddCoins(1, true);
             if (!SpawnedByEnemy)
             {
