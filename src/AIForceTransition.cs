@@ -86,12 +86,12 @@ public class AIForceTransition : AIPlayerStateAction
 
 		if (listener != null)
 		{
-			listener.conditionVerified();
-
 			actionCtrl = playerCtrl.GetComponentInChildren<ZalveLor.ActionCtrl>();
-			// Subscribed only after the listener fired; OnExit unsubscribes so a stale handler
-			// cannot finish a later state.
+			// Subscribed before the listener fires, as the action starts at once; OnExit
+			// unsubscribes so a stale handler cannot finish a later state.
 			actionCtrl.ActionStart += onActionStart;
+
+			listener.conditionVerified();
 
 			return true;
 		}

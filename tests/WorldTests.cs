@@ -279,6 +279,32 @@ public class EnemyAITests : WorldTest
         PutRhinoAt(-30f);
         Assert.Equal("Idle", ActionTree(sheep.gameObject).ActiveStateName);
     }
+
+    // J22: AIForceTransition fakes the idle state's punch listener; the ActionTree starts the punch action and the AI reports success.
+    [Fact]
+    public void ForcedTransitionReportsSuccessWhenTheActionStarts()
+    {
+        BootWith(() =>
+        {
+            var sheep = GameObject.Find("Sheep");
+            Child(sheep, "Actions").AddComponent<ActionCtrl>();
+            ActionTree(sheep).Fsm.GetState("Punch").AddAction<ZalveLor.Action>().actionName = "punch";
+            var ai = Array.Find(sheep.GetComponentsInChildren<PlayMakerFSM>(), f => f.FsmName == "AIDecisionTree").Fsm;
+            ai.GetState("Idle").AddTransition("FORCE", "Force");
+            var force = ai.AddState("Force").AddAction<AIForceTransition>();
+            force.targetActionName = "Punch";
+            force.successEvent = FsmEvent.GetFsmEvent("DONE");
+            force.failEvent = FsmEvent.GetFsmEvent("FAIL");
+            ai.GetState("Force").AddTransition("DONE", "Done").AddTransition("FAIL", "Failed");
+            ai.AddState("Done");
+            ai.AddState("Failed");
+        });
+        AiTree.SendEvent("FORCE");
+        Engine.Frame();
+
+        Assert.Equal("Punch", ActionTree(Sheep.gameObject).ActiveStateName);
+        Assert.Equal("Done", AiTree.ActiveStateName);
+    }
 }
 
 public class FsmSwitchingTests : WorldTest
