@@ -362,7 +362,7 @@ public class WavesTests : WorldTest
         };
     }
 
-    // J24: the waves manager spawns its enemy from the wave's pool at a spawn point; the win-condition enemy's death ends the waves and removes it.
+    // J24: an arena with no start sensor makes its pools and spawns its enemy from the wave's pool at a spawn point; the win-condition enemy's death ends the waves and removes it.
     [Fact]
     public void WaveSpawnsItsPooledEnemyAndEndsWhenItDies()
     {
@@ -382,7 +382,6 @@ public class WavesTests : WorldTest
                     deathIsWinCondition = true, destroyIfWinCondition = true, destroyIfWinConditionDelay = 0.1f,
                 })
             };
-            waves.PreloadAllWaves(0f, 0);
         });
         var ended = false;
         waves.WavesEnded += (s, e) => ended = true;

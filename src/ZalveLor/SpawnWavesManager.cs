@@ -245,6 +245,7 @@ namespace ZalveLor {
         void Start () {
             if (startWaveSensor != null)
                 return;
+            PreloadAllWaves (0f, 0);
             Begin();
         }
 
