@@ -400,6 +400,46 @@ public class WavesTests : WorldTest
         Assert.True(enemy == null);
     }
 
+    // J24: once the watched enemy reaches the win-condition state the watch ends; its later state changes leave the manager alone.
+    [Fact]
+    public void EndedStateWatchIgnoresTheEnemysLaterStates()
+    {
+        SpawnWavesManager waves = null;
+        BootWith(() =>
+        {
+            var prefab = EnemyPrefab();
+            prefab.AddComponent<VirtualInputController>();
+            waves = new GameObject("Arena").AddComponent<SpawnWavesManager>();
+            waves.safetyDeathTriggers = new GameObject[0];
+            waves.saveIdentifiersEnd = new ZalveLor.SaveGame.SaveGameIdentifier[0];
+            waves.waves = new[]
+            {
+                Wave(new SpawnWavesManager.SpawnWaveElement
+                {
+                    prefab = prefab, quantity = 1, availableSpawnPoints = new[] { new GameObject("WaveSpawn").transform },
+                    startEvent = "", fsmStateIsWinCondition = "Punch",
+                })
+            };
+        });
+        Engine.RunFrames(3);
+        var enemy = Assert.Single(waves.CurrentPlayers);
+        var errors = new System.Collections.Generic.List<string>();
+        Application.RegisterLogCallback((message, stack, type) => { if (type == LogType.Error) errors.Add(message); });
+        try
+        {
+            enemy.actionsFsm.SendEvent("PUNCH");
+            Engine.Frame();
+            enemy.actionsFsm.SendEvent("PUNCH_END");
+            Engine.RunFrames(3);
+        }
+        finally
+        {
+            Application.RegisterLogCallback(null);
+        }
+        Assert.Equal("Idle", enemy.actionsFsm.ActiveStateName);
+        Assert.Empty(errors);
+    }
+
     // J24: src's PoolManager hands a released instance back on the next spawn from the same pool instead of making a new one.
     [Fact]
     public void PoolManagerReusesAReleasedInstance()

@@ -276,6 +276,7 @@ namespace ZalveLor {
                             StartCoroutine (StartNextWave ());
                         }
                     }
+                    _playerToWatchForStateChange.FsmCtrl.ActionsFsm.Fsm.StateChanged = null;
                     _playerToWatchForStateChange = null;
                     _waitForState = false;
                 }
