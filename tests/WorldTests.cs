@@ -440,6 +440,42 @@ public class WavesTests : WorldTest
         Assert.Empty(errors);
     }
 
+    // J24: a wave's enemy handed to a slime spawner waits hidden in it; the spawner's open animation reveals it at the spawn point.
+    [Fact]
+    public void SlimeSpawnerRevealsTheWaveEnemyItWasHanded()
+    {
+        SpawnWavesManager waves = null;
+        SlimeSpawnerCtrl spawner = null;
+        BootWith(() =>
+        {
+            var go = new GameObject("Spawner");
+            go.AddComponent<Animator>();
+            spawner = go.AddComponent<SlimeSpawnerCtrl>();
+            spawner.spawnParticles = Child(go, "Particles");
+            spawner.spawnPoint = Child(go, "Exit").transform;
+            spawner.spawnPoint.position = new Vector3(15f, 0f, 2f);
+            waves = new GameObject("Arena").AddComponent<SpawnWavesManager>();
+            waves.safetyDeathTriggers = new GameObject[0];
+            waves.saveIdentifiersEnd = new ZalveLor.SaveGame.SaveGameIdentifier[0];
+            waves.waves = new[]
+            {
+                Wave(new SpawnWavesManager.SpawnWaveElement
+                {
+                    prefab = EnemyPrefab(), quantity = 1, useSpawners = true, availableSpawners = new[] { spawner }, startEvent = "",
+                })
+            };
+        });
+        Engine.RunFrames(3);
+        var enemy = Assert.Single(waves.CurrentPlayers);
+        Assert.False(enemy.gameObject.activeSelf);
+
+        spawner.SpawnSavedPrefab();
+
+        Assert.True(enemy.gameObject.activeSelf);
+        Assert.Equal(15f, enemy.transform.position.x, 1);
+        Assert.Equal(2f, enemy.transform.position.z, 1);
+    }
+
     // J24: src's PoolManager hands a released instance back on the next spawn from the same pool instead of making a new one.
     [Fact]
     public void PoolManagerReusesAReleasedInstance()

@@ -83,11 +83,11 @@ namespace ZalveLor
 		}
 
 		/// <summary>
-		/// Returns when no prefab is set, even if an instance was passed in through SpawnInstance.
+		/// Returns when no instance is waiting from Spawn or SpawnInstance.
 		/// </summary>
 		public void SpawnSavedPrefab()
 		{
-			if (targetPrefab == null)
+			if (_targetSpawnedInstance == null)
 			{
 				return;
 			}
