@@ -24,7 +24,7 @@ public class BarrelRunner : PlayerStateAction
     public override void Awake()
     {
         // PlayMaker only calls OnFixedUpdate when the FSM handles it, so it is turned on at load
-        // and off on exit.
+        // and on each entry, and off on exit.
         Fsm.HandleFixedUpdate = true;
     }
 
@@ -35,6 +35,7 @@ public class BarrelRunner : PlayerStateAction
 
     public override void OnEnter()
     {
+        Fsm.HandleFixedUpdate = true;
         Init();
     }
 

@@ -123,6 +123,51 @@ public class BarrelTests : PropsTest
         Seconds(0.4f);
         Assert.Equal("Exploded", fsm.ActiveStateName);
     }
+
+    // J26: riding a barrel snaps it under the rider and spins it, on every ride, not only the first.
+    [Fact]
+    public void ASecondBarrelRideStillCarriesAndSpinsTheBarrel()
+    {
+        GameObject rider = null, barrel = null;
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            rider = Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            var triggers = new GameObject("Triggers");
+            triggers.transform.SetParent(rider.transform, false);
+            var sensor = new GameObject("BelowBarrelSensor");
+            sensor.transform.SetParent(triggers.transform, false);
+            sensor.transform.localPosition = new Vector3(0f, -1f, 0f);
+            sensor.AddComponent<BoxCollider>().isTrigger = true;
+            sensor.AddComponent<BarrelLandSensor>();
+
+            barrel = new GameObject("Barrel");
+            barrel.transform.position = new Vector3(0f, -1f, 0f);
+            barrel.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+            barrel.AddComponent<MeshRenderer>();
+            barrel.AddComponent<BoxCollider>();
+            barrel.AddComponent<Rigidbody>().useGravity = false;
+            barrel.AddComponent<BarrelProperties>();
+
+            fsm = Fsm(rider, "ActionTree");
+            fsm.Fsm.AddState("Stand").AddTransition("RIDE", "Ride");
+            fsm.Fsm.AddState("Ride").AddAction<BarrelRunner>().snapType = BarrelRunner.ESnapType.BarrelToCharacter;
+            fsm.Fsm.GetState("Ride").AddTransition("STOP", "Stand");
+        });
+        Engine.RunFrames(3);
+
+        for (var ride = 1; ride <= 2; ride++)
+        {
+            fsm.SendEvent("RIDE");
+            rider.transform.position += new Vector3(0.3f, 0f, 0f);
+            var turn = barrel.transform.rotation;
+            Engine.RunFrames(5);
+            Assert.Equal(rider.transform.position.x, barrel.transform.position.x, 3);
+            Assert.True(Quaternion.Angle(turn, barrel.transform.rotation) > 0f);
+            fsm.SendEvent("STOP");
+            Engine.Frame();
+        }
+    }
 }
 
 public class PropTests : PropsTest
