@@ -206,10 +206,9 @@ public class CameraController : BaseBehaviour {
 
         if (ZoomTriggered()) {
             CameraZoomActive = true;
-            // Runs on every FixedUpdate while zoom is active, so a new default-disabler coroutine
-            // starts each step; only the latest handle is kept for the auto-stop path to stop.
-            _defaultDisabler = StartCoroutine(InvokeDefaultDisabler());
             if (!_fDistanceCalculated) {
+                // Started once per zoom, on its first step; the auto-stop path stops it.
+                _defaultDisabler = StartCoroutine(InvokeDefaultDisabler());
                 if (_depthOfField != null) {
                     _depthOfField.focalTransform = _zoomData.target.transform;
 

@@ -35,6 +35,45 @@ public class AnimationTests : GameTest
     }
 }
 
+/// <summary>J29: a held CameraZoom lasts the camera's maxZoomDuration, and so does the next one.</summary>
+public class CameraZoomTests : GameTest
+{
+    [Fact]
+    public void EachHeldZoomLastsTheMaximumZoomDuration()
+    {
+        Boot();
+        CameraController cameraCtrl = null;
+        Engine.Build(() =>
+        {
+            var rig = new GameObject("CameraRig");
+            cameraCtrl = rig.AddComponent<CameraController>();
+            cameraCtrl.profile = ScriptableObject.CreateInstance<CameraProfile>();
+            var camera = new GameObject("MainCamera");
+            camera.transform.SetParent(rig.transform);
+            camera.AddComponent<Camera>();
+            camera.AddComponent<UnityStandardAssets.ImageEffects.DepthOfField>();
+            camera.tag = "MainCamera";
+        });
+        var fsm = PlayersManager.Instance.MainPlayer.gameObject.AddComponent<PlayMakerFSM>();
+        fsm.FsmName = "Camera";
+        fsm.Fsm.AddState("Idle").AddTransition("ZOOM", "Zoom");
+        fsm.Fsm.AddState("Zoom").AddAction<ZalveLor.CameraZoom>().autoStop = false;
+        fsm.Fsm.GetState("Zoom").AddTransition("UNZOOM", "Idle");
+        Engine.Frame();
+
+        for (var held = 1; held <= 2; held++)
+        {
+            fsm.SendEvent("ZOOM");
+            Engine.RunFrames(170);
+            Assert.True(cameraCtrl.CameraZoomActive);
+            Engine.RunFrames(25);
+            Assert.False(cameraCtrl.CameraZoomActive);
+            fsm.SendEvent("UNZOOM");
+            Engine.RunFrames(60);
+        }
+    }
+}
+
 /// <summary>J34: PlaySound in an FSM plays its clip through AudioManager's pooled source, which is released when it ends.</summary>
 public class AudioTests : GameTest
 {
