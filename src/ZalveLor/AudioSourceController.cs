@@ -58,12 +58,11 @@ namespace ZalveLor
         }
 
         /// <summary>
-        /// Relies on OnEnable having cached the source first. Resets playback to the start and
-        /// stores the pitch in use.
+        /// Relies on OnEnable having cached the source first. Plays from the time already set on
+        /// the source and stores the pitch in use.
         /// </summary>
         public void Play(float delay, bool keepAlive = false)
         {
-            _audioSource.time = 0f;
             _currentPitch = _audioSource.pitch;
             _started = true;
             StartCoroutine(PlayDelayed(delay, keepAlive));
