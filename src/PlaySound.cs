@@ -20,8 +20,8 @@ public class PlaySound : PlayerStateAction
 		if (@object == null)
 		{
 			Debug.Log(this.LogTag + "Audio clip is null, you fuck!");
-			// Finish does not return, so Play is still called with a null clip.
 			base.Finish();
+			return;
 		}
 		this._a = AudioManager.Instance.Play(@object as AudioClip, this.volume.Value, this.delay.Value, this.cut.Value, this.pitch.Value, base.Owner.transform.position, this.reverbPreset, this.type, this.loop.Value, this.destroyOnExit.Value, this.force2DAudio.Value, false, null);
 		if (this.parentInstance.Value)

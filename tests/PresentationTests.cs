@@ -97,6 +97,41 @@ public class AudioTests : GameTest
         Assert.Empty(Object.FindObjectsOfType<AudioSourceController>());
     }
 
+    // PlaySound's cut starts the clip that far in: 0.2 s into a 0.5 s clip, so the source is released after 0.3 s.
+    [Fact]
+    public void PlaySoundStartsTheClipAtItsCut()
+    {
+        Engine.Build(() =>
+        {
+            Sound.Create();
+            var sound = new GameObject("Speaker").AddComponent<PlayMakerFSM>().Fsm.AddState("Play").AddAction<PlaySound>();
+            sound.clip = new AudioClip { length = 0.5f };
+            sound.cut = 0.2f;
+        });
+        Engine.RunFrames(2);
+        Assert.True(Object.FindObjectsOfType<AudioSourceController>().Single().Source.time >= 0.2f);
+
+        Engine.RunFrames(20);
+        Assert.Empty(Object.FindObjectsOfType<AudioSourceController>());
+    }
+
+    // PlaySound with no clip on a character's FSM only finishes its state.
+    [Fact]
+    public void PlaySoundWithoutAClipFinishes()
+    {
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            Sound.Create();
+            fsm = Scenes.Character("Rhino", PlayerController.Character.Rhino, Vector3.zero).AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Play").AddAction<PlaySound>();
+            fsm.Fsm.GetState("Play").AddTransition(HutongGames.PlayMaker.FsmEvent.Finished.Name, "Done");
+            fsm.Fsm.AddState("Done");
+        });
+        Engine.RunFrames(2);
+        Assert.Equal("Done", fsm.ActiveStateName);
+    }
+
     [Fact]
     public void FirstLevelMusicWaitsForTheFirstButtonPressOnAFirstRun()
     {
