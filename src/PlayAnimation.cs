@@ -33,14 +33,15 @@ public class PlayAnimation : PlayerStateAction
 
     public override void OnEnter()
     {
+        var go = Fsm.GetOwnerDefaultTarget(target);
+        _target = go.GetComponent<PlayerController>();
+
         if (string.IsNullOrEmpty(name.Value)) {
             Debug.LogError(LogTag + "Animation had an empty name, skipping");
             Finish();
             return;
         }
 
-        var go = Fsm.GetOwnerDefaultTarget(target);
-        _target = go.GetComponent<PlayerController>();
         _completedAt = 0;
 
         try {

@@ -33,6 +33,26 @@ public class AnimationTests : GameTest
         Assert.Equal("Idle", tree.ActiveStateName);
         Assert.Equal("idle", rhino.AnimationCtrl.currAnimation);
     }
+
+    // A PlayAnimation with an empty name is skipped: its state finishes and the next state's animation plays.
+    [Fact]
+    public void PlayAnimationWithAnEmptyNameFinishesItsState()
+    {
+        PlayMakerFSM fsm = null;
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            rhino = Scenes.Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            fsm = rhino.AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Pose").AddAction<PlayAnimation>().name = "";
+            fsm.Fsm.GetState("Pose").AddTransition(HutongGames.PlayMaker.FsmEvent.Finished.Name, "Idle");
+            fsm.Fsm.AddState("Idle").AddAction<PlayAnimation>().name = "idle";
+        });
+        Engine.RunFrames(2);
+
+        Assert.Equal("Idle", fsm.ActiveStateName);
+        Assert.Equal("idle", rhino.GetComponent<PlayerController>().AnimationCtrl.currAnimation);
+    }
 }
 
 /// <summary>J29: a held CameraZoom lasts the camera's maxZoomDuration, and so does the next one.</summary>
