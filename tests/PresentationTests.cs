@@ -34,6 +34,65 @@ public class AnimationTests : GameTest
         Assert.Equal("Idle", tree.ActiveStateName);
         Assert.Equal("idle", rhino.AnimationCtrl.currAnimation);
     }
+
+    // A PlayAnimation with an empty name is skipped: its state finishes and the next state's animation plays.
+    [Fact]
+    public void PlayAnimationWithAnEmptyNameFinishesItsState()
+    {
+        PlayMakerFSM fsm = null;
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            rhino = Scenes.Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            fsm = rhino.AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Pose").AddAction<PlayAnimation>().name = "";
+            fsm.Fsm.GetState("Pose").AddTransition(HutongGames.PlayMaker.FsmEvent.Finished.Name, "Idle");
+            fsm.Fsm.AddState("Idle").AddAction<PlayAnimation>().name = "idle";
+        });
+        Engine.RunFrames(2);
+
+        Assert.Equal("Idle", fsm.ActiveStateName);
+        Assert.Equal("idle", rhino.GetComponent<PlayerController>().AnimationCtrl.currAnimation);
+    }
+}
+
+/// <summary>J29: a held CameraZoom lasts the camera's maxZoomDuration, and so does the next one.</summary>
+public class CameraZoomTests : GameTest
+{
+    [Fact]
+    public void EachHeldZoomLastsTheMaximumZoomDuration()
+    {
+        Boot();
+        CameraController cameraCtrl = null;
+        Engine.Build(() =>
+        {
+            var rig = new GameObject("CameraRig");
+            cameraCtrl = rig.AddComponent<CameraController>();
+            cameraCtrl.profile = ScriptableObject.CreateInstance<CameraProfile>();
+            var camera = new GameObject("MainCamera");
+            camera.transform.SetParent(rig.transform);
+            camera.AddComponent<Camera>();
+            camera.AddComponent<UnityStandardAssets.ImageEffects.DepthOfField>();
+            camera.tag = "MainCamera";
+        });
+        var fsm = PlayersManager.Instance.MainPlayer.gameObject.AddComponent<PlayMakerFSM>();
+        fsm.FsmName = "Camera";
+        fsm.Fsm.AddState("Idle").AddTransition("ZOOM", "Zoom");
+        fsm.Fsm.AddState("Zoom").AddAction<ZalveLor.CameraZoom>().autoStop = false;
+        fsm.Fsm.GetState("Zoom").AddTransition("UNZOOM", "Idle");
+        Engine.Frame();
+
+        for (var held = 1; held <= 2; held++)
+        {
+            fsm.SendEvent("ZOOM");
+            Engine.RunFrames(170);
+            Assert.True(cameraCtrl.CameraZoomActive);
+            Engine.RunFrames(25);
+            Assert.False(cameraCtrl.CameraZoomActive);
+            fsm.SendEvent("UNZOOM");
+            Engine.RunFrames(60);
+        }
+    }
 }
 
 /// <summary>J34: PlaySound in an FSM plays its clip through AudioManager's pooled source, which is released when it ends.</summary>
@@ -57,6 +116,41 @@ public class AudioTests : GameTest
 
         Engine.RunFrames(40);
         Assert.Empty(Object.FindObjectsOfType<AudioSourceController>());
+    }
+
+    // PlaySound's cut starts the clip that far in: 0.2 s into a 0.5 s clip, so the source is released after 0.3 s.
+    [Fact]
+    public void PlaySoundStartsTheClipAtItsCut()
+    {
+        Engine.Build(() =>
+        {
+            Sound.Create();
+            var sound = new GameObject("Speaker").AddComponent<PlayMakerFSM>().Fsm.AddState("Play").AddAction<PlaySound>();
+            sound.clip = new AudioClip { length = 0.5f };
+            sound.cut = 0.2f;
+        });
+        Engine.RunFrames(2);
+        Assert.True(Object.FindObjectsOfType<AudioSourceController>().Single().Source.time >= 0.2f);
+
+        Engine.RunFrames(20);
+        Assert.Empty(Object.FindObjectsOfType<AudioSourceController>());
+    }
+
+    // PlaySound with no clip on a character's FSM only finishes its state.
+    [Fact]
+    public void PlaySoundWithoutAClipFinishes()
+    {
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            Sound.Create();
+            fsm = Scenes.Character("Rhino", PlayerController.Character.Rhino, Vector3.zero).AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Play").AddAction<PlaySound>();
+            fsm.Fsm.GetState("Play").AddTransition(HutongGames.PlayMaker.FsmEvent.Finished.Name, "Done");
+            fsm.Fsm.AddState("Done");
+        });
+        Engine.RunFrames(2);
+        Assert.Equal("Done", fsm.ActiveStateName);
     }
 
     [Fact]

@@ -92,7 +92,7 @@ public abstract class WorldTest : GameTest
 
 public class WeaponsTests : WorldTest
 {
-    // J18: a magazine on the ground loads the shotgun; once unlocked, Gadget fires the ActionTree's shoot event.
+    // J18: a magazine on the ground loads the player's shells; once unlocked, Gadget fires the ActionTree's shoot event and the magazine check lets it fire.
     [Fact]
     public void MagazinePickupLoadsTheShotgunAndGadgetShootsOnceUnlocked()
     {
@@ -103,7 +103,6 @@ public class WeaponsTests : WorldTest
             var shotgun = Child(inventory.gameObject, "Shotgun").AddComponent<WeaponCtrl>();
             shotgun.weaponName = WeaponsManager.WeaponType.Shotgun;
             shotgun.effectsOnShoot = new ParticleSystem[0];
-            shotgun.bulletsAvailable = 1;
 
             var idle = ActionTree(rhino).Fsm.GetState("Idle");
             var listener = idle.AddAction<ShootListener>();
@@ -111,7 +110,13 @@ public class WeaponsTests : WorldTest
             listener.shootEvent = FsmEvent.GetFsmEvent("SHOOT");
             listener.denyIfFatalityWeapon = false;
             idle.AddTransition("SHOOT", "Shoot");
-            ActionTree(rhino).Fsm.AddState("Shoot");
+            var shoot = ActionTree(rhino).Fsm.AddState("Shoot");
+            var check = shoot.AddAction<CheckWeaponMagazine>();
+            check.canShootEvent = FsmEvent.GetFsmEvent("CAN_SHOOT");
+            check.emptyMagazineEvent = FsmEvent.GetFsmEvent("EMPTY");
+            shoot.AddTransition("CAN_SHOOT", "Fire");
+            shoot.AddTransition("EMPTY", "Idle");
+            ActionTree(rhino).Fsm.AddState("Fire");
 
             var magazine = Pickup("Magazine", 5f).AddComponent<MagazineCtrl>();
             magazine.bullets = 2;
@@ -128,7 +133,7 @@ public class WeaponsTests : WorldTest
 
         Rhino.UnlockShotgun();
         Press("Gadget");
-        Assert.Equal("Shoot", actions.ActiveStateName);
+        Assert.Equal("Fire", actions.ActiveStateName);
     }
 }
 
@@ -180,6 +185,22 @@ public class PickupsTests : WorldTest
         Press("Heal");
         Assert.Equal(300f, Rhino.life, 3);
         Assert.True(finished);
+    }
+
+    // J19: a coin placed near Rhino flies to him and is counted once, though his touch and the coin's own distance check reach it in one frame.
+    [Fact]
+    public void CoinFlyingToRhinoCountsOnce()
+    {
+        BootWith(() =>
+        {
+            var coin = Pickup("Coin", 7.2f);
+            coin.GetComponent<SphereCollider>().radius = 0.1f;
+            coin.AddComponent<Rigidbody>();
+            coin.AddComponent<CoinCtrl>().pickable = true;
+        });
+        Engine.RunFrames(30);
+        Assert.Null(GameObject.Find("Coin"));
+        Assert.Equal(1, Rhino.Coins);
     }
 
     // J19: walking over a wine bottle and a coin collects them (the coin count is saved); Heal drinks the bottle.
@@ -260,6 +281,32 @@ public class EnemyAITests : WorldTest
 
         PutRhinoAt(-30f);
         Assert.Equal("Idle", ActionTree(sheep.gameObject).ActiveStateName);
+    }
+
+    // J22: AIForceTransition fakes the idle state's punch listener; the ActionTree starts the punch action and the AI reports success.
+    [Fact]
+    public void ForcedTransitionReportsSuccessWhenTheActionStarts()
+    {
+        BootWith(() =>
+        {
+            var sheep = GameObject.Find("Sheep");
+            Child(sheep, "Actions").AddComponent<ActionCtrl>();
+            ActionTree(sheep).Fsm.GetState("Punch").AddAction<ZalveLor.Action>().actionName = "punch";
+            var ai = Array.Find(sheep.GetComponentsInChildren<PlayMakerFSM>(), f => f.FsmName == "AIDecisionTree").Fsm;
+            ai.GetState("Idle").AddTransition("FORCE", "Force");
+            var force = ai.AddState("Force").AddAction<AIForceTransition>();
+            force.targetActionName = "Punch";
+            force.successEvent = FsmEvent.GetFsmEvent("DONE");
+            force.failEvent = FsmEvent.GetFsmEvent("FAIL");
+            ai.GetState("Force").AddTransition("DONE", "Done").AddTransition("FAIL", "Failed");
+            ai.AddState("Done");
+            ai.AddState("Failed");
+        });
+        AiTree.SendEvent("FORCE");
+        Engine.Frame();
+
+        Assert.Equal("Punch", ActionTree(Sheep.gameObject).ActiveStateName);
+        Assert.Equal("Done", AiTree.ActiveStateName);
     }
 }
 
@@ -380,7 +427,7 @@ public class WavesTests : WorldTest
         };
     }
 
-    // J24: the waves manager spawns its enemy from the wave's pool at a spawn point; the win-condition enemy's death ends the waves and removes it.
+    // J24: an arena with no start sensor makes its pools and spawns its enemy from the wave's pool at a spawn point; the win-condition enemy's death ends the waves and removes it.
     [Fact]
     public void WaveSpawnsItsPooledEnemyAndEndsWhenItDies()
     {
@@ -400,7 +447,6 @@ public class WavesTests : WorldTest
                     deathIsWinCondition = true, destroyIfWinCondition = true, destroyIfWinConditionDelay = 0.1f,
                 })
             };
-            waves.PreloadAllWaves(0f, 0);
         });
         var ended = false;
         waves.WavesEnded += (s, e) => ended = true;
@@ -417,6 +463,82 @@ public class WavesTests : WorldTest
         Engine.RunFrames(30);
         Assert.True(ended);
         Assert.True(enemy == null);
+    }
+
+    // J24: once the watched enemy reaches the win-condition state the watch ends; its later state changes leave the manager alone.
+    [Fact]
+    public void EndedStateWatchIgnoresTheEnemysLaterStates()
+    {
+        SpawnWavesManager waves = null;
+        BootWith(() =>
+        {
+            var prefab = EnemyPrefab();
+            prefab.AddComponent<VirtualInputController>();
+            waves = new GameObject("Arena").AddComponent<SpawnWavesManager>();
+            waves.safetyDeathTriggers = new GameObject[0];
+            waves.saveIdentifiersEnd = new ZalveLor.SaveGame.SaveGameIdentifier[0];
+            waves.waves = new[]
+            {
+                Wave(new SpawnWavesManager.SpawnWaveElement
+                {
+                    prefab = prefab, quantity = 1, availableSpawnPoints = new[] { new GameObject("WaveSpawn").transform },
+                    startEvent = "", fsmStateIsWinCondition = "Punch",
+                })
+            };
+        });
+        Engine.RunFrames(3);
+        var enemy = Assert.Single(waves.CurrentPlayers);
+        var errors = new System.Collections.Generic.List<string>();
+        Application.RegisterLogCallback((message, stack, type) => { if (type == LogType.Error) errors.Add(message); });
+        try
+        {
+            enemy.actionsFsm.SendEvent("PUNCH");
+            Engine.Frame();
+            enemy.actionsFsm.SendEvent("PUNCH_END");
+            Engine.RunFrames(3);
+        }
+        finally
+        {
+            Application.RegisterLogCallback(null);
+        }
+        Assert.Equal("Idle", enemy.actionsFsm.ActiveStateName);
+        Assert.Empty(errors);
+    }
+
+    // J24: a wave's enemy handed to a slime spawner waits hidden in it; the spawner's open animation reveals it at the spawn point.
+    [Fact]
+    public void SlimeSpawnerRevealsTheWaveEnemyItWasHanded()
+    {
+        SpawnWavesManager waves = null;
+        SlimeSpawnerCtrl spawner = null;
+        BootWith(() =>
+        {
+            var go = new GameObject("Spawner");
+            go.AddComponent<Animator>();
+            spawner = go.AddComponent<SlimeSpawnerCtrl>();
+            spawner.spawnParticles = Child(go, "Particles");
+            spawner.spawnPoint = Child(go, "Exit").transform;
+            spawner.spawnPoint.position = new Vector3(15f, 0f, 2f);
+            waves = new GameObject("Arena").AddComponent<SpawnWavesManager>();
+            waves.safetyDeathTriggers = new GameObject[0];
+            waves.saveIdentifiersEnd = new ZalveLor.SaveGame.SaveGameIdentifier[0];
+            waves.waves = new[]
+            {
+                Wave(new SpawnWavesManager.SpawnWaveElement
+                {
+                    prefab = EnemyPrefab(), quantity = 1, useSpawners = true, availableSpawners = new[] { spawner }, startEvent = "",
+                })
+            };
+        });
+        Engine.RunFrames(3);
+        var enemy = Assert.Single(waves.CurrentPlayers);
+        Assert.False(enemy.gameObject.activeSelf);
+
+        spawner.SpawnSavedPrefab();
+
+        Assert.True(enemy.gameObject.activeSelf);
+        Assert.Equal(15f, enemy.transform.position.x, 1);
+        Assert.Equal(2f, enemy.transform.position.z, 1);
     }
 
     // J24: src's PoolManager hands a released instance back on the next spawn from the same pool instead of making a new one.

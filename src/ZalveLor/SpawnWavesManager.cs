@@ -245,6 +245,7 @@ namespace ZalveLor {
         void Start () {
             if (startWaveSensor != null)
                 return;
+            PreloadAllWaves (0f, 0);
             Begin();
         }
 
@@ -275,6 +276,7 @@ namespace ZalveLor {
                             StartCoroutine (StartNextWave ());
                         }
                     }
+                    _playerToWatchForStateChange.FsmCtrl.ActionsFsm.Fsm.StateChanged = null;
                     _playerToWatchForStateChange = null;
                     _waitForState = false;
                 }
