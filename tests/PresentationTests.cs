@@ -69,11 +69,9 @@ public class CameraZoomTests : GameTest
             var rig = new GameObject("CameraRig");
             cameraCtrl = rig.AddComponent<CameraController>();
             cameraCtrl.profile = ScriptableObject.CreateInstance<CameraProfile>();
-            var camera = new GameObject("MainCamera");
+            var camera = Camera.main.gameObject;
             camera.transform.SetParent(rig.transform);
-            camera.AddComponent<Camera>();
             camera.AddComponent<UnityStandardAssets.ImageEffects.DepthOfField>();
-            camera.tag = "MainCamera";
         });
         var fsm = PlayersManager.Instance.MainPlayer.gameObject.AddComponent<PlayMakerFSM>();
         fsm.FsmName = "Camera";

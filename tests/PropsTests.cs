@@ -171,6 +171,8 @@ public class BarrelTests : PropsTest
         fsm.SendEvent("RUN");
 
         Assert.Equal(RigidbodyConstraints.None, barrel.constraints);
+    }
+
     // J26: riding a barrel snaps it under the rider and spins it, on every ride, not only the first.
     [Fact]
     public void ASecondBarrelRideStillCarriesAndSpinsTheBarrel()
