@@ -517,6 +517,35 @@ public class PullAndBinTests : CombatTest
         Assert.True(rhino.GetComponent<FixedJoint>() == null);
     }
 
+    // ForceImpulseTowards gives each pushed character a velocity change toward the named point, scaled by forceMultiplier.
+    [Fact]
+    public void ForceImpulseTowardsScalesThePushByItsMultiplier()
+    {
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            var body = rhino.GetComponent<Rigidbody>();
+            body.isKinematic = false;
+            body.useGravity = false;
+            var point = new GameObject("PushPoint");
+            point.transform.position = new Vector3(10f, 0f, 0f);
+            point.AddComponent<PointCtrl>();
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("PUSH", "Push");
+            var push = fsm.AddState("Push").AddAction<ForceImpulseTowards>();
+            push.toPush = new FsmOwnerDefault();
+            push.forceMultiplier = new Vector3(5f, 1f, 1f);
+            push.targetPointName = "PushPoint";
+        });
+        Engine.RunFrames(2);
+
+        Fsm(rhino, "ActionTree").SendEvent("PUSH");
+        Engine.RunFrames(1);
+
+        Assert.Equal(5f, rhino.GetComponent<Rigidbody>().velocity.x, 2);
+    }
+
     [Fact]
     public void ACompressedTrashBinSwapsItsFormAndMakesNearbyRhinosReact()
     {

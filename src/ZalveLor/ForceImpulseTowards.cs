@@ -65,9 +65,7 @@ namespace ZalveLor
 			foreach (PlayerController t in _targets)
 			{
 				UnityEngine.Vector3 normalized = (_targetPoint.transform.position - t.transform.position).normalized;
-				// The product is discarded, so each character gets a velocity change of length 1
-				// toward the point.
-				Vector3Ext.Mul(normalized, forceMultiplier.Value);
+				normalized = Vector3Ext.Mul(normalized, forceMultiplier.Value);
 				t.rigidbody.AddForce(normalized, UnityEngine.ForceMode.VelocityChange);
 			}
 		}
