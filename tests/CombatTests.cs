@@ -643,7 +643,10 @@ public class ComboTests : CombatTest
         Assert.True(combo.IsInLockMode);
         Assert.Equal(30f, combo.rageLevel);
 
-        Engine.RunFrames(150);
+        // lockModeDuration is 1 s: still locked after 0.9 s, over by 1.2 s.
+        Engine.RunFrames(50);
+        Assert.True(combo.IsInLockMode);
+        Engine.RunFrames(20);
         Assert.False(combo.IsInLockMode);
     }
 }

@@ -79,8 +79,7 @@ namespace ZalveLor
   }
 
   IEnumerator LateDisableLockmode() {
-    // The counter is decremented while it is still 0, so a duration of N lasts N + 1 seconds.
-    while (currentLockModeCounter >= 0) {
+    while (currentLockModeCounter > 0) {
       yield return new WaitForSeconds(1);
       currentLockModeCounter--;
     }
