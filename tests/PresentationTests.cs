@@ -152,6 +152,38 @@ public class HudTests : GameTest
     }
 }
 
+/// <summary>J38: an animated HUD image (as LifeBar's gain animation) steps through every sprite of its sequence, the last one included.</summary>
+public class AnimatedImageTests : GameTest
+{
+    [Fact]
+    public void PlayOnceShowsEverySpriteOfTheSequence()
+    {
+        var frames = new[] { new Sprite(), new Sprite(), new Sprite() };
+        AnimatedImageCtrl animation = null;
+        Engine.Build(() =>
+        {
+            var go = new GameObject("LifeGain");
+            animation = go.AddComponent<AnimatedImageCtrl>();
+            animation.targetImage = GameUi.Image(go);
+            animation.spriteSequence = ScriptableObject.CreateInstance<SpriteSequence>();
+            animation.spriteSequence.frames = frames;
+            animation.fps = 10f;
+        });
+        Engine.RunFrames(1);
+
+        animation.PlayOnce();
+        var shown = new System.Collections.Generic.HashSet<Sprite>();
+        for (var i = 0; i < 60 && animation.IsPlaying; i++)
+        {
+            shown.Add(animation.targetImage.sprite);
+            Engine.RunFrames(1);
+        }
+
+        Assert.False(animation.IsPlaying);
+        Assert.Equal(3, shown.Count);
+    }
+}
+
 /// <summary>J39: the pause button stops time and loads the pause menu scene additively.</summary>
 public class PauseTests : GameTest
 {

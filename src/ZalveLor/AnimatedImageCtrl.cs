@@ -107,9 +107,7 @@ namespace ZalveLor
                     yield return new WaitForSecondsRealtime(1f / fps);
                     _currentFrame++;
 
-                    // The index wraps one before the end, so the last sprite is never shown: with
-                    // 5 frames, indices 0 to 3 play.
-                    if (_currentFrame == spriteSequence.frames.Length - 1)
+                    if (_currentFrame == spriteSequence.frames.Length)
                     {
                         if (!loop)
                             break;
