@@ -208,6 +208,30 @@ public class CameraTests : PropsTest
     }
 }
 
+public class CameraShakeTests : PropsTest
+{
+    // CameraShakeSmooth shakes the main camera around where it stands, wherever the level is.
+    [Fact]
+    public void SmoothShakeStaysAroundTheCamerasPosition()
+    {
+        GameObject camera = null;
+        Engine.Build(() =>
+        {
+            camera = new GameObject("MainCamera");
+            camera.AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            camera.transform.position = new Vector3(100f, 50f, -10f);
+            var rhino = Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            var shake = Fsm(rhino, "Camera").Fsm.AddState("Shake").AddAction<CameraShakeSmooth>();
+            shake.stepSpeed = 0.5f;
+            shake.duration = 0.15f;
+        });
+        Engine.RunFrames(15);
+
+        Assert.True(Vector3.Distance(new Vector3(100f, 50f, -10f), camera.transform.position) < 1f, "camera at " + camera.transform.position);
+    }
+}
+
 public class TimeTests : PropsTest
 {
     [Fact]

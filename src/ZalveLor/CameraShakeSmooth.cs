@@ -34,9 +34,7 @@ namespace ZalveLor {
 				float x = Random.value * 2 - 1;
 				float y = Random.value * 2 - 1;
 				
-				// Random x and y in [-1, 1] are absolute world coordinates, so each step pulls the
-				// camera toward the area around the origin.
-				Vector3 targetPos = new Vector3(x, y, Camera.main.transform.position.z);
+				Vector3 targetPos = originalCamPos + new Vector3(x, y, 0f);
 				currentCamPos = Camera.main.transform.position;
 				
 				// The lerp factor depends on deltaTime, so how far the camera moves per frame
