@@ -558,6 +558,55 @@ public class DialogueTests : GameTest
         Assert.Equal(1, finished);
     }
 
+    // Paging on in a two-way dialogue while a long page is still typing leaves only the new page's text.
+    [Fact]
+    public void PagingOnWhileTypingShowsOnlyTheNewPage()
+    {
+        Boot();
+        DialogueScreenCtrl screen = null;
+        DialogueConversation conversation = null;
+        Engine.Build(() =>
+        {
+            GameUi.Create();
+            new GameObject("Localization").AddComponent<ZalveLor.Localization.LocalizationManager>();
+            var screenGo = new GameObject("DialogueScreen");
+            screenGo.AddComponent<RectTransform>();
+            screen = screenGo.AddComponent<DialogueScreenCtrl>();
+            screen.characterName = GameUi.Text(screenGo);
+            screen.pageText = GameUi.Text(screenGo);
+            screen.currentPageText = GameUi.Text(screenGo);
+            screen.backgroundImage = GameUi.Image(screenGo);
+            screen.characterImage = GameUi.Image(screenGo);
+            screen.rightArrowImage = GameUi.Image(screenGo);
+            screen.leftArrowImage = GameUi.Image(screenGo);
+            screen.circularProgressImage = GameUi.Image(screenGo);
+            screen.dismissButton = new GameObject("Dismiss");
+            screen.nextPageText = new GameObject("Next");
+            screen.dismissAction = InputManager.InputAction.Punch;
+            screen.amountToDismiss = 1f;
+            new GameObject("Dialogues").AddComponent<DialogueManager>().dialogueScreen = screen;
+
+            conversation = ScriptableObject.CreateInstance<DialogueConversation>();
+            conversation.type = DialogueConversation.DialogueType.BothWays;
+            conversation.pages = new[]
+            {
+                new DialogueConversation.ConversationPage { characterName = "Guard", content = new string('a', 100) },
+                new DialogueConversation.ConversationPage { characterName = "Guard", content = "Go on." },
+            };
+        });
+        Engine.RunFrames(2);
+
+        DialogueManager.Instance.StartDialogue(conversation);
+        Engine.RunFrames(6);
+        InputScript.Set(0, "MoveHorizontal", 1f);
+        Engine.RunFrames(1);
+        InputScript.Set(0, "MoveHorizontal", 0f);
+        Engine.RunFrames(180);
+
+        Assert.Equal("2/2", screen.currentPageText.text);
+        Assert.Equal("Go on.", screen.pageText.text);
+    }
+
     static void Confirm()
     {
         InputScript.Set(0, "Punch", 1f);

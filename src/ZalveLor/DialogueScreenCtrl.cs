@@ -288,8 +288,9 @@ namespace ZalveLor
             }
             
             var content = convPage.content;
-            // A new typer starts for each page; a typer still running from the previous page is
-            // not stopped here.
+            // A typer still running from the previous page is stopped first.
+            if (_typer != null)
+                StopCoroutine(_typer);
             _typer = StartCoroutine(StartTypingRTF(content));
 
             var characterN = convPage.characterName;
