@@ -260,6 +260,60 @@ public class EnemyAITests : WorldTest
     }
 }
 
+public class EnemyVersionTests : WorldTest
+{
+    /// <summary>A "BigSheep" enemy whose AI FSM checks its version against "Big": Check -SAME-> Same, -OTHER-> Other.</summary>
+    static PlayMakerFSM VersionCheck(bool stringContains, bool weighted)
+    {
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            var sheep = Scenes.Character("Sheep", PlayerController.Character.SheepNew, Vector3.zero);
+            var enemy = Child(sheep, "Enemy").AddComponent<ZalveLor.CharacterSpecific.EnemyCtrl>();
+            enemy.version = ScriptableObject.CreateInstance<EnemyVersion>();
+            enemy.version.versionName = "BigSheep";
+            enemy.version.enemySkin = "";
+            fsm = sheep.AddComponent<PlayMakerFSM>();
+            fsm.FsmName = "AIDecisionTree";
+            var check = fsm.Fsm.AddState("Check");
+            if (weighted)
+            {
+                var random = check.AddAction<EnemyGetVersionNameRandom>();
+                random.compareWith = "Big";
+                random.stringContains = stringContains;
+                random.eventsIfEquals = new[] { FsmEvent.GetFsmEvent("SAME") };
+                random.weightsIfEquals = new FsmFloat[] { 1f };
+                random.eventsIfDifferent = new[] { FsmEvent.GetFsmEvent("OTHER") };
+                random.weightsIfDifferent = new FsmFloat[] { 1f };
+            }
+            else
+            {
+                var exact = check.AddAction<EnemyGetVersionName>();
+                exact.compareWith = "Big";
+                exact.stringContains = stringContains;
+                exact.eventIfEquals = FsmEvent.GetFsmEvent("SAME");
+                exact.eventIfDifferent = FsmEvent.GetFsmEvent("OTHER");
+            }
+            check.AddTransition("SAME", "Same").AddTransition("OTHER", "Other");
+            fsm.Fsm.AddState("Same");
+            fsm.Fsm.AddState("Other");
+        });
+        Engine.RunFrames(2);
+        return fsm;
+    }
+
+    // J25: stringContains set matches a version name containing the text; unset asks for the exact name.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void VersionCheckMatchesByContainsOnlyWhenStringContainsIsSet(bool weighted)
+    {
+        Assert.Equal("Same", VersionCheck(true, weighted).ActiveStateName);
+        Engine.Reset();
+        Assert.Equal("Other", VersionCheck(false, weighted).ActiveStateName);
+    }
+}
+
 public class FsmSwitchingTests : WorldTest
 {
     // J23: switching a character to its Reactions FSM pauses ActionTree and AI; GoToActionsFSM brings the ActionTree back with an event.

@@ -40,9 +40,9 @@ namespace ZalveLor
             {
                 storeVersion.Value = _ec.version.versionName;
             }
-            // When stringContains is true the test is exact and case-sensitive; when false it is a
-            // case-insensitive substring test.
-            var comparison = stringContains.Value ? _ec.version.versionName == compareWith.Value : _ec.version.versionName.ToLower().Contains(compareWith.Value.ToLower());
+            // True stringContains means a case-insensitive substring match; false means exact,
+            // case-sensitive equality.
+            var comparison = !stringContains.Value ? _ec.version.versionName == compareWith.Value : _ec.version.versionName.ToLower().Contains(compareWith.Value.ToLower());
             Fsm.Event(comparison ? eventIfEquals : eventIfDifferent);
             Finish();
         }

@@ -60,9 +60,9 @@ namespace ZalveLor
             {
                 storeVersion.Value = _ec.version.versionName;
             }
-            // True stringContains means exact, case-sensitive equality; false means
-            // case-insensitive substring match.
-            var comparison = stringContains.Value ? _ec.version.versionName == compareWith.Value : _ec.version.versionName.ToLower().Contains(compareWith.Value.ToLower());
+            // True stringContains means a case-insensitive substring match; false means exact,
+            // case-sensitive equality.
+            var comparison = !stringContains.Value ? _ec.version.versionName == compareWith.Value : _ec.version.versionName.ToLower().Contains(compareWith.Value.ToLower());
 
             if (comparison)
             {
