@@ -153,6 +153,37 @@ public class PropTests : PropsTest
     }
 }
 
+public class GateLookupTests : PropsTest
+{
+    // GetClosestGate stores the nearest gate and finishes, so the state's FINISHED transition is taken.
+    [Fact]
+    public void GetClosestGateStoresTheNearestGateAndFinishes()
+    {
+        PlayMakerFSM fsm = null;
+        GameObject near = null;
+        Engine.Build(() =>
+        {
+            near = new GameObject("NearGate");
+            near.transform.position = new Vector3(3f, 0f, 0f);
+            near.AddComponent<AudioSource>();
+            near.AddComponent<GateCtrl>();
+            var far = new GameObject("FarGate");
+            far.transform.position = new Vector3(30f, 0f, 0f);
+            far.AddComponent<AudioSource>();
+            far.AddComponent<GateCtrl>();
+            var rhino = Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            fsm = Fsm(rhino, "Gates");
+            fsm.Fsm.AddState("Find").AddAction<GetClosestGate>().storeObject = fsm.FsmVariables.GetFsmGameObject("gate");
+            fsm.Fsm.GetState("Find").AddTransition(FsmEvent.Finished.Name, "Found");
+            fsm.Fsm.AddState("Found");
+        });
+        Engine.RunFrames(2);
+
+        Assert.Same(near, fsm.FsmVariables.GetFsmGameObject("gate").Value);
+        Assert.Equal("Found", fsm.ActiveStateName);
+    }
+}
+
 public class HazardTests : PropsTest
 {
     [Fact]

@@ -20,6 +20,7 @@ namespace ZalveLor
 			{
 				storeObject.Value = closestObject;
 			}
+			Finish();
 		}
 	}
 }
