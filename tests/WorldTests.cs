@@ -314,6 +314,37 @@ public class EnemyVersionTests : WorldTest
     }
 }
 
+public class PointTests : WorldTest
+{
+    // GetPointRandom picks only among the points it names.
+    [Fact]
+    public void GetPointRandomPicksOnlyAmongTheNamedPoints()
+    {
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            foreach (var name in new[] { "A", "B", "C" })
+                new GameObject(name).AddComponent<PointCtrl>();
+            fsm = new GameObject("Picker").AddComponent<PlayMakerFSM>();
+            var pick = fsm.Fsm.AddState("Pick").AddAction<GetPointRandom>();
+            pick.pointNames = new[] { "A", "B" };
+            pick.storeObject = fsm.FsmVariables.GetFsmGameObject("point");
+            fsm.Fsm.GetState("Pick").AddTransition(FsmEvent.Finished.Name, "Picked");
+            fsm.Fsm.AddState("Picked").AddTransition("AGAIN", "Pick");
+        });
+        Engine.RunFrames(2);
+
+        var picked = new System.Collections.Generic.HashSet<string>();
+        for (var i = 0; i < 30; i++)
+        {
+            picked.Add(fsm.FsmVariables.GetFsmGameObject("point").Value.name);
+            fsm.SendEvent("AGAIN");
+        }
+
+        Assert.DoesNotContain("C", picked);
+    }
+}
+
 public class FsmSwitchingTests : WorldTest
 {
     // J23: switching a character to its Reactions FSM pauses ActionTree and AI; GoToActionsFSM brings the ActionTree back with an event.

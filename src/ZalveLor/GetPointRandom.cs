@@ -12,8 +12,7 @@ namespace ZalveLor
 
         public override void OnEnter()
         {
-            // pointNames is not read; any PointCtrl in the scene can be picked.
-            var points = Object.FindObjectsOfType<PointCtrl>();
+            var points = Object.FindObjectsOfType<PointCtrl>().Where(p => pointNames.Contains(p.name)).ToArray();
             // Random.Range with ints excludes the upper bound, so every index is valid; with no
             // points ElementAt throws.
             var randomPoint = points.ElementAt(Random.Range(0, points.Length));
