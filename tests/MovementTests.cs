@@ -425,6 +425,31 @@ public class MoveInputTests : MovementTest
         Assert.Equal("Idle", State);
     }
 
+    // IdleInputListener sends the move event of the stick's stronger axis, whichever way the stick points.
+    [Theory]
+    [InlineData("MoveHorizontal", 1f, "MoveX")]
+    [InlineData("MoveHorizontal", -1f, "MoveX")]
+    [InlineData("MoveVertical", 1f, "MoveZ")]
+    [InlineData("MoveVertical", -1f, "MoveZ")]
+    public void IdleInputListenerSendsTheMoveOfTheStrongerAxis(string axis, float value, string state)
+    {
+        Level((go, fsm) =>
+        {
+            go.AddComponent<FatalityWeaponSlotCtrl>();
+            var idle = fsm.Fsm.AddState("Idle");
+            var listener = idle.AddAction<IdleInputListener>();
+            listener.bufferSeconds = 0.05f;
+            listener.moveHorizontalEvent = FsmEvent.GetFsmEvent("MOVE_X");
+            listener.moveVerticalEvent = FsmEvent.GetFsmEvent("MOVE_Z");
+            idle.AddTransition("MOVE_X", "MoveX").AddTransition("MOVE_Z", "MoveZ");
+            fsm.Fsm.AddState("MoveX");
+            fsm.Fsm.AddState("MoveZ");
+        });
+        Press(axis, value);
+        Engine.RunFrames(10);
+        Assert.Equal(state, State);
+    }
+
     [Fact]
     public void MultipleTapListenerNeedsAllItsTaps()
     {

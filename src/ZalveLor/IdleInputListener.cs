@@ -107,9 +107,7 @@ namespace ZalveLor
             {
                 if (_horizontal != 0f || _vertical != 0f)
                 {
-                    // Compares signed values, so left input on its own counts as vertical, e.g.
-                    // horizontal -1 with vertical 0 sends moveVerticalEvent.
-                    if (_horizontal > _vertical)
+                    if (Mathf.Abs(_horizontal) > Mathf.Abs(_vertical))
                     {
                         Fsm.Event(moveHorizontalEvent);
                         Finish();
