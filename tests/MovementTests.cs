@@ -273,6 +273,34 @@ public class JumpTests : MovementTest
     }
 }
 
+public class PositionActionTests : GameTest
+{
+    // IncreaseObjectPosition adds its values to the target's position; axes set to None stay as they are.
+    [Fact]
+    public void IncreaseObjectPositionAddsToTheTargetsPosition()
+    {
+        GameObject crate = null;
+        Engine.Build(() =>
+        {
+            crate = new GameObject("Crate");
+            crate.transform.position = new Vector3(3f, 1f, 2f);
+            var rhino = Scenes.Character("Rhino", PlayerController.Character.Rhino, new Vector3(0f, 0f, 0f));
+            var fsm = rhino.AddComponent<PlayMakerFSM>();
+            fsm.FsmName = "Props";
+            var move = fsm.Fsm.AddState("Move").AddAction<IncreaseObjectPosition>();
+            move.target = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = crate };
+            move.otherTargets = new FsmArray();
+            move.X = 2f;
+            move.Y = new FsmFloat { UseVariable = true };
+            move.Z = -0.5f;
+            move.space = Space.World;
+        });
+        Engine.RunFrames(1);
+
+        Assert.Equal(new Vector3(5f, 1f, 1.5f), crate.transform.position);
+    }
+}
+
 public class CoyoteTests : MovementTest
 {
     /// <summary>Idle -FALL-> Fall -JUMP-> Jump; only CoyoteCounterCtrl sends JUMP, for a short while after leaving the ground.</summary>

@@ -24,7 +24,7 @@ namespace ZalveLor
         }
 
         /// <summary>
-        /// Sets a position on the owner target and on every extra target, then finishes in the same
+        /// Moves the owner target and every extra target by the given values, then finishes in the same
         /// frame.
         /// </summary>
         public override void OnEnter()
@@ -54,23 +54,23 @@ namespace ZalveLor
                 return;
             }
 
-            // Axes set to None keep their current value. Despite the name, the given values
-            // replace the coordinates instead of adding to them.
+            // Axes set to None keep their current value; the others are increased by the given
+            // values.
             var position = space == Space.World ? o.transform.position : o.transform.localPosition;
 
             if (!X.IsNone)
             {
-                position.x = X.Value;
+                position.x += X.Value;
             }
             
             if (!Y.IsNone)
             {
-                position.y = Y.Value;
+                position.y += Y.Value;
             }
             
             if (!Z.IsNone)
             {
-                position.z = Z.Value;
+                position.z += Z.Value;
             }
         
             if (space == Space.World)
