@@ -258,6 +258,21 @@ public class JumpTests : MovementTest
         Assert.Equal(ground, player.transform.position.y, 1);
     }
 
+    // Each player's JumpCtrl reads its own input source: the second pad's Jump leaves player one standing.
+    [Fact]
+    public void AnotherPlayersJumpPressDoesNotJump()
+    {
+        Level(JumpTree);
+        Engine.RunFrames(20);
+
+        InputScript.Set(1, "Jump", 1f);
+        Engine.Frame();
+        InputScript.Set(1, "Jump", 0f);
+        Engine.RunFrames(3);
+
+        Assert.Equal("Idle", State);
+    }
+
     [Fact]
     public void JumpKeepsHorizontalSpeedPointedTheWayThePlayerFaces()
     {

@@ -49,9 +49,7 @@ namespace ZalveLor
 			if (!PlayerCtrl.inputCtrl.enabled)
 				return;
 
-			// Reads the global Jump action instead of the player's own inputSource, then checks
-			// CanGetInput.
-			if (InputManager.GetInputDown (InputManager.InputAction.Jump)) {
+			if (InputManager.GetInputDown (PlayerCtrl.SpecificInputCtrl.inputSource, InputManager.InputAction.Jump)) {
 				
 				if (!PlayerCtrl.SpecificInputCtrl.CanGetInput)
 					return;
