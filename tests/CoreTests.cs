@@ -163,6 +163,44 @@ public class SpawnAndCheckpointTests : CoreTest
     }
 }
 
+/// <summary>J2: a split-personality second player leaves the game when its time is up, so the game counts one player again.</summary>
+public class SecondPlayerTests : GameTest
+{
+    [Fact]
+    public void AfterSplitPersonalityEndsTheGameIsSinglePlayerAgain()
+    {
+        Boot();
+        var players = PlayersManager.Instance;
+        Transform listener = null;
+        Engine.Build(() =>
+        {
+            var clone = Scenes.Character("MetalRhino", PlayerController.Character.Rhino, Vector3.zero);
+            Scenes.ActionTree(clone);
+            clone.AddComponent<InputController>();
+            clone.AddComponent<PlayableCharacterCtrl>();
+            var hurtbox = new GameObject("Hurtbox");
+            hurtbox.transform.SetParent(clone.transform, false);
+            hurtbox.AddComponent<BoxCollider>().isTrigger = true;
+            hurtbox.AddComponent<HitCollider>();
+            clone.SetActive(false);
+            new GameObject("Everything").AddComponent<PathologicalGames.SpawnPool>();
+            players.otherPlayerPrefab = clone;
+            players.splitPersonalityDuration = 0.5f;
+            listener = new GameObject("Listener").AddComponent<AudioListenerCtrl>().transform;
+        });
+
+        players.StartSplitPersonality();
+        Engine.RunFrames(2);
+        Assert.Equal(2, players.GetPlayersInGame());
+
+        Engine.RunFrames(60);
+        Assert.Equal(1, players.GetPlayersInGame());
+        players.MainPlayer.SetPosition(new Vector3(7f, 0f, 0f));
+        Engine.RunFrames(1);
+        Assert.Equal(7f, listener.position.x, 3);
+    }
+}
+
 /// <summary>J3: a portal takes the player through the loading scene to the next level's spawn point, with coins kept.</summary>
 public class LevelChangeTests : CoreTest
 {

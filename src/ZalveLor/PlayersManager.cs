@@ -161,14 +161,11 @@ namespace ZalveLor {
             SecondPlayer.actionsFsm.Fsm.Event("G_SPLIT_PERSONALITY_END");
             SecondPlayer.Die();
             SecondPlayer.gameObject.SetActive(false);
+            SecondPlayer = null;
             PlayerPrefs.SetInt("game_players", 1);
             CurrentPlayMode = PlayMode.SinglePlayer;
         }
 
-        /// <summary>
-        /// SecondPlayer is never cleared on stop, so after one split-personality session this keeps
-        /// returning 2.
-        /// </summary>
         public int GetPlayersInGame() {
             return SecondPlayer != null ? 2 : 1;
         }
