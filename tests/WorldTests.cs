@@ -439,6 +439,44 @@ public class WavesTests : WorldTest
         Assert.True(enemy == null);
     }
 
+    // J24/J38: the fight message shown at a wave start plays its sound once, also after the message object was turned off and on.
+    [Fact]
+    public void FightMessagePlaysOnceAtTheWaveStartAfterBeingReenabled()
+    {
+        SpawnWavesManager waves = null;
+        GameObject message = null;
+        BootWith(() =>
+        {
+            var spawnPoint = new GameObject("WaveSpawn");
+            spawnPoint.transform.position = new Vector3(20f, 0f, 3f);
+            waves = new GameObject("Arena").AddComponent<SpawnWavesManager>();
+            waves.startWaveSensor = Pickup("ArenaEntry", 60f).GetComponent<PlayerSensor>();
+            waves.safetyDeathTriggers = new GameObject[0];
+            waves.saveIdentifiersEnd = new ZalveLor.SaveGame.SaveGameIdentifier[0];
+            waves.waves = new[]
+            {
+                Wave(new SpawnWavesManager.SpawnWaveElement
+                {
+                    prefab = EnemyPrefab(), quantity = 1, availableSpawnPoints = new[] { spawnPoint.transform }, startEvent = "",
+                })
+            };
+            waves.PreloadAllWaves(0f, 0);
+
+            message = new GameObject("FightMessage");
+            message.AddComponent<Animator>();
+            var fight = message.AddComponent<FightMessageCtrl>();
+            fight.showMessageSound = "pickup";
+            fight.additionalSounds = new string[0];
+        });
+        message.SetActive(false);
+        message.SetActive(true);
+
+        waves.Begin();
+        Engine.RunFrames(3);
+
+        Assert.Single(Array.FindAll(UnityEngine.Object.FindObjectsOfType<AudioSourceController>(), c => c.Source.isPlaying));
+    }
+
     // J24: src's PoolManager hands a released instance back on the next spawn from the same pool instead of making a new one.
     [Fact]
     public void PoolManagerReusesAReleasedInstance()

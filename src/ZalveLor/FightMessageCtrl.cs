@@ -20,11 +20,15 @@ namespace ZalveLor {
 			_sfxm = FindObjectOfType<SoundFXManager>();
 			_am = FindObjectOfType<AudioManager>();
 
-			// Handlers are added on every enable and never removed here, so enabling twice plays
-			// the message twice per wave start.
 			_waves = FindObjectsOfType<SpawnWavesManager>();
 			foreach( SpawnWavesManager manager in _waves ) {
 				manager.WavesStarted += OnWavesStarted;
+			}
+		}
+
+		void OnDisable() {
+			foreach( SpawnWavesManager manager in _waves ) {
+				manager.WavesStarted -= OnWavesStarted;
 			}
 		}
 
