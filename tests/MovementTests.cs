@@ -325,6 +325,21 @@ public class JumpTests : MovementTest
         Assert.Equal(ground, player.transform.position.y, 1);
     }
 
+    // Each player's JumpCtrl reads its own input source: the second pad's Jump leaves player one standing.
+    [Fact]
+    public void AnotherPlayersJumpPressDoesNotJump()
+    {
+        Level(JumpTree);
+        Engine.RunFrames(20);
+
+        InputScript.Set(1, "Jump", 1f);
+        Engine.Frame();
+        InputScript.Set(1, "Jump", 0f);
+        Engine.RunFrames(3);
+
+        Assert.Equal("Idle", State);
+    }
+
     [Fact]
     public void JumpKeepsHorizontalSpeedPointedTheWayThePlayerFaces()
     {
@@ -338,6 +353,34 @@ public class JumpTests : MovementTest
 
         // The speed set is 3; one step of ground friction (0.6 g dt) has taken a little of it before the jump reads it.
         Assert.InRange(player.actionsFsm.FsmVariables.GetFsmVector3("jumpForce").Value.x, -3f, -2.8f);
+    }
+}
+
+public class PositionActionTests : GameTest
+{
+    // IncreaseObjectPosition adds its values to the target's position; axes set to None stay as they are.
+    [Fact]
+    public void IncreaseObjectPositionAddsToTheTargetsPosition()
+    {
+        GameObject crate = null;
+        Engine.Build(() =>
+        {
+            crate = new GameObject("Crate");
+            crate.transform.position = new Vector3(3f, 1f, 2f);
+            var rhino = Scenes.Character("Rhino", PlayerController.Character.Rhino, new Vector3(0f, 0f, 0f));
+            var fsm = rhino.AddComponent<PlayMakerFSM>();
+            fsm.FsmName = "Props";
+            var move = fsm.Fsm.AddState("Move").AddAction<IncreaseObjectPosition>();
+            move.target = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = crate };
+            move.otherTargets = new FsmArray();
+            move.X = 2f;
+            move.Y = new FsmFloat { UseVariable = true };
+            move.Z = -0.5f;
+            move.space = Space.World;
+        });
+        Engine.RunFrames(1);
+
+        Assert.Equal(new Vector3(5f, 1f, 1.5f), crate.transform.position);
     }
 }
 
@@ -491,6 +534,31 @@ public class MoveInputTests : MovementTest
         Engine.RunFrames(30);
         Tap("Punch");
         Assert.Equal("Idle", State);
+    }
+
+    // IdleInputListener sends the move event of the stick's stronger axis, whichever way the stick points.
+    [Theory]
+    [InlineData("MoveHorizontal", 1f, "MoveX")]
+    [InlineData("MoveHorizontal", -1f, "MoveX")]
+    [InlineData("MoveVertical", 1f, "MoveZ")]
+    [InlineData("MoveVertical", -1f, "MoveZ")]
+    public void IdleInputListenerSendsTheMoveOfTheStrongerAxis(string axis, float value, string state)
+    {
+        Level((go, fsm) =>
+        {
+            go.AddComponent<FatalityWeaponSlotCtrl>();
+            var idle = fsm.Fsm.AddState("Idle");
+            var listener = idle.AddAction<IdleInputListener>();
+            listener.bufferSeconds = 0.05f;
+            listener.moveHorizontalEvent = FsmEvent.GetFsmEvent("MOVE_X");
+            listener.moveVerticalEvent = FsmEvent.GetFsmEvent("MOVE_Z");
+            idle.AddTransition("MOVE_X", "MoveX").AddTransition("MOVE_Z", "MoveZ");
+            fsm.Fsm.AddState("MoveX");
+            fsm.Fsm.AddState("MoveZ");
+        });
+        Press(axis, value);
+        Engine.RunFrames(10);
+        Assert.Equal(state, State);
     }
 
     [Fact]

@@ -245,6 +245,38 @@ public class HudTests : GameTest
     }
 }
 
+/// <summary>J38: an animated HUD image (as LifeBar's gain animation) steps through every sprite of its sequence, the last one included.</summary>
+public class AnimatedImageTests : GameTest
+{
+    [Fact]
+    public void PlayOnceShowsEverySpriteOfTheSequence()
+    {
+        var frames = new[] { new Sprite(), new Sprite(), new Sprite() };
+        AnimatedImageCtrl animation = null;
+        Engine.Build(() =>
+        {
+            var go = new GameObject("LifeGain");
+            animation = go.AddComponent<AnimatedImageCtrl>();
+            animation.targetImage = GameUi.Image(go);
+            animation.spriteSequence = ScriptableObject.CreateInstance<SpriteSequence>();
+            animation.spriteSequence.frames = frames;
+            animation.fps = 10f;
+        });
+        Engine.RunFrames(1);
+
+        animation.PlayOnce();
+        var shown = new System.Collections.Generic.HashSet<Sprite>();
+        for (var i = 0; i < 60 && animation.IsPlaying; i++)
+        {
+            shown.Add(animation.targetImage.sprite);
+            Engine.RunFrames(1);
+        }
+
+        Assert.False(animation.IsPlaying);
+        Assert.Equal(3, shown.Count);
+    }
+}
+
 /// <summary>J39: the pause button stops time and loads the pause menu scene additively.</summary>
 public class PauseTests : GameTest
 {
@@ -862,6 +894,55 @@ public class DialogueTests : GameTest
         Assert.False(DialogueManager.Instance.dialogueHappening);
         Assert.False(screen.gameObject.activeSelf);
         Assert.Equal(1, finished);
+    }
+
+    // Paging on in a two-way dialogue while a long page is still typing leaves only the new page's text.
+    [Fact]
+    public void PagingOnWhileTypingShowsOnlyTheNewPage()
+    {
+        Boot();
+        DialogueScreenCtrl screen = null;
+        DialogueConversation conversation = null;
+        Engine.Build(() =>
+        {
+            GameUi.Create();
+            new GameObject("Localization").AddComponent<ZalveLor.Localization.LocalizationManager>();
+            var screenGo = new GameObject("DialogueScreen");
+            screenGo.AddComponent<RectTransform>();
+            screen = screenGo.AddComponent<DialogueScreenCtrl>();
+            screen.characterName = GameUi.Text(screenGo);
+            screen.pageText = GameUi.Text(screenGo);
+            screen.currentPageText = GameUi.Text(screenGo);
+            screen.backgroundImage = GameUi.Image(screenGo);
+            screen.characterImage = GameUi.Image(screenGo);
+            screen.rightArrowImage = GameUi.Image(screenGo);
+            screen.leftArrowImage = GameUi.Image(screenGo);
+            screen.circularProgressImage = GameUi.Image(screenGo);
+            screen.dismissButton = new GameObject("Dismiss");
+            screen.nextPageText = new GameObject("Next");
+            screen.dismissAction = InputManager.InputAction.Punch;
+            screen.amountToDismiss = 1f;
+            new GameObject("Dialogues").AddComponent<DialogueManager>().dialogueScreen = screen;
+
+            conversation = ScriptableObject.CreateInstance<DialogueConversation>();
+            conversation.type = DialogueConversation.DialogueType.BothWays;
+            conversation.pages = new[]
+            {
+                new DialogueConversation.ConversationPage { characterName = "Guard", content = new string('a', 100) },
+                new DialogueConversation.ConversationPage { characterName = "Guard", content = "Go on." },
+            };
+        });
+        Engine.RunFrames(2);
+
+        DialogueManager.Instance.StartDialogue(conversation);
+        Engine.RunFrames(6);
+        InputScript.Set(0, "MoveHorizontal", 1f);
+        Engine.RunFrames(1);
+        InputScript.Set(0, "MoveHorizontal", 0f);
+        Engine.RunFrames(180);
+
+        Assert.Equal("2/2", screen.currentPageText.text);
+        Assert.Equal("Go on.", screen.pageText.text);
     }
 
     static void Confirm()

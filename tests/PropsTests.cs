@@ -247,6 +247,37 @@ public class PropTests : PropsTest
     }
 }
 
+public class GateLookupTests : PropsTest
+{
+    // GetClosestGate stores the nearest gate and finishes, so the state's FINISHED transition is taken.
+    [Fact]
+    public void GetClosestGateStoresTheNearestGateAndFinishes()
+    {
+        PlayMakerFSM fsm = null;
+        GameObject near = null;
+        Engine.Build(() =>
+        {
+            near = new GameObject("NearGate");
+            near.transform.position = new Vector3(3f, 0f, 0f);
+            near.AddComponent<AudioSource>();
+            near.AddComponent<GateCtrl>();
+            var far = new GameObject("FarGate");
+            far.transform.position = new Vector3(30f, 0f, 0f);
+            far.AddComponent<AudioSource>();
+            far.AddComponent<GateCtrl>();
+            var rhino = Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            fsm = Fsm(rhino, "Gates");
+            fsm.Fsm.AddState("Find").AddAction<GetClosestGate>().storeObject = fsm.FsmVariables.GetFsmGameObject("gate");
+            fsm.Fsm.GetState("Find").AddTransition(FsmEvent.Finished.Name, "Found");
+            fsm.Fsm.AddState("Found");
+        });
+        Engine.RunFrames(2);
+
+        Assert.Same(near, fsm.FsmVariables.GetFsmGameObject("gate").Value);
+        Assert.Equal("Found", fsm.ActiveStateName);
+    }
+}
+
 public class HazardTests : PropsTest
 {
     [Fact]
@@ -299,6 +330,30 @@ public class CameraTests : PropsTest
         Seconds(1.2f);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("Done", fsm.ActiveStateName);
+    }
+}
+
+public class CameraShakeTests : PropsTest
+{
+    // CameraShakeSmooth shakes the main camera around where it stands, wherever the level is.
+    [Fact]
+    public void SmoothShakeStaysAroundTheCamerasPosition()
+    {
+        GameObject camera = null;
+        Engine.Build(() =>
+        {
+            camera = new GameObject("MainCamera");
+            camera.AddComponent<Camera>();
+            camera.tag = "MainCamera";
+            camera.transform.position = new Vector3(100f, 50f, -10f);
+            var rhino = Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            var shake = Fsm(rhino, "Camera").Fsm.AddState("Shake").AddAction<CameraShakeSmooth>();
+            shake.stepSpeed = 0.5f;
+            shake.duration = 0.15f;
+        });
+        Engine.RunFrames(15);
+
+        Assert.True(Vector3.Distance(new Vector3(100f, 50f, -10f), camera.transform.position) < 1f, "camera at " + camera.transform.position);
     }
 }
 

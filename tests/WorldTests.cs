@@ -28,7 +28,7 @@ public abstract class WorldTest : GameTest
         Engine.RunFrames(3);
     }
 
-    /// <summary>Audio (pooled sound effects), pickup sounds, collectables save and the weapons list.</summary>
+    /// <summary>The level's audio given pooled sound effects, pickup sounds, collectables save and the weapons list.</summary>
     static void LevelManagers()
     {
         var sfxPrefab = new GameObject("SfxSource");
@@ -40,7 +40,7 @@ public abstract class WorldTest : GameTest
         new GameObject("Everything").AddComponent<SpawnPool>();
 
         var managers = new GameObject("LevelManagers");
-        var audio = managers.AddComponent<AudioManager>();
+        var audio = UnityEngine.Object.FindObjectOfType<AudioManager>();
         audio.sfxPrefab = sfxPrefab;
         audio.musicPrefab = sfxPrefab;
         managers.AddComponent<SoundFXManager>().references = new[]
@@ -310,6 +310,91 @@ public class EnemyAITests : WorldTest
     }
 }
 
+public class EnemyVersionTests : WorldTest
+{
+    /// <summary>A "BigSheep" enemy whose AI FSM checks its version against "Big": Check -SAME-> Same, -OTHER-> Other.</summary>
+    static PlayMakerFSM VersionCheck(bool stringContains, bool weighted)
+    {
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            var sheep = Scenes.Character("Sheep", PlayerController.Character.SheepNew, Vector3.zero);
+            var enemy = Child(sheep, "Enemy").AddComponent<ZalveLor.CharacterSpecific.EnemyCtrl>();
+            enemy.version = ScriptableObject.CreateInstance<EnemyVersion>();
+            enemy.version.versionName = "BigSheep";
+            enemy.version.enemySkin = "";
+            fsm = sheep.AddComponent<PlayMakerFSM>();
+            fsm.FsmName = "AIDecisionTree";
+            var check = fsm.Fsm.AddState("Check");
+            if (weighted)
+            {
+                var random = check.AddAction<EnemyGetVersionNameRandom>();
+                random.compareWith = "Big";
+                random.stringContains = stringContains;
+                random.eventsIfEquals = new[] { FsmEvent.GetFsmEvent("SAME") };
+                random.weightsIfEquals = new FsmFloat[] { 1f };
+                random.eventsIfDifferent = new[] { FsmEvent.GetFsmEvent("OTHER") };
+                random.weightsIfDifferent = new FsmFloat[] { 1f };
+            }
+            else
+            {
+                var exact = check.AddAction<EnemyGetVersionName>();
+                exact.compareWith = "Big";
+                exact.stringContains = stringContains;
+                exact.eventIfEquals = FsmEvent.GetFsmEvent("SAME");
+                exact.eventIfDifferent = FsmEvent.GetFsmEvent("OTHER");
+            }
+            check.AddTransition("SAME", "Same").AddTransition("OTHER", "Other");
+            fsm.Fsm.AddState("Same");
+            fsm.Fsm.AddState("Other");
+        });
+        Engine.RunFrames(2);
+        return fsm;
+    }
+
+    // J25: stringContains set matches a version name containing the text; unset asks for the exact name.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void VersionCheckMatchesByContainsOnlyWhenStringContainsIsSet(bool weighted)
+    {
+        Assert.Equal("Same", VersionCheck(true, weighted).ActiveStateName);
+        Engine.Reset();
+        Assert.Equal("Other", VersionCheck(false, weighted).ActiveStateName);
+    }
+}
+
+public class PointTests : WorldTest
+{
+    // GetPointRandom picks only among the points it names.
+    [Fact]
+    public void GetPointRandomPicksOnlyAmongTheNamedPoints()
+    {
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            foreach (var name in new[] { "A", "B", "C" })
+                new GameObject(name).AddComponent<PointCtrl>();
+            fsm = new GameObject("Picker").AddComponent<PlayMakerFSM>();
+            var pick = fsm.Fsm.AddState("Pick").AddAction<GetPointRandom>();
+            pick.pointNames = new[] { "A", "B" };
+            pick.storeObject = fsm.FsmVariables.GetFsmGameObject("point");
+            fsm.Fsm.GetState("Pick").AddTransition(FsmEvent.Finished.Name, "Picked");
+            fsm.Fsm.AddState("Picked").AddTransition("AGAIN", "Pick");
+        });
+        Engine.RunFrames(2);
+
+        var picked = new System.Collections.Generic.HashSet<string>();
+        for (var i = 0; i < 30; i++)
+        {
+            picked.Add(fsm.FsmVariables.GetFsmGameObject("point").Value.name);
+            fsm.SendEvent("AGAIN");
+        }
+
+        Assert.DoesNotContain("C", picked);
+    }
+}
+
 public class FsmSwitchingTests : WorldTest
 {
     // J23: switching a character to its Reactions FSM pauses ActionTree and AI; GoToActionsFSM brings the ActionTree back with an event.
@@ -539,6 +624,44 @@ public class WavesTests : WorldTest
         Assert.True(enemy.gameObject.activeSelf);
         Assert.Equal(15f, enemy.transform.position.x, 1);
         Assert.Equal(2f, enemy.transform.position.z, 1);
+    }
+
+    // J24/J38: the fight message shown at a wave start plays its sound once, also after the message object was turned off and on.
+    [Fact]
+    public void FightMessagePlaysOnceAtTheWaveStartAfterBeingReenabled()
+    {
+        SpawnWavesManager waves = null;
+        GameObject message = null;
+        BootWith(() =>
+        {
+            var spawnPoint = new GameObject("WaveSpawn");
+            spawnPoint.transform.position = new Vector3(20f, 0f, 3f);
+            waves = new GameObject("Arena").AddComponent<SpawnWavesManager>();
+            waves.startWaveSensor = Pickup("ArenaEntry", 60f).GetComponent<PlayerSensor>();
+            waves.safetyDeathTriggers = new GameObject[0];
+            waves.saveIdentifiersEnd = new ZalveLor.SaveGame.SaveGameIdentifier[0];
+            waves.waves = new[]
+            {
+                Wave(new SpawnWavesManager.SpawnWaveElement
+                {
+                    prefab = EnemyPrefab(), quantity = 1, availableSpawnPoints = new[] { spawnPoint.transform }, startEvent = "",
+                })
+            };
+            waves.PreloadAllWaves(0f, 0);
+
+            message = new GameObject("FightMessage");
+            message.AddComponent<Animator>();
+            var fight = message.AddComponent<FightMessageCtrl>();
+            fight.showMessageSound = "pickup";
+            fight.additionalSounds = new string[0];
+        });
+        message.SetActive(false);
+        message.SetActive(true);
+
+        waves.Begin();
+        Engine.RunFrames(3);
+
+        Assert.Single(Array.FindAll(UnityEngine.Object.FindObjectsOfType<AudioSourceController>(), c => c.Source.isPlaying));
     }
 
     // J24: src's PoolManager hands a released instance back on the next spawn from the same pool instead of making a new one.
