@@ -182,6 +182,35 @@ public class HitRuleTests : CombatTest
         Assert.Equal("Default", State(sheep, "Reactions"));
     }
 
+    // r5 TriggerReactionRepeated: maxIterations 3 lands 3 reactions, not 5.
+    [Fact]
+    public void TriggerReactionRepeatedStopsAtMaxIterations()
+    {
+        GameObject rhino = null, sheep = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 5f);
+            Reactions(sheep);
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("DRAIN", "Drain");
+            var repeated = fsm.AddState("Drain").AddAction<TriggerReactionRepeated>();
+            repeated.player = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject };
+            repeated.player.GameObject.Value = sheep;
+            repeated.data = new ReactionData { reactionName = "HIT_HIGH", damage = 10f, blockBreak = true };
+            repeated.initialDelay = 0f;
+            repeated.delayBetween = 0.1f;
+            repeated.maxIterations = 3;
+            repeated.conditions = new ZalveLor.Conditions.SensePlayerCondition[0];
+        });
+        Engine.RunFrames(2);
+
+        Fsm(rhino, "ActionTree").SendEvent("DRAIN");
+        Engine.RunFrames(60);
+
+        Assert.Equal(970f, Player(sheep).life);
+    }
+
     [Fact]
     public void ApplyDamageGoesThroughTheDamageManagerAfterItsDelay()
     {

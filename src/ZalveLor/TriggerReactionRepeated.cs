@@ -49,9 +49,8 @@ namespace ZalveLor {
                 // A maxIterations of zero or less repeats until the state exits.
                 if (maxIterations.Value > 0)
                 {
-                    // The check runs before the counter increments, so maxIterations 3 sends 5
-                    // reactions.
-                    keepGoing = _iterations <= maxIterations.Value;
+                    // The reaction below is the (_iterations + 1)th; the last one ends the loop.
+                    keepGoing = _iterations + 1 < maxIterations.Value;
                 }
 
                 _player.TriggerReaction(data, Owner);
