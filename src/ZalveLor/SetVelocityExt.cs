@@ -23,9 +23,8 @@ namespace ZalveLor {
             var difference = targetVelocity.Value - playerCtrl.rigidbody.velocity;
 
             if (followFacing.Value) {
-                // Flipping the difference, not the target, means a follow-facing target differs
-                // from the mirrored target whenever x velocity is not zero.
-                difference.x *= playerCtrl.facingRight ? 1f : -1f;
+                // The target is mirrored, then the current x velocity is taken off it.
+                difference.x = targetVelocity.Value.x * (playerCtrl.facingRight ? 1f : -1f) - playerCtrl.rigidbody.velocity.x;
             }
         
             if (ignoreX.Value) difference.x = 0;
