@@ -271,6 +271,52 @@ public class JumpTests : MovementTest
 
         Assert.Equal(-3f, player.actionsFsm.FsmVariables.GetFsmVector3("jumpForce").Value.x, 1);
     }
+
+    // r5 SetLandingMaterial: leaving the landing state gives the collider back the material it had.
+    [Fact]
+    public void LandingMaterialIsSwappedBackOnExit()
+    {
+        var own = new PhysicMaterial { name = "Own" };
+        Level((go, fsm) =>
+        {
+            go.GetComponent<Collider>().material = own;
+            fsm.Fsm.AddState("Idle").AddTransition("LAND", "Land");
+            fsm.Fsm.AddState("Land").AddAction<SetLandingMaterial>().physicMaterial = new FsmObject { Value = new PhysicMaterial { name = "Landing" } };
+            fsm.Fsm.GetState("Land").AddTransition("DONE", "Idle");
+        });
+
+        player.actionsFsm.SendEvent("LAND");
+        Assert.Equal("Landing", player.MainCollider.material.name);
+        player.actionsFsm.SendEvent("DONE");
+
+        Assert.Same(own, player.MainCollider.material);
+    }
+}
+
+public class VelocityTests : MovementTest
+{
+    // r5 SetVelocityExt: with followFacing, a left-facing player reaches the mirrored target, whatever its speed before.
+    [Fact]
+    public void SetVelocityExtFollowingFacingReachesTheMirroredTarget()
+    {
+        Level((go, fsm) =>
+        {
+            fsm.Fsm.AddState("Idle").AddTransition("KICK", "Kick");
+            var set = fsm.Fsm.AddState("Kick").AddAction<SetVelocityExt>();
+            set.targetVelocity = new Vector3(5f, 0f, 0f);
+            set.followFacing = true;
+            set.ignoreY = true;
+            set.ignoreZ = true;
+        });
+        player.transform.position = new Vector3(0f, 20f, 0f);
+        player.facingRight = false;
+        player.rigidbody.velocity = new Vector3(-2f, 0f, 0f);
+
+        player.actionsFsm.SendEvent("KICK");
+        Engine.Frame();
+
+        Assert.Equal(-5f, player.rigidbody.velocity.x, 2);
+    }
 }
 
 public class CoyoteTests : MovementTest

@@ -12,6 +12,8 @@ namespace ZalveLor
         [ObjectType(typeof(PhysicMaterial))]
         public FsmObject physicMaterial;
 
+        private PhysicMaterial _oldMaterial;
+
         public override void OnEnter()
         {
             // For the Rat character the collider's material is never touched, neither here nor on
@@ -22,6 +24,7 @@ namespace ZalveLor
                 return;
             }
 
+            _oldMaterial = playerCtrl.MainCollider.material;
             playerCtrl.MainCollider.material = (PhysicMaterial)physicMaterial.Value;
         }
 
@@ -30,8 +33,7 @@ namespace ZalveLor
             if (playerCtrl.character == PlayerController.Character.Rat)
                 return;
 
-            // Exit clears the material to null instead of restoring the previous one.
-            playerCtrl.MainCollider.material = null;
+            playerCtrl.MainCollider.material = _oldMaterial;
         }
     }
 }
