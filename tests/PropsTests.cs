@@ -325,4 +325,44 @@ public class EffectTests : PropsTest
         Assert.DoesNotContain(spawned, t => t.name.StartsWith("HitPrefab"));
         Assert.True(PathologicalGames.PoolManager.Pools["Everything"].IsSpawned(bloodInstance));
     }
+
+    // r5 SpawnVisualEffect: a kept-facing effect is mirrored, and its offset flipped, only for a character facing left.
+    [Theory]
+    [InlineData(false, -1f)]
+    [InlineData(true, 1f)]
+    public void SpawnVisualEffectFollowsTheCharactersFacing(bool facingRight, float side)
+    {
+        GameObject rhino = null;
+        PlayMakerFSM fx = null;
+        SpawnVisualEffect spawn = null;
+        var dust = new GameObject("DustPrefab");
+        Engine.Build(() =>
+        {
+            new GameObject("Everything").AddComponent<PathologicalGames.SpawnPool>();
+            new GameObject("VFX").AddComponent<VisualFXManager>().references = new[] { new VisualFXManager.VisualFXReference { id = "Dust", prefab = dust } };
+            rhino = Character("Rhino", PlayerController.Character.Rhino, new Vector3(3f, 0f, 0f));
+            fx = Fsm(rhino, "Fx");
+            var fsm = fx.Fsm;
+            fsm.AddState("Idle").AddTransition("DUST", "Dust");
+            spawn = fsm.AddState("Dust").AddAction<SpawnVisualEffect>();
+            spawn.fxName = "Dust";
+            spawn.spawnTarget = new FsmOwnerDefault();
+            spawn.parent = false;
+            spawn.keepFacing = true;
+            spawn.flipRotation = false;
+            spawn.position = new Vector3(1f, 0f, 0f);
+            spawn.scale = Vector3.one;
+            spawn.delay = 0f;
+            spawn.instantiated = new FsmGameObject();
+        });
+        Engine.Frame();
+        rhino.GetComponent<PlayerController>().facingRight = facingRight;
+
+        fx.SendEvent("DUST");
+        Engine.Frame();
+
+        var effect = spawn.instantiated.Value.transform;
+        Assert.Equal(3f + side, effect.position.x, 3);
+        Assert.Equal(side, effect.localScale.x, 3);
+    }
 }

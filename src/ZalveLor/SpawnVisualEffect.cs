@@ -80,8 +80,8 @@ namespace ZalveLor
       }
       
       Vector3 offset = position.Value;
-      // Facing right means an x scale above 1; a scale of exactly 1 counts as facing left.
-      bool facingRight = Owner.transform.localScale.x > 1;
+      // Facing right means a positive x scale, as PlayerController.facingRight reads it.
+      bool facingRight = Owner.transform.localScale.x > 0;
       if (!facingRight) offset.x = -offset.x;
 
       var scaleVal = scale.Value;
@@ -102,8 +102,7 @@ namespace ZalveLor
       }
 
       _instantiated.transform.position += offset;
-      // This sets the unmirrored scale.Value, so scaleVal's flip is not applied.
-      _instantiated.transform.localScale = scale.Value;
+      _instantiated.transform.localScale = scaleVal;
       
       _spawner = null;
     }
