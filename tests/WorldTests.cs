@@ -132,6 +132,42 @@ public class WeaponsTests : WorldTest
     }
 }
 
+public class ThrowTests : WorldTest
+{
+    // r5 ThrowShuriken: the shuriken starts at the thrower plus spawnOffset, its x mirrored when facing left.
+    [Fact]
+    public void ShurikenSpawnsAtTheMirroredOffset()
+    {
+        BootWith(() =>
+        {
+            var prefab = new GameObject("Shuriken");
+            prefab.transform.position = new Vector3(100f, 0f, 0f);
+            prefab.AddComponent<Rigidbody>().isKinematic = true;
+            prefab.AddComponent<BoxCollider>().isTrigger = true;
+            prefab.AddComponent<PlayerSensor>();
+            prefab.AddComponent<ShurikenCtrl>().reactionData = new ReactionData();
+
+            var tree = ActionTree(GameObject.Find("Rhino")).Fsm;
+            tree.GetState("Idle").AddTransition("THROW", "Throw");
+            var thrower = tree.AddState("Throw").AddAction<ThrowShuriken>();
+            thrower.shurikenPrefab = prefab;
+            thrower.damage = 10f;
+            thrower.speed = 0f;
+            thrower.delay = 0f;
+            thrower.spawnOffset = new Vector3(1f, 1.5f, 0f);
+            thrower.shurikens = new[] { new ShurikenCtrl.ShurikenData() };
+        });
+        Rhino.facingRight = false;
+        var from = Rhino.transform.position;
+
+        Rhino.actionsFsm.SendEvent("THROW");
+        Engine.Frame();
+
+        var thrown = Array.Find(UnityEngine.Object.FindObjectsOfType<ShurikenCtrl>(), s => s.ready);
+        Assert.Equal(from + new Vector3(-1f, 1.5f, 0f), thrown.transform.position);
+    }
+}
+
 public class PickupsTests : WorldTest
 {
     static void BottleLevel()

@@ -42,13 +42,13 @@ namespace ZalveLor {
 				if (followFacing.Value)
 					spawnRot = playerCtrl.facingRight ? shuriken.spawnDegrees : GetFacingRotation(shuriken.spawnDegrees);
 
-				// This mirrored pos is computed but never used; spawning uses the player position.
+				// Facing left mirrors the offset's x about the player.
 				var pos = playerCtrl.transform.position + spawnOffset.Value;
 				if (followFacing.Value && !playerCtrl.facingRight) {
-					pos.x = -pos.x;
+					pos.x -= 2 * spawnOffset.Value.x;
 				}
 
-				obj.transform.SetPositionAndRotation(playerCtrl.transform.position, Quaternion.Euler(0, 0, spawnRot));
+				obj.transform.SetPositionAndRotation(pos, Quaternion.Euler(0, 0, spawnRot));
 				var ctrl = obj.GetComponent<ShurikenCtrl>();
 				ctrl.reactionData.damage = damage.Value;
 				ctrl.defaultSpeed = speed.Value;
