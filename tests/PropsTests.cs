@@ -153,6 +153,72 @@ public class PropTests : PropsTest
     }
 }
 
+public class TeleporterTests : PropsTest
+{
+    /// <summary>A 2 m trigger zone at the origin whose end point lies 10 m to the right, outside it.</summary>
+    static GameObject Zone(out Transform end)
+    {
+        var zone = new GameObject("Teleporter");
+        zone.AddComponent<BoxCollider>().isTrigger = true;
+        zone.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+        end = new GameObject("End").transform;
+        end.position = new Vector3(10f, 0f, 0f);
+        return zone;
+    }
+
+    // r6 PlayerTeleporterCtrl: the player is carried all the way to the end point even after leaving the zone on the way.
+    [Fact]
+    public void PlayerTeleporterCarriesThePlayerToTheEndPoint()
+    {
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            Transform end;
+            var teleporter = Zone(out end).AddComponent<ZalveLor.NewZalveLor.Scripts.Controllers.PlayerTeleporterCtrl>();
+            teleporter.allowedCharacters = new[] { PlayerController.Character.Rhino };
+            teleporter.movementDuration = 0.5f;
+            teleporter.endPoint = end;
+            teleporter.setKinematic = true;
+            teleporter.toActivateOnEnter = new GameObject[0];
+            rhino = Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+        });
+        Seconds(1f);
+
+        Assert.Equal(10f, rhino.transform.position.x, 3);
+    }
+
+    // r5 TrashBinTeleporterCtrl: the same for a trash bin.
+    [Fact]
+    public void TrashBinTeleporterCarriesTheBinToTheEndPoint()
+    {
+        GameObject bin = null;
+        Engine.Build(() =>
+        {
+            Transform end;
+            var teleporter = Zone(out end).AddComponent<TrashBinTeleporterCtrl>();
+            teleporter.movementDuration = 0.5f;
+            teleporter.endPoint = end;
+            teleporter.toActivateOnEnter = new GameObject[0];
+            bin = new GameObject("TrashBin");
+            bin.AddComponent<Rigidbody>().isKinematic = true;
+            var ctrl = bin.AddComponent<TrashBinCtrl>();
+            ctrl.mainCollider = bin.AddComponent<BoxCollider>();
+            ctrl.mesh = new GameObject("Mesh");
+            ctrl.colliders = new GameObject("Colliders");
+            ctrl.compressedMesh = new GameObject("FlatMesh");
+            ctrl.compressedColliders = new GameObject("FlatColliders");
+            ctrl.groundHitParticles = new GameObject("Dust");
+            var ground = new GameObject("Ground");
+            ground.transform.SetParent(bin.transform, false);
+            ground.AddComponent<SquareGroundChecker>();
+            ctrl.reactionRangeSensor = new GameObject("Range").AddComponent<PlayerSensor>();
+        });
+        Seconds(1f);
+
+        Assert.Equal(10f, bin.transform.position.x, 3);
+    }
+}
+
 public class HazardTests : PropsTest
 {
     [Fact]

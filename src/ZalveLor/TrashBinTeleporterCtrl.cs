@@ -64,11 +64,11 @@ namespace ZalveLor
 
 		private IEnumerator MoveTrashBin()
 		{
-			// Each step writes world position, so the reparenting does not shift the path; if
-			// _trashBin is cleared on exit before the animation ends, the callback dereferences
-			// null.
+			// Each step writes world position, so the reparenting does not shift the path; the bin
+			// is kept here because leaving the trigger on the way clears _trashBin.
+			var trashBin = _trashBin;
 			yield return Curves.Animate(0, movementDuration, Curves.GetCurve(movementCurve),
-				t => _trashBin.transform.position = Vector3.Lerp(_startPosition, endPoint.position, t));
+				t => trashBin.transform.position = Vector3.Lerp(_startPosition, endPoint.position, t));
 
 			_trashBinMover = null;
 		}

@@ -71,9 +71,9 @@ namespace ZalveLor.NewZalveLor.Scripts.Controllers
 
         private System.Collections.IEnumerator MoveTrashBin()
         {
-            // The lambda reads _player on every frame, so it fails if the player exits before the
-            // movement ends.
-            yield return Curves.Animate(0, movementDuration, Curves.GetCurve(movementCurve), f => _player.transform.position = Vector3.Lerp(_startPosition, endPoint.position, f));
+            // The player is kept here because leaving the trigger on the way clears _player.
+            var player = _player;
+            yield return Curves.Animate(0, movementDuration, Curves.GetCurve(movementCurve), f => player.transform.position = Vector3.Lerp(_startPosition, endPoint.position, f));
             _playerMover = null;
         }
     }
