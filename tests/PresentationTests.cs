@@ -152,6 +152,44 @@ public class HudTests : GameTest
     }
 }
 
+/// <summary>Button prompts shown over the HUD by UIPromptsManager.</summary>
+public class PromptTests : GameTest
+{
+    static UIPromptIndicatorCtrl Prompt(GameObject manager, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(manager.transform);
+        go.AddComponent<Animator>();
+        return go.AddComponent<UIPromptIndicatorCtrl>();
+    }
+
+    // r5 UIPromptsManager: a delayed prompt still shows itself when another prompt is asked for before its delay ends.
+    [Fact]
+    public void ADelayedPromptShowsEvenAfterAnotherPromptIsAskedFor()
+    {
+        Boot();
+        UIPromptsManager prompts = null;
+        UIPromptIndicatorCtrl jump = null, punch = null;
+        Engine.Build(() =>
+        {
+            GameUi.Create();
+            new GameObject("Icons").AddComponent<InputIconsManager>().pairs = new InputIconPair[0];
+            var manager = new GameObject("Prompts");
+            jump = Prompt(manager, "Jump_PC");
+            punch = Prompt(manager, "Punch_PC");
+            prompts = manager.AddComponent<UIPromptsManager>();
+        });
+        Engine.RunFrames(2);
+
+        prompts.ShowPrompt("Jump", true, 0.5f, false, Vector2.zero, false, null);
+        prompts.ShowPrompt("Punch", true, 0f, false, Vector2.zero, false, null);
+        Engine.RunFrames(60);
+
+        Assert.True(punch.showing);
+        Assert.True(jump.showing);
+    }
+}
+
 /// <summary>J39: the pause button stops time and loads the pause menu scene additively.</summary>
 public class PauseTests : GameTest
 {

@@ -74,9 +74,8 @@ namespace ZalveLor
 				return null;
 			}
 
-			// Each call overwrites _delayer and _currentPrompt; an earlier pending delay then acts
-			// on the newest prompt, not its own.
-			_delayer = StartCoroutine(DelayPrompt(delay, delayRealTime, show));
+			// Each delay acts on the prompt it was started for, even if a newer one is shown meanwhile.
+			_delayer = StartCoroutine(DelayPrompt(_currentPrompt, delay, delayRealTime, show));
 
 			return _currentPrompt;
 		}
@@ -89,7 +88,7 @@ namespace ZalveLor
 			return currentName + "_PC";
 		}
 
-		private IEnumerator DelayPrompt(float delay, bool delayRealTime, bool show)
+		private IEnumerator DelayPrompt(UIPromptIndicatorCtrl prompt, float delay, bool delayRealTime, bool show)
 		{
 			if (delayRealTime)
 				yield return new WaitForSecondsRealtime(delay);
@@ -100,12 +99,12 @@ namespace ZalveLor
 			{
 				// Checked again after the delay, since the prompt may have started showing
 				// meanwhile.
-				if (!_currentPrompt.showing)
-					_currentPrompt.PlayAnimation(false);
+				if (!prompt.showing)
+					prompt.PlayAnimation(false);
 			}
 			else
 			{
-				_currentPrompt.StopAnimation();
+				prompt.StopAnimation();
 			}
 		}
 	}
