@@ -475,4 +475,24 @@ public class ShopTests : WorldTest
         Assert.Equal(1, item.availableStocks);
         Assert.False(button.interactable);
     }
+
+    // r5 ShopCtrl: the shop opens with its first offered item selected, not a listed item this shop doesn't offer.
+    [Fact]
+    public void TheShopOpensOnItsFirstOfferedItem()
+    {
+        BootWith(() =>
+        {
+            ShopScreen();
+            var shells = Child(GameObject.Find("Shop"), "Shells");
+            shells.transform.SetAsFirstSibling();
+            shells.AddComponent<UnityEngine.UI.Button>();
+            var item = shells.AddComponent<ShopItemCtrl>();
+            item.type = new ShopDataManager.ShopItemData { type = ShopItemType.ShotgunShell };
+            item.selectionFrameImage = UiChild<UnityEngine.UI.Image>(shells, "Frame");
+        });
+        var bottle = GameObject.Find("Bottle").GetComponent<ShopItemCtrl>();
+
+        Assert.Same(bottle.gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+        Assert.True(bottle.selectionFrameImage.gameObject.activeSelf);
+    }
 }

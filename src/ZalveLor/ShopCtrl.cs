@@ -191,9 +191,8 @@ namespace ZalveLor
 
         private void SetFirstItemAsSelected()
         {
-            // This takes the first child even if it was disabled as unavailable, and throws when
-            // the shop has no items.
-            var firstItem = _allItems.First();
+            // The first item this shop offers; throws when it offers none.
+            var firstItem = _availableItems.First();
 
             _eventSystem.sendNavigationEvents = true;
             _eventSystem.SetSelectedGameObject(firstItem.gameObject);
