@@ -125,6 +125,49 @@ public class BarrelTests : PropsTest
     }
 }
 
+public class BarrelLandingTests : PropsTest
+{
+    // r5 SenseLandOnBarrel: a barrel landed on counts only when it passes the action's barrel-type conditions.
+    [Fact]
+    public void LandingOnABarrelCountsOnlyForTheTypesItsConditionsAllow()
+    {
+        GameObject rhino = null, normal = null, nitro = null;
+        PlayMakerFSM tree = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            var feet = new GameObject("Feet");
+            feet.transform.SetParent(rhino.transform, false);
+            feet.AddComponent<SphereCollider>().isTrigger = true;
+            feet.AddComponent<PlayerSensor>();
+            tree = Fsm(rhino, "ActionTree");
+            tree.Fsm.AddState("Jump").AddTransition("ON_BARREL", "OnBarrel");
+            tree.Fsm.AddState("OnBarrel");
+            var sense = tree.Fsm.GetState("Jump").AddAction<SenseLandOnBarrel>();
+            sense.sensorName = "Feet";
+            sense.onBarrelEvent = FsmEvent.GetFsmEvent("ON_BARREL");
+            sense.storeSensedEntity = new FsmGameObject();
+            var onlyNitro = ScriptableObject.CreateInstance<ZalveLor.Conditions.BarrelTypeCondition>();
+            onlyNitro.allowedTypes = new[] { BarrelProperties.EBarrelType.Nitro };
+            sense.conditions = new FsmArray { Values = new object[] { onlyNitro } };
+            normal = Character("Normal", PlayerController.Character.Environment, new Vector3(10f, 0f, 0f));
+            normal.AddComponent<BarrelProperties>();
+            nitro = Character("Nitro", PlayerController.Character.Environment, new Vector3(20f, 0f, 0f));
+            typeof(BarrelProperties).GetField("barrelType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(nitro.AddComponent<BarrelProperties>(), BarrelProperties.EBarrelType.Nitro);
+        });
+        Engine.RunFrames(2);
+
+        normal.transform.position = Vector3.zero;
+        Engine.RunFrames(3);
+        Assert.Equal("Jump", tree.ActiveStateName);
+
+        nitro.transform.position = Vector3.zero;
+        Engine.RunFrames(3);
+        Assert.Equal("OnBarrel", tree.ActiveStateName);
+    }
+}
+
 public class PropTests : PropsTest
 {
     [Fact]

@@ -9,7 +9,7 @@ namespace ZalveLor
 {
 	/// <summary>
 	/// Raises onBarrelEvent once when an environment entity carrying BarrelProperties, other than
-	/// an ExplosiveThrow barrel, enters the named sensor, then finishes.
+	/// an ExplosiveThrow barrel, enters the named sensor and passes the conditions, then finishes.
 	/// </summary>
 	[ActionCategory("ZalveLor/Sensors")]
 	public class SenseLandOnBarrel : PlayerStateAction
@@ -69,7 +69,7 @@ namespace ZalveLor
 		/// <param name="e">E.</param>
 		private void OnPlayerEnter(object sender, PlayerSensorEventArgs e)
 		{
-			if (Filter(e.player))
+			if (Filter(e.player) && AreConditionsValid(e.player))
 			{
 				TriggerSensed(e.player);
 			}
