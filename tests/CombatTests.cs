@@ -486,6 +486,43 @@ public class GrabTests : CombatTest
         Assert.True(front.available);
     }
 
+    // r5 SnapObjectToBone: the bone's spring holds the grabbed character and pins it; the holder is left alone.
+    [Fact]
+    public void SnapToBoneHoldsTheTargetNotTheHolder()
+    {
+        GameObject rhino = null, sheep = null, hand = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            hand = Child(rhino, "Hand", 1f);
+            hand.AddComponent<Spine.Unity.BoneFollower>();
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 3f);
+            foreach (var body in new[] { rhino.GetComponent<Rigidbody>(), sheep.GetComponent<Rigidbody>() })
+            {
+                body.isKinematic = false;
+                body.useGravity = false;
+                body.drag = 10f;
+            }
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("SNAP", "Snap");
+            var snap = fsm.AddState("Snap").AddAction<SnapObjectToBone>();
+            snap.target = sheep;
+            snap.boneFollowerName = "Hand";
+        });
+        Engine.RunFrames(2);
+        var rhinoConstraints = rhino.GetComponent<Rigidbody>().constraints;
+
+        Fsm(rhino, "ActionTree").SendEvent("SNAP");
+        Engine.RunFrames(2);
+        hand.transform.localPosition = new Vector3(2f, 0f, 0f);
+        Engine.RunFrames(60);
+
+        Assert.Equal(0f, rhino.transform.position.x, 1);
+        Assert.Equal(4f, sheep.transform.position.x, 1);
+        Assert.Equal(rhinoConstraints, rhino.GetComponent<Rigidbody>().constraints);
+        Assert.Equal(RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation, sheep.GetComponent<Rigidbody>().constraints);
+    }
+
     [Fact]
     public void GrabCtrlFollowsTheGrabButton()
     {

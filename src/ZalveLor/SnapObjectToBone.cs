@@ -25,7 +25,7 @@ namespace ZalveLor
 		public override void OnEnter()
 		{
 			_targetPlayer = target.Value.GetComponent<PlayerController>();
-			_draggedRb = _targetPlayer == null ? target.Value.GetComponent<Rigidbody>() : playerCtrl.rigidbody;
+			_draggedRb = _targetPlayer == null ? target.Value.GetComponent<Rigidbody>() : _targetPlayer.rigidbody;
 
 			// SingleOrDefault throws if two followers share the name, so follower names under one
 			// character must be unique.
