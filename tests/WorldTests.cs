@@ -296,6 +296,37 @@ public class EnemyAITests : WorldTest
     }
 }
 
+public class SensorTests : WorldTest
+{
+    // r6 PlayerSensor: a character that dies in a sensor is lost once; dying again later, elsewhere, reports nothing from that sensor.
+    [Fact]
+    public void ACharacterThatDiedInASensorIsNotLostAgainAfterRespawning()
+    {
+        PlayerSensor sensor = null;
+        PlayerController sheep = null;
+        BootWith(() =>
+        {
+            sensor = Pickup("Sensor", 30f).GetComponent<PlayerSensor>();
+            var go = Scenes.Character("Goat", PlayerController.Character.SheepNew, new Vector3(30f, 0f, 0f));
+            go.GetComponent<Rigidbody>().useGravity = false;
+            Child(go, "Body").AddComponent<HitCollider>();
+            sheep = go.GetComponent<PlayerController>();
+        });
+        var lost = 0;
+        sensor.PlayerLost += (s, e) => lost++;
+        Assert.Contains(sheep, sensor.detectedPlayers);
+
+        sheep.life = 0f;
+        Assert.Equal(1, lost);
+        sheep.transform.position = new Vector3(50f, 0f, 0f);
+        sheep.SendMessage("OnSpawned");
+        Engine.RunFrames(3);
+        sheep.life = 0f;
+
+        Assert.Equal(1, lost);
+    }
+}
+
 public class FsmSwitchingTests : WorldTest
 {
     // J23: switching a character to its Reactions FSM pauses ActionTree and AI; GoToActionsFSM brings the ActionTree back with an event.

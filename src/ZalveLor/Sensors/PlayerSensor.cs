@@ -87,7 +87,7 @@ namespace ZalveLor.Sensors
                 if (eventHandler != null)
                     eventHandler.Invoke(this, new PlayerSensorEventArgs { player = p });
 
-                // This subscription is removed in CheckExit. The death path does not remove it.
+                // This subscription is removed in CheckExit or on death.
                 p.Death += onPlayerDeath;
 
                 if (debug)
@@ -152,11 +152,12 @@ namespace ZalveLor.Sensors
         }
 
         /// <summary>
-        /// PlayerLost fires before the dead player leaves the set. The Death subscription is kept,
-        /// so a later exit finds nothing to remove.
+        /// PlayerLost fires before the dead player leaves the set, and the Death subscription ends
+        /// with it.
         /// </summary>
         private void onPlayerDeath(PlayerController player)
         {
+            player.Death -= onPlayerDeath;
             var expression = PlayerLost;
 
             if (expression != null)
