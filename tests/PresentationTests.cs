@@ -129,6 +129,41 @@ public class TimelineTests : GameTest
         Engine.RunFrames(30);
         Assert.Equal(1, ended);
     }
+
+    // r6 SpecialMoveFXCtrl: replaying a special-move effect before it ends shows it for its whole length again.
+    [Fact]
+    public void AReplayedSpecialMoveEffectRunsItsFullLength()
+    {
+        GameObject rhino = null, spin = null;
+        Engine.Build(() =>
+        {
+            rhino = Scenes.Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            rhino.GetComponent<Rigidbody>().useGravity = false;
+            spin = new GameObject("SpinFx");
+            spin.transform.SetParent(rhino.transform, false);
+            spin.AddComponent<PlayableDirector>().playableAsset = new TimelineAsset { fixedDuration = 1.0 };
+            spin.AddComponent<SpecialMoveFXCtrl>().id = "Spin";
+            var tree = rhino.AddComponent<PlayMakerFSM>();
+            tree.FsmName = "ActionTree";
+            tree.Fsm.AddState("Idle").AddTransition("SPIN", "Spin");
+            var play = tree.Fsm.AddState("Spin").AddAction<ZalveLor.NewZalveLor.Scripts.PlayMakerActions.PlaySpecialMoveFX>();
+            play.play = true;
+            play.effectName = "Spin";
+            play.uniqueIfPlay = false;
+            tree.Fsm.GetState("Spin").AddTransition(HutongGames.PlayMaker.FsmEvent.Finished.Name, "Idle");
+        });
+        Engine.RunFrames(2);
+        var actions = rhino.GetComponents<PlayMakerFSM>().Single(f => f.FsmName == "ActionTree");
+
+        actions.SendEvent("SPIN");
+        Engine.RunFrames(36);
+        actions.SendEvent("SPIN");
+        Engine.RunFrames(42);
+        Assert.True(spin.activeSelf);
+        Engine.RunFrames(30);
+
+        Assert.False(spin.activeSelf);
+    }
 }
 
 /// <summary>J38: the HUD coin counter follows the main player's coins.</summary>

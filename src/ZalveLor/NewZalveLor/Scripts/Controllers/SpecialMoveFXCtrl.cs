@@ -56,8 +56,9 @@ namespace ZalveLor.NewZalveLor.Scripts.Controllers
             {
                 gameObject.SetActive(true);
                 _director.Play();
-                // Each play starts a new stopper without stopping an earlier one, which can still
-                // fire and hide a later play.
+                // An earlier stopper is dropped so it cannot hide this play early.
+                if (_stopper != null)
+                    StopCoroutine(_stopper);
                 _stopper = StartCoroutine(StopDirectorDelay());
             }
             else
