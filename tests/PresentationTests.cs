@@ -88,6 +88,59 @@ public class AudioTests : GameTest
     }
 }
 
+/// <summary>Level audio managers: music and ambience volumes over a level's waves.</summary>
+public class LevelAudioTests : GameTest
+{
+    // r6 TrainStationAudioManager: the ambience fades for a ram wave and back after it from its own volume, not the music's.
+    [Fact]
+    public void TrainStationAmbienceFadesFromItsOwnVolumeAroundAWave()
+    {
+        Boot();
+        SoundtrackManager music = null;
+        WavesListeningManager waves = null;
+        SpawnWavesManager ram = null;
+        AudioSource ambience = null;
+        Engine.Build(() =>
+        {
+            PlayersManager.Instance.MainPlayer.gameObject.AddComponent<ZalveLor.CharacterSpecific.RhinoCtrl>();
+            var soundtrack = new GameObject("Soundtrack");
+            soundtrack.AddComponent<AudioSource>();
+            music = soundtrack.AddComponent<SoundtrackManager>();
+            music.soundtracks = new SoundtrackManager.Soundtrack[0];
+            waves = new GameObject("Waves").AddComponent<WavesListeningManager>();
+            var arena = new GameObject("RamArena");
+            arena.SetActive(false);
+            ram = arena.AddComponent<SpawnWavesManager>();
+            var origin = new GameObject("FadeOrigin");
+            origin.transform.position = new Vector3(500f, 0f, 0f);
+            var go = new GameObject("StationAudio");
+            ambience = go.AddComponent<AudioSource>();
+            var station = go.AddComponent<ZalveLor.SaveGame.TrainStationAudioManager>();
+            station.startMainThemeSensor = new GameObject("ThemeSensor").AddComponent<PlayerSensor>();
+            station.ramWave = ram;
+            station.volumeDecreaseOrigin = origin.transform;
+            station.musicVolumeDuringWaves = 0.9f;
+            station.musicVolumeBetweenWaves = 0.8f;
+            station.ambianceVolumeDuringWaves = 0.1f;
+            station.ambianceVolumeBetweenWaves = 0.3f;
+        });
+        Engine.RunFrames(2);
+        ambience.volume = 0.3f;
+
+        waves.InvokeWaveStartedEvent(ram);
+        Engine.RunFrames(6);
+        Assert.Equal(0.9f, music.AudioSource.volume, 3);
+        Assert.InRange(ambience.volume, 0.25f, 0.3f);
+        Engine.RunFrames(60);
+        Assert.Equal(0.1f, ambience.volume, 3);
+
+        waves.InvokeWaveEndedEvent(ram);
+        Engine.RunFrames(6);
+
+        Assert.InRange(ambience.volume, 0.1f, 0.15f);
+    }
+}
+
 /// <summary>AudioManager with its pooled sound-effect prefab; call inside Engine.Build.</summary>
 static class Sound
 {

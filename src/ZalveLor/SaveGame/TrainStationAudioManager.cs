@@ -204,7 +204,7 @@ namespace ZalveLor.SaveGame {
         }
 
         private IEnumerator DoFadeInAmbiance() {
-            float startVol = this._sm.AudioSource.volume;
+            float startVol = this._audio.volume;
 
             yield return Curves.Animate(0f, 1f, Curves.GetCurve(Curves.CurveType.Linear), f => {
                 this._audio.volume = Mathf.Lerp(startVol, this.ambianceVolumeBetweenWaves, f);
@@ -212,7 +212,7 @@ namespace ZalveLor.SaveGame {
         }
 
         private IEnumerator DoFadeOutAmbiance() {
-            float startVol = this._sm.AudioSource.volume;
+            float startVol = this._audio.volume;
 
             yield return Curves.Animate(0f, 1f, Curves.GetCurve(Curves.CurveType.Linear), f => {
                 this._audio.volume = Mathf.Lerp(startVol, this.ambianceVolumeDuringWaves, f);
