@@ -486,9 +486,11 @@ public class GrabTests : CombatTest
         Assert.True(front.available);
     }
 
-    // r5 SnapObjectToBone: the bone's spring holds the grabbed character and pins it; the holder is left alone.
-    [Fact]
-    public void SnapToBoneHoldsTheTargetNotTheHolder()
+    // r5 SnapObjectToBone: the bone's spring holds the grabbed character or object and pins it; the holder is left alone.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void SnapToBoneHoldsTheTargetNotTheHolder(bool targetIsCharacter)
     {
         GameObject rhino = null, sheep = null, hand = null;
         Engine.Build(() =>
@@ -496,7 +498,15 @@ public class GrabTests : CombatTest
             rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
             hand = Child(rhino, "Hand", 1f);
             hand.AddComponent<Spine.Unity.BoneFollower>();
-            sheep = Character("Sheep", PlayerController.Character.SheepNew, 3f);
+            if (targetIsCharacter)
+                sheep = Character("Sheep", PlayerController.Character.SheepNew, 3f);
+            else
+            {
+                sheep = new GameObject("Crate");
+                sheep.transform.position = new Vector3(3f, 0f, 0f);
+                sheep.AddComponent<Rigidbody>();
+                sheep.AddComponent<BoxCollider>();
+            }
             foreach (var body in new[] { rhino.GetComponent<Rigidbody>(), sheep.GetComponent<Rigidbody>() })
             {
                 body.isKinematic = false;

@@ -40,8 +40,8 @@ namespace ZalveLor
 			_draggerRb.isKinematic = true;
 
 			// The parent is saved so OnExit can put the target back where it was.
-			_oldParent = _targetPlayer.transform.parent;
-			_targetPlayer.transform.SetParent(_follower.transform);
+			_oldParent = target.Value.transform.parent;
+			target.Value.transform.SetParent(_follower.transform);
 
 			// Constraints are saved so OnExit can restore them after the target is pinned to the Z
 			// plane with rotation locked.
@@ -66,7 +66,7 @@ namespace ZalveLor
 			Object.Destroy(_draggerRb);
 
 			Object.Destroy(_draggerJoint);
-			_targetPlayer.transform.SetParent(_oldParent);
+			target.Value.transform.SetParent(_oldParent);
 			_draggedRb.constraints = _oldConstraints;
 		}
 	}
