@@ -277,6 +277,35 @@ public class HitRuleTests : CombatTest
         Assert.Equal("Default", State(sheep, "Reactions"));
     }
 
+    // r5 TriggerReactionRepeated: maxIterations 3 lands 3 reactions, not 5.
+    [Fact]
+    public void TriggerReactionRepeatedStopsAtMaxIterations()
+    {
+        GameObject rhino = null, sheep = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 5f);
+            Reactions(sheep);
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("DRAIN", "Drain");
+            var repeated = fsm.AddState("Drain").AddAction<TriggerReactionRepeated>();
+            repeated.player = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject };
+            repeated.player.GameObject.Value = sheep;
+            repeated.data = new ReactionData { reactionName = "HIT_HIGH", damage = 10f, blockBreak = true };
+            repeated.initialDelay = 0f;
+            repeated.delayBetween = 0.1f;
+            repeated.maxIterations = 3;
+            repeated.conditions = new ZalveLor.Conditions.SensePlayerCondition[0];
+        });
+        Engine.RunFrames(2);
+
+        Fsm(rhino, "ActionTree").SendEvent("DRAIN");
+        Engine.RunFrames(60);
+
+        Assert.Equal(970f, Player(sheep).life);
+    }
+
     [Fact]
     public void ApplyDamageGoesThroughTheDamageManagerAfterItsDelay()
     {
@@ -641,6 +670,53 @@ public class GrabTests : CombatTest
         Assert.Equal("Idle", State(rhino, "ActionTree"));
         Assert.True(sheep.GetComponent<GrabTarget>() == null);
         Assert.True(front.available);
+    }
+
+    // r5 SnapObjectToBone: the bone's spring holds the grabbed character or object and pins it; the holder is left alone.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void SnapToBoneHoldsTheTargetNotTheHolder(bool targetIsCharacter)
+    {
+        GameObject rhino = null, sheep = null, hand = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            hand = Child(rhino, "Hand", 1f);
+            hand.AddComponent<Spine.Unity.BoneFollower>();
+            if (targetIsCharacter)
+                sheep = Character("Sheep", PlayerController.Character.SheepNew, 3f);
+            else
+            {
+                sheep = new GameObject("Crate");
+                sheep.transform.position = new Vector3(3f, 0f, 0f);
+                sheep.AddComponent<Rigidbody>();
+                sheep.AddComponent<BoxCollider>();
+            }
+            foreach (var body in new[] { rhino.GetComponent<Rigidbody>(), sheep.GetComponent<Rigidbody>() })
+            {
+                body.isKinematic = false;
+                body.useGravity = false;
+                body.drag = 10f;
+            }
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("SNAP", "Snap");
+            var snap = fsm.AddState("Snap").AddAction<SnapObjectToBone>();
+            snap.target = sheep;
+            snap.boneFollowerName = "Hand";
+        });
+        Engine.RunFrames(2);
+        var rhinoConstraints = rhino.GetComponent<Rigidbody>().constraints;
+
+        Fsm(rhino, "ActionTree").SendEvent("SNAP");
+        Engine.RunFrames(2);
+        hand.transform.localPosition = new Vector3(2f, 0f, 0f);
+        Engine.RunFrames(60);
+
+        Assert.Equal(0f, rhino.transform.position.x, 1);
+        Assert.Equal(4f, sheep.transform.position.x, 1);
+        Assert.Equal(rhinoConstraints, rhino.GetComponent<Rigidbody>().constraints);
+        Assert.Equal(RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation, sheep.GetComponent<Rigidbody>().constraints);
     }
 
     [Fact]

@@ -354,6 +354,26 @@ public class JumpTests : MovementTest
         // The speed set is 3; one step of ground friction (0.6 g dt) has taken a little of it before the jump reads it.
         Assert.InRange(player.actionsFsm.FsmVariables.GetFsmVector3("jumpForce").Value.x, -3f, -2.8f);
     }
+
+    // r5 SetLandingMaterial: leaving the landing state gives the collider back the material it had.
+    [Fact]
+    public void LandingMaterialIsSwappedBackOnExit()
+    {
+        var own = new PhysicMaterial { name = "Own" };
+        Level((go, fsm) =>
+        {
+            go.GetComponent<Collider>().material = own;
+            fsm.Fsm.AddState("Idle").AddTransition("LAND", "Land");
+            fsm.Fsm.AddState("Land").AddAction<SetLandingMaterial>().physicMaterial = new FsmObject { Value = new PhysicMaterial { name = "Landing" } };
+            fsm.Fsm.GetState("Land").AddTransition("DONE", "Idle");
+        });
+
+        player.actionsFsm.SendEvent("LAND");
+        Assert.Equal("Landing", player.MainCollider.material.name);
+        player.actionsFsm.SendEvent("DONE");
+
+        Assert.Same(own, player.MainCollider.material);
+    }
 }
 
 public class PositionActionTests : GameTest
@@ -381,6 +401,32 @@ public class PositionActionTests : GameTest
         Engine.RunFrames(1);
 
         Assert.Equal(new Vector3(5f, 1f, 1.5f), crate.transform.position);
+    }
+}
+
+public class VelocityTests : MovementTest
+{
+    // r5 SetVelocityExt: with followFacing, a left-facing player reaches the mirrored target, whatever its speed before.
+    [Fact]
+    public void SetVelocityExtFollowingFacingReachesTheMirroredTarget()
+    {
+        Level((go, fsm) =>
+        {
+            fsm.Fsm.AddState("Idle").AddTransition("KICK", "Kick");
+            var set = fsm.Fsm.AddState("Kick").AddAction<SetVelocityExt>();
+            set.targetVelocity = new Vector3(5f, 0f, 0f);
+            set.followFacing = true;
+            set.ignoreY = true;
+            set.ignoreZ = true;
+        });
+        player.transform.position = new Vector3(0f, 20f, 0f);
+        player.facingRight = false;
+        player.rigidbody.velocity = new Vector3(-2f, 0f, 0f);
+
+        player.actionsFsm.SendEvent("KICK");
+        Engine.Frame();
+
+        Assert.Equal(-5f, player.rigidbody.velocity.x, 2);
     }
 }
 

@@ -181,6 +181,56 @@ public class AudioTests : GameTest
     }
 }
 
+/// <summary>Level audio managers: music and ambience volumes over a level's waves.</summary>
+public class LevelAudioTests : GameTest
+{
+    // r6 TrainStationAudioManager: the ambience fades for a ram wave and back after it from its own volume, not the music's.
+    [Fact]
+    public void TrainStationAmbienceFadesFromItsOwnVolumeAroundAWave()
+    {
+        Boot();
+        SoundtrackManager music = null;
+        WavesListeningManager waves = null;
+        SpawnWavesManager ram = null;
+        AudioSource ambience = null;
+        Engine.Build(() =>
+        {
+            PlayersManager.Instance.MainPlayer.gameObject.AddComponent<ZalveLor.CharacterSpecific.RhinoCtrl>();
+            music = Object.FindObjectOfType<SoundtrackManager>();
+            waves = new GameObject("Waves").AddComponent<WavesListeningManager>();
+            var arena = new GameObject("RamArena");
+            arena.SetActive(false);
+            ram = arena.AddComponent<SpawnWavesManager>();
+            var origin = new GameObject("FadeOrigin");
+            origin.transform.position = new Vector3(500f, 0f, 0f);
+            var go = new GameObject("StationAudio");
+            ambience = go.AddComponent<AudioSource>();
+            var station = go.AddComponent<ZalveLor.SaveGame.TrainStationAudioManager>();
+            station.startMainThemeSensor = new GameObject("ThemeSensor").AddComponent<PlayerSensor>();
+            station.ramWave = ram;
+            station.volumeDecreaseOrigin = origin.transform;
+            station.musicVolumeDuringWaves = 0.9f;
+            station.musicVolumeBetweenWaves = 0.8f;
+            station.ambianceVolumeDuringWaves = 0.1f;
+            station.ambianceVolumeBetweenWaves = 0.3f;
+        });
+        Engine.RunFrames(2);
+        ambience.volume = 0.3f;
+
+        waves.InvokeWaveStartedEvent(ram);
+        Engine.RunFrames(6);
+        Assert.Equal(0.9f, music.AudioSource.volume, 3);
+        Assert.InRange(ambience.volume, 0.25f, 0.3f);
+        Engine.RunFrames(60);
+        Assert.Equal(0.1f, ambience.volume, 3);
+
+        waves.InvokeWaveEndedEvent(ram);
+        Engine.RunFrames(6);
+
+        Assert.InRange(ambience.volume, 0.1f, 0.15f);
+    }
+}
+
 /// <summary>AudioManager with its pooled sound-effect prefab; call inside Engine.Build.</summary>
 static class Sound
 {
@@ -221,6 +271,41 @@ public class TimelineTests : GameTest
         Assert.Equal(0, ended);
         Engine.RunFrames(30);
         Assert.Equal(1, ended);
+    }
+
+    // r6 SpecialMoveFXCtrl: replaying a special-move effect before it ends shows it for its whole length again.
+    [Fact]
+    public void AReplayedSpecialMoveEffectRunsItsFullLength()
+    {
+        GameObject rhino = null, spin = null;
+        Engine.Build(() =>
+        {
+            rhino = Scenes.Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            rhino.GetComponent<Rigidbody>().useGravity = false;
+            spin = new GameObject("SpinFx");
+            spin.transform.SetParent(rhino.transform, false);
+            spin.AddComponent<PlayableDirector>().playableAsset = new TimelineAsset { fixedDuration = 1.0 };
+            spin.AddComponent<SpecialMoveFXCtrl>().id = "Spin";
+            var tree = rhino.AddComponent<PlayMakerFSM>();
+            tree.FsmName = "ActionTree";
+            tree.Fsm.AddState("Idle").AddTransition("SPIN", "Spin");
+            var play = tree.Fsm.AddState("Spin").AddAction<ZalveLor.NewZalveLor.Scripts.PlayMakerActions.PlaySpecialMoveFX>();
+            play.play = true;
+            play.effectName = "Spin";
+            play.uniqueIfPlay = false;
+            tree.Fsm.GetState("Spin").AddTransition(HutongGames.PlayMaker.FsmEvent.Finished.Name, "Idle");
+        });
+        Engine.RunFrames(2);
+        var actions = rhino.GetComponents<PlayMakerFSM>().Single(f => f.FsmName == "ActionTree");
+
+        actions.SendEvent("SPIN");
+        Engine.RunFrames(36);
+        actions.SendEvent("SPIN");
+        Engine.RunFrames(42);
+        Assert.True(spin.activeSelf);
+        Engine.RunFrames(30);
+
+        Assert.False(spin.activeSelf);
     }
 }
 
@@ -274,6 +359,44 @@ public class AnimatedImageTests : GameTest
 
         Assert.False(animation.IsPlaying);
         Assert.Equal(3, shown.Count);
+    }
+}
+
+/// <summary>Button prompts shown over the HUD by UIPromptsManager.</summary>
+public class PromptTests : GameTest
+{
+    static UIPromptIndicatorCtrl Prompt(GameObject manager, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(manager.transform);
+        go.AddComponent<Animator>();
+        return go.AddComponent<UIPromptIndicatorCtrl>();
+    }
+
+    // r5 UIPromptsManager: a delayed prompt still shows itself when another prompt is asked for before its delay ends.
+    [Fact]
+    public void ADelayedPromptShowsEvenAfterAnotherPromptIsAskedFor()
+    {
+        Boot();
+        UIPromptsManager prompts = null;
+        UIPromptIndicatorCtrl jump = null, punch = null;
+        Engine.Build(() =>
+        {
+            GameUi.Create();
+            new GameObject("Icons").AddComponent<InputIconsManager>().pairs = new InputIconPair[0];
+            var manager = new GameObject("Prompts");
+            jump = Prompt(manager, "Jump_PC");
+            punch = Prompt(manager, "Punch_PC");
+            prompts = manager.AddComponent<UIPromptsManager>();
+        });
+        Engine.RunFrames(2);
+
+        prompts.ShowPrompt("Jump", true, 0.5f, false, Vector2.zero, false, null);
+        prompts.ShowPrompt("Punch", true, 0f, false, Vector2.zero, false, null);
+        Engine.RunFrames(60);
+
+        Assert.True(punch.showing);
+        Assert.True(jump.showing);
     }
 }
 

@@ -219,6 +219,49 @@ public class BarrelTests : PropsTest
     }
 }
 
+public class BarrelLandingTests : PropsTest
+{
+    // r5 SenseLandOnBarrel: a barrel landed on counts only when it passes the action's barrel-type conditions.
+    [Fact]
+    public void LandingOnABarrelCountsOnlyForTheTypesItsConditionsAllow()
+    {
+        GameObject rhino = null, normal = null, nitro = null;
+        PlayMakerFSM tree = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            var feet = new GameObject("Feet");
+            feet.transform.SetParent(rhino.transform, false);
+            feet.AddComponent<SphereCollider>().isTrigger = true;
+            feet.AddComponent<PlayerSensor>();
+            tree = Fsm(rhino, "ActionTree");
+            tree.Fsm.AddState("Jump").AddTransition("ON_BARREL", "OnBarrel");
+            tree.Fsm.AddState("OnBarrel");
+            var sense = tree.Fsm.GetState("Jump").AddAction<SenseLandOnBarrel>();
+            sense.sensorName = "Feet";
+            sense.onBarrelEvent = FsmEvent.GetFsmEvent("ON_BARREL");
+            sense.storeSensedEntity = new FsmGameObject();
+            var onlyNitro = ScriptableObject.CreateInstance<ZalveLor.Conditions.BarrelTypeCondition>();
+            onlyNitro.allowedTypes = new[] { BarrelProperties.EBarrelType.Nitro };
+            sense.conditions = new FsmArray { Values = new object[] { onlyNitro } };
+            normal = Character("Normal", PlayerController.Character.Environment, new Vector3(10f, 0f, 0f));
+            normal.AddComponent<BarrelProperties>();
+            nitro = Character("Nitro", PlayerController.Character.Environment, new Vector3(20f, 0f, 0f));
+            typeof(BarrelProperties).GetField("barrelType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(nitro.AddComponent<BarrelProperties>(), BarrelProperties.EBarrelType.Nitro);
+        });
+        Engine.RunFrames(2);
+
+        normal.transform.position = Vector3.zero;
+        Engine.RunFrames(3);
+        Assert.Equal("Jump", tree.ActiveStateName);
+
+        nitro.transform.position = Vector3.zero;
+        Engine.RunFrames(3);
+        Assert.Equal("OnBarrel", tree.ActiveStateName);
+    }
+}
+
 public class PropTests : PropsTest
 {
     [Fact]
@@ -275,6 +318,72 @@ public class GateLookupTests : PropsTest
 
         Assert.Same(near, fsm.FsmVariables.GetFsmGameObject("gate").Value);
         Assert.Equal("Found", fsm.ActiveStateName);
+    }
+}
+
+public class TeleporterTests : PropsTest
+{
+    /// <summary>A 2 m trigger zone at the origin whose end point lies 10 m to the right, outside it.</summary>
+    static GameObject Zone(out Transform end)
+    {
+        var zone = new GameObject("Teleporter");
+        zone.AddComponent<BoxCollider>().isTrigger = true;
+        zone.GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+        end = new GameObject("End").transform;
+        end.position = new Vector3(10f, 0f, 0f);
+        return zone;
+    }
+
+    // r6 PlayerTeleporterCtrl: the player is carried all the way to the end point even after leaving the zone on the way.
+    [Fact]
+    public void PlayerTeleporterCarriesThePlayerToTheEndPoint()
+    {
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            Transform end;
+            var teleporter = Zone(out end).AddComponent<ZalveLor.NewZalveLor.Scripts.Controllers.PlayerTeleporterCtrl>();
+            teleporter.allowedCharacters = new[] { PlayerController.Character.Rhino };
+            teleporter.movementDuration = 0.5f;
+            teleporter.endPoint = end;
+            teleporter.setKinematic = true;
+            teleporter.toActivateOnEnter = new GameObject[0];
+            rhino = Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+        });
+        Seconds(1f);
+
+        Assert.Equal(10f, rhino.transform.position.x, 3);
+    }
+
+    // r5 TrashBinTeleporterCtrl: the same for a trash bin.
+    [Fact]
+    public void TrashBinTeleporterCarriesTheBinToTheEndPoint()
+    {
+        GameObject bin = null;
+        Engine.Build(() =>
+        {
+            Transform end;
+            var teleporter = Zone(out end).AddComponent<TrashBinTeleporterCtrl>();
+            teleporter.movementDuration = 0.5f;
+            teleporter.endPoint = end;
+            teleporter.toActivateOnEnter = new GameObject[0];
+            bin = new GameObject("TrashBin");
+            bin.AddComponent<Rigidbody>().isKinematic = true;
+            var ctrl = bin.AddComponent<TrashBinCtrl>();
+            ctrl.mainCollider = bin.AddComponent<BoxCollider>();
+            ctrl.mesh = new GameObject("Mesh");
+            ctrl.colliders = new GameObject("Colliders");
+            ctrl.compressedMesh = new GameObject("FlatMesh");
+            ctrl.compressedColliders = new GameObject("FlatColliders");
+            ctrl.groundHitParticles = new GameObject("Dust");
+            var ground = new GameObject("Ground");
+            ground.transform.SetParent(bin.transform, false);
+            ground.AddComponent<SquareGroundChecker>();
+            ctrl.reactionRangeSensor = new GameObject("Range").AddComponent<PlayerSensor>();
+        });
+        Seconds(1f);
+
+        Assert.Equal(10f, bin.transform.position.x, 3);
     }
 }
 
@@ -473,5 +582,45 @@ public class EffectTests : PropsTest
         Assert.Equal(270f, bloodInstance.rotation.eulerAngles.x, 1);
         Assert.DoesNotContain(spawned, t => t.name.StartsWith("HitPrefab"));
         Assert.True(PathologicalGames.PoolManager.Pools["Everything"].IsSpawned(bloodInstance));
+    }
+
+    // r5 SpawnVisualEffect: a kept-facing effect is mirrored, and its offset flipped, only for a character facing left.
+    [Theory]
+    [InlineData(false, -1f)]
+    [InlineData(true, 1f)]
+    public void SpawnVisualEffectFollowsTheCharactersFacing(bool facingRight, float side)
+    {
+        GameObject rhino = null;
+        PlayMakerFSM fx = null;
+        SpawnVisualEffect spawn = null;
+        var dust = new GameObject("DustPrefab");
+        Engine.Build(() =>
+        {
+            new GameObject("Everything").AddComponent<PathologicalGames.SpawnPool>();
+            new GameObject("VFX").AddComponent<VisualFXManager>().references = new[] { new VisualFXManager.VisualFXReference { id = "Dust", prefab = dust } };
+            rhino = Character("Rhino", PlayerController.Character.Rhino, new Vector3(3f, 0f, 0f));
+            fx = Fsm(rhino, "Fx");
+            var fsm = fx.Fsm;
+            fsm.AddState("Idle").AddTransition("DUST", "Dust");
+            spawn = fsm.AddState("Dust").AddAction<SpawnVisualEffect>();
+            spawn.fxName = "Dust";
+            spawn.spawnTarget = new FsmOwnerDefault();
+            spawn.parent = false;
+            spawn.keepFacing = true;
+            spawn.flipRotation = false;
+            spawn.position = new Vector3(1f, 0f, 0f);
+            spawn.scale = Vector3.one;
+            spawn.delay = 0f;
+            spawn.instantiated = new FsmGameObject();
+        });
+        Engine.Frame();
+        rhino.GetComponent<PlayerController>().facingRight = facingRight;
+
+        fx.SendEvent("DUST");
+        Engine.Frame();
+
+        var effect = spawn.instantiated.Value.transform;
+        Assert.Equal(3f + side, effect.position.x, 3);
+        Assert.Equal(side, effect.localScale.x, 3);
     }
 }

@@ -137,6 +137,42 @@ public class WeaponsTests : WorldTest
     }
 }
 
+public class ThrowTests : WorldTest
+{
+    // r5 ThrowShuriken: the shuriken starts at the thrower plus spawnOffset, its x mirrored when facing left.
+    [Fact]
+    public void ShurikenSpawnsAtTheMirroredOffset()
+    {
+        BootWith(() =>
+        {
+            var prefab = new GameObject("Shuriken");
+            prefab.transform.position = new Vector3(100f, 0f, 0f);
+            prefab.AddComponent<Rigidbody>().isKinematic = true;
+            prefab.AddComponent<BoxCollider>().isTrigger = true;
+            prefab.AddComponent<PlayerSensor>();
+            prefab.AddComponent<ShurikenCtrl>().reactionData = new ReactionData();
+
+            var tree = ActionTree(GameObject.Find("Rhino")).Fsm;
+            tree.GetState("Idle").AddTransition("THROW", "Throw");
+            var thrower = tree.AddState("Throw").AddAction<ThrowShuriken>();
+            thrower.shurikenPrefab = prefab;
+            thrower.damage = 10f;
+            thrower.speed = 0f;
+            thrower.delay = 0f;
+            thrower.spawnOffset = new Vector3(1f, 1.5f, 0f);
+            thrower.shurikens = new[] { new ShurikenCtrl.ShurikenData() };
+        });
+        Rhino.facingRight = false;
+        var from = Rhino.transform.position;
+
+        Rhino.actionsFsm.SendEvent("THROW");
+        Engine.Frame();
+
+        var thrown = Array.Find(UnityEngine.Object.FindObjectsOfType<ShurikenCtrl>(), s => s.ready);
+        Assert.Equal(from + new Vector3(-1f, 1.5f, 0f), thrown.transform.position);
+    }
+}
+
 public class PickupsTests : WorldTest
 {
     static void BottleLevel()
@@ -392,6 +428,37 @@ public class PointTests : WorldTest
         }
 
         Assert.DoesNotContain("C", picked);
+    }
+}
+
+public class SensorTests : WorldTest
+{
+    // r6 PlayerSensor: a character that dies in a sensor is lost once; dying again later, elsewhere, reports nothing from that sensor.
+    [Fact]
+    public void ACharacterThatDiedInASensorIsNotLostAgainAfterRespawning()
+    {
+        PlayerSensor sensor = null;
+        PlayerController sheep = null;
+        BootWith(() =>
+        {
+            sensor = Pickup("Sensor", 30f).GetComponent<PlayerSensor>();
+            var go = Scenes.Character("Goat", PlayerController.Character.SheepNew, new Vector3(30f, 0f, 0f));
+            go.GetComponent<Rigidbody>().useGravity = false;
+            Child(go, "Body").AddComponent<HitCollider>();
+            sheep = go.GetComponent<PlayerController>();
+        });
+        var lost = 0;
+        sensor.PlayerLost += (s, e) => lost++;
+        Assert.Contains(sheep, sensor.detectedPlayers);
+
+        sheep.life = 0f;
+        Assert.Equal(1, lost);
+        sheep.transform.position = new Vector3(50f, 0f, 0f);
+        sheep.SendMessage("OnSpawned");
+        Engine.RunFrames(3);
+        sheep.life = 0f;
+
+        Assert.Equal(1, lost);
     }
 }
 
@@ -748,5 +815,25 @@ public class ShopTests : WorldTest
         Assert.Equal(1, Rhino.HealCtrl.FullBottles);
         Assert.Equal(1, item.availableStocks);
         Assert.False(button.interactable);
+    }
+
+    // r5 ShopCtrl: the shop opens with its first offered item selected, not a listed item this shop doesn't offer.
+    [Fact]
+    public void TheShopOpensOnItsFirstOfferedItem()
+    {
+        BootWith(() =>
+        {
+            ShopScreen();
+            var shells = Child(GameObject.Find("Shop"), "Shells");
+            shells.transform.SetAsFirstSibling();
+            shells.AddComponent<UnityEngine.UI.Button>();
+            var item = shells.AddComponent<ShopItemCtrl>();
+            item.type = new ShopDataManager.ShopItemData { type = ShopItemType.ShotgunShell };
+            item.selectionFrameImage = UiChild<UnityEngine.UI.Image>(shells, "Frame");
+        });
+        var bottle = GameObject.Find("Bottle").GetComponent<ShopItemCtrl>();
+
+        Assert.Same(bottle.gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+        Assert.True(bottle.selectionFrameImage.gameObject.activeSelf);
     }
 }
