@@ -345,6 +345,7 @@ public class StoryManager : BaseBehaviour {
 
 		fallDeathSensor.PlayerFound += OnFallenPlayerFound;
 		hintWallJumpTextSensor.PlayerFound += OnWallHintTextPlayerFound;
+		hintWallJumpSensor.PlayerFound += OnWallHintPlayerFound;
 		levelAreaSensor.PlayerFound += OnLevelAreaPlayerFound;
 
 		// Subscribe to hit ctrl of boar to know hit type in cutscene
@@ -1411,6 +1412,7 @@ public class StoryManager : BaseBehaviour {
 		else if (card.cardId == "TutorialAccessCard" && !_tutorialCardPickedUp)
 		{
 			this.TutorialCardPickedUp?.Invoke();
+			_tutorialCardPickedUp = true;
 		}
 	}
 

@@ -585,8 +585,68 @@ public class StoryTests : GameTest
     {
         Boot();
         var rhino = PlayersManager.Instance.MainPlayer;
-        StoryManager story = null;
         var music = new AudioClip();
+        var story = Story(rhino, s =>
+        {
+            s.levelAudioClip = music;
+            s.levelAreaSensor = Sensor(rhino.transform.position.x);
+        });
+        PlayerEnteredAreaEventArgs entered = null;
+        story.PlayerEnteredLevelArea += e => entered = e;
+        Assert.False(story.playerOneUI.activeSelf);
+
+        Engine.RunFrames(5);
+
+        Assert.True(story.playerOneUI.activeSelf);
+        Assert.True(story.pressStartToJoinText.activeSelf);
+        Assert.Same(music, entered.newClip);
+    }
+
+    // Rhino reaching the wall-jump hint sensor shows the hint's message box.
+    [Fact]
+    public void ReachingTheWallJumpHintShowsItsMessage()
+    {
+        Boot();
+        var rhino = PlayersManager.Instance.MainPlayer;
+        Story(rhino, s =>
+        {
+            PathologicalGames.PoolManager.Pools.Create("Everything");
+            var prefab = new GameObject("WallJumpHint");
+            prefab.AddComponent<Animator>();
+            prefab.AddComponent<MessageBoxCtrl>().content = prefab.AddComponent<UnityEngine.UI.Text>();
+            prefab.SetActive(false);
+            new GameObject("MessageBoxes").AddComponent<MessageBoxManager>();
+            s.hintWallJumpMessage = prefab.GetComponent<MessageBoxCtrl>();
+            s.hintWallJumpSensor = Sensor(rhino.transform.position.x);
+        });
+
+        Engine.RunFrames(5);
+
+        Assert.Single(Object.FindObjectsOfType<MessageBoxCtrl>());
+    }
+
+    // The tutorial card ends the tutorial on its first pickup only, like the other cards.
+    [Fact]
+    public void TheTutorialCardIsAnnouncedOnceHoweverOftenItIsPickedUp()
+    {
+        Boot();
+        var story = Story(PlayersManager.Instance.MainPlayer);
+        Engine.RunFrames(2);
+        var card = new GameObject("Card").AddComponent<AccessCard>();
+        card.cardId = "TutorialAccessCard";
+        int announced = 0;
+        story.TutorialCardPickedUp += () => announced++;
+
+        story.pickupCard(card);
+        story.pickupCard(card);
+
+        Assert.Equal(1, announced);
+    }
+
+    /// <summary>A StoryManager with every part its Awake and Start use; its sensors sit far away unless extra places them.</summary>
+    static StoryManager Story(PlayerController rhino, System.Action<StoryManager> extra = null)
+    {
+        StoryManager story = null;
         Engine.Build(() =>
         {
             GameUi.Create();
@@ -594,7 +654,6 @@ public class StoryTests : GameTest
             story.rhino = rhino;
             story.doIntro = false;
             story.checkpoints = new CheckpointCtrl[0];
-            story.levelAudioClip = music;
             story.pauseMenuManager = OldMenu.Create();
             story.playerOneUI = new GameObject("P1UI");
             story.playerTwoUI = new GameObject("P2UI");
@@ -610,18 +669,13 @@ public class StoryTests : GameTest
             story.bombCutsceneSensor = Sensor(1000f);
             story.ramCutsceneSensor = Sensor(1000f);
             story.fallDeathSensor = Sensor(1000f);
+            story.hintWallJumpSensor = Sensor(1000f);
             story.hintWallJumpTextSensor = Sensor(1000f);
-            story.levelAreaSensor = Sensor(rhino.transform.position.x);
+            story.levelAreaSensor = Sensor(1000f);
+            if (extra != null)
+                extra(story);
         });
-        PlayerEnteredAreaEventArgs entered = null;
-        story.PlayerEnteredLevelArea += e => entered = e;
-        Assert.False(story.playerOneUI.activeSelf);
-
-        Engine.RunFrames(5);
-
-        Assert.True(story.playerOneUI.activeSelf);
-        Assert.True(story.pressStartToJoinText.activeSelf);
-        Assert.Same(music, entered.newClip);
+        return story;
     }
 
     static PlayerController Idle(string name)
