@@ -49,6 +49,7 @@ public class AnimationController : MonoBehaviour
     private bool triggeringEvent;
     private SkeletonAnimation _skeletonAnimation;
     private Coroutine _animationPauser;
+    private float? _pausedTimeScale;
     private MeshRenderer _meshRenderer;
     private Coroutine _skeletonBlinker;
 
@@ -200,14 +201,16 @@ public class AnimationController : MonoBehaviour
     }
 
     /// <summary>
-    /// A new pause replaces any pending one. If the old pauser was already mid-pause, it never
-    /// restores its saved time scale.
+    /// A new pause replaces any pending one; an old pauser already mid-pause gives its saved time
+    /// scale back first.
     /// </summary>
     public void PauseCurrentAnimation(float delay, float duration)
     {
         if (_animationPauser != null)
         {
             StopCoroutine(_animationPauser);
+            if (_pausedTimeScale.HasValue) timeScale = _pausedTimeScale.Value;
+            _pausedTimeScale = null;
         }
 
         _animationPauser = StartCoroutine(DoPauseAnimation(delay, duration));
@@ -218,10 +221,11 @@ public class AnimationController : MonoBehaviour
         yield return new WaitForSeconds(delay);
 
         // Saved after the delay so that changes made during the wait are the ones restored.
-        var oldTimeScale = timeScale;
+        _pausedTimeScale = timeScale;
         timeScale = 0;
         yield return new WaitForSeconds(duration);
-        timeScale = oldTimeScale;
+        timeScale = _pausedTimeScale.Value;
+        _pausedTimeScale = null;
         _animationPauser = null;
     }
 

@@ -33,6 +33,23 @@ public class AnimationTests : GameTest
         Assert.Equal("Idle", tree.ActiveStateName);
         Assert.Equal("idle", rhino.AnimationCtrl.currAnimation);
     }
+
+    // A second hit pause while the first is still holding the animation hands back the running time scale when it ends.
+    [Fact]
+    public void OverlappingHitPausesResumeTheAnimation()
+    {
+        Boot();
+        var rhino = PlayersManager.Instance.MainPlayer;
+        rhino.gameObject.AddComponent<AutoPauseAnimationCtrl>();
+
+        rhino.life -= 10f;
+        Engine.RunFrames(3);
+        Assert.Equal(0f, rhino.AnimationCtrl.timeScale);
+        rhino.life -= 10f;
+        Engine.RunFrames(60);
+
+        Assert.Equal(1f, rhino.AnimationCtrl.timeScale);
+    }
 }
 
 /// <summary>J34: PlaySound in an FSM plays its clip through AudioManager's pooled source, which is released when it ends.</summary>
