@@ -33,13 +33,16 @@ public class CameraIntroAnimation : MonoBehaviour {
         bool player1AnyUp = InputManager.GetInputUp(InputManager.InputSource.Player1, InputManager.InputAction.Pause);
         bool player2AnyUp = InputManager.GetInputUp(InputManager.InputSource.Player2, InputManager.InputAction.Pause);
 
-        // Triggered every frame; the pause inputs read above do not gate the start.
+        // Either player's Pause release starts the game.
+        if (player1AnyUp || player2AnyUp)
+        {
         animator.SetTrigger("StartGame");
         introPanel.SetActive(false);
         if (blinkRoutine != null)
         {
             StopCoroutine(blinkRoutine);
             blinkRoutine = null;
+        }
         }
         if (animator != null)
         {

@@ -48,9 +48,8 @@ public class HeadParticleController : MonoBehaviour
 
             Debug.Log("HeadParticleController - Calculated rotation: " + degrees);
 
-            // Only the Y angle is really set: rotation.x and .z are quaternion components, not
-            // angles, so X and Z come out near zero.
-            transform.localRotation = Quaternion.Euler(transform.rotation.x, degrees, transform.rotation.z);
+            // Only the Y angle changes; the local X and Z angles are kept.
+            transform.localRotation = Quaternion.Euler(transform.localEulerAngles.x, degrees, transform.localEulerAngles.z);
         }
     }
 

@@ -39,11 +39,13 @@ public class MeatChunk2DController : MonoBehaviour
         chunk.transform.position = transform.position;
         chunk.transform.rotation = Quaternion.identity;
 
-        // Without impact particles this object is not released back to the pool and stays active.
-        if (impactParticles == null) return;
+        // Impact particles are optional; the piece goes back to the pool either way.
+        if (impactParticles != null)
+        {
         var particles = PoolManager.instantiate(impactParticles, true, "Everything");
         particles.transform.position = transform.position;
         particles.transform.rotation = Quaternion.identity;
+        }
 
         PoolManager.release(gameObject, "Everything");
     }

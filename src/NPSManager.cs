@@ -25,12 +25,11 @@ public class NPSManager {
                     parentPs.Stop();
                 }
             }
-        
+        }
         var topLevelGameObj = target;
         for (int curDepth = 0; curDepth < hierarchyDepth; curDepth++) {
             ExploreLevel(ref topLevelGameObj, curDepth, action, verbose);
         }
-    }
 }
 
     static void ExploreLevel(ref GameObject currentTop, int currentDepth, EAction action, bool verbose) {

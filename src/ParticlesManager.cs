@@ -63,8 +63,8 @@ public class ParticlesManager : MonoBehaviour
         }
 
 
-        // The child loop always uses the normal drag owner, even for the enhanced type.
-        foreach (Transform child in this.dragParticlesOwner.transform)
+        // The children of the same drag owner follow it.
+        foreach (Transform child in (dragType == EDragType.Normal ? this.dragParticlesOwner : this.dragEnhancedParticlesOwner).transform)
         {
             ParticleSystem childParticleSys = child.gameObject.GetComponent<ParticleSystem>();
 

@@ -22,19 +22,9 @@ public class ShowPunchBlood : FsmStateAction
         destroyDelay = 5f;
     }
 
-    /// <summary>
-    /// Init runs after Reset, so destroyDelay is always 1 second at runtime, whatever was set in
-    /// the editor.
-    /// </summary>
     public override void OnEnter()
     {
-        Init();
         Punch();
-    }
-
-    private void Init()
-    {
-        destroyDelay = 1f;
     }
 
     private void Punch()

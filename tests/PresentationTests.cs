@@ -52,6 +52,174 @@ public class AnimationTests : GameTest
     }
 }
 
+/// <summary>J29: the older intro camera waits on its title until a player releases Pause.</summary>
+public class CameraIntroTests : GameTest
+{
+    [Fact]
+    public void IntroStaysUntilPauseIsReleased()
+    {
+        GameObject introPanel = null;
+        Engine.Build(() =>
+        {
+            new GameObject("Input").AddComponent<InputManager>();
+            new GameObject("GamePanel");
+            introPanel = new GameObject("IntroPanel");
+            new GameObject("PressKey");
+            var camera = new GameObject("Camera");
+            camera.AddComponent<Animator>();
+            camera.AddComponent<FollowPlayerAction>().enabled = false;
+            camera.AddComponent<CameraIntroAnimation>();
+        });
+        Engine.RunFrames(10);
+        Assert.True(introPanel.activeSelf);
+
+        InputScript.Set(0, "Pause", 1f);
+        Engine.RunFrames(1);
+        InputScript.Set(0, "Pause", 0f);
+        Engine.RunFrames(1);
+
+        Assert.False(introPanel.activeSelf);
+    }
+}
+
+/// <summary>J32: hit effects: punch blood, drag and head particles, particle systems switched through NPSManager, gore pieces.</summary>
+public class EffectsTests : GameTest
+{
+    static GameObject Particles(string name, GameObject parent = null)
+    {
+        var go = new GameObject(name);
+        if (parent != null)
+            go.transform.SetParent(parent.transform, false);
+        go.AddComponent<ParticleSystem>();
+        return go;
+    }
+
+    // ShowPunchBlood returns its blood to the pool after the destroyDelay it was given.
+    [Fact]
+    public void PunchBloodStaysForItsDestroyDelay()
+    {
+        GameObject blood = null;
+        Engine.Build(() =>
+        {
+            PathologicalGames.PoolManager.Pools.Create("Everything");
+            var prefab = new GameObject("Blood");
+            prefab.SetActive(false);
+            var fsm = new GameObject("Rhino").AddComponent<PlayMakerFSM>().Fsm;
+            var show = fsm.AddState("Hit").AddAction<ShowPunchBlood>();
+            show.bloodPrefabs = new[] { prefab };
+            show.destroyDelay = 3f;
+        });
+        Engine.RunFrames(1);
+        blood = Object.FindObjectsOfType<Transform>().Single(t => t.name.StartsWith("Blood") && t.gameObject.activeSelf).gameObject;
+
+        Engine.RunFrames(120);
+        Assert.True(blood.activeSelf);
+        Engine.RunFrames(80);
+        Assert.False(blood.activeSelf);
+    }
+
+    // The enhanced drag plays the enhanced owner's children, the normal drag the normal owner's.
+    [Fact]
+    public void EnhancedDragPlaysItsOwnChildParticles()
+    {
+        ParticlesManager particles = null;
+        GameObject normalChild = null, enhancedChild = null;
+        Engine.Build(() =>
+        {
+            particles = new GameObject("Barrel").AddComponent<ParticlesManager>();
+            particles.dragParticlesOwner = Particles("Drag");
+            normalChild = Particles("DragDust", particles.dragParticlesOwner);
+            particles.dragEnhancedParticlesOwner = Particles("DragEnhanced");
+            enhancedChild = Particles("DragSparks", particles.dragEnhancedParticlesOwner);
+        });
+
+        particles.HandleDragParticles(ParticlesManager.EAction.Play, ParticlesManager.EDragType.Enhanced);
+
+        Assert.True(enhancedChild.GetComponent<ParticleSystem>().isPlaying);
+        Assert.False(normalChild.GetComponent<ParticleSystem>().isPlaying);
+    }
+
+    // ManageNPSObject without the parent still plays the target's children.
+    [Fact]
+    public void ManagedParticlesPlayTheChildrenWithoutTheParent()
+    {
+        GameObject parent = null, child = null;
+        Engine.Build(() =>
+        {
+            parent = Particles("Smoke");
+            child = Particles("SmokePuff", parent);
+            var manage = new GameObject("Fx").AddComponent<PlayMakerFSM>().Fsm.AddState("Play").AddAction<ManageNPSObject>();
+            manage.targetObject = parent;
+            manage.depth = 1;
+            manage.action = NPSManager.EAction.Play;
+            manage.considerParent = false;
+            manage.isPrefab = false;
+            manage.verboseLogging = false;
+        });
+        Engine.RunFrames(1);
+
+        Assert.True(child.GetComponent<ParticleSystem>().isPlaying);
+        Assert.False(parent.GetComponent<ParticleSystem>().isPlaying);
+    }
+
+    // The head smoke turns to the offender's side and keeps the tilt it was authored with.
+    [Fact]
+    public void HeadSmokeTurnsToTheOffenderAndKeepsItsTilt()
+    {
+        GameObject smoke = null;
+        Engine.Build(() =>
+        {
+            var sheep = new GameObject("Sheep");
+            sheep.AddComponent<PlayerController>();
+            var reactions = sheep.AddComponent<PlayMakerFSM>();
+            reactions.FsmName = "Reactions";
+            var offender = new GameObject("Rhino");
+            offender.transform.position = new Vector3(-1f, 0f, 0f);
+            reactions.FsmVariables.GetFsmGameObject("Offender").Value = offender;
+            smoke = new GameObject("HeadSmoke");
+            smoke.transform.SetParent(sheep.transform, false);
+            smoke.transform.localEulerAngles = new Vector3(300f, 0f, 0f);
+            var head = smoke.AddComponent<HeadParticleController>();
+            head.offenderName = "Offender";
+            head.fsmName = "Reactions";
+            head.degreesIfLeft = 90f;
+            head.degreesIfRight = 270f;
+            smoke.SetActive(false);
+        });
+
+        smoke.SetActive(true);
+
+        Assert.Equal(300f, smoke.transform.localEulerAngles.x, 0.01f);
+        Assert.Equal(90f, smoke.transform.localEulerAngles.y, 0.01f);
+    }
+
+    // A gore piece without impact particles still leaves the game when it lands.
+    [Fact]
+    public void GorePieceWithoutImpactParticlesGoesAwayOnLanding()
+    {
+        GameObject piece = null;
+        Engine.Build(() =>
+        {
+            PathologicalGames.PoolManager.Pools.Create("Everything");
+            new GameObject("Ground").AddComponent<BoxCollider>().size = new Vector3(10f, 1f, 10f);
+            var chunk = new GameObject("MeatChunk");
+            chunk.SetActive(false);
+            piece = new GameObject("Gore");
+            piece.transform.position = new Vector3(0f, 0.6f, 0f);
+            piece.AddComponent<Rigidbody>();
+            piece.AddComponent<SphereCollider>().isTrigger = true;
+            var gore = piece.AddComponent<MeatChunk2DController>();
+            gore.condition = ScriptableObject.CreateInstance<ZalveLor.Conditions.LayerCondition>();
+            gore.condition.allowedLayers = new[] { "Default" };
+            gore.meatChunk = chunk;
+        });
+
+        Engine.RunFrames(30);
+
+        Assert.True(piece == null || !piece.activeSelf);
+    }
+}
+
 /// <summary>J34: PlaySound in an FSM plays its clip through AudioManager's pooled source, which is released when it ends.</summary>
 public class AudioTests : GameTest
 {
