@@ -304,11 +304,8 @@ public class ActionTrigger : PlayerStateAction
             if(addCoinRewardToHitPlayers.Value)
             {
                 ZalveLor.ComboSequenceTargetCtrl comboSequenceTargetCtrl = trigger.lastHitPlayer.GetComponentInChildren<ZalveLor.ComboSequenceTargetCtrl>();
-                if(comboSequenceTargetCtrl == null)
-                {
-                    return;
-                }
-                comboSequenceTargetCtrl.IncreaseCurrentCoinReward(this.coinsReward.Value);
+                if(comboSequenceTargetCtrl != null)
+                    comboSequenceTargetCtrl.IncreaseCurrentCoinReward(this.coinsReward.Value);
             }
 
 

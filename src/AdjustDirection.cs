@@ -46,21 +46,22 @@ public class AdjustDirection : PlayerStateAction
 		}
 
 		bool isFlipped = false;
+		var type = adjustType;
 
 		// auto determine adjust type
-		if (adjustType == AdjustType.Auto) {
+		if (type == AdjustType.Auto) {
 			// player is controller
 			if (otherPlayerController == this.playerCtrl) {
-				adjustType = AdjustType.Facing;
+				type = AdjustType.Facing;
 			} // is ai
 			else {
-				adjustType = AdjustType.Distance;
+				type = AdjustType.Distance;
 			}
 		}
 
-		if (adjustType == AdjustType.Facing) {
+		if (type == AdjustType.Facing) {
 			isFlipped = otherPlayerController.facingRight == false;
-		} else if (adjustType == AdjustType.Distance) {
+		} else if (type == AdjustType.Distance) {
 			// Positive delta means this player is right of the other entity; a negative delta
 			// flips, and equal x never flips.
 			float delta = playerCtrl.transform.position.x - otherPlayerController.transform.position.x;

@@ -388,9 +388,8 @@ public class ComboController : MonoBehaviour
 
 	public void DisableLockModeOverride()
 	{
-		// This also sets override mode, so afterwards the plain Enable and Disable calls return
-		// early.
-		_isOverrideMode = true;
+		// Leaves override mode, so the plain Enable and Disable calls work again.
+		_isOverrideMode = false;
 		IsInLockMode = false;
 		rageLevel = maxRage;
 	}

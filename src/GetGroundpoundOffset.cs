@@ -26,9 +26,9 @@ public class GetGroundpoundOffset : FsmStateAction
             return;
         }
 
-        // On success Finish is never called, so the state stays in this action.
         Vector3 offset = manager.GetOffset(targetEntity.Value.GetComponent<PlayerController>().character);
 
         storedOffset.Value = offset;
+        Finish();
     }
 }

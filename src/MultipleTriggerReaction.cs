@@ -41,6 +41,7 @@ public class MultipleTriggerReaction : PlayerStateAction
 			Debug.Log(LogTag + "Target player name: " + data.TargetPlayerCtrl.name);
 
 			data.Time = 0;
+			data.Sent = false;
 		}
     }
 
@@ -56,9 +57,8 @@ public class MultipleTriggerReaction : PlayerStateAction
 
 	private void CheckSend(TriggerReactionData data)
 	{
-		// Once the timer passes the delay this check keeps passing, so the reaction is re-sent on
-		// every later update while the state stays active.
-		if (data.Time < data.delay.Value) {
+		// Each reaction is sent once per entry, on the first update after its delay.
+		if (data.Sent || data.Time < data.delay.Value) {
 			return;
 		}
 
@@ -73,9 +73,11 @@ public class MultipleTriggerReaction : PlayerStateAction
 					reactionName = data.reactionName.Value,
 					damage = data.damage.Value,
 					knockback = data.knockback.Value,
-					blockBreak = data.blockBreak.Value
+					blockBreak = data.blockBreak.Value,
+					hitCollider = data.hitCollider
 				};
 				singlePlayerHitController.triggerReaction (reactionData, playerCtrl.gameObject);
+				data.Sent = true;
 			} else {
 				Debug.Log (LogTag + "Conditions are not valid");
 			}

@@ -37,19 +37,19 @@ public class SetAdjustedVector : PlayerStateAction
 		var ctrl = go.gameObject.GetComponent<PlayerController>();
 
 		var shouldBeFlipped = false;
+		var type = adjustType;
 		
-		if (adjustType == AdjustType.Auto)
+		if (type == AdjustType.Auto)
 		{
-			// This overwrites the serialized field, so after the first entry Auto stays resolved
-			// to whatever was chosen then.
-			adjustType = (ctrl == this.playerCtrl) ? AdjustType.Facing : AdjustType.Distance;
+			// Resolved on each entry; the serialized field keeps Auto.
+			type = (ctrl == this.playerCtrl) ? AdjustType.Facing : AdjustType.Distance;
 		}
 
-		if (adjustType == AdjustType.Facing)
+		if (type == AdjustType.Facing)
 		{
 			shouldBeFlipped = !ctrl.facingRight;
 		}
-		else if (adjustType == AdjustType.Distance)
+		else if (type == AdjustType.Distance)
 		{
 			// Example: this player at x = 2 and the target at x = 5 gives -3, so x is mirrored
 			// toward the left.

@@ -225,10 +225,9 @@ public class SmoothPullPlayer : PlayerStateAction {
 				}
 
 				PlayerController playerController = otherPlayer.GetComponent<PlayerController>();
-				// A slime, a non-pullable player or an ungrounded player ends the whole frame's
-				// loop, not only the skip of that player.
+				// A slime, a non-pullable player or an ungrounded player is skipped.
 				if (playerController.character == PlayerController.Character.Slime) {
-					return;
+					continue;
 				}
 
 				// Players that fail any sense condition are skipped; with no conditions, All
@@ -239,11 +238,11 @@ public class SmoothPullPlayer : PlayerStateAction {
 
 				if (!this.overrideNotPullable.Value && playerController.cannotBePulledInCombos)
 				{
-					return;
+					continue;
 				}
 
 				if (this.onlyIfGrounded.Value && !playerController.grounded) {
-					return;
+					continue;
 				}
 
 				this._pulledPlayers.Add(playerController);

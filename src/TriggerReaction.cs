@@ -140,12 +140,9 @@ public class TriggerReaction : PlayerStateAction
 				if (addCoinRewardToHitPlayers.Value) {
 					var comboSequenceTargetCtrl =
 						hitController.playerCtrl.GetComponentInChildren<ZalveLor.ComboSequenceTargetCtrl>();
-					if (comboSequenceTargetCtrl == null) {
-						// Returning here skips the reaction, the remaining players, and setting
-						// _success, so the whole send retries next frame.
-						return;
-					}
-					comboSequenceTargetCtrl.IncreaseCurrentCoinReward(coinsReward.Value);
+					// A player without a coin reward still gets the reaction.
+					if (comboSequenceTargetCtrl != null)
+						comboSequenceTargetCtrl.IncreaseCurrentCoinReward(coinsReward.Value);
 				}
 
 				hitController.triggerReaction(data, playerCtrl.gameObject);
@@ -196,12 +193,8 @@ public class TriggerReaction : PlayerStateAction
 				if (addCoinRewardToHitPlayers.Value) {
 					var comboSequenceTargetCtrl =
 						hitController.playerCtrl.GetComponentInChildren<ZalveLor.ComboSequenceTargetCtrl>();
-					if (comboSequenceTargetCtrl == null) {
-						// Same early return as above: players already hit this frame can be hit
-						// again on retry.
-						return;
-					}
-					comboSequenceTargetCtrl.IncreaseCurrentCoinReward(coinsReward.Value);
+					if (comboSequenceTargetCtrl != null)
+						comboSequenceTargetCtrl.IncreaseCurrentCoinReward(coinsReward.Value);
 				}
 
 				hitController.triggerReaction(data, playerCtrl.gameObject);

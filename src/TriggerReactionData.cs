@@ -25,4 +25,5 @@ public class TriggerReactionData
     /// </summary>
     public float             Time              { get { return time; }              set { time = value; }              }
     public PlayerController  TargetPlayerCtrl  { get { return targetPlayerCtrl; }  set { targetPlayerCtrl = value; }  }
+    public bool              Sent              { get; set; }
 }

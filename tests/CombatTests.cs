@@ -127,6 +127,28 @@ public class HitTests : CombatTest
         Assert.Equal("Landed", State(rhino, "ActionTree"));
         Assert.Equal(rhino, sheep.GetComponentInChildren<HitCollider>().lastOffender);
     }
+
+    // A coin-rewarding attack still lands (hit event and all) on a target that carries no coin reward.
+    [Fact]
+    public void ACoinRewardAttackLandsOnATargetWithoutReward()
+    {
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1f);
+            var attack = Attack(rhino, 30f);
+            attack.addCoinRewardToHitPlayers = true;
+            attack.coinsReward = 5;
+            Reactions(sheep);
+        });
+        Engine.RunFrames(2);
+
+        Fsm(rhino, "ActionTree").SendEvent("ATTACK");
+        Engine.RunFrames(3);
+
+        Assert.Equal(970f, Player(sheep).life);
+        Assert.Equal("Landed", State(rhino, "ActionTree"));
+    }
 }
 
 public class HitRuleTests : CombatTest
@@ -180,6 +202,77 @@ public class HitRuleTests : CombatTest
 
         Assert.Equal(960f, Player(sheep).life);
         Assert.Equal("Default", State(sheep, "Reactions"));
+    }
+
+    // A coin-rewarding TriggerReaction still hits a target that carries no coin reward, and only once.
+    [Fact]
+    public void TriggerReactionWithACoinRewardHitsATargetWithoutRewardOnce()
+    {
+        GameObject rhino = null, sheep = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 5f);
+            Reactions(sheep);
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("SLAM", "Slam");
+            var reaction = fsm.AddState("Slam").AddAction<TriggerReaction>();
+            reaction.player = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject };
+            reaction.player.GameObject.Value = sheep;
+            reaction.reactionName = "HIT_HIGH";
+            reaction.damage = 40f;
+            reaction.addCoinRewardToHitPlayers = true;
+            reaction.coinsReward = 5;
+        });
+        Engine.RunFrames(2);
+
+        Fsm(rhino, "ActionTree").SendEvent("SLAM");
+        Engine.RunFrames(10);
+
+        Assert.Equal(960f, Player(sheep).life);
+        Assert.Equal("Hurt", State(sheep, "Reactions"));
+    }
+
+    // Each MultipleTriggerReaction entry hits its player once, after its delay, at the zone it names.
+    [Fact]
+    public void MultipleTriggerReactionHitsEachTargetOnceAtItsZone()
+    {
+        GameObject rhino = null, sheep = null, head = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 5f);
+            head = Child(sheep, "Head", 0.5f);
+            head.AddComponent<BoxCollider>().isTrigger = true;
+            head.AddComponent<HitCollider>().position = HitCollider.Position.BackUpper;
+            Reactions(sheep);
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("SLAM", "Slam");
+            var reactions = fsm.AddState("Slam").AddAction<MultipleTriggerReaction>();
+            reactions.triggerReactions = new[]
+            {
+                new TriggerReactionData
+                {
+                    player = sheep,
+                    hitCollider = HitCollider.Position.BackUpper,
+                    reactionName = "HIT_HIGH",
+                    damage = 40f,
+                    knockback = Vector3.zero,
+                    blockBreak = false,
+                    delay = 0.1f,
+                    conditions = new ZalveLor.Conditions.SensePlayerCondition[0]
+                }
+            };
+        });
+        Engine.RunFrames(2);
+        Vector3? hitPoint = null;
+        sheep.GetComponent<HitController>().Hit += (o, e) => hitPoint = e.hitPoint;
+
+        Fsm(rhino, "ActionTree").SendEvent("SLAM");
+        Engine.RunFrames(30);
+
+        Assert.Equal(960f, Player(sheep).life);
+        Assert.Equal(head.transform.position, hitPoint);
     }
 
     [Fact]
@@ -517,6 +610,43 @@ public class PullAndBinTests : CombatTest
         Assert.True(rhino.GetComponent<FixedJoint>() == null);
     }
 
+    // SmoothPullPlayer skips a slime among the extra players and still pulls the ones after it.
+    [Fact]
+    public void SmoothPullSkipsASlimeAndPullsTheNextPlayer()
+    {
+        GameObject rhino = null, sheep = null, slime = null, goat = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 4f);
+            slime = Character("Slime", PlayerController.Character.Slime, 6f);
+            goat = Character("Goat", PlayerController.Character.SheepNew, 5f);
+            foreach (var go in new[] { rhino, sheep, slime, goat })
+                Child(go, "WallCheck", 0f).AddComponent<WallCheckController>();
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("PULL", "Pull");
+            var pull = fsm.AddState("Pull").AddAction<SmoothPullPlayer>();
+            pull.player = sheep;
+            pull.additionalPlayers = new FsmArray { Values = new object[] { slime, goat } };
+            pull.otherPlayersConditions = new ZalveLor.Conditions.SensePlayerCondition[0];
+            pull.offset = new Vector3(1.5f, 0f, 0f);
+            pull.pullTime = 0.05f;
+            pull.onlyX = true;
+            pull.ignoreY = true;
+            pull.xSignBasedOnPosition = false;
+            pull.overrideNotPullable = false;
+            pull.onlyIfGrounded = false;
+        });
+        Engine.RunFrames(2);
+
+        Fsm(rhino, "ActionTree").SendEvent("PULL");
+        Engine.RunFrames(30);
+
+        Assert.Equal(1.5f, sheep.transform.position.x, 1);
+        Assert.Equal(6f, slime.transform.position.x);
+        Assert.Equal(1.5f, goat.transform.position.x, 1);
+    }
+
     [Fact]
     public void ACompressedTrashBinSwapsItsFormAndMakesNearbyRhinosReact()
     {
@@ -560,6 +690,80 @@ public class PullAndBinTests : CombatTest
         Assert.True(bin.mainCompressedCollider.enabled);
         Assert.True(announced);
         Assert.Equal("Squashed", State(rhino, "Reactions"));
+    }
+}
+
+public class AttackSetupTests : CombatTest
+{
+    // AdjustDirection and SetAdjustedVector on Auto choose facing or distance anew on each entry, from the player given then.
+    [Fact]
+    public void AutoAdjustmentIsChosenAgainOnEachEntry()
+    {
+        GameObject rhino = null, sheep = null;
+        AdjustDirection adjust = null;
+        SetAdjustedVector set = null;
+        PlayMakerFSM actions = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1f);
+            actions = Fsm(rhino, "ActionTree");
+            actions.Fsm.AddState("Idle").AddTransition("KNOCK", "Knock");
+            var knock = actions.Fsm.AddState("Knock");
+            adjust = knock.AddAction<AdjustDirection>();
+            adjust.player = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject };
+            adjust.vector = actions.FsmVariables.GetFsmVector3("Push");
+            adjust.adjustType = AdjustDirection.AdjustType.Auto;
+            set = knock.AddAction<SetAdjustedVector>();
+            set.player = adjust.player;
+            set.vector = actions.FsmVariables.GetFsmVector3("Knockback");
+            set.value = new Vector3(2f, 0f, 0f);
+            set.adjustType = SetAdjustedVector.AdjustType.Auto;
+            knock.AddTransition("FINISHED", "Idle");
+        });
+        Engine.RunFrames(2);
+        Player(rhino).facingRight = true;
+        Player(sheep).facingRight = true;
+
+        foreach (var target in new[] { rhino, sheep })
+        {
+            adjust.player.GameObject.Value = target;
+            adjust.vector.Value = new Vector3(2f, 0f, 0f);
+            actions.SendEvent("KNOCK");
+            Engine.RunFrames(1);
+        }
+
+        Assert.Equal(new Vector3(-2f, 0f, 0f), adjust.vector.Value);
+        Assert.Equal(new Vector3(-2f, 0f, 0f), set.vector.Value);
+    }
+
+    // GetGroundpoundOffset stores the target's offset and finishes, so the state goes on.
+    [Fact]
+    public void GroundpoundOffsetIsStoredAndTheStateMovesOn()
+    {
+        GameObject rhino = null, sheep = null;
+        GetGroundpoundOffset get = null;
+        Engine.Build(() =>
+        {
+            var sheet = ScriptableObject.CreateInstance<GroundpoundOffsetsSheet>();
+            sheet.offsets = new[] { new OffsetData { character = PlayerController.Character.SheepNew, offset = new Vector3(0f, 0.5f, 0f) } };
+            new GameObject("Offsets").AddComponent<GroundpoundOffsetManager>().offsetSheet = sheet;
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1f);
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("POUND", "Aim");
+            get = fsm.AddState("Aim").AddAction<GetGroundpoundOffset>();
+            get.targetEntity = sheep;
+            fsm.GetState("Aim").AddTransition("FINISHED", "Pound");
+            fsm.AddState("Pound");
+        });
+        Engine.RunFrames(2);
+
+        Fsm(rhino, "ActionTree").SendEvent("POUND");
+        Engine.RunFrames(2);
+
+        Assert.Equal(new Vector3(0f, 0.5f, 0f), get.storedOffset.Value);
+        Assert.Equal("Pound", State(rhino, "ActionTree"));
     }
 }
 
@@ -616,6 +820,29 @@ public class ComboTests : CombatTest
 
         Engine.RunFrames(150);
         Assert.False(combo.IsInLockMode);
+    }
+
+    // Leaving the lock-mode override gives lock mode back to the combo's own switch.
+    [Fact]
+    public void AfterTheOverrideIsDisabledLockModeCanBeEnteredAgain()
+    {
+        ZalveLor.SaveGame.SaveGameManager.SaveIdentifier(ZalveLor.SaveGame.SaveGameIdentifier.G_All_Specials_Unlocked, true);
+        ComboController combo = null;
+        Engine.Build(() =>
+        {
+            var rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            rhino.AddComponent<ZalveLor.NewZalveLor.Scripts.Controllers.SpecialMovesFsmCtrl>();
+            combo = Child(rhino, "Combo", 0f).AddComponent<ComboController>();
+            combo.maxRage = 30f;
+        });
+        Engine.RunFrames(2);
+
+        combo.EnableLockModeOverride();
+        combo.DisableLockModeOverride();
+        Assert.False(combo.IsInLockMode);
+        combo.EnableLockMode();
+
+        Assert.True(combo.IsInLockMode);
     }
 }
 
