@@ -26,9 +26,9 @@ public class AINavGetDirection : AIPlayerStateAction
 
 	private void updateVelocity() {
 		Vector3 unityVelocity = navMeshAgent.velocity;
-		// Uses the agent's y velocity, not z, so on flat ground movement in depth reads as zero.
+		// Depth (z) movement becomes the vector's y.
 		float x = Mathf.Clamp(unityVelocity.x, -1, 1);
-		float y = Mathf.Clamp(unityVelocity.y, -1, 1);
+		float y = Mathf.Clamp(unityVelocity.z, -1, 1);
 
 		// Values under 0.1 in magnitude are zeroed so small drift does not count as input.
 		x = Mathf.Abs(x) < 0.1f ? 0 : x;

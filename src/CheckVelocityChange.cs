@@ -70,8 +70,8 @@ public class CheckVelocityChange : PlayerStateAction
 		currVelocity = targetPlayerCtrl.rigidbody.velocity.x;
 		float diff = currVelocity - lastVelocity;
 
-		// Fires when the change is less than the threshold.
-		if ( Mathf.Abs(diff) < changeThreshold.Value)
+		// Fires when the change exceeds the threshold.
+		if ( Mathf.Abs(diff) > changeThreshold.Value)
 		{
 			Fsm.Event(drasticChangeEvent);
 		}

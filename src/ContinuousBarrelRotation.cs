@@ -10,6 +10,6 @@ public class ContinuousBarrelRotation : FsmStateAction
     {
 		// Two rotations are applied in each fixed step.
 		Owner.transform.Rotate(Vector3.up, rotationRate.Value);
-		Owner.transform.rotation = Quaternion.Euler(Owner.transform.rotation.x, Owner.transform.rotation.y, Owner.transform.rotation.z + rotationRate.Value);
+		Owner.transform.rotation = Quaternion.Euler(Owner.transform.eulerAngles.x, Owner.transform.eulerAngles.y, Owner.transform.eulerAngles.z + rotationRate.Value);
     }
 }

@@ -45,11 +45,11 @@ public class SenseKOPlayer : PlayerStateAction
         // fail.
         playerSensor = playerSensorVar.Value as PlayerSensor;
 
-        // Existing players are checked first; if one matches, Finish runs, yet the subscription
-        // below is still added.
-        manageSensedPlayers();
-
+        // Subscribed before the existing players are checked, so a match that leaves the state
+        // also unsubscribes in OnExit.
         playerSensor.PlayerFound += onPlayerEnter;
+
+        manageSensedPlayers();
     }
 
     public override void OnExit()

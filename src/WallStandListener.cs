@@ -27,7 +27,7 @@ public class WallStandListener : PlayerStateAction
 
     public override void OnUpdate()
     {
-        if (offWallEvent != null && wall.Value != null)
+        if (offWallEvent != null && wall.Value == null)
         {
             Fsm.Event(offWallEvent);
         }

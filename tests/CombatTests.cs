@@ -550,6 +550,44 @@ public class GrabTests : CombatTest
         Assert.True(front.available);
     }
 
+    // SenseKOPlayer that finds a knocked-out player on entry lets go of the sensor when its state is left.
+    [Fact]
+    public void AKnockedOutPlayerSensedOnEntryStaysTheGrabTarget()
+    {
+        GameObject rhino = null, sheep = null, goat = null;
+        PlayMakerFSM actions = null;
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            var reach = Child(rhino, "Reach", 0f);
+            reach.AddComponent<SphereCollider>().isTrigger = true;
+            reach.GetComponent<SphereCollider>().radius = 3f;
+            var sensor = reach.AddComponent<ZalveLor.Sensors.PlayerSensor>();
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 1f);
+            goat = Character("Goat", PlayerController.Character.SheepNew, 20f);
+            actions = Fsm(rhino, "ActionTree");
+            actions.Fsm.AddState("Idle").AddTransition("LOOK", "Look");
+            var sense = actions.Fsm.AddState("Look").AddAction<SenseKOPlayer>();
+            sense.playerSensorVar = new FsmObject { Value = sensor };
+            sense.sensedEvent = FsmEvent.GetFsmEvent("FOUND");
+            sense.sensedPlayer = actions.FsmVariables.GetFsmGameObject("Victim");
+            sense.character = new FsmEnum { Value = PlayerController.Character.SheepNew };
+            actions.Fsm.GetState("Look").AddTransition("FOUND", "Grab");
+            actions.Fsm.AddState("Grab");
+        });
+        Player(sheep).knockedOut = true;
+        Player(goat).knockedOut = true;
+        Engine.RunFrames(2);
+
+        actions.SendEvent("LOOK");
+        Engine.RunFrames(1);
+        Assert.Equal("Grab", State(rhino, "ActionTree"));
+        goat.transform.position = new Vector3(-1f, 0f, 0f);
+        Engine.RunFrames(3);
+
+        Assert.Same(sheep, actions.FsmVariables.GetFsmGameObject("Victim").Value);
+    }
+
     [Fact]
     public void GrabCtrlFollowsTheGrabButton()
     {

@@ -369,6 +369,68 @@ public class DashTests : MovementTest
     }
 }
 
+public class WallAndVelocityTests : MovementTest
+{
+    // WallStandListener keeps the stand while Rhino touches the wall it latched.
+    [Fact]
+    public void StandingAgainstAWallStaysOnTheWall()
+    {
+        Level((go, fsm) =>
+        {
+            var wall = new GameObject("Wall");
+            wall.tag = "Wall";
+            wall.transform.position = new Vector3(1.5f, 0f, 0f);
+            wall.AddComponent<BoxCollider>().size = new Vector3(1f, 10f, 10f);
+            var latched = fsm.FsmVariables.GetFsmGameObject("Wall");
+            var air = fsm.Fsm.AddState("Air").AddAction<WallStandListener>();
+            air.onWallEvent = FsmEvent.GetFsmEvent("ON_WALL");
+            air.allWallTypes = true;
+            air.wall = latched;
+            fsm.Fsm.GetState("Air").AddTransition("ON_WALL", "Stand");
+            var stand = fsm.Fsm.AddState("Stand").AddAction<WallStandListener>();
+            stand.offWallEvent = FsmEvent.GetFsmEvent("OFF_WALL");
+            stand.allWallTypes = true;
+            stand.wall = latched;
+            fsm.Fsm.GetState("Stand").AddTransition("OFF_WALL", "Air");
+        });
+
+        for (int i = 0; i < 30; i++)
+        {
+            player.rigidbody.velocity = new Vector3(3f, 0f, 0f);
+            Engine.Frame();
+        }
+
+        Assert.Equal("Stand", State);
+    }
+
+    // CheckVelocityChange fires its drastic-change event when the speed changes by more than the threshold, not while it holds.
+    [Fact]
+    public void DrasticChangeFiresOnASuddenStopOnly()
+    {
+        Level((go, fsm) =>
+        {
+            var check = fsm.Fsm.AddState("Slide").AddAction<CheckVelocityChange>();
+            check.drasticChangeEvent = FsmEvent.GetFsmEvent("STOPPED");
+            check.changeThreshold = 3f;
+            check.minThreshold = 0f;
+            fsm.Fsm.GetState("Slide").AddTransition("STOPPED", "Stop");
+            fsm.Fsm.AddState("Stop");
+            go.GetComponent<Rigidbody>().velocity = new Vector3(5f, 0f, 0f);
+        });
+        for (int i = 0; i < 10; i++)
+        {
+            player.rigidbody.velocity = new Vector3(5f, 0f, 0f);
+            Engine.Frame();
+        }
+        Assert.Equal("Slide", State);
+
+        player.rigidbody.velocity = Vector3.zero;
+        Engine.RunFrames(2);
+
+        Assert.Equal("Stop", State);
+    }
+}
+
 public class MoveInputTests : MovementTest
 {
     static void Tap(string action)

@@ -123,6 +123,26 @@ public class BarrelTests : PropsTest
         Seconds(0.4f);
         Assert.Equal("Exploded", fsm.ActiveStateName);
     }
+
+    // ContinuousBarrelRotation keeps turning the barrel on every physics step.
+    [Fact]
+    public void ContinuousRotationKeepsTurningTheBarrel()
+    {
+        GameObject barrel = null;
+        Engine.Build(() =>
+        {
+            barrel = new GameObject("Barrel");
+            var fsm = Fsm(barrel, "Barrel");
+            fsm.Fsm.AddState("Rolling").AddAction<ContinuousBarrelRotation>().rotationRate = 5f;
+            // Other actions of a rolling barrel's FSM (BarrelRunning) switch physics steps on.
+            fsm.Fsm.HandleFixedUpdate = true;
+        });
+        Seconds(0.5f);
+        var before = barrel.transform.rotation;
+        Seconds(0.1f);
+
+        Assert.True(Quaternion.Angle(before, barrel.transform.rotation) > 5f);
+    }
 }
 
 public class PropTests : PropsTest

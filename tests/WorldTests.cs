@@ -260,6 +260,35 @@ public class EnemyAITests : WorldTest
     }
 }
 
+/// <summary>J22: nav-mesh steering turned into a stick direction.</summary>
+public class NavSteeringTests : GameTest
+{
+    // AINavGetDirection reads the agent's movement in depth as the stick's vertical.
+    [Fact]
+    public void NavDirectionTurnsDepthMovementIntoVertical()
+    {
+        UnityEngine.AI.NavMeshAgent agent = null;
+        PlayMakerFSM ai = null;
+        Engine.Build(() =>
+        {
+            var sheep = new GameObject("Sheep");
+            sheep.AddComponent<PlayerController>();
+            agent = sheep.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            ai = sheep.AddComponent<PlayMakerFSM>();
+            ai.FsmName = "AIDecisionTree";
+            var steer = ai.Fsm.AddState("Steer").AddAction<AINavGetDirection>();
+            steer.velocity = ai.FsmVariables.GetFsmVector2("Stick");
+            steer.everyFrame = true;
+        });
+        Engine.RunFrames(1);
+
+        agent.destination = new Vector3(0f, 0f, 10f);
+        Engine.RunFrames(5);
+
+        Assert.Equal(new Vector2(0f, 1f), ai.FsmVariables.GetFsmVector2("Stick").Value);
+    }
+}
+
 public class FsmSwitchingTests : WorldTest
 {
     // J23: switching a character to its Reactions FSM pauses ActionTree and AI; GoToActionsFSM brings the ActionTree back with an event.
