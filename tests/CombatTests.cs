@@ -153,6 +153,23 @@ public class HitTests : CombatTest
 
 public class HitRuleTests : CombatTest
 {
+    GameObject rhino, sheep;
+
+    /// <summary>Rhino at 0 and a reacting sheep at 5; Rhino's ActionTree goes Idle --SLAM--> Slam, whose action setup fills in.</summary>
+    void Slam<T>(System.Action<T> setup) where T : FsmStateAction, new()
+    {
+        Engine.Build(() =>
+        {
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, 5f);
+            Reactions(sheep);
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            fsm.AddState("Idle").AddTransition("SLAM", "Slam");
+            setup(fsm.AddState("Slam").AddAction<T>());
+        });
+        Engine.RunFrames(2);
+    }
+
     [Fact]
     public void OneAttackOverlappingTwoZonesDamagesOnce()
     {
@@ -178,22 +195,14 @@ public class HitRuleTests : CombatTest
     [Fact]
     public void TriggerReactionHitsTheTargetAndAnUnknownReactionFallsBackToReaction()
     {
-        GameObject rhino = null, sheep = null;
-        Engine.Build(() =>
+        Slam<TriggerReaction>(reaction =>
         {
-            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
-            sheep = Character("Sheep", PlayerController.Character.SheepNew, 5f);
-            Reactions(sheep);
-            var fsm = Fsm(rhino, "ActionTree").Fsm;
-            fsm.AddState("Idle").AddTransition("SLAM", "Slam");
-            var reaction = fsm.AddState("Slam").AddAction<TriggerReaction>();
             reaction.player = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject };
             reaction.player.GameObject.Value = sheep;
             reaction.reactionName = "SPIN_AROUND";
             reaction.damage = 40f;
             reaction.delay = 0.1f;
         });
-        Engine.RunFrames(2);
 
         Fsm(rhino, "ActionTree").SendEvent("SLAM");
         Engine.RunFrames(2);
@@ -208,15 +217,8 @@ public class HitRuleTests : CombatTest
     [Fact]
     public void TriggerReactionWithACoinRewardHitsATargetWithoutRewardOnce()
     {
-        GameObject rhino = null, sheep = null;
-        Engine.Build(() =>
+        Slam<TriggerReaction>(reaction =>
         {
-            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
-            sheep = Character("Sheep", PlayerController.Character.SheepNew, 5f);
-            Reactions(sheep);
-            var fsm = Fsm(rhino, "ActionTree").Fsm;
-            fsm.AddState("Idle").AddTransition("SLAM", "Slam");
-            var reaction = fsm.AddState("Slam").AddAction<TriggerReaction>();
             reaction.player = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject };
             reaction.player.GameObject.Value = sheep;
             reaction.reactionName = "HIT_HIGH";
@@ -224,7 +226,6 @@ public class HitRuleTests : CombatTest
             reaction.addCoinRewardToHitPlayers = true;
             reaction.coinsReward = 5;
         });
-        Engine.RunFrames(2);
 
         Fsm(rhino, "ActionTree").SendEvent("SLAM");
         Engine.RunFrames(10);
@@ -237,18 +238,12 @@ public class HitRuleTests : CombatTest
     [Fact]
     public void MultipleTriggerReactionHitsEachTargetOnceAtItsZone()
     {
-        GameObject rhino = null, sheep = null, head = null;
-        Engine.Build(() =>
+        GameObject head = null;
+        Slam<MultipleTriggerReaction>(reactions =>
         {
-            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
-            sheep = Character("Sheep", PlayerController.Character.SheepNew, 5f);
             head = Child(sheep, "Head", 0.5f);
             head.AddComponent<BoxCollider>().isTrigger = true;
             head.AddComponent<HitCollider>().position = HitCollider.Position.BackUpper;
-            Reactions(sheep);
-            var fsm = Fsm(rhino, "ActionTree").Fsm;
-            fsm.AddState("Idle").AddTransition("SLAM", "Slam");
-            var reactions = fsm.AddState("Slam").AddAction<MultipleTriggerReaction>();
             reactions.triggerReactions = new[]
             {
                 new TriggerReactionData
@@ -264,7 +259,6 @@ public class HitRuleTests : CombatTest
                 }
             };
         });
-        Engine.RunFrames(2);
         Vector3? hitPoint = null;
         sheep.GetComponent<HitController>().Hit += (o, e) => hitPoint = e.hitPoint;
 

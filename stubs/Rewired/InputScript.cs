@@ -49,9 +49,11 @@ namespace Rewired
             return Read(current, playerId, action);
         }
 
-        /// <summary>Sets every value to 0, forgets the loaded script and resets controllers to Keyboard.</summary>
+        /// <summary>Sets every value to 0, forgets the loaded script and the values seen before (so nothing reads as just released) and resets controllers to Keyboard.</summary>
         public static void Clear()
         {
+            seen.Clear();
+            previous.Clear();
             foreach (Dictionary<string, float> values in current.Values)
             {
                 foreach (string action in new List<string>(values.Keys))
