@@ -54,9 +54,11 @@ namespace Rewired
             return Read(current, playerId, action);
         }
 
-        /// <summary>Sets every value to 0, forgets the loaded script, releases the keyboard and resets controllers to Keyboard.</summary>
+        /// <summary>Sets every value to 0, forgets the loaded script and the values seen before (so nothing reads as just released), releases the keyboard and resets controllers to Keyboard.</summary>
         public static void Clear()
         {
+            seen.Clear();
+            previous.Clear();
             foreach (Dictionary<string, float> values in current.Values)
             {
                 foreach (string action in new List<string>(values.Keys))
