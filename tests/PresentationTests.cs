@@ -1139,6 +1139,27 @@ static class GameUi
 /// <summary>J36: Rhino walking into a dialogue actor's sensor opens its conversation; confirming through the pages closes it.</summary>
 public class DialogueTests : GameTest
 {
+    /// <summary>The game UI and a dialogue screen with its texts and images, shown by a DialogueManager; call inside Engine.Build.</summary>
+    static DialogueScreenCtrl Screen()
+    {
+        GameUi.Create();
+        var screenGo = new GameObject("DialogueScreen");
+        screenGo.AddComponent<RectTransform>();
+        var screen = screenGo.AddComponent<DialogueScreenCtrl>();
+        screen.characterName = GameUi.Text(screenGo);
+        screen.pageText = GameUi.Text(screenGo);
+        screen.currentPageText = GameUi.Text(screenGo);
+        screen.backgroundImage = GameUi.Image(screenGo);
+        screen.characterImage = GameUi.Image(screenGo);
+        screen.rightArrowImage = GameUi.Image(screenGo);
+        screen.leftArrowImage = GameUi.Image(screenGo);
+        screen.circularProgressImage = GameUi.Image(screenGo);
+        screen.dismissButton = new GameObject("Dismiss");
+        screen.nextPageText = new GameObject("Next");
+        new GameObject("Dialogues").AddComponent<DialogueManager>().dialogueScreen = screen;
+        return screen;
+    }
+
     [Fact]
     public void PlayerOpensTheConversationAndPagesThroughToItsEnd()
     {
@@ -1148,23 +1169,8 @@ public class DialogueTests : GameTest
         var rhino = PlayersManager.Instance.MainPlayer;
         Engine.Build(() =>
         {
-            GameUi.Create();
-            new GameObject("Localization").AddComponent<ZalveLor.Localization.LocalizationManager>();
-            var screenGo = new GameObject("DialogueScreen");
-            screenGo.AddComponent<RectTransform>();
-            screen = screenGo.AddComponent<DialogueScreenCtrl>();
-            screen.characterName = GameUi.Text(screenGo);
-            screen.pageText = GameUi.Text(screenGo);
-            screen.currentPageText = GameUi.Text(screenGo);
-            screen.backgroundImage = GameUi.Image(screenGo);
-            screen.characterImage = GameUi.Image(screenGo);
-            screen.rightArrowImage = GameUi.Image(screenGo);
-            screen.leftArrowImage = GameUi.Image(screenGo);
-            screen.circularProgressImage = GameUi.Image(screenGo);
-            screen.dismissButton = new GameObject("Dismiss");
-            screen.nextPageText = new GameObject("Next");
+            screen = Screen();
             screen.oneWayConfirmAction = InputManager.InputAction.Punch;
-            new GameObject("Dialogues").AddComponent<DialogueManager>().dialogueScreen = screen;
 
             var conversation = ScriptableObject.CreateInstance<DialogueConversation>();
             conversation.pages = new[]
@@ -1213,24 +1219,9 @@ public class DialogueTests : GameTest
         DialogueConversation conversation = null;
         Engine.Build(() =>
         {
-            GameUi.Create();
-            new GameObject("Localization").AddComponent<ZalveLor.Localization.LocalizationManager>();
-            var screenGo = new GameObject("DialogueScreen");
-            screenGo.AddComponent<RectTransform>();
-            screen = screenGo.AddComponent<DialogueScreenCtrl>();
-            screen.characterName = GameUi.Text(screenGo);
-            screen.pageText = GameUi.Text(screenGo);
-            screen.currentPageText = GameUi.Text(screenGo);
-            screen.backgroundImage = GameUi.Image(screenGo);
-            screen.characterImage = GameUi.Image(screenGo);
-            screen.rightArrowImage = GameUi.Image(screenGo);
-            screen.leftArrowImage = GameUi.Image(screenGo);
-            screen.circularProgressImage = GameUi.Image(screenGo);
-            screen.dismissButton = new GameObject("Dismiss");
-            screen.nextPageText = new GameObject("Next");
+            screen = Screen();
             screen.dismissAction = InputManager.InputAction.Punch;
             screen.amountToDismiss = 1f;
-            new GameObject("Dialogues").AddComponent<DialogueManager>().dialogueScreen = screen;
 
             conversation = ScriptableObject.CreateInstance<DialogueConversation>();
             conversation.type = DialogueConversation.DialogueType.BothWays;
