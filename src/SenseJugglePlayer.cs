@@ -46,11 +46,11 @@ public class SenseJugglePlayer : PlayerStateAction
         // fail.
         playerSensor = playerSensorVar.Value as PlayerSensor;
 
-        // Players already inside the sensor are checked first, then later arrivals come through
-        // the PlayerFound subscription.
-        manageSensedPlayers();
-
+        // Subscribed before the players already inside the sensor are checked, so a match that
+        // leaves the state also unsubscribes in OnExit.
         playerSensor.PlayerFound += onPlayerEnter;
+
+        manageSensedPlayers();
     }
 
     public override void OnExit()

@@ -806,9 +806,11 @@ public class GrabTests : CombatTest
         Assert.Equal(RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation, sheep.GetComponent<Rigidbody>().constraints);
     }
 
-    // SenseKOPlayer that finds a knocked-out player on entry lets go of the sensor when its state is left.
-    [Fact]
-    public void AKnockedOutPlayerSensedOnEntryStaysTheGrabTarget()
+    /// <summary>Rhino's 3 m sensor holds Sheep at 1; Goat waits at 20; both are marked by mark. Rhino's ActionTree goes
+    /// LOOK into Look, whose sense action (setup gives it the sensor, FOUND and the Victim variable) leads on FOUND to
+    /// Found. After Found, Goat steps into the sensor; Sheep must stay the Victim.</summary>
+    void SensedOnEntryStaysTheTarget<T>(System.Action<GameObject> mark,
+        System.Action<T, ZalveLor.Sensors.PlayerSensor, FsmEvent, FsmGameObject> setup) where T : FsmStateAction, new()
     {
         GameObject rhino = null, sheep = null, goat = null;
         PlayMakerFSM actions = null;
@@ -823,25 +825,48 @@ public class GrabTests : CombatTest
             goat = Character("Goat", PlayerController.Character.SheepNew, 20f);
             actions = Fsm(rhino, "ActionTree");
             actions.Fsm.AddState("Idle").AddTransition("LOOK", "Look");
-            var sense = actions.Fsm.AddState("Look").AddAction<SenseKOPlayer>();
-            sense.playerSensorVar = new FsmObject { Value = sensor };
-            sense.sensedEvent = FsmEvent.GetFsmEvent("FOUND");
-            sense.sensedPlayer = actions.FsmVariables.GetFsmGameObject("Victim");
-            sense.character = new FsmEnum { Value = PlayerController.Character.SheepNew };
-            actions.Fsm.GetState("Look").AddTransition("FOUND", "Grab");
-            actions.Fsm.AddState("Grab");
+            setup(actions.Fsm.AddState("Look").AddAction<T>(), sensor, FsmEvent.GetFsmEvent("FOUND"),
+                actions.FsmVariables.GetFsmGameObject("Victim"));
+            actions.Fsm.GetState("Look").AddTransition("FOUND", "Found");
+            actions.Fsm.AddState("Found");
         });
-        Player(sheep).knockedOut = true;
-        Player(goat).knockedOut = true;
+        mark(sheep);
+        mark(goat);
         Engine.RunFrames(2);
 
         actions.SendEvent("LOOK");
         Engine.RunFrames(1);
-        Assert.Equal("Grab", State(rhino, "ActionTree"));
+        Assert.Equal("Found", State(rhino, "ActionTree"));
         goat.transform.position = new Vector3(-1f, 0f, 0f);
         Engine.RunFrames(3);
 
         Assert.Same(sheep, actions.FsmVariables.GetFsmGameObject("Victim").Value);
+    }
+
+    // SenseKOPlayer that finds a knocked-out player on entry lets go of the sensor when its state is left.
+    [Fact]
+    public void AKnockedOutPlayerSensedOnEntryStaysTheGrabTarget()
+    {
+        SensedOnEntryStaysTheTarget<SenseKOPlayer>(p => Player(p).knockedOut = true, (sense, sensor, found, victim) =>
+        {
+            sense.playerSensorVar = new FsmObject { Value = sensor };
+            sense.sensedEvent = found;
+            sense.sensedPlayer = victim;
+            sense.character = new FsmEnum { Value = PlayerController.Character.SheepNew };
+        });
+    }
+
+    // SenseJugglePlayer that finds a juggled player on entry lets go of the sensor when its state is left.
+    [Fact]
+    public void AJuggledPlayerSensedOnEntryStaysTheTarget()
+    {
+        SensedOnEntryStaysTheTarget<SenseJugglePlayer>(p => p.layer = ZalveLor.Layers.Projectile, (sense, sensor, found, victim) =>
+        {
+            sense.playerSensorVar = new FsmObject { Value = sensor };
+            sense.sensedEvent = found;
+            sense.sensedPlayer = victim;
+            sense.character = new FsmEnum { Value = PlayerController.Character.SheepNew };
+        });
     }
 
     [Fact]
