@@ -22,6 +22,7 @@ public class SetCameraTarget : PlayerStateAction {
         _cc = UnityEngine.Object.FindObjectOfType<CameraController>();
         // Only a player the camera is already following may hand the camera over; otherwise the
         // action does nothing and OnExit is skipped.
+        _ignore = false;
         if (!_cc.targetPlayers.Contains(playerCtrl)) {
             _ignore = true;
             Finish();
@@ -50,11 +51,12 @@ public class SetCameraTarget : PlayerStateAction {
 
     public override void OnExit() {
         if (_ignore) return;
-        // With resetOnExit off, both players are stored in FSM variables, yet the camera is still
-        // handed back below.
+        // With resetOnExit off, both players are stored in FSM variables for a later
+        // ResetCameraTarget, and the camera stays on the new target.
         if (!resetOnExit.Value) {
             newTargetVariable.Value = _newTarget.gameObject;
             resetTargetVariable.Value = _resetTarget.gameObject;
+            return;
         }
         _cc.targetPlayers.Add(playerCtrl);
         _cc.targetPlayers.Remove(_newTarget);

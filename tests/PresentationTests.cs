@@ -278,6 +278,87 @@ public class CameraZoomTests : GameTest
     }
 }
 
+/// <summary>SetCameraTarget on Rhino's Camera FSM hands the camera to Sheep for its state and back when the state is left.</summary>
+public class CameraTargetTests : GameTest
+{
+    CameraController cameraCtrl;
+    PlayerController rhino, sheep;
+    PlayMakerFSM fsm;
+
+    /// <summary>Boots, adds a camera rig and Sheep; Rhino's Camera FSM goes Idle --HANDOVER--> Handover --BACK--> Idle.</summary>
+    SetCameraTarget Handover()
+    {
+        Boot();
+        rhino = PlayersManager.Instance.MainPlayer;
+        Engine.Build(() =>
+        {
+            var rig = new GameObject("CameraRig");
+            cameraCtrl = rig.AddComponent<CameraController>();
+            cameraCtrl.profile = ScriptableObject.CreateInstance<CameraProfile>();
+            Camera.main.transform.SetParent(rig.transform);
+            sheep = Scenes.Character("Sheep", PlayerController.Character.SheepNew, new Vector3(3f, 0f, 0f)).GetComponent<PlayerController>();
+        });
+        fsm = rhino.gameObject.AddComponent<PlayMakerFSM>();
+        fsm.FsmName = "Camera";
+        fsm.Fsm.AddState("Idle").AddTransition("HANDOVER", "Handover");
+        var handover = fsm.Fsm.AddState("Handover").AddAction<SetCameraTarget>();
+        handover.newTarget = sheep.gameObject;
+        handover.resetTarget = new FsmOwnerDefault();
+        fsm.Fsm.GetState("Handover").AddTransition("BACK", "Idle");
+        Engine.Frame();
+        return handover;
+    }
+
+    void Enter(string e)
+    {
+        fsm.SendEvent(e);
+        Engine.RunFrames(1);
+    }
+
+    // An entry while the camera does not follow Rhino changes nothing, and later entries still hand the camera back.
+    [Fact]
+    public void AnIgnoredHandoverDoesNotKeepLaterOnesFromHandingTheCameraBack()
+    {
+        Handover();
+        cameraCtrl.targetPlayers.Remove(rhino);
+        Enter("HANDOVER");
+        Assert.DoesNotContain(sheep, cameraCtrl.targetPlayers);
+        Enter("BACK");
+        cameraCtrl.targetPlayers.Add(rhino);
+
+        Enter("HANDOVER");
+        Assert.Contains(sheep, cameraCtrl.targetPlayers);
+        Assert.DoesNotContain(rhino, cameraCtrl.targetPlayers);
+        Enter("BACK");
+
+        Assert.Single(cameraCtrl.targetPlayers, rhino);
+        Assert.DoesNotContain(sheep, cameraCtrl.targetPlayers);
+    }
+
+    // With resetOnExit off the camera stays on Sheep after the state and a later ResetCameraTarget hands it back once.
+    [Fact]
+    public void WithoutResetOnExitTheCameraStaysUntilResetCameraTarget()
+    {
+        var handover = Handover();
+        handover.resetOnExit = false;
+        handover.newTargetVariable = fsm.FsmVariables.GetFsmGameObject("Taken");
+        handover.resetTargetVariable = fsm.FsmVariables.GetFsmGameObject("Giver");
+        fsm.Fsm.GetState("Idle").AddTransition("RESET", "Reset");
+        var reset = fsm.Fsm.AddState("Reset").AddAction<ResetCameraTarget>();
+        reset.targetToRemove = handover.newTargetVariable;
+        reset.targetToReset = handover.resetTargetVariable;
+
+        Enter("HANDOVER");
+        Enter("BACK");
+        Assert.Contains(sheep, cameraCtrl.targetPlayers);
+        Assert.DoesNotContain(rhino, cameraCtrl.targetPlayers);
+        Enter("RESET");
+
+        Assert.Single(cameraCtrl.targetPlayers, rhino);
+        Assert.DoesNotContain(sheep, cameraCtrl.targetPlayers);
+    }
+}
+
 /// <summary>J34: PlaySound in an FSM plays its clip through AudioManager's pooled source, which is released when it ends.</summary>
 public class AudioTests : GameTest
 {
