@@ -479,9 +479,12 @@ public class CameraController : BaseBehaviour {
 
     public void DisableZoomStep1() {
         // _fDistanceReset guards against both disablers, or repeated calls, running the teardown
-        // twice for one zoom.
+        // twice for one zoom; the zoom's pending disablers are stopped so they cannot end the next
+        // zoom.
         if (!_fDistanceReset) {
             _fDistanceReset = true;
+            if (_defaultDisabler != null) { StopCoroutine(_defaultDisabler); }
+            if (_autoStopDisabler != null) { StopCoroutine(_autoStopDisabler); }
 
             if (_zoomData.captureScreenshot) {
                 string myPicturesPath =Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);

@@ -244,11 +244,13 @@ public class EffectsTests : GameTest
 /// <summary>J29: a held CameraZoom lasts the camera's maxZoomDuration, and so does the next one.</summary>
 public class CameraZoomTests : GameTest
 {
-    [Fact]
-    public void EachHeldZoomLastsTheMaximumZoomDuration()
+    CameraController cameraCtrl;
+    PlayMakerFSM fsm;
+
+    /// <summary>Boots and adds a camera rig; the main player's Camera FSM goes Idle --ZOOM--> Zoom (a held CameraZoom) --UNZOOM--> Idle.</summary>
+    ZalveLor.CameraZoom HeldZoom()
     {
         Boot();
-        CameraController cameraCtrl = null;
         Engine.Build(() =>
         {
             var rig = new GameObject("CameraRig");
@@ -258,13 +260,20 @@ public class CameraZoomTests : GameTest
             camera.transform.SetParent(rig.transform);
             camera.AddComponent<UnityStandardAssets.ImageEffects.DepthOfField>();
         });
-        var fsm = PlayersManager.Instance.MainPlayer.gameObject.AddComponent<PlayMakerFSM>();
+        fsm = PlayersManager.Instance.MainPlayer.gameObject.AddComponent<PlayMakerFSM>();
         fsm.FsmName = "Camera";
         fsm.Fsm.AddState("Idle").AddTransition("ZOOM", "Zoom");
-        fsm.Fsm.AddState("Zoom").AddAction<ZalveLor.CameraZoom>().autoStop = false;
+        var zoom = fsm.Fsm.AddState("Zoom").AddAction<ZalveLor.CameraZoom>();
+        zoom.autoStop = false;
         fsm.Fsm.GetState("Zoom").AddTransition("UNZOOM", "Idle");
         Engine.Frame();
+        return zoom;
+    }
 
+    [Fact]
+    public void EachHeldZoomLastsTheMaximumZoomDuration()
+    {
+        HeldZoom();
         for (var held = 1; held <= 2; held++)
         {
             fsm.SendEvent("ZOOM");
@@ -275,6 +284,29 @@ public class CameraZoomTests : GameTest
             fsm.SendEvent("UNZOOM");
             Engine.RunFrames(60);
         }
+    }
+
+    // A zoom ended on exit after 0.5 s leaves the next zoom its full length: 2 s with autoStop, else maxZoomDuration.
+    [Theory]
+    [InlineData(true, 110)]
+    [InlineData(false, 170)]
+    public void AZoomEndedOnExitDoesNotCutTheNextOneShort(bool autoStop, int framesStillZoomed)
+    {
+        var zoom = HeldZoom();
+        zoom.disableOnExit = true;
+        zoom.autoStop = autoStop;
+        zoom.duration = 2f;
+        fsm.SendEvent("ZOOM");
+        Engine.RunFrames(30);
+        fsm.SendEvent("UNZOOM");
+        Engine.RunFrames(20);
+        Assert.False(cameraCtrl.CameraZoomActive);
+
+        fsm.SendEvent("ZOOM");
+        Engine.RunFrames(framesStillZoomed);
+        Assert.True(cameraCtrl.CameraZoomActive);
+        Engine.RunFrames(25);
+        Assert.False(cameraCtrl.CameraZoomActive);
     }
 }
 
