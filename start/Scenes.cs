@@ -163,7 +163,7 @@ public static class Scenes
     }
 
     /// <summary>The screen fader WorldManager fades through on a level change or respawn, with its loading animation.</summary>
-    static void Fader()
+    public static Fader Fader()
     {
         var go = new GameObject("Fader");
         var fader = go.AddComponent<Fader>();
@@ -176,6 +176,7 @@ public static class Scenes
         animated.spriteSequence.frames = new Sprite[2];
         animated.fps = 12f;
         fader.animatedLoadingImage = animated;
+        return fader;
     }
 
     /// <summary>The Reactions FSM's answer to a hit: from any state a high hit plays "hit", then hands back to the ActionTree.</summary>

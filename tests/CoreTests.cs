@@ -24,20 +24,9 @@ public abstract class CoreTest : GameTest
     {
         Engine.Build(() =>
         {
-            var ui = new GameObject("UI");
+            var ui = Scenes.Fader().gameObject;
             Object.DontDestroyOnLoad(ui);
             ui.AddComponent<LocalizationManager>();
-            var fader = ui.AddComponent<Fader>();
-            fader.overlay = ui.AddComponent<Image>();
-            fader.CanvasGroup = ui.AddComponent<CanvasGroup>();
-            var loadingImage = new GameObject("LoadingImage");
-            loadingImage.transform.SetParent(ui.transform);
-            var animated = loadingImage.AddComponent<AnimatedImageCtrl>();
-            animated.targetImage = loadingImage.AddComponent<Image>();
-            animated.spriteSequence = ScriptableObject.CreateInstance<SpriteSequence>();
-            animated.spriteSequence.frames = new Sprite[2];
-            animated.fps = 12f;
-            fader.animatedLoadingImage = animated;
         });
     }
 

@@ -1104,18 +1104,7 @@ static class OldMenu
     {
         var fader = Object.FindObjectOfType<Fader>();
         if (fader == null)
-        {
-            fader = new GameObject("Fader").AddComponent<Fader>();
-            fader.CanvasGroup = fader.gameObject.AddComponent<CanvasGroup>();
-            fader.overlay = fader.gameObject.AddComponent<UnityEngine.UI.Image>();
-            var loading = new GameObject("Loading");
-            var animated = loading.AddComponent<AnimatedImageCtrl>();
-            animated.targetImage = loading.AddComponent<UnityEngine.UI.Image>();
-            animated.spriteSequence = ScriptableObject.CreateInstance<SpriteSequence>();
-            animated.spriteSequence.frames = new Sprite[3];
-            animated.fps = 12f;
-            fader.animatedLoadingImage = animated;
-        }
+            fader = Scenes.Fader();
         fader.fadeTime = 0.1f;
         // The game's SceneManager registers once per process (a static flag); each test starts a fresh world.
         typeof(ZalveLor.SceneManager).GetField("awoken", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
