@@ -59,8 +59,8 @@ public class CameraController : BaseBehaviour {
     public List<Transform> CameraZoneTargets {
         get { return _cameraZoneTargets; }
         // The setter writes the live target list, not the backing field the getter returns;
-        // passing null falls back to all followed players.
-        set { _currentCameraTargets = value ?? targetPlayers.Select((p) => p.transform).ToList(); }
+        // passing null follows targetPlayers as they change.
+        set { _currentCameraTargets = value; }
     }
     
     private bool _triggerZoom;
@@ -100,7 +100,7 @@ public class CameraController : BaseBehaviour {
     /// Skips destroyed or inactive targets, so a player hidden on death drops out of framing.
     /// </summary>
     private IEnumerable<Transform> ValidPlayers {
-        get { return _currentCameraTargets.Where((player) => player != null && player.gameObject.activeSelf); }
+        get { return (_currentCameraTargets ?? targetPlayers.Select((p) => p.transform)).Where((player) => player != null && player.gameObject.activeSelf); }
     }
 
     private void Awake() {
@@ -124,7 +124,7 @@ public class CameraController : BaseBehaviour {
 
     private void OnEnable() {
         targetPlayers = Utilities.GetCameraFollowablePlayers().ToList();
-        _currentCameraTargets = targetPlayers.Select((p) => p.transform).ToList();
+        _currentCameraTargets = null;
 		// Without targets the controller disables itself; FollowPlayer enables it again.
 		if(targetPlayers.Count == 0) {
             Debug.Log(LogTag + "Camera has no target players, disabling CameraController.");

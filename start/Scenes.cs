@@ -95,7 +95,44 @@ public static class Scenes
         Lock(rhino, "LockFront", TargetLock.Position.Front, 1f);
         Lock(rhino, "LockBack", TargetLock.Position.Back, -1f);
 
-        var sheep = Character("Sheep", PlayerController.Character.SheepNew, new Vector3(12f, 0f, 0f));
+        Sheep(new Vector3(12f, 0f, 0f));
+
+        var asset = ScriptableObject.CreateInstance<Level>();
+        asset.sceneName = FirstLevel;
+        asset.displayName = FirstLevel;
+        asset.localizedDisplayNames = new LocalizedString[0];
+        var camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.AddComponent<PostProcessingBehaviour>();
+
+        var managers = new GameObject("MainManagers");
+        managers.AddComponent<WorldManager>().loadSceneName = Loading;
+        managers.AddComponent<PlayersManager>();
+        managers.AddComponent<CheckpointsManager>();
+        managers.AddComponent<SlowMotionManager>();
+        var postProcessing = managers.AddComponent<PostProcessingManager>();
+        postProcessing.sourceCamera = camera.GetComponent<Camera>();
+        postProcessing.defaultProfiles = new[]
+        {
+            new PostProcessingManager.PostProcessingLevelPair { level = asset, profile = ScriptableObject.CreateInstance<PostProcessingProfile>() }
+        };
+        // Post-processing is switched off: nothing is drawn here.
+        postProcessing.disableGlobally = true;
+        managers.AddComponent<AudioManager>().mixer = mixer;
+        managers.AddComponent<SoundFXManager>().references = new SoundFXManager.SoundFXReference[0];
+        managers.AddComponent<AudioSource>();
+        managers.AddComponent<SoundtrackManager>().soundtracks = new[]
+        {
+            new SoundtrackManager.Soundtrack { id = "train", clip = new AudioClip { length = 120f }, loop = true, defaultForLevel = asset, alsoDefaultFor = new Level[0] }
+        };
+        Fader();
+    }
+
+    /// <summary>The enemy: a Sheep whose "Targeting" child senses and targets players and whose "AI" child steers it to its target.</summary>
+    public static GameObject Sheep(Vector3 position)
+    {
+        var sheep = Character("Sheep", PlayerController.Character.SheepNew, position);
         sheep.AddComponent<VirtualInputController>();
         ActionTree(sheep);
         HitReactions(sheep);
@@ -130,36 +167,7 @@ public static class Scenes
         toTarget.distanceMargin = new Vector2(0.8f, 0.8f);
         engage.AddAction<AIConstantDirection>().direction = steering;
         ai.AddComponent<AIDecisionCtrl>();
-
-        var asset = ScriptableObject.CreateInstance<Level>();
-        asset.sceneName = FirstLevel;
-        asset.displayName = FirstLevel;
-        asset.localizedDisplayNames = new LocalizedString[0];
-        var camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-        camera.AddComponent<PostProcessingBehaviour>();
-
-        var managers = new GameObject("MainManagers");
-        managers.AddComponent<WorldManager>().loadSceneName = Loading;
-        managers.AddComponent<PlayersManager>();
-        managers.AddComponent<CheckpointsManager>();
-        managers.AddComponent<SlowMotionManager>();
-        var postProcessing = managers.AddComponent<PostProcessingManager>();
-        postProcessing.sourceCamera = camera.GetComponent<Camera>();
-        postProcessing.defaultProfiles = new[]
-        {
-            new PostProcessingManager.PostProcessingLevelPair { level = asset, profile = ScriptableObject.CreateInstance<PostProcessingProfile>() }
-        };
-        // Post-processing is switched off: nothing is drawn here.
-        postProcessing.disableGlobally = true;
-        managers.AddComponent<AudioManager>().mixer = mixer;
-        managers.AddComponent<AudioSource>();
-        managers.AddComponent<SoundtrackManager>().soundtracks = new[]
-        {
-            new SoundtrackManager.Soundtrack { id = "train", clip = new AudioClip { length = 120f }, loop = true, defaultForLevel = asset, alsoDefaultFor = new Level[0] }
-        };
-        Fader();
+        return sheep;
     }
 
     /// <summary>The screen fader WorldManager fades through on a level change or respawn, with its loading animation.</summary>

@@ -475,6 +475,29 @@ public class SettingsMenuTests : CoreTest
         Assert.Equal("1920x1080", SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.RESOLUTION, "unset", global::SettingsSaveIds.PATH));
     }
 
+    /// <summary>A resolution picked on the options page is applied by the next boot, which goes on to the first level.</summary>
+    [Fact]
+    public void TheNextBootAppliesTheResolutionPickedOnTheOptionsPage()
+    {
+        Boot();
+        var settings = OptionsPage(new AudioMixer(), out var main);
+        Engine.RunFrames(2);
+        main.TransitionToOptions();
+        Engine.RunFrames(2);
+        Click(settings.resolutionSlider, SettingsMenuSliderButtonCtrl.Direction.Next);
+        settings.GetComponent<PauseMenuPageCtrl>().TransitionToMain();
+        Engine.RunFrames(2);
+        Assert.StartsWith("1600x900 @", SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.RESOLUTION, "unset", global::SettingsSaveIds.PATH));
+
+        Engine.Reset();
+        Screen.SetResolution(1920, 1080, true);
+        Boot();
+
+        Assert.Equal(1600, Screen.width);
+        Assert.Equal(900, Screen.height);
+        Assert.Equal(Scenes.FirstLevel, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
     static SettingsMenuSliderCtrl Slider(PauseMenuPageCtrl page, params string[] options)
     {
         var go = new GameObject("Slider");

@@ -389,6 +389,21 @@ public class CameraTargetTests : GameTest
         Assert.Single(cameraCtrl.targetPlayers, rhino);
         Assert.DoesNotContain(sheep, cameraCtrl.targetPlayers);
     }
+
+    // The camera frames the target it was handed to right away, not only after a camera-zone change.
+    [Fact]
+    public void TheCameraMovesTowardTheTargetItWasHandedTo()
+    {
+        Handover();
+        sheep.transform.position = new Vector3(15f, 0f, 0f);
+        Engine.RunFrames(30);
+        var before = cameraCtrl.transform.position.x;
+
+        Enter("HANDOVER");
+        Engine.RunFrames(60);
+
+        Assert.True(cameraCtrl.transform.position.x > before + 5f, $"camera at {cameraCtrl.transform.position.x}, was {before}");
+    }
 }
 
 /// <summary>J34: PlaySound in an FSM plays its clip through AudioManager's pooled source, which is released when it ends.</summary>
@@ -865,9 +880,12 @@ public class ConsoleTests : GameTest
         Engine.Build(() => console = VirtualConsole());
 
         console.RegisterCommand("set_life Rhino 250");
-
         Assert.Equal(250f, PlayersManager.Instance.MainPlayer.life);
-        Assert.Contains("Rhino", console._logText.text);
+        // A gain plays the life sound of the level's SoundFXManager.
+        console.RegisterCommand("set_life Rhino 640");
+
+        Assert.Equal(640f, PlayersManager.Instance.MainPlayer.life);
+        Assert.Contains("Life set to 640 for the following players: [Rhino]", console._logText.text);
     }
 
     // The IMGUI console, opened with its key as when the game is started with -d: a typed command runs on Return, another on its Enter button.

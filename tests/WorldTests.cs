@@ -28,7 +28,7 @@ public abstract class WorldTest : GameTest
         Engine.RunFrames(3);
     }
 
-    /// <summary>The level's audio given pooled sound effects, pickup sounds, collectables save and the weapons list.</summary>
+    /// <summary>The level's audio and sound effects given pooled sources and pickup sounds, collectables save and the weapons list.</summary>
     static void LevelManagers()
     {
         var sfxPrefab = new GameObject("SfxSource");
@@ -43,7 +43,7 @@ public abstract class WorldTest : GameTest
         var audio = UnityEngine.Object.FindObjectOfType<AudioManager>();
         audio.sfxPrefab = sfxPrefab;
         audio.musicPrefab = sfxPrefab;
-        managers.AddComponent<SoundFXManager>().references = new[]
+        UnityEngine.Object.FindObjectOfType<SoundFXManager>().references = new[]
         {
             new SoundFXManager.SoundFXReference { id = "pickup", audio = new AudioClip { length = 0.5f } }
         };
@@ -343,6 +343,30 @@ public class EnemyAITests : WorldTest
 
         Assert.Equal("Punch", ActionTree(Sheep.gameObject).ActiveStateName);
         Assert.Equal("Done", AiTree.ActiveStateName);
+    }
+
+    // J21: a pack's group that wakes before its pup switches the pup's AI and sensing off; when Rhino comes they wake AI
+    // first, and the pup still hears its target being acquired and engages.
+    [Fact]
+    public void APupWokenAfterItsGroupEngagesRhino()
+    {
+        PlayMakerFSM pupAi = null;
+        BootWith(() =>
+        {
+            var pack = Pickup("Pack", -30f);
+            pack.GetComponent<SphereCollider>().radius = 6f;
+            pack.AddComponent<EnemyGroup>().playerSensor = pack.GetComponent<PlayerSensor>();
+            var pup = Scenes.Sheep(new Vector3(-28f, 0f, 0f));
+            pup.transform.SetParent(pack.transform, true);
+            pupAi = pup.GetComponentInChildren<AIDecisionCtrl>(true).GetComponent<PlayMakerFSM>();
+        });
+        Assert.False(pupAi.gameObject.activeSelf);
+
+        PutRhinoAt(-30f);
+        Engine.RunFrames(5);
+
+        Assert.True(pupAi.gameObject.activeSelf);
+        Assert.Equal("Engage", pupAi.ActiveStateName);
     }
 }
 
@@ -684,6 +708,38 @@ public class WavesTests : WorldTest
         }
         Assert.Equal("Idle", enemy.actionsFsm.ActiveStateName);
         Assert.Empty(errors);
+    }
+
+    // J24: in a level WorldManager does not preload, the player passing the arena's preload sensor makes its pools; a Slime
+    // entering the start sensor then starts the wave, which spawns its enemy from them.
+    [Fact]
+    public void ThePreloadSensorMakesThePoolsTheStartedWaveSpawnsFrom()
+    {
+        SpawnWavesManager waves = null;
+        BootWith(() =>
+        {
+            waves = new GameObject("Arena").AddComponent<SpawnWavesManager>();
+            var preload = Pickup("PreloadSensor", 0f);
+            preload.GetComponent<SphereCollider>().radius = 8f;
+            waves.preloadElementsSensor = preload.GetComponent<PlayerSensor>();
+            waves.startWaveSensor = Pickup("StartSensor", 40f).GetComponent<PlayerSensor>();
+            waves.safetyDeathTriggers = new GameObject[0];
+            waves.saveIdentifiersEnd = new ZalveLor.SaveGame.SaveGameIdentifier[0];
+            waves.waves = new[]
+            {
+                Wave(new SpawnWavesManager.SpawnWaveElement
+                {
+                    prefab = EnemyPrefab(), quantity = 1, availableSpawnPoints = new[] { new GameObject("WaveSpawn").transform }, startEvent = "",
+                })
+            };
+        });
+        Engine.RunFrames(3);
+        Assert.Empty(waves.CurrentPlayers);
+
+        Engine.Build(() => Scenes.Character("Slime", PlayerController.Character.Slime, new Vector3(40f, 0f, 0f)));
+        Engine.RunFrames(5);
+
+        Assert.Equal("Arena_0", Assert.Single(waves.CurrentPlayers).transform.parent.name);
     }
 
     // J24: a wave's enemy handed to a slime spawner waits hidden in it; the spawner's open animation reveals it at the spawn point.

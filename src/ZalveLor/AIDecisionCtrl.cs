@@ -18,7 +18,7 @@ namespace ZalveLor
             playerCtrl = GetComponentInParent<PlayerController> ();
             // Searched from the parent PlayerController, so the target controller can sit anywhere
             // under the same player.
-            aiTargetCtrl = playerCtrl.GetComponentInChildren<AITargetCtrl> ();
+            aiTargetCtrl = playerCtrl.GetComponentInChildren<AITargetCtrl> (true);
             aiFsm = GetComponent<PlayMakerFSM> ();
         }
 

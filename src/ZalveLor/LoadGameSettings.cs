@@ -33,9 +33,9 @@ namespace ZalveLor
         {
             string resolution = SaveGameManager.LoadStringIdentifier("Setting_Resolution",
                 SettingsSaveIds.DefaultResolution, "Settings/");
-            // The saved value must read "WIDTHxHEIGHT", for instance "1920x1080"; any other shape
-            // throws on parse.
-            string[] res = resolution.Split('x');
+            // The saved value reads "WIDTHxHEIGHT", for instance "1920x1080", or carries the options
+            // page's " @60HZ" after it.
+            string[] res = resolution.Split('@')[0].Trim().Split('x');
             int width = int.Parse(res[0]);
             int height = int.Parse(res[1]);
             // Always fullscreen.

@@ -237,6 +237,7 @@ namespace ZalveLor {
         }
 
         void OnPreloadSensorPlayerFound (object sender, PlayerSensorEventArgs e) {
+            if (_currentWavePreloadCount == 0) PreloadAllWaves (0f, 0);
         }
 
         /// <summary>
