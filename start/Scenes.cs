@@ -70,11 +70,7 @@ public static class Scenes
     /// <summary>The first level: input, one spawn point, the player (Rhino), one enemy (Sheep), the managers and the fader.</summary>
     public static void BuildFirstLevel()
     {
-        new GameObject("Input").AddComponent<InputManager>();
-
-        var ground = new GameObject("Ground");
-        ground.transform.position = new Vector3(0f, -1.5f, 0f);
-        ground.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
+        InputAndGround();
 
         var level = new GameObject("Level");
         level.AddComponent<SpawnPointsCtrl>();
@@ -127,6 +123,15 @@ public static class Scenes
             new SoundtrackManager.Soundtrack { id = "train", clip = new AudioClip { length = 120f }, loop = true, defaultForLevel = asset, alsoDefaultFor = new Level[0] }
         };
         Fader();
+    }
+
+    /// <summary>The InputManager and the ground a level's characters stand on, its top at y -1.</summary>
+    public static void InputAndGround()
+    {
+        new GameObject("Input").AddComponent<InputManager>();
+        var ground = new GameObject("Ground");
+        ground.transform.position = new Vector3(0f, -1.5f, 0f);
+        ground.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
     }
 
     /// <summary>The enemy: a Sheep whose "Targeting" child senses and targets players and whose "AI" child steers it to its target.</summary>

@@ -42,10 +42,7 @@ public abstract class CoreTest : GameTest
         SceneManager.AddScene(name, () =>
         {
             first?.Invoke();
-            new GameObject("Input").AddComponent<InputManager>();
-            var ground = new GameObject("Ground");
-            ground.transform.position = new Vector3(0f, -1.5f, 0f);
-            ground.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
+            Scenes.InputAndGround();
 
             var level = new GameObject("Level");
             level.AddComponent<SpawnPointsCtrl>();

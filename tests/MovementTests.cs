@@ -15,10 +15,7 @@ public abstract class MovementTest : GameTest
     {
         Engine.Build(() =>
         {
-            new GameObject("Input").AddComponent<InputManager>();
-            var ground = new GameObject("Ground");
-            ground.transform.position = new Vector3(0f, -1.5f, 0f);
-            ground.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
+            Scenes.InputAndGround();
 
             var go = new GameObject("Rhino");
             go.AddComponent<Rigidbody>();

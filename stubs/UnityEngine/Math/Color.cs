@@ -111,38 +111,24 @@ namespace UnityEngine
         // Keys are blended linearly; before the first and after the last key the end value holds.
         public Color Evaluate(float time)
         {
-            Color c = Color.white;
-            int n = colorKeys.Length;
-            for (int i = 0; i < n; i++)
-            {
-                if (i == n - 1 || time <= colorKeys[i].time)
-                {
-                    c = colorKeys[i].color;
-                    if (i > 0 && time < colorKeys[i].time)
-                    {
-                        GradientColorKey k0 = colorKeys[i - 1];
-                        c = Color.Lerp(k0.color, c, Mathf.InverseLerp(k0.time, colorKeys[i].time, time));
-                    }
-                    break;
-                }
-            }
-            float alpha = 1f;
-            n = alphaKeys.Length;
-            for (int i = 0; i < n; i++)
-            {
-                if (i == n - 1 || time <= alphaKeys[i].time)
-                {
-                    alpha = alphaKeys[i].alpha;
-                    if (i > 0 && time < alphaKeys[i].time)
-                    {
-                        GradientAlphaKey k0 = alphaKeys[i - 1];
-                        alpha = Mathf.Lerp(k0.alpha, alpha, Mathf.InverseLerp(k0.time, alphaKeys[i].time, time));
-                    }
-                    break;
-                }
-            }
-            c.a = alpha;
+            Color c = Blend(colorKeys.Length, i => colorKeys[i].time, i => colorKeys[i].color, Color.Lerp, time, Color.white);
+            c.a = Blend(alphaKeys.Length, i => alphaKeys[i].time, i => alphaKeys[i].alpha, Mathf.Lerp, time, 1f);
             return c;
+        }
+
+        // The value at time from n keys sorted by time, or none without keys.
+        static T Blend<T>(int n, Func<int, float> keyTime, Func<int, T> keyValue, Func<T, T, float, T> lerp, float time, T none)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                if (i == n - 1 || time <= keyTime(i))
+                {
+                    if (i > 0 && time < keyTime(i))
+                        return lerp(keyValue(i - 1), keyValue(i), Mathf.InverseLerp(keyTime(i - 1), keyTime(i), time));
+                    return keyValue(i);
+                }
+            }
+            return none;
         }
     }
 }
