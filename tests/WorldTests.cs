@@ -620,16 +620,24 @@ public class WavesTests : WorldTest
         return prefab;
     }
 
-    static SpawnWavesManager.SpawnWave Wave(params SpawnWavesManager.SpawnWaveElement[] elements)
+    /// <summary>An arena with one wave of the one element, and nothing to trigger, open or save; call inside the scene build.</summary>
+    static SpawnWavesManager Arena(SpawnWavesManager.SpawnWaveElement element)
     {
-        return new SpawnWavesManager.SpawnWave
+        var waves = new GameObject("Arena").AddComponent<SpawnWavesManager>();
+        waves.safetyDeathTriggers = new GameObject[0];
+        waves.saveIdentifiersEnd = new ZalveLor.SaveGame.SaveGameIdentifier[0];
+        waves.waves = new[]
         {
-            spawnElements = elements,
-            startTriggerProps = new SpawnWavesManager.PropTrigger[0], endTriggerProps = new SpawnWavesManager.PropTrigger[0],
-            startTriggerGates = new SpawnWavesManager.GateStateTrigger[0], endTriggerGates = new SpawnWavesManager.GateStateTrigger[0],
-            activateObjectsStart = new GameObject[0], activateObjectsEnd = new GameObject[0],
-            disableObjectsStart = new GameObject[0], disableObjectsEnd = new GameObject[0],
+            new SpawnWavesManager.SpawnWave
+            {
+                spawnElements = new[] { element },
+                startTriggerProps = new SpawnWavesManager.PropTrigger[0], endTriggerProps = new SpawnWavesManager.PropTrigger[0],
+                startTriggerGates = new SpawnWavesManager.GateStateTrigger[0], endTriggerGates = new SpawnWavesManager.GateStateTrigger[0],
+                activateObjectsStart = new GameObject[0], activateObjectsEnd = new GameObject[0],
+                disableObjectsStart = new GameObject[0], disableObjectsEnd = new GameObject[0],
+            }
         };
+        return waves;
     }
 
     // J24: an arena with no start sensor makes its pools and spawns its enemy from the wave's pool at a spawn point; the win-condition enemy's death ends the waves and removes it.
@@ -641,17 +649,11 @@ public class WavesTests : WorldTest
         {
             var spawnPoint = new GameObject("WaveSpawn");
             spawnPoint.transform.position = new Vector3(20f, 0f, 3f);
-            waves = new GameObject("Arena").AddComponent<SpawnWavesManager>();
-            waves.safetyDeathTriggers = new GameObject[0];
-            waves.saveIdentifiersEnd = new ZalveLor.SaveGame.SaveGameIdentifier[0];
-            waves.waves = new[]
+            waves = Arena(new SpawnWavesManager.SpawnWaveElement
             {
-                Wave(new SpawnWavesManager.SpawnWaveElement
-                {
-                    prefab = EnemyPrefab(), quantity = 1, availableSpawnPoints = new[] { spawnPoint.transform }, startEvent = "",
-                    deathIsWinCondition = true, destroyIfWinCondition = true, destroyIfWinConditionDelay = 0.1f,
-                })
-            };
+                prefab = EnemyPrefab(), quantity = 1, availableSpawnPoints = new[] { spawnPoint.transform }, startEvent = "",
+                deathIsWinCondition = true, destroyIfWinCondition = true, destroyIfWinConditionDelay = 0.1f,
+            });
         });
         var ended = false;
         waves.WavesEnded += (s, e) => ended = true;
@@ -679,17 +681,11 @@ public class WavesTests : WorldTest
         {
             var prefab = EnemyPrefab();
             prefab.AddComponent<VirtualInputController>();
-            waves = new GameObject("Arena").AddComponent<SpawnWavesManager>();
-            waves.safetyDeathTriggers = new GameObject[0];
-            waves.saveIdentifiersEnd = new ZalveLor.SaveGame.SaveGameIdentifier[0];
-            waves.waves = new[]
+            waves = Arena(new SpawnWavesManager.SpawnWaveElement
             {
-                Wave(new SpawnWavesManager.SpawnWaveElement
-                {
-                    prefab = prefab, quantity = 1, availableSpawnPoints = new[] { new GameObject("WaveSpawn").transform },
-                    startEvent = "", fsmStateIsWinCondition = "Punch",
-                })
-            };
+                prefab = prefab, quantity = 1, availableSpawnPoints = new[] { new GameObject("WaveSpawn").transform },
+                startEvent = "", fsmStateIsWinCondition = "Punch",
+            });
         });
         Engine.RunFrames(3);
         var enemy = Assert.Single(waves.CurrentPlayers);
@@ -718,20 +714,14 @@ public class WavesTests : WorldTest
         SpawnWavesManager waves = null;
         BootWith(() =>
         {
-            waves = new GameObject("Arena").AddComponent<SpawnWavesManager>();
             var preload = Pickup("PreloadSensor", 0f);
             preload.GetComponent<SphereCollider>().radius = 8f;
+            waves = Arena(new SpawnWavesManager.SpawnWaveElement
+            {
+                prefab = EnemyPrefab(), quantity = 1, availableSpawnPoints = new[] { new GameObject("WaveSpawn").transform }, startEvent = "",
+            });
             waves.preloadElementsSensor = preload.GetComponent<PlayerSensor>();
             waves.startWaveSensor = Pickup("StartSensor", 40f).GetComponent<PlayerSensor>();
-            waves.safetyDeathTriggers = new GameObject[0];
-            waves.saveIdentifiersEnd = new ZalveLor.SaveGame.SaveGameIdentifier[0];
-            waves.waves = new[]
-            {
-                Wave(new SpawnWavesManager.SpawnWaveElement
-                {
-                    prefab = EnemyPrefab(), quantity = 1, availableSpawnPoints = new[] { new GameObject("WaveSpawn").transform }, startEvent = "",
-                })
-            };
         });
         Engine.RunFrames(3);
         Assert.Empty(waves.CurrentPlayers);
@@ -756,16 +746,10 @@ public class WavesTests : WorldTest
             spawner.spawnParticles = Child(go, "Particles");
             spawner.spawnPoint = Child(go, "Exit").transform;
             spawner.spawnPoint.position = new Vector3(15f, 0f, 2f);
-            waves = new GameObject("Arena").AddComponent<SpawnWavesManager>();
-            waves.safetyDeathTriggers = new GameObject[0];
-            waves.saveIdentifiersEnd = new ZalveLor.SaveGame.SaveGameIdentifier[0];
-            waves.waves = new[]
+            waves = Arena(new SpawnWavesManager.SpawnWaveElement
             {
-                Wave(new SpawnWavesManager.SpawnWaveElement
-                {
-                    prefab = EnemyPrefab(), quantity = 1, useSpawners = true, availableSpawners = new[] { spawner }, startEvent = "",
-                })
-            };
+                prefab = EnemyPrefab(), quantity = 1, useSpawners = true, availableSpawners = new[] { spawner }, startEvent = "",
+            });
         });
         Engine.RunFrames(3);
         var enemy = Assert.Single(waves.CurrentPlayers);
@@ -788,17 +772,11 @@ public class WavesTests : WorldTest
         {
             var spawnPoint = new GameObject("WaveSpawn");
             spawnPoint.transform.position = new Vector3(20f, 0f, 3f);
-            waves = new GameObject("Arena").AddComponent<SpawnWavesManager>();
-            waves.startWaveSensor = Pickup("ArenaEntry", 60f).GetComponent<PlayerSensor>();
-            waves.safetyDeathTriggers = new GameObject[0];
-            waves.saveIdentifiersEnd = new ZalveLor.SaveGame.SaveGameIdentifier[0];
-            waves.waves = new[]
+            waves = Arena(new SpawnWavesManager.SpawnWaveElement
             {
-                Wave(new SpawnWavesManager.SpawnWaveElement
-                {
-                    prefab = EnemyPrefab(), quantity = 1, availableSpawnPoints = new[] { spawnPoint.transform }, startEvent = "",
-                })
-            };
+                prefab = EnemyPrefab(), quantity = 1, availableSpawnPoints = new[] { spawnPoint.transform }, startEvent = "",
+            });
+            waves.startWaveSensor = Pickup("ArenaEntry", 60f).GetComponent<PlayerSensor>();
             waves.PreloadAllWaves(0f, 0);
 
             message = new GameObject("FightMessage");
