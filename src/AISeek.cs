@@ -56,6 +56,12 @@ public class AISeek : AIPlayerStateAction
 
 	public override void OnUpdate ()
 	{
+		if (targetLock == null || targetLock.targetPlayer == null)
+		{
+			direction.Value = Vector2.zero;
+			return;
+		}
+
 		var p1 = playerCtrl.transform.position;
 		var p2 = targetPosition;
 
