@@ -22,6 +22,8 @@ public class ActivateTransform : FsmStateAction
 
     GameObject activatedGameObject;
 
+    bool instanceFound;
+
     public FsmBool flipBeforeActivation = false;
 
     public ActivateTransform()
@@ -64,6 +66,7 @@ public class ActivateTransform : FsmStateAction
             {
                 // Restores the opposite state on the last matched hierarchy only. This happens
                 // only when resetOnExit is set.
+                instanceFound = false;
                 SetActiveRecursively(activatedGameObject, !activate.Value);
             }
             else
@@ -81,6 +84,7 @@ public class ActivateTransform : FsmStateAction
         // With recursiveSearch off, transformName is ignored and the target itself is switched.
         if (recursiveSearch.Value)
         {
+            instanceFound = false;
             SetActiveRecursively(go, activate.Value);
         }
         else
@@ -111,21 +115,25 @@ public class ActivateTransform : FsmStateAction
             else
                 StartCoroutine(SetActiveDelayed(state, go));
 
-            // This returns before savedInstance is written and before any children are visited.
-            if (stopAtFirstInstance.Value)
-            {
-                Finish();
-                return;
-            }
-
             if (savedInstance != null)
             {
                 savedInstance.Value = go;
             }
+
+            // This returns before any children are visited.
+            if (stopAtFirstInstance.Value)
+            {
+                instanceFound = true;
+                Finish();
+                return;
+            }
         }
 
         foreach (Transform childTransform in go.transform)
+        {
             SetActiveRecursively(childTransform.gameObject, state);
+            if (instanceFound) return;
+        }
     }
 
     IEnumerator SetActiveDelayed(bool state, GameObject go)
