@@ -46,6 +46,7 @@ public class ApplyBoneMotion : PlayerStateAction
 
 	override public void OnExit ()
 	{
+		animationCtrl.AnimationComplete -= OnAnimationComplete;
 		if (onExit.Value && !Finished)
 		{
 			Apply ();
@@ -72,9 +73,9 @@ public class ApplyBoneMotion : PlayerStateAction
 		}
 
 		boneLocal = boneLocal.Mul(new Vector3(filterX.Value ? 1 : 0, filterY.Value ? 1 : 0, filterZ.Value ? 1 : 0));
-		// Subtracts the bone's filtered offset so the fighter's root lands where the animated bone
+		// Adds the bone's filtered offset so the fighter's root lands where the animated bone
 		// left it.
-		playerCtrl.transform.position -= boneLocal;
+		playerCtrl.transform.position += boneLocal;
 		Finish ();
 		animationCtrl.AnimationComplete -= OnAnimationComplete;
 	}
