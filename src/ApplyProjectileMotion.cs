@@ -24,6 +24,7 @@ public class ApplyProjectileMotion : FsmStateAction
 	public override void OnEnter()
 	{
 		_groundReached = false;
+		_elapsed = 0f;
 		// Target and start positions are captured once on entry, so a target that moves after this
 		// point is not followed.
 		_targetPos = targetObject.Value.transform.position;
