@@ -23,10 +23,9 @@ public class BarrelGrabExplosionController : MonoBehaviour
     
     void Start()
     {
-        // Both lookups run on this object itself, so the named FSMs must sit on the same
-        // GameObject as this component, or the fields stay null and Update throws.
-        m_Fsm = PlayMakerFSM.FindFsmOnGameObject(gameObject, targetFsm);
-        m_RFsm = PlayMakerFSM.FindFsmOnGameObject(gameObject, targetReactionsFsm);
+        // Both lookups search this object and its children for the named FSMs.
+        m_Fsm = GetComponentsInChildren<PlayMakerFSM>().FirstOrDefault(f => f.FsmName == targetFsm);
+        m_RFsm = GetComponentsInChildren<PlayMakerFSM>().FirstOrDefault(f => f.FsmName == targetReactionsFsm);
     }
 
     /// <summary>
