@@ -55,6 +55,11 @@ public class BarrelLandSensor : MonoBehaviour
 
 	private void OnTriggerExit(Collider other)
 	{
+		if (barrel != null && other.gameObject != barrel)
+		{
+			return;
+		}
+
 		Landed = false;
 		barrel = null;
 		RemoveConstraints();
