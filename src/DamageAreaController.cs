@@ -45,6 +45,7 @@ public class DamageAreaController : MonoBehaviour
     private void Start()
     {
         _spawnedParticleSystems = new List<GameObject>();
+        _damagedPlayers = new List<PlayerController>();
 
 		// setup end time
         if (!infiniteLifespan)
@@ -79,6 +80,10 @@ public class DamageAreaController : MonoBehaviour
 
 		// invoke repeating behaviors
         InvokeRepeating("DoDamage", damageStartDelay, damageFrequency);
+        if (!string.IsNullOrEmpty(reactionName))
+        {
+            InvokeRepeating("TriggerReaction", reactionStartDelay, reactionFrequency);
+        }
     }
 
     private void FixedUpdate()
