@@ -18,6 +18,10 @@ public class DebugNavMeshPath : MonoBehaviour
     {
         // The line and spheres are drawing the next and last position 
         // we should head towards. 
+        if (navMeshAgent == null)
+        {
+            return;
+        }
         var path = navMeshAgent.path;
         // With no corners, a pending path or an invalid one there is nothing to draw, and drawing
         // would read stale data.
