@@ -46,6 +46,8 @@ namespace DefaultNamespace
                 // E.g. 5 temporary points shows "+ 5 TEMPORARY RAGE".
                 _messages.AddMessage("+ " + points.Value + (temporary.Value ? " TEMPORARY RAGE" : " RAGE"));
             }
+
+            Finish ();
         }
     }
 }
