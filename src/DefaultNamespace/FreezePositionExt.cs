@@ -31,6 +31,7 @@ namespace DefaultNamespace
         public override void OnEnter()
         {
             var go = Fsm.GetOwnerDefaultTarget(target);
+            _target = null;
 
             // The owner is optional here; with no owner or no PlayerController only the extra
             // targets are frozen.
