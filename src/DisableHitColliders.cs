@@ -25,9 +25,12 @@ public class DisableHitColliders : PlayerStateAction {
 	{
 		if (getDamageSilently.Value)
 		{
-			playerCtrl.getDamageSilently = true;
-			// Returns before the timer is set, so OnUpdate measures from zero game time and
-			// usually sets the flag at once.
+			_time = Time.time;
+			// A positive delay waits in OnUpdate; otherwise the flag is set at once.
+			if (delay.Value <= 0)
+			{
+				playerCtrl.getDamageSilently = true;
+			}
 			return;
 		}
 
