@@ -49,7 +49,7 @@ public class DuckListener : PlayerStateAction
         var verticalAxis = inputCtrl.getInput(InputManager.InputAction.MoveVertical);
         // Before fromTime any input counts as release; toTime is computed but does not gate either
         // event.
-        if (verticalAxis >= threshold.Value || notYet == true)
+        if (verticalAxis > -threshold.Value || notYet == true)
         {
             Fsm.Event(releaseEvent);
         }
