@@ -70,13 +70,12 @@ namespace ExitLimb
 			float t = elapsedTimeSince / this.pullTime.Value;
 			Vector3 zero = Vector3.zero;
 			this.playerCtrl.transform.position = this.useLerp.Value ? Vector3.Lerp(this._startPosition, vector, t) : Vector3.SmoothDamp(position, vector, ref zero, this.pullTime.Value);
-			// This compares the target with target + offset, so it matches only for a nearly zero
-			// offset.
-			if (this.stopPullingAfter != null && this.stopPullingAfter.Value && pb_Math.Approx3(this.target.Value.transform.position, vector, 0.0001f))
+			// This compares the player with target + offset, so it matches once the player arrives.
+			if (this.stopPullingAfter != null && this.stopPullingAfter.Value && pb_Math.Approx3(this.playerCtrl.transform.position, vector, 0.0001f))
 			{
 				this._canPull = false;
 			}
-			if (this.forceExit != null && this.forceExit.Value && pb_Math.Approx3(this.target.Value.transform.position, vector, 0.0001f))
+			if (this.forceExit != null && this.forceExit.Value && pb_Math.Approx3(this.playerCtrl.transform.position, vector, 0.0001f))
 			{
 				base.Finish();
 			}
