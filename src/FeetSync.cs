@@ -14,6 +14,7 @@ public class FeetSync : PlayerStateAction {
         // Single requires exactly one bone follower whose name contains FeetTarget, otherwise it
         // throws.
         boneFollower = playerCtrl.GetComponentsInChildren<Spine.Unity.BoneFollower>().Where(bf => bf.name.Contains("FeetTarget")).Single();
+        this.lastPosition = boneFollower.transform.position;
         pullPlayer();
     }
 
@@ -26,8 +27,8 @@ public class FeetSync : PlayerStateAction {
     private void pullPlayer() {
         Vector3 currentPosition = boneFollower.transform.position;
         // The player is moved by the opposite of the foot bone's movement, so the feet stay
-        // planted. On the first call lastPosition is whatever remains from before, which can cause
-        // a jump.
+        // planted. lastPosition is set on entering the state, so the first call does not move the
+        // player.
         playerCtrl.transform.position += this.lastPosition - currentPosition;
         this.lastPosition = currentPosition;
     }
