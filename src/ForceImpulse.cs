@@ -86,7 +86,7 @@ public class ForceImpulse : PlayerStateAction
 		if (smartCap.Value)
 		{
 			UnityEngine.Vector3 velocity = playerCtrl.rigidbody.velocity;
-			UnityEngine.Vector3 value2 = force.Value;
+			UnityEngine.Vector3 value2 = value;
 			UnityEngine.Vector3 a = UnityEngine.Vector3.Min(velocity, value2);
 			UnityEngine.Vector3 b = UnityEngine.Vector3.Max(velocity, value2);
 			UnityEngine.Vector3 vector = velocity + value2;
