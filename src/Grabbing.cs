@@ -30,7 +30,10 @@ public class Grabbing : PlayerStateAction
         try
         {
             Grab();
-            targetPlayerCtrl.Death += onTargetDeath;
+            if (grabTarget != null)
+            {
+                targetPlayerCtrl.Death += onTargetDeath;
+            }
         }
         catch (MissingReferenceException e)
         {
@@ -61,6 +64,7 @@ public class Grabbing : PlayerStateAction
         if (grabTarget != null)
         {
             UnityEngine.Object.Destroy(grabTarget);
+            grabTarget = null;
             targetPlayerCtrl.Death -= onTargetDeath;
         }
         if (frontTargetLock != null)
