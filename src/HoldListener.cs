@@ -42,18 +42,18 @@ public class HoldListener : PlayerStateAction
             return;
         }
 
-        // normalizedTime is compared with fromTime; toTime is read into after, but after is not
-        // used.
+        // normalizedTime is compared with fromTime and toTime.
         var time = animationCtrl.normalizedTime;
         var before = time < fromTime.Value;
         var after = time > toTime.Value;
 
-        // No input, or a time before fromTime, sends releaseEvent; otherwise holdEvent is sent.
+        // No input, or a time before fromTime, sends releaseEvent; otherwise holdEvent is sent
+        // unless the time is past toTime.
         if (inputCtrl.getInput(input) == 0 || before)
         {
             Fsm.Event(releaseEvent);
         }
-        else if (!before)
+        else if (!before && !after)
         {
             Fsm.Event(holdEvent);
         }
