@@ -79,19 +79,18 @@ public class InputListener : PlayerStateAction
     }
 
     /// <summary>
-    /// With the deny option active, exit returns before unsubscribing, so the handlers stay
-    /// attached.
+    /// Exit unsubscribes the handlers before the deny check, so none stay attached.
     /// </summary>
     public override void OnExit()
     {
+        if (inputCtrl != null) inputCtrl.Input -= onInput;
+        animationCtrl.AnimationComplete -= onAnimationComplete;
+
         if (denyIfFatalityWeapon.Value && playerCtrl.FatalityWeaponSlot.HasAny())
         {
             Finish();
             return;
         }
-        
-        inputCtrl.Input -= onInput;
-        animationCtrl.AnimationComplete -= onAnimationComplete;
     }
 
     public override void OnUpdate()
