@@ -119,7 +119,8 @@ public class InputManager : MonoBehaviour {
 	public static bool GetInputUp( InputSource inputSource, string inputName ) {
 		if( !inputEnabled ) return false;
 		Rewired.Player player = GetPlayer( inputSource );
-		// Unlike GetInputDown, this does not check for a null player.
+		// Like GetInputDown, this checks for a null player.
+		if( player == null ) return false;
 		return player.GetButtonUp( inputName );
 	}
 
