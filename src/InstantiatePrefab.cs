@@ -80,7 +80,7 @@ public class InstantiatePrefab : PlayerStateAction
             // An instance that is already inactive is not released again.
             if (_instantiated != null && _instantiated.activeSelf)
             {
-                PoolManager.release(_instantiated, "Everything");
+                PoolManager.release(_instantiated, overrideSpawnPoolName.Value ? spawnPoolName.Value : "Everything");
             }
         }
     }
@@ -106,11 +106,10 @@ public class InstantiatePrefab : PlayerStateAction
             instantiated.Value = _instantiated;
         }
 
-        // spawnTarget is the FsmOwnerDefault field, so this branch runs even when the resolved
-        // object is null.
+        // The resolved target object is checked, so this branch is skipped when it is null.
         var st = spawnData.spawnTarget;
 
-        if (spawnTarget != null)
+        if (st != null)
         {
             _instantiated.transform.position = st.transform.position;
 
