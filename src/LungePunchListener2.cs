@@ -59,7 +59,7 @@ public class LungePunchListener2 : PlayerStateAction
             // frame time and expires.
             chargeTime = 0.1f;
         }
-        else if (charged && move < 0.3f)
+        else if (charged)
         {
             chargeTime -= Time.deltaTime;
             if (chargeTime <= 0f)
