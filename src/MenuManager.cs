@@ -39,6 +39,7 @@ public class MenuManager : UIMenuCtrl {
     public void OnDestroy() {
         // Unpauses on destroy so the next scene does not start frozen.
         Time.timeScale = 1f;
+        Time.fixedDeltaTime = Time.timeScale * 0.02f;
         ZalveLor.SceneManager.SceneLoaded -= onSceneLoaded;
         ZalveLor.SceneManager.SceneUnload -= onSceneUnload;
     }
