@@ -16,14 +16,15 @@ public class ParentTo : PlayerStateAction {
 	public override void OnEnter() {
         // The old parent is recorded so OnExit can restore it; an object with no parent leaves
         // nothing to read here.
-        previousParent = gameObject.Value.transform.parent.gameObject;
+        Transform parent = gameObject.Value.transform.parent;
+        previousParent = parent != null ? parent.gameObject : null;
 		gameObject.Value.transform.parent = targetParent.Value.transform;
 	}
 
     public override void OnExit()
     {
         // Restores the parent seen on entry, not the parent at exit time.
-        gameObject.Value.transform.parent = previousParent.transform;
+        gameObject.Value.transform.parent = previousParent != null ? previousParent.transform : null;
     }
 
 }
