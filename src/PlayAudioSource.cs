@@ -17,6 +17,7 @@ public class PlayAudioSource : FsmStateAction
 	public override void OnEnter()
 	{
 		var audioSource = source.Value as UnityEngine.AudioSource;
+		audioSource.volume = volume.Value;
 		audioSource.Play();
 
 		Finish();
