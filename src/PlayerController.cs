@@ -400,7 +400,7 @@ public class PlayerController : ZalveLor.EntityCtrl
             listener.transform.position = transform.position;
         }
         
-        Die();
+        if (!dead) Die();
 
         foreach (var explosionSound in explosionProfile.explosionSounds)
         {
@@ -553,6 +553,7 @@ public class PlayerController : ZalveLor.EntityCtrl
     public bool enteredFinalDeathState;
     
     private Coroutine _positionFreezer;
+    private bool _frozenX, _frozenY, _frozenZ;
     private Coroutine _skeletonShaker;
     private Coroutine _skeletonBlinker;
     public float maxLife;
@@ -860,7 +861,7 @@ public class PlayerController : ZalveLor.EntityCtrl
             _ghostEnabler = null;
         }
 
-        _ghostEnabler = StartCoroutine(DoShowSkeletonGhost(duration, colorOverride));
+        _ghostEnabler = StartCoroutine(DoShowSkeletonGhost(duration, colorOverride, endless));
     }
 
     public void HideSkeletonGhost()
@@ -978,11 +979,13 @@ public class PlayerController : ZalveLor.EntityCtrl
 
     public void FreezePosition(bool x, bool y, bool z, float delay, float duration, bool rememberVelocity)
     {
-        // A new freeze replaces the running one. Constraints set by the stopped coroutine are not
+        // A new freeze replaces the running one. Constraints set by the stopped coroutine are
         // cleared here.
         if (_positionFreezer != null)
         {
             StopCoroutine(_positionFreezer);
+            DisableRbConstraints(_frozenX, _frozenY, _frozenZ);
+            _frozenX = _frozenY = _frozenZ = false;
         }
 
         _positionFreezer = StartCoroutine(DoFreezePosition(x, y, z, delay, duration, rememberVelocity));
@@ -999,10 +1002,14 @@ public class PlayerController : ZalveLor.EntityCtrl
         var oldAngularVelocity = rigidbody.angularVelocity;
 
         EnableRbConstraints(x, y, z);
+        _frozenX = x;
+        _frozenY = y;
+        _frozenZ = z;
 
         yield return new WaitForSeconds(duration);
 
         DisableRbConstraints(x, y, z);
+        _frozenX = _frozenY = _frozenZ = false;
 
         if (rememberVelocity)
         {
