@@ -44,6 +44,9 @@ public class RageBarController : BaseBehaviour
         // The player is looked up once in Awake, so a player spawned later is not picked up.
         playerController = Utilities.GetPlayableCharacterByIndex(playerIndex);
 
+        // Each bar gets its own copy of the material so its emission tint stays local.
+        rageBarImage.material = Instantiate(rageBarImage.material);
+
         // The counter stays hidden until lock mode turns on.
         lockModeCounter.gameObject.SetActive(false);
     }
@@ -59,15 +62,17 @@ public class RageBarController : BaseBehaviour
             _comboController = playerController.GetComponentInChildren<ComboController>();
             _adrenalineCtrl = playerController.GetComponentInChildren<AdrenalineCtrl>();
             SetRageLimitIndicator();
-        }
 
-        // Throws when no player was found, because the combo controller is then still null.
-        _comboController.LockModeEnabled += OnLockModeEnabled;
-        _comboController.LockModeDisabled += OnLockModeDisabled;
+            // Lock mode events are only hooked up when a player was found.
+            _comboController.LockModeEnabled += OnLockModeEnabled;
+            _comboController.LockModeDisabled += OnLockModeDisabled;
+        }
     }
 
     private void OnDisable()
     {
+        if (_comboController == null)
+            return;
         _comboController.LockModeEnabled -= OnLockModeEnabled;
         _comboController.LockModeDisabled -= OnLockModeDisabled;
     }
@@ -117,8 +122,7 @@ public class RageBarController : BaseBehaviour
 
     private void ResetBarEmission()
     {
-        // Image.material returns a shared material unless it is swapped, so this tint can reach
-        // every Image using it.
+        // The material was swapped for this bar's own copy in Awake, so this tint stays on this bar.
         rageBarImage.material.SetColor(EmissionColor, fromColor);
     }
 
