@@ -21,6 +21,7 @@ public class RangePostProcessingTransition : PostProcessingTransition
         
             // set the range properly
             SphereCollider sphere = config.target.gameObject.AddComponent<SphereCollider>();
+            sphere.isTrigger = true;
             // The radius is in local space, so the target needs (1,1,1) scale for this to be world
             // units.
             sphere.radius = config.maxRange;
