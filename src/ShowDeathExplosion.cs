@@ -68,7 +68,7 @@ public class ShowDeathExplosion : FsmStateAction
 
     private void SpawnPrefabs()
     {
-        if (particleSystemObject != null)
+        if (particleSystemObject != null && particleSystemObject.Value != null)
         {
             GameObject instance = Object.Instantiate(particleSystemObject.Value, Owner.transform.position, Owner.transform.rotation);
             ParticleSystem particleSystem = instance.GetComponent<ParticleSystem>();
@@ -138,17 +138,17 @@ public class ShowDeathExplosion : FsmStateAction
             // positionHistory[0]. Mathf.Sign returns 1 for 0, so a standing enemy counts as moving
             // right.
             float kickDirection = Mathf.Sign(vel_x - posX);
-            if(forceDirection == EDirection.PlayerBack)
-            {
-                kickDirection *= -1;
-            }
-            // These two checks force the sign to match the enemy's facing. This overrides both the
-            // movement sign and the PlayerBack flip above.
+            // These two checks force the sign to match the enemy's facing. This overrides the
+            // movement sign; the PlayerBack flip below is applied afterwards.
             if (!player.isFacingRight && kickDirection > 0)
             {
                 kickDirection *= -1;
             }
             if (player.isFacingRight && kickDirection < 0)
+            {
+                kickDirection *= -1;
+            }
+            if(forceDirection == EDirection.PlayerBack)
             {
                 kickDirection *= -1;
             }
