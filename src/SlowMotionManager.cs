@@ -195,11 +195,20 @@ public class SlowMotionManager : Singleton<SlowMotionManager>
 
         if (_enabler != null)
         {
-            // Only cancels a pending start; the disabler coroutines keep running and may call
-            // Disable again later.
+            // Cancels a pending start; the disabler coroutines are stopped below.
             StopCoroutine(_enabler);
         }
         _enabler = null;
+        if (_defaultDisabler != null)
+        {
+            StopCoroutine(_defaultDisabler);
+            _defaultDisabler = null;
+        }
+        if (_autoStopDisabler != null)
+        {
+            StopCoroutine(_autoStopDisabler);
+            _autoStopDisabler = null;
+        }
     }
 
     private IEnumerator InvokeAutoStopDisabler(float time)
