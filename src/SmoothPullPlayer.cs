@@ -301,12 +301,12 @@ public class SmoothPullPlayer : PlayerStateAction {
 			}
 		}
 
-		// Arrival is measured for the main player only; a null main player makes this throw.
-		if (this.stopPullingAfter != null && this.stopPullingAfter.Value && pb_Math.Approx3(this.player.Value.transform.position, vector, 0.0001f))
+		// Arrival is measured for the main player only; a null main player skips these checks.
+		if (this.stopPullingAfter != null && this.stopPullingAfter.Value && this.player.Value != null && pb_Math.Approx3(this.player.Value.transform.position, vector, 0.0001f))
 		{
 			this._canPull = false;
 		}
-		if (this.forceExit != null && this.forceExit.Value && pb_Math.Approx3(this.player.Value.transform.position, vector, 0.0001f))
+		if (this.forceExit != null && this.forceExit.Value && this.player.Value != null && pb_Math.Approx3(this.player.Value.transform.position, vector, 0.0001f))
 		{
 			base.Finish();
 		}
