@@ -42,6 +42,8 @@ public class SnapObject : PlayerStateAction
 
     public override void OnEnter()
     {
+        Fsm.HandleFixedUpdate = true;
+
         // Targets are resolved once on entering the state. Later changes to first or second are
         // not picked up while the state is active.
         _first = Fsm.GetOwnerDefaultTarget(first);
