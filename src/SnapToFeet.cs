@@ -26,7 +26,7 @@ public class SnapToFeet : PlayerStateAction
 
   public override void OnEnter()
   {
-    targetPlayerCtrl = targetPlayer.Value.GetComponent<PlayerController>();
+    targetPlayerCtrl = targetPlayer.Value != null ? targetPlayer.Value.GetComponent<PlayerController>() : null;
     // Single throws unless exactly one child bone follower has "Hands" in its name
     // (case-sensitive).
     boneFollower = playerCtrl.GetComponentsInChildren<BoneFollower>().Single(bf => bf.name.Contains("Hands"));
