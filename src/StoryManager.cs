@@ -834,7 +834,7 @@ public class StoryManager : BaseBehaviour {
 			aliveUnit = metalRhino;
 		}
 
-		if (metalRhino.dead)
+		if (metalRhino.dead && metalRhino.gameObject.activeSelf)
 		{
 			deadUnit = metalRhino;
 			aliveUnit = rhino;
@@ -1059,7 +1059,7 @@ public class StoryManager : BaseBehaviour {
 
 		CutsceneEnded?.Invoke(this, new CutsceneEventArgs
 		{
-			cutsceneName = "RamDeath"
+			cutsceneName = "Ram"
 		});
 	}
 
@@ -1353,7 +1353,14 @@ public class StoryManager : BaseBehaviour {
 		yield return new WaitForSeconds(2f);
 		// The respawn uses the last checkpoint a player touched; until a checkpoint sensor fires,
 		// _lastCheckpoint is null.
-		RespawnPlayers(_lastCheckpoint);
+		if (_lastCheckpoint != null)
+		{
+			RespawnPlayers(_lastCheckpoint);
+		}
+		else
+		{
+			RespawnPlayers();
+		}
 	}
 
 	IEnumerator badEnd()
