@@ -30,6 +30,8 @@ public class UnparentTransform : FsmStateAction
 
     private GameObject activatedGameObject;
 
+    private bool stopSearch;
+
     public override void Reset()
     {
         transformName = string.Empty;
@@ -69,6 +71,7 @@ public class UnparentTransform : FsmStateAction
         {
             if (recursiveSearch.Value)
             {
+                stopSearch = false;
                 SetActiveRecursively(activatedGameObject, !activate.Value);
             }
             else
@@ -89,6 +92,7 @@ public class UnparentTransform : FsmStateAction
 
         if (recursiveSearch.Value)
         {
+            stopSearch = false;
             SetActiveRecursively(go, activate.Value);
         }
         else
@@ -114,16 +118,22 @@ public class UnparentTransform : FsmStateAction
                 StartCoroutine(UnparentDelayed(state, go));
             }
 
-            // Finish ends the action, but the loop below still visits the remaining children.
+            // Finish ends the action and the search stops here.
             if (stopAtFirstInstance.Value)
             {
+                stopSearch = true;
                 Finish();
+                return;
             }
         }
 
         foreach (Transform t in go.transform)
         {
             SetActiveRecursively(t.gameObject, state);
+            if (stopSearch)
+            {
+                return;
+            }
         }
     }
 
