@@ -22,7 +22,7 @@ public class WaitAnimationEnd : PlayerStateAction
         // handled at once without subscribing.
         if (animationCtrl.time >= animationCtrl.endTime)
         {
-            OnAnimationComplete();
+            SendEvent();
             return;
         }
         animationCtrl.AnimationComplete += OnAnimationComplete;
