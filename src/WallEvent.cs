@@ -18,11 +18,14 @@ public class WallEvent : PlayerStateAction {
     public FsmGameObject saveInstance;
 
     /// <summary>
-    /// Init may leave _wallCheckCtrl null; Check handles that, but subscribing afterwards would
-    /// then throw.
+    /// Init may leave _wallCheckCtrl null; the action then finishes without subscribing.
     /// </summary>
     public override void OnEnter() {
         Init();
+        if (_wallCheckCtrl == null) {
+            Finish();
+            return;
+        }
 
         // Check always finishes the action, yet the handler is still subscribed until OnExit.
         if (!skipInitialCheck.Value)
@@ -32,7 +35,8 @@ public class WallEvent : PlayerStateAction {
     }
 
     public override void OnExit() {
-        _wallCheckCtrl.OnWallFound -= OnWallFound;
+        if (_wallCheckCtrl != null)
+            _wallCheckCtrl.OnWallFound -= OnWallFound;
     }
 
     /// <summary>
