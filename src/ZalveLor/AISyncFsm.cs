@@ -126,6 +126,7 @@ namespace ZalveLor
 
         public override void OnEnter()
         {
+            _watingEvent = false;
             ChangeState();
         }
 
