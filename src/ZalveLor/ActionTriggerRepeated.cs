@@ -40,6 +40,7 @@ namespace ZalveLor
         private Trigger _trigger;
         private InstantiatePrefab _instantiatePrefab;
         private bool _continue;
+        private int _runId;
 
         public ActionTriggerRepeated()
         {
@@ -64,6 +65,7 @@ namespace ZalveLor
         public override void OnEnter()
         {
             _continue = true;
+            _runId++;
 
             _trigger = this.playerCtrl.GetComponentsInChildren<Trigger>().FirstOrDefault(t => t.name == this.triggerName.Value);
 
@@ -180,8 +182,9 @@ namespace ZalveLor
         /// </summary>
         private IEnumerator DoCheckTrigger()
         {
+            int runId = _runId;
             yield return new WaitForSeconds(delay.Value);
-            while (_continue)
+            while (_continue && runId == _runId)
             {
                 EnableTrigger();
                 yield return new WaitForSeconds(activeDuration.Value);
