@@ -14,9 +14,9 @@ namespace ZalveLor
             var dodgeH = playerCtrl.inputCtrl.getInput(InputManager.InputAction.RollHorizontal);
             var dodgeV = playerCtrl.inputCtrl.getInput(InputManager.InputAction.RollVertical);
 
-            // Both axes must be non-zero, so input along a single axis never triggers a dodge. The
+            // Either axis being non-zero triggers a dodge, including input along a single axis. The
             // direction is normalized, so for example (1, 0, 1) becomes about (0.707, 0, 0.707).
-            if (dodgeH != 0 && dodgeV != 0)
+            if (dodgeH != 0 || dodgeV != 0)
             {
                 var direction = new Vector3(dodgeH, 0.0f, dodgeV);
                 storeDodgeDirection.Value = direction.normalized;
