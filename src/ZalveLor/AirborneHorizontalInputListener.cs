@@ -39,8 +39,8 @@ namespace ZalveLor
 				// Within the grace window after takeoff the fighter may still turn around and take
 				// full speed.
 				var changedFacingDir = Utilities.GetElapsedTimeSince (_startTime) <= timeToUpdateFacing.Value;
-				// Reads Player1's Tech input directly, not this fighter's input controller.
-				var mayancarry = InputManager.GetInput (InputManager.InputSource.Player1, InputManager.InputAction.Tech) <= 0f;
+				// Reads the Tech input from this fighter's input controller.
+				var mayancarry = playerCtrl.inputCtrl.getInput(InputManager.InputAction.Tech) <= 0f;
 
 				if (changedFacingDir && mayancarry)
 				{
