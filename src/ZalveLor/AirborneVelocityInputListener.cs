@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace ZalveLor
 {
-	public class AirborneVelocityInputListener : FsmStateAction
+	public class AirborneVelocityInputListener : PlayerStateAction
 	{
 		
 		public FsmVector3 multiplier;
@@ -22,7 +22,7 @@ namespace ZalveLor
 			// Reset from the multiplier every frame, so the lerp always starts from it rather than
 			// accumulating.
 			_tmpMul = multiplier.Value;
-			var horizontal = InputManager.GetInput (InputManager.InputSource.Player1, InputManager.InputAction.MoveHorizontal);
+			var horizontal = playerCtrl.inputCtrl.getInput (InputManager.InputAction.MoveHorizontal);
 			var newHorz = horizontal * _tmpMul.x;
 			Debug.Log (newHorz);
 			_tmpMul.x = Mathf.Lerp (_tmpMul.x, newHorz, valueUpdateTime.Value * Time.deltaTime);
