@@ -26,11 +26,12 @@ namespace ZalveLor
 		public override void OnExit()
 		{
 			// Matches the early exit in OnEnter, where no coroutine was started.
-			if (playerCtrl.FatalityWeaponSlot.HasAny() || playerCtrl.DashCtrl.DashActive) {
+			if (_lateRunEnabler == null) {
 				return;
 			}
 			
 			StopCoroutine(_lateRunEnabler);
+			_lateRunEnabler = null;
 		}
 
 		public override void OnUpdate()
