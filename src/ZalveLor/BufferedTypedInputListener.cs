@@ -61,8 +61,12 @@ namespace ZalveLor {
 			
 			if (inputMeetsConditions)
 			{
-				TriggerEvent();
-				Finish();
+				_inputOk = true;
+				if (!waitAnimationEnd.Value)
+				{
+					TriggerEvent();
+					Finish();
+				}
 			}
 		}
 
