@@ -75,7 +75,7 @@ namespace ZalveLor
         }
 
         /// <summary>
-        /// Stops only an earlier hide, so a running show can still fight it over the same alpha.
+        /// Stops any running hide or show, so only one of them changes the alpha.
         /// </summary>
         public void Hide()
         {
@@ -86,6 +86,11 @@ namespace ZalveLor
             if (_hider != null)
             {
                 StopCoroutine(_hider);
+            }
+            if (_shower != null)
+            {
+                StopCoroutine(_shower);
+                _shower = null;
             }
             _hider = StartCoroutine(StartHiding());
         }
@@ -99,6 +104,11 @@ namespace ZalveLor
             if (_shower != null)
             {
                 StopCoroutine(_shower);
+            }
+            if (_hider != null)
+            {
+                StopCoroutine(_hider);
+                _hider = null;
             }
             _shower = StartCoroutine(StartShowing());
         }
