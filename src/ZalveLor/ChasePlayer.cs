@@ -25,13 +25,12 @@ namespace ZalveLor
         {
             _currentIncrease = farVelocityIncrease.Value;
 
-            // SingleOrDefault throws if more than one player has this character, so only one match
-            // is expected.
+            // Several players may share this character; the nearest match is taken.
             _target = UnityEngine.Object.FindObjectsOfType<PlayerController>()
                 .Where(p => p.character == targetCharacter)
                 .OrderBy(p =>
                     Vector3.Distance(playerCtrl.transform.position, p.transform.position)
-                ).SingleOrDefault();
+                ).FirstOrDefault();
 
             if (_target == null)
             {
@@ -68,7 +67,7 @@ namespace ZalveLor
         {
             Vector3 newVelocity = _target.rigidbody.velocity;
             // Only horizontal X speed is copied, so the owner keeps its own vertical speed.
-            newVelocity.y = 0;
+            newVelocity.y = playerCtrl.rigidbody.velocity.y;
             newVelocity.z = 0;
 
             playerCtrl.rigidbody.velocity = newVelocity;
