@@ -38,8 +38,8 @@ namespace ZalveLor
 		private int _playerIndex;
 		private Rewired.Player _inputPlayer;
 
-		private bool _countingPause;
 		private float _currentStartTime;
+		private Dictionary<Combo, float> _pauseStartTimes = new Dictionary<Combo, float>();
 		#endregion
 
 		#region Various settings Fields
@@ -71,6 +71,7 @@ namespace ZalveLor
 			_playerIndex = _pc.playerID;
 			// The playerID picks the Rewired player, so it must match a player set up in Rewired.
 			_inputPlayer = ReInput.players.GetPlayer(_playerIndex);
+			playerCombos = playerCombos.Select(c => Instantiate(c)).ToArray();
 		}
 
 		#region Starting Cohroutine Code
@@ -84,8 +85,8 @@ namespace ZalveLor
 
 			foreach(Combo c in playerCombos)
 			{
-				// Each combo carries its own index, but Combo is a ScriptableObject, so the index
-				// is shared by everything using the same asset.
+				// Each combo carries its own index; Awake copies the Combo assets, so the index
+				// belongs to this controller only.
 				ComboSection s = c.sections[c.currentSectionIndex];
 				if(s.sectionType == ComboSectionType.Input)
 				{
@@ -202,9 +203,9 @@ namespace ZalveLor
 				{
 					// The first frame of a pause only records the start time; checks begin the
 					// next frame.
-					if(_countingPause == false)
+					if(_pauseStartTimes.TryGetValue(c, out _currentStartTime) == false)
 					{
-						_countingPause = true;
+						_pauseStartTimes[c] = Time.time;
 						_currentStartTime = Time.time;
 					}
 					else
@@ -213,7 +214,7 @@ namespace ZalveLor
 						// still runs this frame.
 						if(CheckMultipleActions(s.pauseCancelActions) == true)
 						{
-							_countingPause = false;
+							_pauseStartTimes.Remove(c);
 							c.currentSectionIndex = 1;//restart combo
 
 							if(ComboSequenceCanceled != null)
@@ -231,8 +232,23 @@ namespace ZalveLor
 						float currentTime = Time.time - _currentStartTime;
 						if(currentTime >= this.pauseDuration)
 						{
-							_countingPause = false;
-							GoToNextStep(c);
+							_pauseStartTimes.Remove(c);
+							if(c.currentSectionIndex == c.sections.Length - 1)
+							{
+								if(ComboSequenceCompleted != null)
+								{
+									ComboSequenceCompleted(this, new ComboSequenceEventArgs()
+									{
+										endTime = Time.time,
+										lastAction = s.inputAction
+									});
+								}
+								c.currentSectionIndex = 1;
+							}
+							else
+							{
+								GoToNextStep(c);
+							}
 						}
 					}
 				}
