@@ -14,6 +14,8 @@ namespace ZalveLor.Conditions
         public override bool Check(PlayerController currPlayer, PlayerController otherPlayer)
         {
             var barrel = otherPlayer.GetComponent<BarrelProperties>();
+            if (barrel == null)
+                return false;
 
             return orientation == BarrelOrientation.Horizontal ? barrel.IsHorizontal : !barrel.IsHorizontal;
         }
