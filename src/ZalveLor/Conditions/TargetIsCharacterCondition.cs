@@ -15,7 +15,7 @@ namespace ZalveLor.Conditions
             
             // Requires the AI to have a current target with a target player; the character must
             // match exactly.
-            return (playerAI.currTarget.targetPlayer.character == character);
+            return (playerAI.currTarget != null && playerAI.currTarget.targetPlayer.character == character);
         }
     }
 }
