@@ -22,7 +22,7 @@ namespace ZalveLor.Conditions
 			// outside.
 			bool isInsideX = pointPosition.x > 0 && pointPosition.x < 1;
 
-			return (isInsideX) && within;
+			return isInsideX == within;
 		}
 
 
