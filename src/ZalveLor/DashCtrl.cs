@@ -61,6 +61,20 @@ namespace ZalveLor
 			_tapsResults = new int[] { 0, 0, 0 };
 		}
 
+		void OnEnable () {
+			if (_cooldownWaiter != null)
+			{
+				_cooldownWaiter = StartCoroutine(WaitDashCooldown());
+			}
+		}
+
+		void OnDisable () {
+			if (_cooldownWaiter != null)
+			{
+				StopCoroutine(_cooldownWaiter);
+			}
+		}
+
 		void Update () {
 			GetButtonDash();
 		}
