@@ -204,6 +204,8 @@ namespace ZalveLor
 
         public void TriggerDialogue()
         {
+            if (_dm != null && _dm.dialogueHappening)
+                return;
             if (_dm != null)
                 _dm.TriggerDialogueActorStarted(this);
             StartCoroutine(DoTriggerDialogue());
