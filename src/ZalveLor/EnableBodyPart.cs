@@ -22,9 +22,9 @@ namespace ZalveLor {
 
         public override void OnEnter() {
             // SingleOrDefault throws if two body parts share the name, and returns null only when
-            // none match. Inactive children are skipped by GetComponentsInChildren, so a hidden
-            // part is not found here.
-            var bodyPart = playerCtrl.GetComponentsInChildren<BodyPart>().SingleOrDefault(bp => bp.name == bodyPartName.Value);
+            // none match. Inactive children are included in the search, so a hidden
+            // part is found here.
+            var bodyPart = playerCtrl.GetComponentsInChildren<BodyPart>(true).SingleOrDefault(bp => bp.name == bodyPartName.Value);
             if (bodyPart != null) {
                 bodyPart.gameObject.SetActive(true);
 
