@@ -29,6 +29,10 @@ namespace ZalveLor {
 		public void OnDestroy() {
 			// Restores normal speed in case the object is destroyed while the menu still has the
 			// game paused.
+			if( _isVisible ) {
+				_oldTimeScale = 1.0f;
+				PauseGame( false );
+			}
 			Time.timeScale = 1.0f;
 			SceneManager.SceneLoaded -= OnSceneLoaded;
 			SceneManager.SceneUnload -= OnSceneUnload;
