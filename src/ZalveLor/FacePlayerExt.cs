@@ -48,8 +48,12 @@ namespace ZalveLor
                 _who.facingRight = (heightDiff > 0);
             }
 
-            // This loop does not check _towardsWhom, so a missing towardsWhom throws once any
-            // other has a PlayerController.
+            // Without a PlayerController on towardsWhom there is nothing for others to face.
+            if (_towardsWhom == null)
+            {
+                return;
+            }
+
             foreach (var other in others.Values.Cast<GameObject>())
             {
                 var otherPlayerCtrl = other.GetComponent<PlayerController>();
