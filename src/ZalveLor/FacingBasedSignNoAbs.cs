@@ -1,7 +1,7 @@
 namespace ZalveLor
 {
 	/// <summary>
-	/// Unlike FacingBasedSign, the stored sign is kept, so a facing-left target simply negates it:
+	/// Unlike FacingBasedSign, the stored sign is kept, so a facing-left target simply negates it (a facing-right one when sameFacing is false):
 	/// -3 becomes 3.
 	/// </summary>
 	public class FacingBasedSignNoAbs : PlayerStateAction
@@ -21,7 +21,7 @@ namespace ZalveLor
 		{
 			_target = base.Fsm.GetOwnerDefaultTarget(target).GetComponent<PlayerController>();
 			UnityEngine.Vector3 value = this.value.Value;
-			value.x = ((!_target.facingRight) ? (0f - value.x) : value.x);
+			value.x = ((_target.facingRight != sameFacing.Value) ? (0f - value.x) : value.x);
 			// The result goes to saveInto and the source value is left untouched.
 			saveInto.Value = value;
 			Finish();
