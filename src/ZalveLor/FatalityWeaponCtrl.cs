@@ -75,9 +75,9 @@ namespace ZalveLor
             if (e.player.dead) return;
             if (e.player.life <= 0f) return; // prevent multiple hits
             
-            // Negates knockback x when the weapon moves right. This writes into hitReactionData
-            // itself, so the sign carries over into the next hit.
-            hitReactionData.knockback.x = Rigidbody.velocity.x > 0 ? -hitReactionData.knockback.x : hitReactionData.knockback.x;
+            // Points knockback x along the weapon's horizontal movement. The sign is set from the
+            // magnitude on every hit, so it does not carry over into the next hit.
+            hitReactionData.knockback.x = Rigidbody.velocity.x > 0 ? Mathf.Abs(hitReactionData.knockback.x) : -Mathf.Abs(hitReactionData.knockback.x);
             
             e.player.TriggerReaction(hitReactionData, weaponOwner.gameObject);
 
@@ -93,9 +93,9 @@ namespace ZalveLor
                 vfx.transform.position = transform.position;
             }
 
-            // Chooses the rebound direction from the current velocity and stores the sign back
+            // Chooses the rebound direction against the current velocity and stores the sign back
             // into hitReboundForce.
-            hitReboundForce.x = Rigidbody.velocity.x > 0 ? hitReboundForce.x : -hitReboundForce.x;
+            hitReboundForce.x = Rigidbody.velocity.x > 0 ? -Mathf.Abs(hitReboundForce.x) : Mathf.Abs(hitReboundForce.x);
             // Velocity is zeroed first so the VelocityChange impulse sets the rebound speed
             // instead of adding to the throw.
             Rigidbody.velocity = Vector3.zero;
