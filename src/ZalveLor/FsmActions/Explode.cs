@@ -101,8 +101,8 @@ namespace ZalveLor.FsmActions {
             // Damage is applied before the source is released, so the owner's position and
             // controller are still valid for the overlap query.
             if (doDamageOnExplosion.Value) {
-                // A fighter with several colliders inside the sphere appears once per collider, so
-                // it takes the reaction once per collider.
+                // A fighter with several colliders inside the sphere is counted once, so it takes
+                // the reaction once.
                 var playersHit = excludeOwner.Value
                     ? Physics.OverlapSphere(Owner.transform.position + sphereCenterOffset.Value, sphereDamageRadius.Value)
                         .Where(c => c.GetComponent<PlayerController>() != null && playerCtrl != c.GetComponent<PlayerController>())
@@ -110,6 +110,7 @@ namespace ZalveLor.FsmActions {
                         .Where(c => c.GetComponent<PlayerController>().hittable)
                         .Where(c => c.GetComponent<PlayerController>().life > 0)
                         .Select(c => c.GetComponent<PlayerController>())
+                        .Distinct()
                         .ToList()
                     : Physics.OverlapSphere(Owner.transform.position + sphereCenterOffset.Value, sphereDamageRadius.Value)
                         .Where(c => c.GetComponent<PlayerController>() != null)
@@ -117,6 +118,7 @@ namespace ZalveLor.FsmActions {
                         .Where(c => c.GetComponent<PlayerController>().hittable)
                         .Where(c => c.GetComponent<PlayerController>().life > 0)
                         .Select(c => c.GetComponent<PlayerController>())
+                        .Distinct()
                         .ToList();
 
                 TriggerReaction(playersHit);
@@ -155,9 +157,9 @@ namespace ZalveLor.FsmActions {
                 return;
             }
             // The force points away from the owner, with a random magnitude between min and max.
-            // It is applied as a relative force, so it is taken in the piece's local axes.
+            // It is applied in world space.
             var randomForce = (piece.transform.position - Owner.transform.position).normalized * Random.Range(explosionForceMin.Value, explosionForceMax.Value);
-            rigidbody.AddRelativeForce(randomForce, explosionForceMode);
+            rigidbody.AddForce(randomForce, explosionForceMode);
         }
     }
 }
