@@ -50,7 +50,7 @@ namespace ZalveLor {
             set {
 				// Assigning the current FSM again changes nothing and raises no events.
 				if (_currFsm == value) return;
-                if (_currFsm == ActionsFsm || _currFsm == ReactionsFsm) {
+                if (_currFsm != null && (_currFsm == ActionsFsm || _currFsm == ReactionsFsm)) {
                     _currFsm.enabled = false;
                 }
                 else if (_currFsm != null)
@@ -89,7 +89,7 @@ namespace ZalveLor {
                 _isKinematic = value;
                 // Clearing kinematic mode during reactions sends RESET and G_RESET before the FSM
                 // is enabled again.
-                if (!_isKinematic && _currFsm == ReactionsFsm) {
+                if (!_isKinematic && _currFsm != null && _currFsm == ReactionsFsm) {
                     _currFsm.Fsm.Event("RESET");
                     _currFsm.Fsm.Event("G_RESET");
                 }
