@@ -194,6 +194,7 @@ namespace ZalveLor
             // per close.
             StopCoroutine(_mover);
             _mover = null;
+            _closing = false;
             // Starting from the door's current transform makes the open resume from mid-travel
             // instead of jumping.
             _mover = StartCoroutine(GateOpener(0, door.transform));
@@ -278,6 +279,10 @@ namespace ZalveLor
                 // A move the other way is stopped and its flags cleared before reversing.
                 StopCoroutine(_mover);
                 _mover = null;
+                if (blockingTrashBinSensor != null)
+                {
+                    blockingTrashBinSensor.TrashBinFound -= OnBlockingTrashBinFound;
+                }
                 _closing = false;
                 _opening = false;
             }
@@ -397,6 +402,11 @@ namespace ZalveLor
 
         private IEnumerator GateOpener(float delay = 0, Transform startPositionOverride = null)
         {
+            if (blockingTrashBinSensor != null)
+            {
+                blockingTrashBinSensor.TrashBinFound -= OnBlockingTrashBinFound;
+            }
+
             // Without an override a door already open ends at once; with one the animation always
             // runs.
             if (startPositionOverride == null && pb_Math.Approx3(door.transform.position, openPoint.transform.position))
@@ -443,6 +453,11 @@ namespace ZalveLor
 
         private IEnumerator GateCloser(float delay = 0, Transform startPositionOverride = null)
         {
+            if (blockingTrashBinSensor != null)
+            {
+                blockingTrashBinSensor.TrashBinFound -= OnBlockingTrashBinFound;
+            }
+
             if (startPositionOverride == null && pb_Math.Approx3(door.transform.position, closedPoint.transform.position))
             {
                 yield break;
@@ -548,6 +563,7 @@ namespace ZalveLor
                 _mover = null;
             }
 
+            _closing = false;
             _mover = StartCoroutine(GateOpener(0, door.transform));
         }
 
@@ -589,6 +605,7 @@ namespace ZalveLor
                 _mover = null;
             }
 
+            _opening = false;
             _mover = StartCoroutine(GateCloser(0, door.transform));
         }
 
