@@ -52,10 +52,10 @@ namespace ZalveLor
         {
             if (specificTrigger.Value)
             {
-                // The named-trigger branch does not filter destroyed hit players, unlike the
+                // The named-trigger branch filters destroyed hit players, like the
                 // fallback branch.
                 return (_trigger != null && _trigger.lastHitPlayer != null) ?
-                    _trigger.hitPlayers.Select(hp => hp.gameObject).ToArray() :
+                    _trigger.hitPlayers.Where(hp => hp != null).Select(hp => hp.gameObject).ToArray() :
                     null;
             }
 
