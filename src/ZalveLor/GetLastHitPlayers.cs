@@ -63,10 +63,10 @@ namespace ZalveLor
 
             var trigger = playerCtrl.GetComponentsInChildren<Trigger>().OrderByDescending(t => t.lastHitTime).FirstOrDefault();
 
-            // This branch neither null-checks hitPlayers nor filters destroyed entries.
-            return trigger == null ?
+            // Destroyed hit players are filtered out in this branch as well.
+            return (trigger == null || trigger.hitPlayers == null) ?
                 new GameObject[] { } :
-                trigger.hitPlayers.Select(p => p.gameObject).ToArray();
+                trigger.hitPlayers.Where(p => p != null).Select(p => p.gameObject).ToArray();
         }
     }
 }
