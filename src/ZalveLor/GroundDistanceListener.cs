@@ -29,18 +29,19 @@ namespace ZalveLor
                 Mathf.Infinity
             );
 
-            // Keeps the distance of the last Ground-tagged hit in the array. RaycastAll does not
-            // sort its hits, so this is not always the nearest.
+            // Keeps the distance of the nearest Ground-tagged hit. RaycastAll does not
+            // sort its hits, so the smallest distance is taken.
+            _distance = Mathf.Infinity;
             foreach (var hit in hits)
             {
                 if (hit.collider.gameObject.CompareTag(Tags.Ground))
                 {
-                    _distance = hit.distance;
+                    _distance = Mathf.Min(_distance, hit.distance);
                 }
             }
                 
-            // _distance starts at zero and keeps its old value when nothing is hit, so the event
-            // can fire with no ground below.
+            // _distance is reset to infinity on every update, so the event
+            // does not fire with no ground below.
             if (_distance <= minDistance.Value)
             {
                 Fsm.Event(minDistanceEvent);
