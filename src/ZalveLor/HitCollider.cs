@@ -37,7 +37,7 @@ namespace ZalveLor
             BackLower,
         }
 
-        private void Start()
+        private void Awake()
         {
             playerCtrl = GetComponentInParent<PlayerController>();
             playerCtrl.Death += onPlayerDeath;
