@@ -191,8 +191,8 @@ namespace ZalveLor
             }
             else
             {
-                // Unlike the trigger overload, there is no fallback to the actions FSM here.
-                target = playerCtrl.reactionsFsm;
+                // As in the trigger overload, the actions FSM receives the reaction without a reactions FSM.
+                target = playerCtrl.reactionsFsm != null ? playerCtrl.reactionsFsm : playerCtrl.actionsFsm;
             }
 
             var stateName = target.ActiveStateName;
