@@ -19,7 +19,7 @@ namespace ZalveLor
         /// down moves toward newer ones.
         /// </summary>
         Stack<string> _commandsHistory = new Stack<string>();
-        int _currentHistoryPosition;
+        int _currentHistoryPosition = -1;
         
         private VirtualScriptManager _vcm;
         private bool _debugArg;
@@ -134,6 +134,7 @@ namespace ZalveLor
                 }
                 else if (_currentHistoryPosition == 0)
                 {
+                    _currentHistoryPosition = -1;
                     _command = string.Empty;
                 }
             }
@@ -203,13 +204,13 @@ namespace ZalveLor
 
         /// <summary>
         /// The command is parsed before being pushed. Empty and repeated commands are still added
-        /// to the history, and the history position returns to the newest entry.
+        /// to the history, and the history position resets so Up recalls the newest entry.
         /// </summary>
         private void RegisterCommand(string cmd, bool resetTextField = true)
         {
             VirtualScriptManager.Instance.ParseCommand(cmd);
 
-            _currentHistoryPosition = 0;
+            _currentHistoryPosition = -1;
             _commandsHistory.Push(cmd);
 
             if (resetTextField)
