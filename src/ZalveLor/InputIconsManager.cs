@@ -76,6 +76,7 @@ namespace ZalveLor {
 		}
 
 		void OnActiveControllerChanged( Controller controller ) {
+			if( controller == null ) return;
 			CurrentControllerType = controller.type;
 		}
 	}
