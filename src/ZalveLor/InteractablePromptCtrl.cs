@@ -57,6 +57,8 @@ namespace ZalveLor
             circularProgress.fillAmount = 0;
             // Starts hidden every time it is enabled; it only shows once a player is found.
             ShowSelf(false);
+            foreach (var p in areaSensor.detectedPlayers)
+                OnPlayerFound(areaSensor, new PlayerSensorEventArgs { player = p });
         }
 
         private void OnDisable()
@@ -65,6 +67,16 @@ namespace ZalveLor
             // prompt turns off.
             foreach (var p in _sensedPlayers)
                 p.insidePromptTrigger = false;
+            _sensedPlayers.Clear();
+            _active = false;
+            _increasing = false;
+            _currentAmount = 0;
+
+            if (_gaugeInstance != null)
+            {
+                Destroy(_gaugeInstance.gameObject);
+                _gaugeInstance = null;
+            }
 
             areaSensor.PlayerFound -= OnPlayerFound;
             areaSensor.PlayerLost -= OnPlayerLost;
