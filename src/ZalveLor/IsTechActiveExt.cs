@@ -20,10 +20,15 @@ namespace ZalveLor
             Check();
         }
 
+        public override void OnUpdate()
+        {
+            Check();
+        }
+
         void Check()
         {
-            // The time window is measured from entry, so with only the OnEnter call elapsed time
-            // is near zero and any non-negative maxCheckTime passes.
+            // The time window is measured from entry, and the check repeats on each update
+            // while the state stays active.
             if (Utilities.GetElapsedTimeSince(_startTime) <= maxCheckTime.Value &&
                 playerCtrl.TechCtrl.TechActive)
             {
