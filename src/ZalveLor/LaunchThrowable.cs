@@ -74,11 +74,11 @@ namespace ZalveLor
             _rb.AddTorque(torqueForce.Value * ChooseTorqueSign() * Vector3.forward, forceMode);
             _rb.isKinematic = false;
             _rb.useGravity = useGravity.Value;
-            // With gravity on, vertical position is frozen; with gravity off, all constraints are
+            // With gravity off, vertical position is frozen; with gravity on, all constraints are
             // removed.
             _rb.constraints = useGravity.Value ?
-                RigidbodyConstraints.FreezePositionY :
-                RigidbodyConstraints.None;
+                RigidbodyConstraints.None :
+                RigidbodyConstraints.FreezePositionY;
         }
 
         Vector3 ChooseForceVector()
