@@ -45,7 +45,7 @@ namespace ZalveLor
             string animTrigger = "Stop" + Type;
             _animator.SetTrigger(animTrigger);
 
-            this.MenuManager.PauseGame(false, false);
+            if (this.MenuManager != null) this.MenuManager.PauseGame(false, false);
 
             // Scaled time is used, so this only waits after PauseGame has restored time.
             yield return new WaitForSeconds(1.0f);
