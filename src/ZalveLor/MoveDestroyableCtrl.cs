@@ -48,6 +48,7 @@ namespace ZalveLor
 		{
 			_sens = GetComponent<PlayerSensor>();
 			_mr = GetComponent<MeshRenderer>();
+			_detectedPlayers = new List<PlayerController>();
 		}
 
 		void OnEnable()
@@ -78,6 +79,7 @@ namespace ZalveLor
 			if (e.player.CurrentMove == null)
 			{
 				e.player.PerformingSpecialMove += OnPlayerPerformingSpecialMove;
+				_detectedPlayers.Add(e.player);
 				return;
 			}
 
@@ -90,6 +92,7 @@ namespace ZalveLor
 			// Removing a handler that was never added is harmless, so this runs for every lost
 			// player.
 			e.player.PerformingSpecialMove -= OnPlayerPerformingSpecialMove;
+			_detectedPlayers.Remove(e.player);
 		}
 
 		void OnPlayerPerformingSpecialMove(object sender, MoveEventArgs e)
@@ -143,6 +146,10 @@ namespace ZalveLor
 			// Each id is saved as true so the wall can be recognised as broken later.
 			foreach (var id in saveGameIds)
 				SaveGameManager.SaveIdentifier(id, true);
+
+			foreach (var player in _detectedPlayers)
+				player.PerformingSpecialMove -= OnPlayerPerformingSpecialMove;
+			_detectedPlayers.Clear();
 
 			Destroy(gameObject);
 		}
