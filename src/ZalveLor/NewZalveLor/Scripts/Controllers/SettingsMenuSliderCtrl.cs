@@ -121,11 +121,17 @@ namespace ZalveLor.NewZalveLor.Scripts.Controllers
             _prevButtonCtrl = buttons.Find(ct => ct.buttonDirection == SettingsMenuSliderButtonCtrl.Direction.Prev);
             _nextButtonCtrl = buttons.Find(ct => ct.buttonDirection == SettingsMenuSliderButtonCtrl.Direction.Next);
 
-            _slider.onValueChanged.AddListener(value => { OnSliderChange(); });
+            _slider.onValueChanged.RemoveListener(OnSliderValueChanged);
+            _slider.onValueChanged.AddListener(OnSliderValueChanged);
 
             // Starts on the first option and refreshes the display once, since the value may not
             // change and so raise no callback.
             _slider.value = _slider.minValue;
+            OnSliderChange();
+        }
+
+        private void OnSliderValueChanged(float value)
+        {
             OnSliderChange();
         }
 
@@ -149,12 +155,9 @@ namespace ZalveLor.NewZalveLor.Scripts.Controllers
         /// </summary>
         public void SetValue(string value, bool sendEvent = true)
         {
-            // sendEvent is applied only when debug is set; otherwise the change raises
-            // ValueChanged as usual.
-            if (debug)
-            {
-                canSendValueChangedEvent = sendEvent;
-            }
+            // When sendEvent is false, the change updates the display without raising
+            // ValueChanged.
+            canSendValueChangedEvent = sendEvent;
 
             if (_slider == null)
             {
