@@ -56,8 +56,11 @@ namespace ZalveLor.NewZalveLor.Scripts._Legacy.Managers
 
             // Pushes onto the pause-prevention stack; ResumeDirector pops one entry, so nested
             // blockers stay in place.
-            _uiManager.PreventPauseMenuLoading = true;
-            _uiManager.PreventPauseMenuStack.Push(true);
+            if (_uiManager != null)
+            {
+                _uiManager.PreventPauseMenuLoading = true;
+                _uiManager.PreventPauseMenuStack.Push(true);
+            }
             // Time is frozen before handing control over, so SlowMotionManager cannot restore a
             // scale during the message.
             Time.timeScale = 0f;
@@ -82,6 +85,10 @@ namespace ZalveLor.NewZalveLor.Scripts._Legacy.Managers
             Time.timeScale = 1f;
             Time.fixedDeltaTime = .02f;
             SlowMotionManager.Instance.SetManagedByOtherScript(false);
+            if (_uiManager == null)
+            {
+                return;
+            }
             _uiManager.PreventPauseMenuLoading = false;
             if (_uiManager.PreventPauseMenuStack.Count > 0)
             {
