@@ -40,7 +40,7 @@ public class DirectionalSignedInputListener : PlayerStateAction {
 	public override void OnExit(){
 		if(waitAnimationEnd.Value){
 			var horiz = inputCtrl.getInput(InputManager.InputAction.MoveHorizontal);
-			playerCtrl.facingRight = horiz > 0;
+			if(horiz != 0) playerCtrl.facingRight = horiz > 0;
 		}
 	}
 	
