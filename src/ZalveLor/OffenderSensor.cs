@@ -122,12 +122,13 @@ namespace ZalveLor
         }
 
         /// <summary>
-        /// A death removes the player and raises PlayerLost but keeps the Death handler, so a later
-        /// exit finds no entry and does not unsubscribe.
+        /// A death removes the player, raises PlayerLost and drops the Death handler, so the set
+        /// and the handlers stay matched.
         /// </summary>
         private void onPlayerDeath(PlayerController player)
         {
             detectedPlayers.Remove(player);
+            player.Death -= onPlayerDeath;
             if (PlayerLost != null)
             {
                 PlayerLost(this, new OffenderSensorEventArgs
