@@ -45,6 +45,8 @@ namespace ZalveLor
 
             var go = Fsm.GetOwnerDefaultTarget(target);
             _target = go.GetComponent<PlayerController>();
+            _belowAnimSet = false;
+            _aboveAnimSet = true;
 
             try {
                 _target.AnimationCtrl.setAnimation (name.Value, true, 0, 1, false, false);
