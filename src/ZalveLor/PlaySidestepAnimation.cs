@@ -48,6 +48,8 @@ namespace ZalveLor
 			}
 			GameObject ownerDefaultTarget = base.Fsm.GetOwnerDefaultTarget(this.target);
 			this._target = ownerDefaultTarget.GetComponent<PlayerController>();
+			this._belowAnimSet = false;
+			this._aboveAnimSet = true;
 			try
 			{
 				// A missing animation throws ArgumentException; the catch logs it and finishes,
