@@ -27,6 +27,7 @@ namespace ZalveLor
 
         private void OnEnable()
         {
+            if (playerCtrl == null) playerCtrl = GetComponentInParent<PlayerController>();
             hitCtrls = playerCtrl.GetComponentsInChildren<HitController>().ToList();
             foreach (var hitCtrl in hitCtrls)
             {
