@@ -225,7 +225,7 @@ namespace ZalveLor {
         public void Respawn() {
             // A full reload is used only when the last checkpoint exists and asks for one. This
             // value is passed on but not used further down.
-            bool fullRespawn = (_cm.LastCheckpoint != null && _cm.LastCheckpoint.fullReload);
+            bool fullRespawn = (_cm != null && _cm.LastCheckpoint != null && _cm.LastCheckpoint.fullReload);
             
             PostProcessingManager.Instance.ChangeProfile(deathProfile, 0.3f, respawnTime, true);
             StartCoroutine(DoRespawn(fullRespawn));
