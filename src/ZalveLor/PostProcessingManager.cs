@@ -65,6 +65,8 @@ namespace ZalveLor
         private bool _reset;
 
         private Coroutine _resetter;
+
+        private Coroutine _safeResetter;
         
         private Camera[] _cameras;
 
@@ -142,7 +144,8 @@ namespace ZalveLor
                 SetProfile(newProfile, transitionTime, duration, reset);
                 // Backup reset after safeResetTime realtime seconds, in case the lerp never raises
                 // its end event.
-                StartCoroutine(SafeReset());
+                if (_safeResetter != null) StopCoroutine(_safeResetter);
+                _safeResetter = StartCoroutine(SafeReset());
             }
         }
 
@@ -213,7 +216,8 @@ namespace ZalveLor
             if (!toggled)
             {
                 SetProfile(newProfile, transitionTime, duration, reset);
-                StartCoroutine(SafeReset());
+                if (_safeResetter != null) StopCoroutine(_safeResetter);
+                _safeResetter = StartCoroutine(SafeReset());
             }
         }
 
@@ -308,8 +312,8 @@ namespace ZalveLor
         private IEnumerator SafeReset()
         {
             yield return new WaitForSecondsRealtime(safeResetTime);
-            // This reset runs even when the lerp's own reset already ran; both go back to the
-            // default profile.
+            // This reset runs even when the lerp's own reset already ran, unless a newer swap has
+            // started; both go back to the default profile.
             _resetter = StartCoroutine(ResetProfile(0f));
         }
     }
