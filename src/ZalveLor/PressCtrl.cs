@@ -123,6 +123,8 @@ namespace ZalveLor
 			// A bin stops the descent: the press returns from where it is instead of finishing the
 			// stroke.
 			e.trashBin.SetCompressed(true);
+			_canDoDamage = false;
+			movingSensor.enabled = false;
 
 			// The current descent must stop before the return starts, or both coroutines would
 			// move the part.
@@ -213,8 +215,8 @@ namespace ZalveLor
 				if (condition)
 				{
 					ActivateProp();
-					// Break after the first match so only one stroke starts.
-					break;
+					// Return after the first match so only one stroke starts.
+					return;
 				}
 			}
 
