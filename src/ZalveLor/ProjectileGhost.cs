@@ -26,6 +26,7 @@ namespace ZalveLor {
 			}
 			// The materials are always saved, since this variant always swaps them.
 			this.savedMaterials = this.colliders.ToDictionary((Collider collider) => collider.GetInstanceID(), (Collider collider) => collider.material);
+			this.savedLayers = this.colliders.ToDictionary((Collider collider) => collider.GetInstanceID(), (Collider collider) => collider.gameObject.layer);
 			foreach (Collider collider2 in this.colliders)
 			{
 				collider2.sharedMaterial = (this.physicMaterial.Value as PhysicMaterial);
@@ -37,14 +38,13 @@ namespace ZalveLor {
 
 		public override void OnExit()
 		{
-			base.Owner.layer = this.lastLayer;
 			foreach (Collider collider in this.colliders)
 			{
 				collider.sharedMaterial = this.savedMaterials[collider.GetInstanceID()];
-				// Every collider's object gets the owner's old layer back, even if its own layer
-				// was different.
-				collider.gameObject.layer = this.lastLayer;
+				// Every collider's object gets its own old layer back.
+				collider.gameObject.layer = this.savedLayers[collider.GetInstanceID()];
 			}
+			base.Owner.layer = this.lastLayer;
 		}
 
 		[ObjectType(typeof(PhysicMaterial))]
@@ -53,6 +53,8 @@ namespace ZalveLor {
 		private Collider[] colliders;
 
 		private Dictionary<int, PhysicMaterial> savedMaterials;
+
+		private Dictionary<int, int> savedLayers;
 
 		private int lastLayer;
 	}
