@@ -67,8 +67,11 @@ namespace ZalveLor
             _pd.time = 0;
             AudioManager.Instance.Play(messageSound, 1, 0, 0, 1, sp);
             _pd.Play();
-            _uiManager.PreventPauseMenuLoading = true;
-            _uiManager.PreventPauseMenuStack.Push(true);
+            if (_uiManager != null)
+            {
+                _uiManager.PreventPauseMenuLoading = true;
+                _uiManager.PreventPauseMenuStack.Push(true);
+            }
             // Full stop of time; later waits and the progress fill must use unscaled time.
             Time.timeScale = 0;
             Time.fixedDeltaTime = 0;
@@ -93,9 +96,12 @@ namespace ZalveLor
             // tutorial.
             Time.fixedDeltaTime = 0.02f;
             SlowMotionManager.Instance.SetManagedByOtherScript(false);
-            _uiManager.PreventPauseMenuLoading = false;
-            if (_uiManager.PreventPauseMenuStack.Count > 0)
-                _uiManager.PreventPauseMenuStack.Pop();
+            if (_uiManager != null)
+            {
+                _uiManager.PreventPauseMenuLoading = false;
+                if (_uiManager.PreventPauseMenuStack.Count > 0)
+                    _uiManager.PreventPauseMenuStack.Pop();
+            }
             _pd.Resume();
         }
 
