@@ -20,15 +20,22 @@ namespace ZalveLor
         {
             // A missing enemy or target component skips the reward silently.
             if (enemyPlayer.Value == null)
+            {
+                Finish();
                 return;
+            }
 
             _t = enemyPlayer.Value.GetComponentInChildren<ComboSequenceTargetCtrl>();
 
             if (_t == null)
+            {
+                Finish();
                 return;
+            }
 
             _t.IncreaseCurrentCoinReward(coinReward.Value);
             _t.IncreaseCurrentAdrenalineReward(adrenalineReward.Value);
+            Finish();
         }
     }
 }
