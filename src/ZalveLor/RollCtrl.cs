@@ -58,12 +58,15 @@ namespace ZalveLor
             var rollH = InputManager.GetInput(PlayerCtrl.SpecificInputCtrl.inputSource, InputManager.InputAction.RollHorizontal);
             var rollV = InputManager.GetInput(PlayerCtrl.SpecificInputCtrl.inputSource, InputManager.InputAction.RollVertical);
 
-            _hRolled = Mathf.Abs(rollH) > sensitivity;
-            _vRolled = Mathf.Abs(rollV) > sensitivity;
+            var hRolledNow = Mathf.Abs(rollH) > sensitivity;
+            var vRolledNow = Mathf.Abs(rollV) > sensitivity;
+            var crossed = (hRolledNow && !_hRolled) || (vRolledNow && !_vRolled);
+            _hRolled = hRolledNow;
+            _vRolled = vRolledNow;
 
-            // This fires on every frame the stick stays past the dead zone, not only on the frame
-            // it crosses.
-            if (_hRolled || _vRolled)
+            // This fires only on the frame an axis crosses the dead zone, not while the stick
+            // stays past it.
+            if (crossed)
             {
                 if(RollPerformed != null)
                 {
