@@ -21,6 +21,9 @@ namespace ZalveLor {
 		}
 
 		public override void OnExit() {
+			if (_roller != null) {
+				StopCoroutine(_roller);
+			}
 			_roller = null;
 			playerCtrl.RollCtrl.RollPerformed -= OnRollPerformed;
 		}
