@@ -217,7 +217,7 @@ namespace ZalveLor.SaveGame
             {
                 _volumeFadeAreaAttrAdded = false;
                 _volumeFadeAreaAttrRemoved = true;
-                _rhinoCtrl.isInAudioLowpassArea = true;
+                _rhinoCtrl.isInVolumeFadeArea = false;
             }
 
             if (_arenaHappening)
