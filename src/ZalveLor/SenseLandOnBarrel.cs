@@ -58,7 +58,10 @@ namespace ZalveLor
 
 		public override void OnExit()
 		{
-			_sensor.PlayerFound -= OnPlayerEnter;
+			if (_sensor != null)
+			{
+				_sensor.PlayerFound -= OnPlayerEnter;
+			}
 		}
 
 
