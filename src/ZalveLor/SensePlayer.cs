@@ -124,7 +124,10 @@ namespace ZalveLor
 
 		public override void OnExit()
 		{
-			sensor.PlayerFound -= onPlayerEnter;
+			if (sensor != null)
+			{
+				sensor.PlayerFound -= onPlayerEnter;
+			}
 		}
 
 		#endregion
@@ -181,7 +184,7 @@ namespace ZalveLor
 				var c = condition as SensePlayerCondition;
 				if (c == null)
 				{
-					Debug.Log(LogTag + "Cannot cast condition. Type is " + condition.GetType());
+					Debug.Log(LogTag + "Cannot cast condition. Type is " + (condition == null ? "null" : condition.GetType().ToString()));
 				}
 				else
 				{
