@@ -111,7 +111,10 @@ namespace ZalveLor
 
 		public override void OnExit()
 		{
-			sensor.PlayerFound -= onPlayerEnter;
+			if (sensor != null)
+			{
+				sensor.PlayerFound -= onPlayerEnter;
+			}
 		}
 
 		#endregion
