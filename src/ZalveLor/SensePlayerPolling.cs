@@ -154,9 +154,9 @@ namespace ZalveLor
 		/// </summary>
 		private void checkPreviouslySensedEntities()
 		{
-			// Filter runs before the reachability check, so a destroyed entity can still throw
-			// inside filter.
-			var entity = sensor.detectedPlayers.Where(filter).Where(e => {
+			// The reachability check runs before filter, so a destroyed entity is skipped before
+			// filter touches it.
+			var entity = sensor.detectedPlayers.Where(e => {
 				try
 				{
 					// Touching gameObject throws MissingReferenceException for a destroyed
@@ -169,7 +169,7 @@ namespace ZalveLor
 					Debug.LogError(LogTag + "Nasty MissingReferenceException.");
 					return false;
 				}
-			}).FirstOrDefault();
+			}).Where(filter).FirstOrDefault();
 
 			if (entity != null)
 			{
