@@ -82,13 +82,14 @@ namespace ZalveLor
 
 			// Entities already inside are checked unconditionally; this action has no
 			// skipInitialCheck option.
-			CheckPreviouslySensedEntities();
 			_sensor.PlayerFound += OnPlayerEnter;
+			CheckPreviouslySensedEntities();
 		}
 
 		public override void OnExit()
 		{
-			_sensor.PlayerFound -= OnPlayerEnter;
+			if (_sensor != null)
+				_sensor.PlayerFound -= OnPlayerEnter;
 		}
 
 
