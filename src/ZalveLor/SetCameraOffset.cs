@@ -18,6 +18,7 @@ namespace ZalveLor {
             // Blocked in multiplayer unless useInMultiplayer is set. With no StoryManager present,
             // the offset is always allowed.
             if (!Allowed()) {
+                _cc = null;
                 Finish();
                 return;
             }
@@ -42,6 +43,7 @@ namespace ZalveLor {
         }
 
         public override void OnExit() {
+            if (_cc == null) return;
             _cc.offset = _oldOffset;
         }
 
