@@ -31,7 +31,7 @@ namespace ZalveLor
 
 		public override void OnEnter()
 		{
-			// The closest target is chosen once on entry; Approach expects it to be non-null.
+			// The closest target is chosen once on entry; Approach finishes when it is null.
 			this.GetClosestTarget();
 			this.Approach();
 		}
@@ -54,6 +54,11 @@ namespace ZalveLor
 
 		private void Approach()
 		{
+			if (this._closestTarget == null)
+			{
+				base.Finish();
+				return;
+			}
 			Vector3 start = this.playerCtrl.transform.position;
 			// Velocity restarts at zero on each call, so each frame moves a fixed part of the
 			// remaining distance instead of building speed.
@@ -72,8 +77,10 @@ namespace ZalveLor
 				vector.z = this.playerCtrl.transform.position.z;
 			}
 			this.playerCtrl.transform.position = vector;
-			// Arrival is checked against the root target, not the chosen approach point.
-			if (this.stopPullingOnArrival.Value && pb_Math.Approx3(this.playerCtrl.transform.position, this.target.Value.transform.position, 0.0001f))
+			// Arrival is checked against the chosen approach point on the pulled axes only.
+			Vector3 targetPos = this._closestTarget.transform.position;
+			Vector3 goal = new Vector3(this.pullX ? targetPos.x : vector.x, this.pullY ? targetPos.y : vector.y, this.pullZ ? targetPos.z : vector.z);
+			if (this.stopPullingOnArrival.Value && pb_Math.Approx3(this.playerCtrl.transform.position, goal, 0.0001f))
 			{
 				base.Finish();
 			}
