@@ -256,7 +256,9 @@ namespace ZalveLor {
         /// </summary>
         void Update () {
             if (_waitForState) {
-                if (_playerToWatchForStateChange.FsmCtrl.CurrFsm.ActiveStateName == _stateToWatch) {
+                if (_playerToWatchForStateChange == null) {
+                    _waitForState = false;
+                } else if (_playerToWatchForStateChange.FsmCtrl.CurrFsm.ActiveStateName == _stateToWatch) {
                     // Reads the destroy option from the first element of the current wave,
                     // whichever element registered the watch.
                     if (waves[CurrentWave].spawnElements[0].destroyIfStateCondition) {
@@ -271,11 +273,8 @@ namespace ZalveLor {
                         foreach (PlayerController p in CurrentPlayers) {
                             p.Death -= OnPlayerDeath;
                         }
-                        // The wave advances only if no tracked enemy is left after removing the
-                        // watched one.
-                        if (CurrentPlayers.Count <= 0) {
-                            StartCoroutine (StartNextWave ());
-                        }
+                        // The wave advances once the watched enemy has reached the state.
+                        StartCoroutine (StartNextWave ());
                     }
                     _playerToWatchForStateChange.FsmCtrl.ActionsFsm.Fsm.StateChanged = null;
                     _playerToWatchForStateChange = null;
