@@ -72,10 +72,12 @@ namespace ZalveLor
     }
 
     System.Collections.IEnumerator ExecuteBufferedMove(PlayerController p, string fsmEvent) {
-      // Too little rage exits without setting canExecuteBufferedMove back to true, so buffering
-      // stays closed after this.
+      // Too little rage exits a frame later, once StartCoroutine has stored the executor, and
+      // sets canExecuteBufferedMove back to true, so buffering reopens after this.
       if (p.ComboCtrl.rageLevel < minAdrenalineRequired) {
+        yield return null;
         _bufferedMoveExecutor = null;
+        canExecuteBufferedMove = true;
         yield break;
       }
 
