@@ -241,7 +241,8 @@ namespace ZalveLor
                     }
                 }
             }
-            else if (PlayerCtrl.grounded && data.alternativeFsmInputEvent != string.Empty)
+            else if (PlayerCtrl.grounded && data.alternativeFsmInputEvent != string.Empty &&
+                     _movesManager.canPerformAnySpecialMove)
             {
                 // Reached on the ground when none of the move conditions hold; it costs no
                 // adrenaline but still starts the shared cooldown.
