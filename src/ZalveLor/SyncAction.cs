@@ -45,15 +45,16 @@ namespace ZalveLor
         }
 
         /// <summary>
-        /// Finish runs on any action end, not only the named one. A different action ending stops
-        /// this action without sending endEvent.
+        /// Finish runs only when the named action ends, after endEvent is sent.
         /// </summary>
         void onActionEnd(object sender, ActionEventArgs e)
         {
             if (e.actionName == actionName.Value)
+            {
                 Fsm.Event(endEvent);
 
-            Finish();
+                Finish();
+            }
         }
     }
 }
