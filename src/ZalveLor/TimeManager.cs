@@ -39,7 +39,7 @@ namespace ZalveLor
 		{
 			if (Triggered())
 			{
-				SlowMotionActive = true;
+				SlowMotionActive = !_slow;
 
 				_lastTrigger = trigger;
 
@@ -84,8 +84,9 @@ namespace ZalveLor
 		{
 			_duration = slowMotionData.duration;
 			_slowDownFactor = slowMotionData.slowDownFactor;
-			// Forcing _lastTrigger false and trigger true makes the next Update see a change; if
-			// _slow was already true, that change switches slow motion off.
+			// Forcing _lastTrigger false and trigger true makes the next Update see a change; with
+			// _slow reset first, that change always switches slow motion on.
+			_slow = false;
 			_lastTrigger = false;
 			trigger = true;
 
@@ -96,6 +97,7 @@ namespace ZalveLor
 
 		public void DisableSlowMotion()
 		{
+			_slow = true;
 			_lastTrigger = true;
 			trigger = false;
 		    SlowMotionActive = false;
