@@ -5,11 +5,30 @@ using UnityEngine;
 namespace ZalveLor
 {
 	[Serializable]
-	public class TutorialStepV2
+	public class TutorialStepV2 : ISerializationCallbackReceiver
 	{
 		public TutorialStepV2()
 		{
-			sensor.PlayerFound += OnPlayerFound;
+			if (!ReferenceEquals(sensor, null))
+			{
+				sensor.PlayerFound += OnPlayerFound;
+			}
+		}
+
+		public void OnBeforeSerialize()
+		{
+		}
+
+		/// <summary>
+		/// Wires the step to its sensor once the serialized fields have been assigned.
+		/// </summary>
+		public void OnAfterDeserialize()
+		{
+			if (!ReferenceEquals(sensor, null))
+			{
+				sensor.PlayerFound -= OnPlayerFound;
+				sensor.PlayerFound += OnPlayerFound;
+			}
 		}
 
 		/// <summary>
