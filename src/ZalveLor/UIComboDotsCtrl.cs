@@ -49,7 +49,7 @@ namespace ZalveLor
 			for (var i = 0; i < comboDotsCount; i++)
 			{
 				var dot = Instantiate(comboDotPrefab.gameObject).GetComponent<UIComboDotCtrl>();
-				dot.transform.SetParent(transform);
+				dot.transform.SetParent(transform, false);
 				dot.order = i;
 				_dots.Add(dot);
 			}
