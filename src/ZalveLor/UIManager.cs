@@ -104,7 +104,7 @@ namespace ZalveLor
 			{
 				UIPageCtrl targetPageCtrl = null;
 				GameObject firstSelected = null;
-				// Always false, so going back never pauses, and from pause back to game the slow
+				// True only when going back to pause, so from pause back to game the slow
 				// motion is disabled.
 				var pauseGame = false;
 				if (_currentUIPageCtrl == pause)
@@ -116,11 +116,13 @@ namespace ZalveLor
 				{
 					targetPageCtrl = pause;
 					firstSelected = pauseFirstSelected;
+					pauseGame = true;
 				}
 				else if (_currentUIPageCtrl == moves)
 				{
 					targetPageCtrl = pause;
 					firstSelected = pauseFirstSelected;
+					pauseGame = true;
 				}
 
 				if (targetPageCtrl != null)
@@ -259,13 +261,13 @@ namespace ZalveLor
 
 		public void OnPauseMovesListClick()
 		{
-			EnqueueTransitionTo(moves, false);
+			EnqueueTransitionTo(moves, true);
 			_eventSystem.SetSelectedGameObject(movesFirstSelected);
 		}
 
 		public void OnPauseSettingsClick()
 		{
-			EnqueueTransitionTo(settings, false);
+			EnqueueTransitionTo(settings, true);
 			_eventSystem.SetSelectedGameObject(settingsFirstSelected);
 		}
 
