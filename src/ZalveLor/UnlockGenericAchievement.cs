@@ -20,6 +20,7 @@ namespace ZalveLor
         public override void OnEnter()
         {
             GenericAchievementsManager.UnlockAchievement(achievement);
+            Finish();
         }
     }
 }
