@@ -10,8 +10,10 @@ namespace ZalveLor {
 		/// </summary>
 		public override void OnEnter() {
 			var pCtrl = playerCtrl.ParryCtrl;
-			if (pCtrl != null)
+			if (pCtrl != null) {
 				playerCtrl.ParryCtrl.ParryAvailable = true;
+				Finish();
+			}
 		}
 	}
 }
