@@ -155,22 +155,26 @@ namespace ZalveLor
 
             EnableTrigger();
             _triggerEnabled = true;
-
-            Finish();
         }
 
         public override void OnExit()
         {
-            // Cleanup runs only while a trigger is live; the empty-magazine path leaves nothing to
+            // Cleanup runs only after a real shot; the empty-magazine path leaves nothing to
             // undo.
-            if (_didActuallyShoot && _triggerEnabled)
+            if (_didActuallyShoot)
             {
                 animationCtrl.AnimationComplete -= OnShootInAnimationComplete;
                 animationCtrl.AnimationComplete -= OnShootMidAnimationComplete;
                 animationCtrl.AnimationComplete -= OnShootOutAnimationComplete;
 
-                DisableTrigger();
-                _triggerEnabled = false;
+                if (_boneFollower != null)
+                    UnityEngine.Object.Destroy(_boneFollower);
+
+                if (_triggerEnabled)
+                {
+                    DisableTrigger();
+                    _triggerEnabled = false;
+                }
             }
         }
 
@@ -212,6 +216,9 @@ namespace ZalveLor
 
         private void DisableTrigger()
         {
+            if (_trigger != null)
+                _trigger.PlayerHit -= OnPlayerHit;
+
             playerCtrl.BroadcastMessage("OnActionTriggerDisable", _triggerData,
                 SendMessageOptions.DontRequireReceiver);
         }
