@@ -24,6 +24,7 @@ namespace ZalveLor
                 y = Random.Range(minY.Value, maxY.Value),
                 z = Random.Range(minZ.Value, maxZ.Value)
             };
+            Finish();
         }
     }
 }
