@@ -43,9 +43,10 @@ namespace ZalveLor
             
             if (Mathf.Abs(delta) < maxThreshold)
             {
+                var played = _played;
                 foreach (var ps in _particleSystems)
                 {
-                    if (!ps.isPlaying && !_played)
+                    if (!ps.isPlaying && !played)
                     {
                         _played = true;
                         _stopped = false;
@@ -61,9 +62,10 @@ namespace ZalveLor
             // stop and play alternate.
             if (Mathf.Abs(_currVelocity) < minThreshold)
             {
+                var stopped = _stopped;
                 foreach (var ps in _particleSystems)
                 {
-                    if (ps.isPlaying && !_stopped)
+                    if (ps.isPlaying && !stopped)
                     {
                         _played = false;
                         _stopped = true;
