@@ -44,6 +44,12 @@ public class GetDirectionToTarget : AIPlayerStateAction
 
     public override void OnUpdate()
     {
+        if (targetLock == null || targetLock.targetPlayer == null)
+        {
+            direction.Value = Vector2.zero;
+            return;
+        }
+
         var target = targetPosition;
         var player = playerCtrl.transform.position;
 
