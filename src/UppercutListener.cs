@@ -64,9 +64,9 @@ public class UppercutListener : PlayerStateAction
             // down plus Tech refreshes it.
             chargeTime = 0.1f;
         }
-        else if (charged && vertical < 0.3f)
+        else if (charged)
         {
-            // Any vertical below 0.3 drains the charge, including held down without Tech.
+            // Any other input drains the charge, including held down without Tech.
             chargeTime -= Time.deltaTime;
             if (chargeTime<=0f)
             {
