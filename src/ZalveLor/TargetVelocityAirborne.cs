@@ -4,7 +4,7 @@ using UnityEngine;
 namespace ZalveLor {
     public class TargetVelocityAirborne : PlayerStateAction {
 	    /// <summary>
-	    /// Steers horizontal airborne speed from Player1 horizontal input while keeping y and z
+	    /// Steers horizontal airborne speed from this player's horizontal input while keeping y and z
 	    /// from physics.
 	    /// </summary>
 	    public FsmVector3 multiplier;
@@ -22,7 +22,7 @@ namespace ZalveLor {
 	    {
 		    // Re-read every frame so changes to multiplier take effect mid-air.
 		    _tmpMul = multiplier.Value;
-		    var hor = InputManager.GetInput(InputManager.InputSource.Player1, InputManager.InputAction.MoveHorizontal);
+		    var hor = playerCtrl.inputCtrl.getInput(InputManager.InputAction.MoveHorizontal);
 		    var targetX = hor * _tmpMul.x;
 
 		    if (smooth.Value) {
