@@ -48,12 +48,16 @@ namespace ZalveLor {
 
 		private void CheckInput()
 		{
-			// Any positive input fires at once; nothing here sets _inputOk, so the
-			// animation-complete path cannot fire.
+			// Any positive input is accepted; it fires at once unless waitAnimationEnd defers it
+			// to the animation's end.
 			if (inputCtrl.getInput(input) > 0f)
 			{
-				TriggerEvent();
-				Finish();
+				_inputOk = true;
+				if (!waitAnimationEnd.Value)
+				{
+					TriggerEvent();
+					Finish();
+				}
 			}
 		}
 
