@@ -76,6 +76,7 @@ namespace ZalveLor
 				.Where(c => c.GetComponent<PlayerController>().hittable)
 				.Where(c => c.GetComponent<PlayerController>().life > 0)
 				.Select(c => c.GetComponent<PlayerController>())
+				.Distinct()
 				.ToList();
 
 			var rd = new ReactionData
