@@ -197,7 +197,7 @@ namespace ZalveLor
             EZCameraShake.CameraShaker.Instance.ShakeOnce(magnitude, roughness, fadeInTime, fadeOutTime, positionInfluence, rotationInfluence);
 
             
-            var hitColliders = Physics.OverlapSphere(transform.position + damageSpherePositionOffset, damageSphereRadius);
+            var hitColliders = Physics.OverlapSphere(transform.position + damageSpherePositionOffset, damageSphereRadius).GroupBy(c => c.gameObject).Select(g => g.First());
             foreach (var hitter in hitColliders)
             {
                 var p = hitter.gameObject.GetComponent<PlayerController>();
