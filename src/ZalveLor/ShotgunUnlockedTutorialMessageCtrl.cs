@@ -55,8 +55,10 @@ public class ShotgunUnlockedTutorialMessageCtrl : BaseBehaviour
         _pd.Play();
 
 
-        _uiManager.PreventPauseMenuLoading = true;
-        _uiManager.PreventPauseMenuStack.Push(true);
+        if (_uiManager != null) {
+            _uiManager.PreventPauseMenuLoading = true;
+            _uiManager.PreventPauseMenuStack.Push(true);
+        }
         // Time is stopped, so the wait below and the hold timer both use unscaled time.
         Time.timeScale = 0;
         
@@ -81,10 +83,12 @@ public class ShotgunUnlockedTutorialMessageCtrl : BaseBehaviour
         
         SlowMotionManager.Instance.SetManagedByOtherScript(false);
 
-        _uiManager.PreventPauseMenuLoading = false;
-        // Pops only when non-empty, so an extra resume cannot throw.
-        if (_uiManager.PreventPauseMenuStack.Count > 0) {
-            _uiManager.PreventPauseMenuStack.Pop();
+        if (_uiManager != null) {
+            _uiManager.PreventPauseMenuLoading = false;
+            // Pops only when non-empty, so an extra resume cannot throw.
+            if (_uiManager.PreventPauseMenuStack.Count > 0) {
+                _uiManager.PreventPauseMenuStack.Pop();
+            }
         }
         
         // Resets to normal speed, not to whatever scale was set before the tutorial.
