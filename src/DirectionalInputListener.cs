@@ -41,10 +41,10 @@ public class DirectionalInputListener : PlayerStateAction {
 	}
 	
 	public override void OnExit(){
-		// Facing is settled from the stick on exit; zero input turns the player left.
+		// Facing is settled from the stick on exit; zero input keeps the current facing.
 		if(waitAnimationEnd.Value){
 			var horiz = inputCtrl.getInput(InputManager.InputAction.MoveHorizontal);
-			playerCtrl.facingRight = horiz > 0;
+			if(horiz != 0) playerCtrl.facingRight = horiz > 0;
 		}
 	}
 	
