@@ -52,12 +52,16 @@ public class SensePlayer : PlayerStateAction
     }
 
     /// <summary>
-    /// The existing detections are checked first, and the event subscription then catches fighters
-    /// that arrive while the state is active.
+    /// The event subscription catches fighters that arrive while the state is active, and the
+    /// existing detections are then checked.
     /// </summary>
     public override void OnEnter()
     {
         playerSensor = playerSensorVar.Value as PlayerSensor;
+
+        // Subscribed on every entry, before the check below, and removed in OnExit, so each
+        // activation of the state holds exactly one handler.
+        playerSensor.PlayerFound += onPlayerEnter;
         
         // With skipCheck set, fighters already inside the sensor are ignored and only new arrivals
         // count.
@@ -65,10 +69,6 @@ public class SensePlayer : PlayerStateAction
         {
             ManageSensedPlayers();
         }
-
-        // Subscribed on every entry and removed in OnExit, so each activation of the state holds
-        // exactly one handler.
-        playerSensor.PlayerFound += onPlayerEnter;
     }
 
     public override void OnExit()
