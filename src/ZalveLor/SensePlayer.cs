@@ -110,16 +110,16 @@ namespace ZalveLor
 				return;
 			}
 
-			// Entities already inside the volume are checked before subscribing, so one standing
-			// there on entry fires at once.
+			// Subscription comes before the initial check, so if that check fires and the state
+			// exits, OnExit removes the handler.
+			sensor.PlayerFound += onPlayerEnter;
+
+			// Entities already inside the volume are checked too, so one standing there on entry
+			// fires at once.
 			if (!skipInitialCheck.Value)
 			{
 				checkPreviouslySensedEntities();
 			}
-
-			// Subscription follows the initial check; if that check already fired, the handler is
-			// still attached until OnExit.
-			sensor.PlayerFound += onPlayerEnter;
 		}
 
 		public override void OnExit()
