@@ -99,14 +99,14 @@ namespace ZalveLor
 				return;
 			}
 
-			// The initial scan runs before subscribing, so an entity already inside fires
-			// immediately.
+			sensor.PlayerFound += onPlayerEnter;
+
+			// The initial scan runs after subscribing, so an entity already inside fires
+			// immediately and OnExit still removes the handler.
 			if (!skipInitialCheck.Value)
 			{
 				checkPreviouslySensedEntities();
 			}
-
-			sensor.PlayerFound += onPlayerEnter;
 		}
 
 		public override void OnExit()
