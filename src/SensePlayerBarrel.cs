@@ -109,15 +109,13 @@ public class SensePlayerBarrel : PlayerStateAction
 		Debug.Log("Entered SensePlayerBarrel");
 		// The sensor comes from the FSM variable, not from a name search, and is not null-checked.
 		playerSensor = playerSensorVar.Value as PlayerSensor;
+		playerSensor.PlayerFound += onPlayerEnter;
 
 		// The sensor's current contents are only scanned while the stored barrel is upright.
 		if (IsPlayerBarrel() && !IsBarrelHorizontal())
 		{
 			manageSensedPlayers();
 		}
-		
-
-		playerSensor.PlayerFound += onPlayerEnter;
 	}
 
 	public override void OnExit()
