@@ -46,7 +46,7 @@ public class ComboControllerUI : MonoBehaviour
 
         GameObject popup = PoolManager.instantiate(screenPopupPrefab);
         // Parented under the indicators manager so the pooled pop-up is drawn on that UI.
-        popup.transform.SetParent(_comboIndicatorsManager.transform);
+        popup.transform.SetParent(_comboIndicatorsManager.transform, false);
 
         UIComboMoveIndicatorCtrl ctrlPopup = popup.GetComponentInChildren<UIComboMoveIndicatorCtrl>();
         // Init runs before the fields are set, because the pooled instance may carry data from an
