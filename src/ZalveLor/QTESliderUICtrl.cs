@@ -52,7 +52,7 @@ namespace ZalveLor
             foreach (QTESliderStepData stepData in _slider.steps)
             {
                 GameObject instantiated = PoolManager.instantiate(stepPrefab);
-                instantiated.transform.SetParent(background.transform);
+                instantiated.transform.SetParent(background.transform, false);
                 // Putting steps first keeps them drawn behind the cursor.
                 instantiated.transform.SetAsFirstSibling();
 
