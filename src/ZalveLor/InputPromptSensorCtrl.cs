@@ -55,7 +55,7 @@ namespace ZalveLor
                 if (_uiMgr)
                 {
                     GameObject input = Instantiate(UIPromptPrefab);
-                    input.transform.SetParent(_uiMgr.transform);
+                    input.transform.SetParent(_uiMgr.transform, false);
                     _inputInstance = input.GetComponent<UIInputActionCtrl>();
                     // The prompt follows spawnPoint, or this object when none is set, shifted by
                     // spawnPointOffset.
