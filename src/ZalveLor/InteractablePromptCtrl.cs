@@ -188,7 +188,7 @@ namespace ZalveLor
                 // One gauge is created per entry. A second entry before an exit replaces the
                 // reference without destroying the older gauge.
                 var promptInstance = Instantiate(UIPromptPrefab);
-                promptInstance.transform.SetParent(_uiMgr.transform);
+                promptInstance.transform.SetParent(_uiMgr.transform, false);
                 _gaugeInstance = promptInstance.GetComponent<UIInputGaugeCtrl>();
                 _gaugeInstance.worldRef = gameObject.transform;
             }
