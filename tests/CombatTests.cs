@@ -631,6 +631,31 @@ public class DefenceTests : CombatTest
         Assert.Equal(new[] { TechCtrl.TechState.Started, TechCtrl.TechState.Ended }, states);
     }
 
+    // IsTechActiveExt sends its event when the tech button comes a little after the state is entered, inside its window.
+    [Fact]
+    public void TechPressedSoonAfterEnteringTheStateIsCaught()
+    {
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            AddInput();
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            rhino.AddComponent<InputController>().inputSource = InputManager.InputSource.Player1;
+            rhino.AddComponent<TechCtrl>();
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            var check = fsm.AddState("Knocked").AddAction<IsTechActiveExt>();
+            check.maxCheckTime = 0.5f;
+            check.active = FsmEvent.GetFsmEvent("TECH");
+            fsm.GetState("Knocked").AddTransition("TECH", "Teched");
+            fsm.AddState("Teched");
+        });
+        Engine.RunFrames(5);
+
+        Press("Tech", 1f, 2);
+
+        Assert.Equal("Teched", State(rhino, "ActionTree"));
+    }
+
     [Fact]
     public void ParryNeedsTheTransformationAndAQuickRelease()
     {
@@ -891,6 +916,41 @@ public class GrabTests : CombatTest
 
         Assert.False(grab.GrabActive);
         Assert.Equal(new[] { GrabCtrl.GrabState.Started, GrabCtrl.GrabState.Ended }, states);
+    }
+
+    // A throwable taken in hand by GrabThrowable and tossed by LaunchThrowable with gravity on falls as it flies.
+    [Fact]
+    public void AThrowableTossedWithGravityFalls()
+    {
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            new GameObject("Everything").AddComponent<PathologicalGames.SpawnPool>();
+            rhino = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            Child(rhino, "RightHand", 0.5f).transform.localPosition = new Vector3(0.5f, 2f, 0f);
+            var prefab = new GameObject("Bottle");
+            prefab.SetActive(false);
+            prefab.AddComponent<BoxCollider>();
+            prefab.AddComponent<ThrowableController>();
+            var sensor = Child(prefab, "Sensor", 0f);
+            sensor.AddComponent<BoxCollider>().isTrigger = true;
+            sensor.AddComponent<ZalveLor.Sensors.PlayerSensor>();
+            var fsm = Fsm(rhino, "ActionTree").Fsm;
+            var grab = fsm.AddState("Grab").AddAction<GrabThrowable>();
+            grab.hand = TossThrowable.Hand.Right;
+            grab.prefab = prefab;
+            fsm.GetState("Grab").AddTransition("THROW", "Throw");
+            var toss = fsm.AddState("Throw").AddAction<LaunchThrowable>();
+            toss.hand = TossThrowable.Hand.Right;
+            toss.tossForce = 5f;
+        });
+        Engine.RunFrames(2);
+        var bottle = Player(rhino).rightHandThrowable;
+
+        Fsm(rhino, "ActionTree").SendEvent("THROW");
+        Engine.RunFrames(20);
+
+        Assert.True(bottle.transform.position.y < 1.9f);
     }
 }
 

@@ -399,6 +399,34 @@ public class PositionActionTests : GameTest
 
         Assert.Equal(new Vector3(5f, 1f, 1.5f), crate.transform.position);
     }
+
+    // SmoothApproachToPlayer eases the player to the closest approach point and finishes on arrival, its height kept by default.
+    [Fact]
+    public void SmoothApproachFinishesAtTheApproachPoint()
+    {
+        GameObject rhino = null;
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            var ledge = new GameObject("Ledge");
+            ledge.transform.position = new Vector3(5f, 0f, 0f);
+            var point = new GameObject("Point");
+            point.transform.SetParent(ledge.transform);
+            point.transform.position = new Vector3(5f, 2f, 1f);
+            point.AddComponent<ApproachTargetCtrl>();
+            rhino = Scenes.Character("Rhino", PlayerController.Character.Rhino, new Vector3(0f, 0f, 0f));
+            fsm = rhino.AddComponent<PlayMakerFSM>();
+            fsm.FsmName = "Approach";
+            fsm.Fsm.AddState("Approach").AddTransition("FINISHED", "Done")
+                .AddAction<SmoothApproachToPlayer>().target = ledge;
+            fsm.Fsm.AddState("Done");
+        });
+        Engine.RunFrames(300);
+
+        Assert.Equal("Done", fsm.ActiveStateName);
+        Assert.Equal(5f, rhino.transform.position.x, 3);
+        Assert.Equal(1f, rhino.transform.position.z, 3);
+    }
 }
 
 public class VelocityTests : MovementTest
@@ -424,6 +452,23 @@ public class VelocityTests : MovementTest
         Engine.Frame();
 
         Assert.Equal(-5f, player.rigidbody.velocity.x, 2);
+    }
+
+    // A y freeze that replaces a running x freeze frees x as well, so the player moves on after it.
+    [Fact]
+    public void ANewFreezeFreesTheAxesOfTheFreezeItReplaced()
+    {
+        Level();
+        player.FreezePosition(true, false, false, 0f, 1f, false);
+        Engine.RunFrames(2);
+        player.FreezePosition(false, true, false, 0f, 0.1f, false);
+        Engine.RunFrames(12);
+
+        float x = player.transform.position.x;
+        player.rigidbody.velocity = new Vector3(5f, 0f, 0f);
+        Engine.RunFrames(10);
+
+        Assert.True(player.transform.position.x - x > 0.3f, "moved " + (player.transform.position.x - x));
     }
 }
 
@@ -520,6 +565,48 @@ public class DashTests : MovementTest
         Press("Dash");
         Engine.Frame();
         Assert.Equal("Dash", State);
+    }
+
+    // Deactivating the player during the dash cooldown must not block dashing once it is back.
+    [Fact]
+    public void DashWorksAgainAfterThePlayerIsDeactivatedDuringTheCooldown()
+    {
+        Level(DashTree);
+        Press("Dash");
+        Engine.Frame();
+        Press("Dash", 0f);
+        Engine.Frame();
+        player.gameObject.SetActive(false);
+        Engine.Frame();
+        player.gameObject.SetActive(true);
+        Engine.RunFrames(40);
+        Press("Dash");
+        Engine.Frame();
+        Assert.Equal("Dash", State);
+    }
+}
+
+public class RollTests : MovementTest
+{
+    // A roll stick held past the dead zone rolls once: RollListener in the Roll state hears no second roll.
+    [Fact]
+    public void HeldRollStickRollsOnce()
+    {
+        Level((go, fsm) =>
+        {
+            go.AddComponent<RollCtrl>().sensitivity = 0.5f;
+            foreach (var name in new[] { "Idle", "Roll" })
+            {
+                var listener = fsm.Fsm.AddState(name).AddAction<RollListener>();
+                listener.fromTime = 0f;
+                listener.horizontal = FsmEvent.GetFsmEvent("ROLL");
+                fsm.Fsm.GetState(name).AddTransition("ROLL", name == "Idle" ? "Roll" : "Again");
+            }
+            fsm.Fsm.AddState("Again");
+        });
+        Press("RollHorizontal");
+        Engine.RunFrames(5);
+        Assert.Equal("Roll", State);
     }
 }
 
@@ -666,6 +753,27 @@ public class MoveInputTests : MovementTest
         Assert.Equal(state, State);
     }
 
+    // DuckListener: letting the stick back to neutral while ducked sends the release event.
+    [Fact]
+    public void DuckListenerReleasesWhenTheStickReturnsToNeutral()
+    {
+        Level((go, fsm) =>
+        {
+            fsm.Fsm.AddState("Stand").AddTransition("DUCK", "Duck");
+            var listener = fsm.Fsm.AddState("Duck").AddAction<DuckListener>();
+            listener.threshold = 0.6f;
+            listener.releaseEvent = FsmEvent.GetFsmEvent("STAND");
+            fsm.Fsm.GetState("Duck").AddTransition("STAND", "Stand");
+        });
+        Press("MoveVertical", -1f);
+        player.actionsFsm.SendEvent("DUCK");
+        Engine.RunFrames(3);
+        Assert.Equal("Duck", State);
+        Press("MoveVertical", 0f);
+        Engine.Frame();
+        Assert.Equal("Stand", State);
+    }
+
     [Fact]
     public void MultipleTapListenerNeedsAllItsTaps()
     {
@@ -712,6 +820,34 @@ public class MoveInputTests : MovementTest
         player.actionsFsm.SendEvent("BACK");
         Engine.RunFrames(70);
         Assert.Equal("Idle", State);
+    }
+
+    // CombosCtrl: a combo whose last section is a pause completes when the pause runs out and starts over.
+    [Fact]
+    public void ComboEndingInAPauseCompletesAndStartsOver()
+    {
+        CombosCtrl combos = null;
+        Level((go, fsm) =>
+        {
+            go.AddComponent<FsmCtrl>();
+            fsm.Fsm.AddState("Idle");
+            var combo = ScriptableObject.CreateInstance<ZalveLor.Combos.Combo>();
+            combo.sections = new[]
+            {
+                new ZalveLor.Combos.ComboSection(),
+                new ZalveLor.Combos.ComboSection { inputAction = InputManager.InputAction.Punch },
+                new ZalveLor.Combos.ComboSection { sectionType = ZalveLor.Combos.ComboSectionType.Pause, pauseCancelActions = new InputManager.InputAction[0] },
+            };
+            combos = go.AddComponent<CombosCtrl>();
+            combos.playerCombos = new[] { combo };
+        });
+        var completed = 0;
+        combos.ComboSequenceCompleted += (s, e) => completed++;
+        Tap("Punch");
+        Engine.RunFrames(30);
+        Tap("Punch");
+        Engine.RunFrames(30);
+        Assert.Equal(2, completed);
     }
 }
 

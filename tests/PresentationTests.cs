@@ -55,6 +55,42 @@ public class AnimationTests : GameTest
         Assert.Equal("idle", rhino.GetComponent<PlayerController>().AnimationCtrl.currAnimation);
     }
 
+    // ApplyBoneMotion at the animation's end moves the root forward to where the bone went, not back.
+    [Fact]
+    public void BoneMotionMovesTheRootToWhereTheBoneEnded()
+    {
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            rhino = Scenes.Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            rhino.GetComponent<Rigidbody>().useGravity = false;
+            rhino.GetComponentInChildren<Spine.Unity.SkeletonAnimation>().skeletonDataAsset.GetSkeletonData(true).AddBone("motion", 1.5f);
+            var lunge = rhino.AddComponent<PlayMakerFSM>().Fsm.AddState("Lunge");
+            lunge.AddAction<PlayAnimation>().name = "punch";
+            lunge.AddAction<ApplyBoneMotion>().boneName = "motion";
+        });
+        Engine.RunFrames(40);
+
+        Assert.Equal(1.5f, rhino.transform.position.x, 3);
+    }
+
+    // A WaitAnimationEnd entered once the animation is already over (none plays here) ends its state at once.
+    [Fact]
+    public void WaitAnimationEndOnAnEndedAnimationFinishesItsState()
+    {
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            fsm = Scenes.Character("Rhino", PlayerController.Character.Rhino, Vector3.zero).AddComponent<PlayMakerFSM>();
+            fsm.Fsm.AddState("Wait").AddAction<WaitAnimationEnd>();
+            fsm.Fsm.GetState("Wait").AddTransition(HutongGames.PlayMaker.FsmEvent.Finished.Name, "Done");
+            fsm.Fsm.AddState("Done");
+        });
+        Engine.RunFrames(2);
+
+        Assert.Equal("Done", fsm.ActiveStateName);
+    }
+
     // A second hit pause while the first is still holding the animation hands back the running time scale when it ends.
     [Fact]
     public void OverlappingHitPausesResumeTheAnimation()
@@ -1216,6 +1252,40 @@ public class ScoreTests : GameTest
     {
         UnityEngine.UI.Text Text() => new GameObject("Text").AddComponent<UnityEngine.UI.Text>();
         return new ScoreManager.PlayerScoreTexts { sheepKilled = Text(), playerKilled = Text(), lifeRemaining = Text(), total = Text() };
+    }
+}
+
+/// <summary>J39: the in-game ZalveLor.UIManager's pause page freezes play, and the moves list opened from it keeps play frozen.</summary>
+public class InGamePauseTests : GameTest
+{
+    [Fact]
+    public void MovesListOpenedFromPauseKeepsTheGamePaused()
+    {
+        Boot();
+        ZalveLor.UIManager ui = null;
+        Engine.Build(() =>
+        {
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            ui = new GameObject("InGameUI").AddComponent<ZalveLor.UIManager>();
+            ZalveLor.UIPageCtrl NewPage(string name)
+            {
+                var go = new GameObject(name);
+                go.transform.SetParent(ui.transform);
+                go.AddComponent<RectTransform>();
+                return go.AddComponent<ZalveLor.UIPageCtrl>();
+            }
+            ui.game = NewPage("Game");
+            ui.pause = NewPage("Pause");
+            ui.moves = NewPage("Moves");
+            ui.settings = NewPage("Settings");
+        });
+        ui.EnqueueTransitionTo(ui.pause, true);
+        Engine.RunFrames(2);
+        Assert.Equal(0f, Time.timeScale);
+
+        ui.OnPauseMovesListClick();
+        Engine.RunFrames(2);
+        Assert.Equal(0f, Time.timeScale);
     }
 }
 

@@ -132,6 +132,31 @@ public class BarrelTests : PropsTest
         Assert.True(barrel.IsHorizontal);
     }
 
+    // BarrelGrabExplosionController, one level above the grabbed barrel's FSMs, explodes it once in a grab state.
+    [Fact]
+    public void GrabExplosionReachesTheFsmsOfTheChildBarrel()
+    {
+        PlayMakerFSM reactions = null;
+        Engine.Build(() =>
+        {
+            var ctrl = new GameObject("BarrelRoot").AddComponent<BarrelGrabExplosionController>();
+            ctrl.targetFsm = "ActionTree";
+            ctrl.targetReactionsFsm = "Reactions";
+            ctrl.targetEvent = "EXPLODE";
+            ctrl.targetStates = new[] { "Grabbed" };
+            ctrl.enableExplosionReaction = true;
+            var barrel = new GameObject("Barrel");
+            barrel.transform.SetParent(ctrl.transform, false);
+            Fsm(barrel, "ActionTree").Fsm.AddState("Grabbed");
+            reactions = Fsm(barrel, "Reactions");
+            reactions.Fsm.AddState("Ready").AddTransition("EXPLODE", "Exploded");
+            reactions.Fsm.AddState("Exploded");
+        });
+        Engine.RunFrames(2);
+
+        Assert.Equal("Exploded", reactions.ActiveStateName);
+    }
+
     [Fact]
     public void ARearmedBarrelCountsDownAllItsStepsAgain()
     {
@@ -505,6 +530,23 @@ public class TimeTests : PropsTest
         Assert.False(manager.toggled);
         Assert.Equal(1f, Time.timeScale, 3);
         Assert.Equal(0.02f, Time.fixedDeltaTime, 4);
+    }
+
+    [Fact]
+    public void AnEndedSlowdownsAutoStopDoesNotCutTheNextOneShort()
+    {
+        SlowMotionManager manager = null;
+        Engine.Build(() => manager = new GameObject("SlowMotion").AddComponent<SlowMotionManager>());
+        Engine.Frame();
+        manager.Enable(new SlowMotionData { slowDownFactor = 0.2f, autoStop = true, duration = 0.5f });
+        Engine.RunFrames(2);
+        manager.Disable();
+
+        manager.Enable(new SlowMotionData { slowDownFactor = 0.5f });
+        Seconds(0.6f);
+
+        Assert.True(manager.toggled);
+        Assert.Equal(0.5f, Time.timeScale, 3);
     }
 
     [Fact]

@@ -542,6 +542,24 @@ public class FsmSwitchingTests : WorldTest
         Assert.True(ai.enabled);
         Assert.Equal("Punch", sheep.actionsFsm.ActiveStateName);
     }
+
+    // J23: a character without a Reactions FSM still gets its ActionTree as the current FSM.
+    [Fact]
+    public void CharacterWithoutReactionsFsmRunsItsActionTree()
+    {
+        PlayMakerFSM actions = null;
+        FsmCtrl fsmCtrl = null;
+        Engine.Build(() =>
+        {
+            var go = new GameObject("Crate");
+            go.AddComponent<PlayerController>();
+            actions = go.AddComponent<PlayMakerFSM>();
+            actions.FsmName = "ActionTree";
+            fsmCtrl = go.AddComponent<FsmCtrl>();
+        });
+        Assert.Same(actions, fsmCtrl.CurrFsm);
+        Assert.True(actions.enabled);
+    }
 }
 
 public class TimerTests : GameTest
@@ -670,6 +688,34 @@ public class WavesTests : WorldTest
         Engine.RunFrames(30);
         Assert.True(ended);
         Assert.True(enemy == null);
+    }
+
+    // J24: a state win condition with the destroy option ends the wave even while another enemy of that wave still lives.
+    [Fact]
+    public void StateWinConditionEndsTheWaveWithAnotherEnemyAlive()
+    {
+        SpawnWavesManager waves = null;
+        BootWith(() =>
+        {
+            var prefab = EnemyPrefab();
+            var spawn = new[] { new GameObject("WaveSpawn").transform };
+            waves = Arena(new SpawnWavesManager.SpawnWaveElement
+            {
+                prefab = prefab, quantity = 1, availableSpawnPoints = spawn, startEvent = "",
+                fsmStateIsWinCondition = "Punch", destroyIfStateCondition = true,
+            });
+            waves.waves[0].spawnElements = new[] { waves.waves[0].spawnElements[0],
+                new SpawnWavesManager.SpawnWaveElement { prefab = prefab, quantity = 1, availableSpawnPoints = spawn, startEvent = "" } };
+        });
+        var ended = false;
+        waves.WavesEnded += (s, e) => ended = true;
+        Engine.RunFrames(3);
+        Assert.Equal(2, waves.CurrentPlayers.Count);
+
+        foreach (var enemy in waves.CurrentPlayers.ToArray())
+            enemy.actionsFsm.SendEvent("PUNCH");
+        Engine.RunFrames(3);
+        Assert.True(ended);
     }
 
     // J24: once the watched enemy reaches the win-condition state the watch ends; its later state changes leave the manager alone.
