@@ -43,23 +43,23 @@ public class ForwardChargeListener : PlayerStateAction
 
 	private void checkInput()
 	{
-		System.Collections.Generic.IEnumerable<InputEntry> source = inputCtrl.peekInputs(1, InputEntry.Type.Tap);
+		System.Collections.Generic.IEnumerable<InputEntry> taps = inputCtrl.peekInputs(1, InputEntry.Type.Tap);
 		// Throws if peekInputs returns more than one entry.
-		InputEntry inputEntry = System.Linq.Enumerable.SingleOrDefault(source);
+		InputEntry inputEntry = System.Linq.Enumerable.SingleOrDefault(taps);
 		if (inputEntry != null)
 		{
-			bool flag = inputEntry.inputName == InputManager.InputAction.MoveHorizontal.ToString();
-			// The tap counts only within 0.2 seconds, the same value as TAP_OFFSET.
-			bool flag2 = UnityEngine.Time.time - inputEntry.time < 0.2f;
-			if (flag && flag2)
+			bool isHorizontalTap = inputEntry.inputName == InputManager.InputAction.MoveHorizontal.ToString();
+			// The tap counts only within TAP_OFFSET seconds.
+			bool isRecentTap = UnityEngine.Time.time - inputEntry.time < TAP_OFFSET;
+			if (isHorizontalTap && isRecentTap)
 			{
-				System.Collections.Generic.IEnumerable<InputEntry> source2 = inputCtrl.peekInputs(2, InputEntry.Type.Down);
-				InputEntry inputEntry2 = System.Linq.Enumerable.FirstOrDefault(source2, (InputEntry i) => i.inputName == InputManager.InputAction.MoveHorizontal.ToString() && i.time > inputEntry.time);
-				InputEntry inputEntry3 = System.Linq.Enumerable.FirstOrDefault(source2, (InputEntry i) => i.inputName == InputManager.InputAction.Punch.ToString() && i.time > inputEntry.time);
+				System.Collections.Generic.IEnumerable<InputEntry> presses = inputCtrl.peekInputs(2, InputEntry.Type.Down);
+				InputEntry inputEntry2 = System.Linq.Enumerable.FirstOrDefault(presses, (InputEntry i) => i.inputName == InputManager.InputAction.MoveHorizontal.ToString() && i.time > inputEntry.time);
+				InputEntry inputEntry3 = System.Linq.Enumerable.FirstOrDefault(presses, (InputEntry i) => i.inputName == InputManager.InputAction.Punch.ToString() && i.time > inputEntry.time);
 				// The press must share the tap's sign: both positive or both negative multiply to
 				// more than zero.
-				bool flag3 = inputEntry2 != null && inputEntry2.value * inputEntry.value > 0f;
-				if (flag3 && inputEntry3 != null)
+				bool sameDirection = inputEntry2 != null && inputEntry2.value * inputEntry.value > 0f;
+				if (sameDirection && inputEntry3 != null)
 				{
 					// Consumes the tap and both presses so that they cannot set off the combo
 					// again.

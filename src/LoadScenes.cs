@@ -9,8 +9,7 @@ using HutongGames.PlayMaker;
 		{
 			// A false result sends notLoadedEvent; on success the action does not finish by
 			// itself.
-			bool flag = ZalveLor.SceneManager.AsyncUnloadAndTransition();
-			if (!flag)
+			if (!ZalveLor.SceneManager.AsyncUnloadAndTransition())
 			{
 				Fsm.Event(notLoadedEvent);
 			}

@@ -38,7 +38,7 @@ public class ProjectileActionTrigger : PlayerStateAction
             // A delay of exactly zero fires on entry; any other value waits for OnUpdate.
             if (this.delay.Value == 0f)
             {
-                this.dostuff();
+                this.EnableTrigger();
             }
         }
     }
@@ -46,14 +46,14 @@ public class ProjectileActionTrigger : PlayerStateAction
     public override void OnUpdate()
     {
         // The comparison is strictly greater, so firing happens after the threshold, not on it.
-        float num = (!this.delayAbs) ? (this.delay.Value * (float)this.animationCtrl.endTime) : this.delay.Value;
-        if ((float)this.animationCtrl.time > num)
+        float threshold = (!this.delayAbs) ? (this.delay.Value * this.animationCtrl.endTime) : this.delay.Value;
+        if (this.animationCtrl.time > threshold)
         {
-            this.dostuff();
+            this.EnableTrigger();
         }
     }
 
-    private void dostuff()
+    private void EnableTrigger()
     {
         // DontRequireReceiver avoids an error when no child handles the message.
         this.trigger.BroadcastMessage("OnActionTriggerEnable", this.triggerData, SendMessageOptions.DontRequireReceiver);

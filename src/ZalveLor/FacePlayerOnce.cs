@@ -32,8 +32,8 @@ namespace ZalveLor
 			// A missing or destroyed target only logs, and facing is left unchanged.
 			if (_targetPlayer != null)
 			{
-				float num = _targetPlayer.transform.position.x - playerCtrl.transform.position.x;
-				playerCtrl.facingRight = num > 0f;
+				float offsetX = _targetPlayer.transform.position.x - playerCtrl.transform.position.x;
+				playerCtrl.facingRight = offsetX > 0f;
 			}
 		}
 	}

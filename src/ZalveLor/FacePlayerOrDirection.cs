@@ -39,8 +39,8 @@ namespace ZalveLor
 			// than zero.
 			if (_targetPlayer != null)
 			{
-				float num = _targetPlayer.transform.position.x - playerCtrl.transform.position.x;
-				playerCtrl.facingRight = num > 0f;
+				float offsetX = _targetPlayer.transform.position.x - playerCtrl.transform.position.x;
+				playerCtrl.facingRight = offsetX > 0f;
 			}
 			else
 			{

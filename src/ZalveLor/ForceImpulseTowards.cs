@@ -43,14 +43,14 @@ namespace ZalveLor
 
 		private void SetTargetVelocity(PlayerController t)
 		{
-			float num = UnityEngine.Vector3.Distance(t.transform.position, _targetPoint.transform.position);
+			float distance = UnityEngine.Vector3.Distance(t.transform.position, _targetPoint.transform.position);
 			// The curve input is the distance over dampingRadius, so at a radius of 10 a distance
 			// of 5 samples the curve at 0.5.
-			float num2 = dampingCurve.curve.Evaluate(num / dampingRadius.Value);
+			float damping = dampingCurve.curve.Evaluate(distance / dampingRadius.Value);
 			UnityEngine.Vector3 vector = _targetPoint.transform.position - t.transform.position;
 			// Scales with the raw offset, not a unit vector, so characters further away get more
 			// speed.
-			UnityEngine.Vector3 velocity = velocityMultiplier.Value * num2 * speed.Value * UnityEngine.Time.fixedDeltaTime * vector;
+			UnityEngine.Vector3 velocity = velocityMultiplier.Value * damping * speed.Value * UnityEngine.Time.fixedDeltaTime * vector;
 			t.rigidbody.velocity = velocity;
 		}
 

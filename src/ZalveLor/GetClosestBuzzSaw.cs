@@ -11,8 +11,8 @@ namespace ZalveLor
 
 		public override void OnEnter()
 		{
-			SawCtrl[] array = UnityEngine.Object.FindObjectsOfType<SawCtrl>();
-			UnityEngine.GameObject closestObject = Utilities.GetClosestObject(base.Owner, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(array, (SawCtrl gate) => gate.gameObject)));
+			SawCtrl[] saws = UnityEngine.Object.FindObjectsOfType<SawCtrl>();
+			UnityEngine.GameObject closestObject = Utilities.GetClosestObject(base.Owner, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(saws, (SawCtrl saw) => saw.gameObject)));
 			if (closestObject == null)
 			{
 				UnityEngine.Debug.LogError("No gate found");

@@ -9,8 +9,8 @@ namespace ZalveLor
 
 		public override void OnEnter()
 		{
-			GateCtrl[] array = UnityEngine.Object.FindObjectsOfType<GateCtrl>();
-			UnityEngine.GameObject closestObject = Utilities.GetClosestObject(base.Owner, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(array, (GateCtrl gate) => gate.gameObject)));
+			GateCtrl[] gates = UnityEngine.Object.FindObjectsOfType<GateCtrl>();
+			UnityEngine.GameObject closestObject = Utilities.GetClosestObject(base.Owner, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(gates, (GateCtrl gate) => gate.gameObject)));
 			if (closestObject == null)
 			{
 				UnityEngine.Debug.LogError("No gate found");

@@ -30,8 +30,8 @@ namespace ZalveLor
 			_myTransform = playerCtrl.transform;
 			// A target with greater z than this player picks the upper point, otherwise the lower
 			// one.
-			bool flag = _targetTransform.position.z > _myTransform.position.z;
-			_selectedPoint = (flag ? upperPoint.Value.transform : lowerPoint.Value.transform);
+			bool targetIsUpper = _targetTransform.position.z > _myTransform.position.z;
+			_selectedPoint = (targetIsUpper ? upperPoint.Value.transform : lowerPoint.Value.transform);
 			_dirToTarget = (_selectedPoint.position - _myTransform.position).normalized;
 			// y is dropped after normalizing, so the stored vector is shorter than 1 whenever the
 			// points differ in height; for instance (0.6, 0.8, 0) gives (0.6, 0, 0).

@@ -19,8 +19,8 @@ namespace ZalveLor
 			string name = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 			// Random.Range with ints excludes the top value, giving a 1 in 100 chance on each
 			// entry.
-			bool flag = Random.Range(0, 100) == 0;
-			if (!this._screamPlayed && name == this.allowedLevel.sceneName && flag)
+			bool screamRolled = Random.Range(0, 100) == 0;
+			if (!this._screamPlayed && name == this.allowedLevel.sceneName && screamRolled)
 			{
 				AudioManager.Instance.Play(this.clip, 1f, 0f, 0f, 1f, this.playerCtrl.transform.position, AudioReverbPreset.Off, AudioType.SFX, false, false, false, false, null);
 				this._screamPlayed = true;

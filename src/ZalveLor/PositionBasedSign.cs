@@ -12,9 +12,9 @@ namespace ZalveLor
 		public override void OnEnter()
 		{
 			GameObject owner = base.Owner;
-			float num = this.target.Value.transform.position.x - owner.transform.position.x;
+			float offsetX = this.target.Value.transform.position.x - owner.transform.position.x;
 			// An equal x counts as not right, so the vector is kept.
-			if (num > 0f)
+			if (offsetX > 0f)
 			{
 				Vector3 value = this.vector.Value;
 				value.x = -value.x;

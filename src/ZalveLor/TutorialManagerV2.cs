@@ -13,8 +13,7 @@ namespace ZalveLor
 		/// </summary>
 		private void OnEnable()
 		{
-			TutorialStepV2[] array = steps;
-			foreach (TutorialStepV2 step in array)
+			foreach (TutorialStepV2 step in steps)
 			{
 				InitStep(step);
 			}
