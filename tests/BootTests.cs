@@ -20,7 +20,7 @@ public class BootTests : GameTest
         Assert.NotNull(WorldManager.Instance);
     }
 
-    // Issue 11.7: components a scene load adds to the managers kept from Boot (by Persistent) are woken: Awake, OnEnable, Start.
+    // Components a scene load adds to the managers kept from Boot (by Persistent) are woken: Awake, OnEnable, Start.
     [Fact]
     public void ManagersAddedToTheObjectKeptFromBootWakeUp()
     {

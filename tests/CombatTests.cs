@@ -192,7 +192,7 @@ public class VomitTests : CombatTest
 
 public class StartLevelHitTests : CombatTest
 {
-    // Issue 10: in the start's first level, Rhino's punch opens his fist's hitbox on the animation's HIT_START, and the Sheep
+    // In the start's first level, Rhino's punch opens his fist's hitbox on the animation's HIT_START, and the Sheep
     // in front of him loses life and plays its hit reaction.
     [Fact]
     public void RhinosPunchInTheStartsLevelTakesTheSheepsLife()
@@ -230,7 +230,7 @@ public class HitRuleTests : CombatTest
         Engine.RunFrames(2);
     }
 
-    /// <summary>Issue 12.8: an attack naming a hitbox the attacker lacks ignores the animation's hit events and still ends.</summary>
+    /// <summary>An attack naming a hitbox the attacker lacks ignores the animation's hit events and still ends.</summary>
     [Fact]
     public void AnAttackWithAnUnknownHitBoxStillEndsWithItsAnimation()
     {
@@ -546,7 +546,7 @@ public class DeathTests : CombatTest
         Assert.Equal(1000f, Player(rhino).life);
     }
 
-    /// <summary>Issue 12.9: a death trigger raises Death once, not once from the life setter and again from Die.</summary>
+    /// <summary>A death trigger raises Death once, not once from the life setter and again from Die.</summary>
     [Fact]
     public void DeathTriggerRaisesDeathOnce()
     {
@@ -701,7 +701,7 @@ public class DefenceTests : CombatTest
         Assert.Equal(2, evasions);
     }
 
-    /// <summary>Issue 12.10: an attacker already in the front sensor when the guard starts is evaded once its attack becomes avoidable.</summary>
+    /// <summary>An attacker already in the front sensor when the guard starts is evaded once its attack becomes avoidable.</summary>
     [Fact]
     public void GuardEvadesAnAttackerAlreadyInRangeWhenItsAttackBecomesAvoidable()
     {
@@ -1113,7 +1113,7 @@ public class PullAndBinTests : CombatTest
         Assert.Equal("Squashed", State(rhino, "Reactions"));
     }
 
-    /// <summary>Issue 12.11: a Sheep in range before the Rhino no longer stops the Rhino's squash reaction.</summary>
+    /// <summary>A Sheep in range before the Rhino no longer stops the Rhino's squash reaction.</summary>
     [Fact]
     public void ASheepInRangeFirstDoesNotSpareTheRhinoTheSquash()
     {

@@ -142,7 +142,7 @@ public class SpawnAndCheckpointTests : CoreTest
         Assert.False(Rhino.facingRight);
     }
 
-    // Issue 10: in the start's first level, a killed Rhino goes through the loading scene and is back at the spawn point;
+    // In the start's first level, a killed Rhino goes through the loading scene and is back at the spawn point;
     // the boot managers are still there.
     [Fact]
     public void RhinoKilledInTheStartsLevelIsBackAtTheSpawnPointAfterTheLoadingScene()
@@ -287,7 +287,7 @@ public class SaveGameTests : CoreTest
         Assert.False(SaveGameManager.ExistsIdentifier(SaveGameIdentifier.G_Rhino_Coins));
     }
 
-    /// <summary>Issue 12.4: clearing a slot finishes its state, so the FINISHED transition after it is taken.</summary>
+    /// <summary>Clearing a slot finishes its state, so the FINISHED transition after it is taken.</summary>
     [Fact]
     public void ClearingASlotFinishesTheState()
     {
@@ -320,7 +320,7 @@ public class SaveGameTests : CoreTest
         Assert.Equal(300f, Rhino.life);
     }
 
-    /// <summary>Issue 12.1: a saved transformation shows the villager and hides the tip, even when the level's data manager starts before the GlobalDataManager.</summary>
+    /// <summary>A saved transformation shows the villager and hides the tip, even when the level's data manager starts before the GlobalDataManager.</summary>
     [Fact]
     public void TrainCrashLevelFollowsTheSavedRhinoTransformation()
     {
@@ -444,7 +444,7 @@ public class SettingsMenuTests : CoreTest
         Assert.Equal(Language.Italian, Object.FindObjectOfType<LocalizationManager>().CurrentLanguage);
     }
 
-    /// <summary>Issue 12.2: leaving the options page saves vsync and voice volume as they were, not null.</summary>
+    /// <summary>Leaving the options page saves vsync and voice volume as they were, not null.</summary>
     [Fact]
     public void LeavingTheOptionsPageKeepsVsyncAndVoiceVolume()
     {
@@ -457,7 +457,7 @@ public class SettingsMenuTests : CoreTest
         Assert.Equal("10", SaveGameManager.LoadStringIdentifier(global::SettingsSaveIds.VOICE_VOLUME, "unset", global::SettingsSaveIds.PATH));
     }
 
-    /// <summary>Issue 12.3: on a fresh profile, opening and leaving the options page keeps the resolution the boot applied.</summary>
+    /// <summary>On a fresh profile, opening and leaving the options page keeps the resolution the boot applied.</summary>
     [Fact]
     public void LeavingTheOptionsPageKeepsTheResolutionTheBootApplied()
     {

@@ -55,7 +55,7 @@ public abstract class MovementTest : GameTest
 
 public class WalkTests : MovementTest
 {
-    /// <summary>Issue 3: Idle and Walk from DirectionalInputListener and TargetVelocity on a PlayerController fed by input.</summary>
+    /// <summary>Idle and Walk from DirectionalInputListener and TargetVelocity on a PlayerController fed by input.</summary>
     internal static void IdleWalk(GameObject go, PlayMakerFSM fsm)
     {
         var direction = fsm.FsmVariables.GetFsmVector3("dir");
@@ -97,7 +97,7 @@ public class WalkTests : MovementTest
         Assert.Equal("Idle", State);
     }
 
-    // Issue 11.1: friction on the ground stops the start's Rhino once the stick is released.
+    // Friction on the ground stops the start's Rhino once the stick is released.
     [Fact]
     public void ReleasedStickLetsGroundFrictionStopTheStartsRhino()
     {
@@ -115,7 +115,7 @@ public class WalkTests : MovementTest
         Assert.Equal(x, rhino.transform.position.x, 3);
     }
 
-    // Issue 11.1: the collider's material counts: a frictionless one set by SetPhysicMaterial (Minimum combine) lets the player slide on.
+    // The collider's material counts: a frictionless one set by SetPhysicMaterial (Minimum combine) lets the player slide on.
     [Fact]
     public void FrictionlessMaterialFromSetPhysicMaterialLetsThePlayerSlide()
     {
@@ -159,7 +159,7 @@ public class InputTests : MovementTest
         return string.Join(",", entries.ConvertAll(e => e.type.ToString()));
     }
 
-    /// <summary>Issue 4: a Rewired button press reaches InputManager and the InputController turns it into entries.</summary>
+    /// <summary>A Rewired button press reaches InputManager and the InputController turns it into entries.</summary>
     [Fact]
     public void RewiredPressBecomesDownTapUpAndDoubleTap()
     {
@@ -793,7 +793,7 @@ public class MoveInputTests : MovementTest
         Assert.Equal("Move", State);
     }
 
-    /// <summary>Issue 12.7: JGListener waiting for the animation grabs at exitTime only after Punch and Jump together, on every entry.</summary>
+    /// <summary>JGListener waiting for the animation grabs at exitTime only after Punch and Jump together, on every entry.</summary>
     [Fact]
     public void JGListenerWaitingForTheAnimationGrabsOnlyAfterPunchAndJump()
     {
@@ -884,7 +884,7 @@ public class WallStandTests : MovementTest
         stand.AddTransition("OFF_WALL", "Air");
     }
 
-    /// <summary>Issue 12.5 (a WallCtrl wall) and 12.6 (a wall known by its tag only): the stand holds while touching and ends on leaving.</summary>
+    /// <summary>On a WallCtrl wall and on a wall known by its tag only, the stand holds while touching and ends on leaving.</summary>
     [Theory]
     [InlineData(true)]
     [InlineData(false)]

@@ -1656,7 +1656,7 @@ public class StoryTests : GameTest
 /// <summary>J43 with J13: the story's fall sensor kills the player in a level with the managers that handle a death.</summary>
 public class StoryDeathTests : CoreTest
 {
-    /// <summary>Issue 12.9: falling into the story's death sensor kills Rhino with one Death.</summary>
+    /// <summary>Falling into the story's death sensor kills Rhino with one Death.</summary>
     [Fact]
     public void FallingIntoTheDeathSensorRaisesDeathOnce()
     {
