@@ -21,8 +21,8 @@ namespace ZalveLor
         private Animator _anim;
         private PlayerSensor _sens;
 
-        private static readonly int SingleUse = Animator.StringToHash("SingleUse");
-        private static readonly int StartHash = Animator.StringToHash("Start");
+        private static readonly int SingleUse = Animator.StringToHash(AnimSingleUseBool);
+        private static readonly int StartHash = Animator.StringToHash(AnimStartTrigger);
         private const string AnimStartTrigger = "Start";
         private const string AnimSingleUseBool = "SingleUse";
 

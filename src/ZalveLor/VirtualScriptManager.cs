@@ -1128,8 +1128,7 @@ namespace ZalveLor
                     var pName = args[1];
                     var version = args[2];
 
-                    // Matching uses args[1], the same value as pName.
-                    var players = FindObjectsOfType<PlayerController>().Where(p => p.name == args[1]);
+                    var players = FindObjectsOfType<PlayerController>().Where(p => p.name == pName);
                     foreach (var p in players)
                     {
                         p.SetPlayerVersion(version);
