@@ -69,8 +69,8 @@ public class ForceImpulse : PlayerStateAction
 	public override void OnUpdate()
 	{
 		// An infinite animation time counts as zero.
-		float num = ((animationCtrl.time == float.PositiveInfinity) ? 0f : animationCtrl.time);
-		if (num >= delay.Value)
+		float animationTime = ((animationCtrl.time == float.PositiveInfinity) ? 0f : animationCtrl.time);
+		if (animationTime >= delay.Value)
 		{
 			applyImpulse();
 		}
@@ -86,10 +86,9 @@ public class ForceImpulse : PlayerStateAction
 		if (smartCap.Value)
 		{
 			UnityEngine.Vector3 velocity = playerCtrl.rigidbody.velocity;
-			UnityEngine.Vector3 value2 = value;
-			UnityEngine.Vector3 a = UnityEngine.Vector3.Min(velocity, value2);
-			UnityEngine.Vector3 b = UnityEngine.Vector3.Max(velocity, value2);
-			UnityEngine.Vector3 vector = velocity + value2;
+			UnityEngine.Vector3 a = UnityEngine.Vector3.Min(velocity, value);
+			UnityEngine.Vector3 b = UnityEngine.Vector3.Max(velocity, value);
+			UnityEngine.Vector3 vector = velocity + value;
 			vector = UnityEngine.Vector3.Max(UnityEngine.Vector3.Min(vector, b), a);
 			value = vector - velocity;
 		}
