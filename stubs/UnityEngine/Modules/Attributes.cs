@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's inspector and serialization attributes (Unity engine): markers only, the values are kept.
+// Stand-in for UnityEngine's inspector and serialization attributes and its serialization callback interface (Unity engine): markers only, the values are kept.
 using System;
 
 namespace UnityEngine
