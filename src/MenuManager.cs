@@ -39,7 +39,7 @@ public class MenuManager : UIMenuCtrl {
     public void OnDestroy() {
         // Unpauses on destroy so the next scene does not start frozen.
         Time.timeScale = 1f;
-        Time.fixedDeltaTime = Time.timeScale * 0.02f;
+        Time.fixedDeltaTime = Utilities.DEFAULT_FIXED_DELTA_TIME;
         ZalveLor.SceneManager.SceneLoaded -= onSceneLoaded;
         ZalveLor.SceneManager.SceneUnload -= onSceneUnload;
     }

@@ -42,7 +42,7 @@ namespace ZalveLor
         {
             // Restores the time scale so a paused state does not outlive this object.
             Time.timeScale = 1f;
-            Time.fixedDeltaTime = Time.timeScale * 0.02f;
+            Time.fixedDeltaTime = Utilities.DEFAULT_FIXED_DELTA_TIME;
             SceneManager.SceneLoaded -= onSceneLoaded;
             SceneManager.SceneUnload -= onSceneUnload;
         }
