@@ -177,20 +177,9 @@ namespace ZalveLor
 							_pc.FsmCtrl.ActionsFsm.Fsm.Event(s.fsmEventName);
 						}
 
-						// On the last section the combo completes and goes back to index 1, not 0.
 						if(c.currentSectionIndex == c.sections.Length - 1)
 						{
-							if(ComboSequenceCompleted != null)
-							{
-								ComboSequenceCompleted(this, new ComboSequenceEventArgs()
-								{
-									endTime = Time.time,
-									lastAction = s.inputAction
-								});
-							}
-
-							//glow
-							c.currentSectionIndex = 1;
+							CompleteCombo(c, s);
 
 							// Stops checking the other combos for this frame once one completes.
 							break;//for not to interfere with subsequent sections and their corout
@@ -235,15 +224,7 @@ namespace ZalveLor
 							_pauseStartTimes.Remove(c);
 							if(c.currentSectionIndex == c.sections.Length - 1)
 							{
-								if(ComboSequenceCompleted != null)
-								{
-									ComboSequenceCompleted(this, new ComboSequenceEventArgs()
-									{
-										endTime = Time.time,
-										lastAction = s.inputAction
-									});
-								}
-								c.currentSectionIndex = 1;
+								CompleteCombo(c, s);
 							}
 							else
 							{
@@ -258,6 +239,22 @@ namespace ZalveLor
 		private bool CheckMultipleActions(InputManager.InputAction[] actions)
 		{
 			return actions.Any(a => _inputPlayer.GetButtonDown(a.ToString()));
+		}
+
+		// On the last section the combo completes and goes back to index 1, not 0.
+		private void CompleteCombo(Combo c, ComboSection s)
+		{
+			if(ComboSequenceCompleted != null)
+			{
+				ComboSequenceCompleted(this, new ComboSequenceEventArgs()
+				{
+					endTime = Time.time,
+					lastAction = s.inputAction
+				});
+			}
+
+			//glow
+			c.currentSectionIndex = 1;
 		}
 
 		private void GoToNextStep(Combo currentCombo)
