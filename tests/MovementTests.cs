@@ -728,6 +728,28 @@ public class MoveInputTests : MovementTest
         Assert.Equal("Idle", State);
     }
 
+    // SingleInputListener whose window opens at entry takes a press made on the frame its state is entered.
+    [Fact]
+    public void SingleInputListenerTakesAPressMadeAsItsStateIsEntered()
+    {
+        Level((go, fsm) =>
+        {
+            fsm.Fsm.AddState("Stand").AddTransition("LISTEN", "Listen");
+            var listen = fsm.Fsm.AddState("Listen");
+            listen.AddAction<PlayAnimation>().name = "idle";
+            var listener = listen.AddAction<SingleInputListener>();
+            listener._input = InputManager.InputAction.Punch;
+            listener._inputEvent = FsmEvent.GetFsmEvent("MOVE");
+            listen.AddTransition("MOVE", "Move");
+            fsm.Fsm.AddState("Move");
+        });
+        Engine.RunFrames(70);
+        Press("Punch");
+        Engine.Frame();
+        player.actionsFsm.SendEvent("LISTEN");
+        Assert.Equal("Move", State);
+    }
+
     // IdleInputListener sends the move event of the stick's stronger axis, whichever way the stick points.
     [Theory]
     [InlineData("MoveHorizontal", 1f, "MoveX")]

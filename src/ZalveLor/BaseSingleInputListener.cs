@@ -15,8 +15,8 @@ namespace ZalveLor
 
         public override void OnEnter()
         {
-            base.OnEnter();
             startTime = Time.time;
+            base.OnEnter();
         }
 
         protected override bool checkCondition()
