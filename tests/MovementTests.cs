@@ -728,6 +728,20 @@ public class MoveInputTests : MovementTest
         Assert.Equal("Idle", State);
     }
 
+    // BasicInputListener keeps listening on the frames after entry and sends its event on a later press.
+    [Fact]
+    public void BasicInputListenerHearsAPressAfterEntry()
+    {
+        Listening(idle =>
+        {
+            var listener = idle.AddAction<BasicInputListener>();
+            listener.inputAction = InputManager.InputAction.Punch;
+            listener.eventIfInput = FsmEvent.GetFsmEvent("MOVE");
+        });
+        Tap("Punch");
+        Assert.Equal("Move", State);
+    }
+
     // SingleInputListener whose window opens at entry takes a press made on the frame its state is entered.
     [Fact]
     public void SingleInputListenerTakesAPressMadeAsItsStateIsEntered()

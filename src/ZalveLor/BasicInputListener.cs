@@ -20,11 +20,9 @@ namespace ZalveLor {
 
 		private void CheckInput()
 		{
-			// Finishes on the first check either way, so input is read on a single frame only.
+			// Checked on entry and every frame after, until the input is pressed.
 			if (playerCtrl.inputCtrl.getInputDown(inputAction)) {
 				Fsm.Event(eventIfInput);
-				Finish();
-			} else {
 				Finish();
 			}
 		}
