@@ -789,6 +789,26 @@ public class MoveInputTests : MovementTest
         Assert.Equal(state, State);
     }
 
+    // IdleInputListener sends one punch for a held press: the next state's own punch step is not reached.
+    [Fact]
+    public void IdleInputListenerSendsOnePunchForAHeldPress()
+    {
+        Level((go, fsm) =>
+        {
+            go.AddComponent<FatalityWeaponSlotCtrl>();
+            var idle = fsm.Fsm.AddState("Idle");
+            var listener = idle.AddAction<IdleInputListener>();
+            listener.bufferSeconds = 0.05f;
+            listener.punchEvent = FsmEvent.GetFsmEvent("PUNCH");
+            idle.AddTransition("PUNCH", "Punch");
+            fsm.Fsm.AddState("Punch").AddTransition("PUNCH", "Punch2");
+            fsm.Fsm.AddState("Punch2");
+        });
+        Press("Punch");
+        Engine.RunFrames(10);
+        Assert.Equal("Punch", State);
+    }
+
     // DuckListener: letting the stick back to neutral while ducked sends the release event.
     [Fact]
     public void DuckListenerReleasesWhenTheStickReturnsToNeutral()

@@ -25,6 +25,7 @@ namespace ZalveLor
         private bool _grabPressed;
         private float _vertical;
         private float _horizontal;
+        private Coroutine _inputCheck;
 
         public override void OnEnter()
         {
@@ -39,17 +40,26 @@ namespace ZalveLor
             
             UpdateInputsStates();
 
-            if (_punchPressed || _techPressed || _grabPressed || _horizontal != 0 || _vertical != 0)
+            if (_inputCheck == null && (_punchPressed || _techPressed || _grabPressed || _horizontal != 0 || _vertical != 0))
             {
-                // A new coroutine starts on each update with any input held; each one checks the
-                // input state as it is after the buffer delay, not as it was when started.
-                StartCoroutine(WaitForInputCheck());
+                // One coroutine at a time starts with any input held; it checks the input state as
+                // it is after the buffer delay, not as it was when started.
+                _inputCheck = StartCoroutine(WaitForInputCheck());
             }
+        }
+
+        public override void OnExit()
+        {
+            // A check still waiting is dropped, so it sends no event into a later state.
+            if (_inputCheck != null)
+                StopCoroutine(_inputCheck);
+            _inputCheck = null;
         }
 
         private IEnumerator WaitForInputCheck()
         {
             yield return new WaitForSeconds(bufferSeconds.Value);
+            _inputCheck = null;
 
             if (_techPressed)
             {
