@@ -35,6 +35,11 @@ public class CheckGrounded : PlayerStateAction
 			return;
 		}
 
+		// Handlers must be removed in OnExit, or they would fire events into later states; they are
+		// added before the check below, so an event it sends that leaves the state still removes them.
+		groundChecker.Grounded += onGrounded;
+		groundChecker.Airborne += onAirborne;
+
 		// When delayed, only the next grounded or airborne transition from the checker fires an
 		// event.
 		if ( !delayed.Value )
@@ -48,10 +53,6 @@ public class CheckGrounded : PlayerStateAction
 				onAirborne();
 			}
 		}
-		
-		// Handlers must be removed in OnExit, or they would fire events into later states.
-		groundChecker.Grounded += onGrounded;
-		groundChecker.Airborne += onAirborne;
 	}
 
 	public override void OnExit()

@@ -299,6 +299,33 @@ public class JumpTests : MovementTest
         jump.AddTransition("LAND", "Idle");
     }
 
+    // A grounded check made on entry that leaves its state at once fires nothing later: the next jump stays a jump.
+    [Fact]
+    public void AJumpAfterAGroundedCheckOnEntryStaysAJump()
+    {
+        Level((go, fsm) =>
+        {
+            JumpTree(go, fsm);
+            fsm.Fsm.GetState("Idle").AddTransition("CHECK", "Check");
+            var check = fsm.Fsm.AddState("Check");
+            var grounded = check.AddAction<CheckGrounded>();
+            grounded.groundedEvent = FsmEvent.GetFsmEvent("STAND");
+            grounded.airborneEvent = FsmEvent.GetFsmEvent("FALL");
+            check.AddTransition("STAND", "Idle").AddTransition("FALL", "Fall");
+            fsm.Fsm.GetState("Jump").AddTransition("FALL", "Fall");
+            fsm.Fsm.AddState("Fall");
+        });
+        Engine.RunFrames(20);
+        player.actionsFsm.SendEvent("CHECK");
+        Assert.Equal("Idle", State);
+
+        Press("Jump");
+        Engine.Frame();
+        Press("Jump", 0f);
+        Engine.RunFrames(10);
+        Assert.Equal("Jump", State);
+    }
+
     [Fact]
     public void JumpPressLiftsThePlayerAndLandingReturnsToIdle()
     {
