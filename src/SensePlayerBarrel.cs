@@ -81,8 +81,8 @@ public class SensePlayerBarrel : PlayerStateAction
 	private bool IsPlayerBarrel()
 	{
 		// Compares the FsmGameObject variable's name, not the sensed object's name; only a
-		// variable named Barrel passes.
-		return sensedPlayer.Name == "Barrel";
+		// variable named Barrel that holds an object passes.
+		return sensedPlayer.Name == "Barrel" && sensedPlayer.Value != null;
 	}
 
 	/// <summary>

@@ -117,6 +117,37 @@ public class BarrelTests : PropsTest
         Assert.False(barrel.GetComponent<BarrelProperties>().IsHorizontal);
     }
 
+    // SensePlayerBarrel entered before its Barrel variable holds a barrel waits, and a fighter stepping in is not taken.
+    [Fact]
+    public void SensePlayerBarrelWithNoBarrelStoredWaits()
+    {
+        GameObject sheep = null;
+        PlayMakerFSM tree = null;
+        Engine.Build(() =>
+        {
+            var rhino = Character("Rhino", PlayerController.Character.Rhino, Vector3.zero);
+            var reach = new GameObject("Reach");
+            reach.transform.SetParent(rhino.transform, false);
+            reach.AddComponent<SphereCollider>().isTrigger = true;
+            var sensor = reach.AddComponent<PlayerSensor>();
+            sheep = Character("Sheep", PlayerController.Character.SheepNew, new Vector3(20f, 0f, 0f));
+            tree = Fsm(rhino, "ActionTree");
+            tree.Fsm.AddState("Idle").AddTransition("SENSE", "Sense");
+            var sense = tree.Fsm.AddState("Sense").AddAction<SensePlayerBarrel>();
+            sense.playerSensorVar = new FsmObject { Value = sensor };
+            sense.sensedEvent = FsmEvent.GetFsmEvent("FOUND");
+            sense.sensedPlayer = tree.FsmVariables.GetFsmGameObject("Barrel");
+            tree.Fsm.GetState("Sense").AddTransition("FOUND", "Found");
+            tree.Fsm.AddState("Found");
+        });
+        Engine.RunFrames(2);
+
+        tree.SendEvent("SENSE");
+        sheep.transform.position = new Vector3(0.5f, 0f, 0f);
+        Engine.RunFrames(3);
+        Assert.Equal("Sense", tree.ActiveStateName);
+    }
+
     [Fact]
     public void BarrelLyingAtXNinetyIsHorizontal()
     {
