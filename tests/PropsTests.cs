@@ -364,6 +364,20 @@ public class PropTests : PropsTest
         Engine.RunFrames(3);
         Assert.Null(rhino.transform.parent);
     }
+
+    [Fact]
+    public void DestroyableObjectRemovesItsWholeObject()
+    {
+        DestroyableObjectCtrl ctrl = null;
+        Engine.Build(() => ctrl = new GameObject("Crate").AddComponent<DestroyableObjectCtrl>());
+        Engine.Frame();
+        var crate = ctrl.gameObject;
+
+        ctrl.DestroySelf();
+        Engine.Frame();
+
+        Assert.True(crate == null);
+    }
 }
 
 public class GateLookupTests : PropsTest

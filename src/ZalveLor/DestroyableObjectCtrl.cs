@@ -5,8 +5,7 @@ namespace ZalveLor
 
         public void DestroySelf()
         {
-            // Destroys only this component, not its GameObject.
-            Destroy(this);
+            Destroy(gameObject);
         }
     }
 }
