@@ -436,7 +436,7 @@ public class CameraController : BaseBehaviour {
         _triggerZoom = true;
         _zoomData = zoomData;
         // Remembers the DoF focus so DisableZoomStep2 can restore it.
-        _oldTarget = _depthOfField.focalTransform;
+        if (_depthOfField != null) { _oldTarget = _depthOfField.focalTransform; }
     }
 
     public void Shake(float magnitude, float roughness, float fadeInTime, float fadeOutTime, Vector3 posInfluence, Vector3 rotInfluence, float delay) {

@@ -284,7 +284,7 @@ public class CameraZoomTests : GameTest
     PlayMakerFSM fsm;
 
     /// <summary>Boots and adds a camera rig; the main player's Camera FSM goes Idle --ZOOM--> Zoom (a held CameraZoom) --UNZOOM--> Idle.</summary>
-    ZalveLor.CameraZoom HeldZoom()
+    ZalveLor.CameraZoom HeldZoom(bool depthOfField = true)
     {
         Boot();
         Engine.Build(() =>
@@ -294,7 +294,7 @@ public class CameraZoomTests : GameTest
             cameraCtrl.profile = ScriptableObject.CreateInstance<CameraProfile>();
             var camera = Camera.main.gameObject;
             camera.transform.SetParent(rig.transform);
-            camera.AddComponent<UnityStandardAssets.ImageEffects.DepthOfField>();
+            if (depthOfField) camera.AddComponent<UnityStandardAssets.ImageEffects.DepthOfField>();
         });
         fsm = PlayersManager.Instance.MainPlayer.gameObject.AddComponent<PlayMakerFSM>();
         fsm.FsmName = "Camera";
@@ -320,6 +320,21 @@ public class CameraZoomTests : GameTest
             fsm.SendEvent("UNZOOM");
             Engine.RunFrames(60);
         }
+    }
+
+    // A camera without depth of field zooms without an exception.
+    [Fact]
+    public void ACameraWithoutDepthOfFieldZoomsWithoutAnException()
+    {
+        HeldZoom(depthOfField: false);
+        var errors = new System.Collections.Generic.List<string>();
+        Application.RegisterLogCallback((message, stackTrace, type) => errors.Add(message));
+        fsm.SendEvent("ZOOM");
+        Engine.RunFrames(2);
+        Application.RegisterLogCallback(null);
+
+        Assert.True(cameraCtrl.CameraZoomActive);
+        Assert.DoesNotContain(errors, e => e.Contains("Exception"));
     }
 
     // A zoom ended on exit after 0.5 s leaves the next zoom its full length: 2 s with autoStop, else maxZoomDuration.
