@@ -1269,6 +1269,32 @@ public class ComboTests : CombatTest
         Assert.False(combo.IsInLockMode);
     }
 
+    // A combo message state adds its message to the combo messages and finishes.
+    [Fact]
+    public void AComboMessageStateShowsItsMessageAndFinishes()
+    {
+        PlayMakerFSM fsm = null;
+        GameObject messages = null;
+        Engine.Build(() =>
+        {
+            new GameObject("SoundFX").AddComponent<SoundFXManager>();
+            var prefab = new GameObject("Message");
+            prefab.AddComponent<Animator>();
+            prefab.AddComponent<ComboMessageCtrl>();
+            Child(prefab, "Text", 0f).AddComponent<TMPro.TextMeshProUGUI>();
+            messages = new GameObject("ComboMessages");
+            messages.AddComponent<ComboMessagesCtrl>().messagePrefab = prefab;
+            fsm = Fsm(Character("Rhino", PlayerController.Character.Rhino, 0f), "ActionTree");
+            fsm.Fsm.AddState("Message").AddAction<ComboMessageAdd>().message = "PERFECT";
+            fsm.Fsm.GetState("Message").AddTransition(FsmEvent.Finished.Name, "Done");
+            fsm.Fsm.AddState("Done");
+        });
+        Engine.RunFrames(2);
+
+        Assert.Equal("PERFECT", messages.GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal("Done", fsm.ActiveStateName);
+    }
+
     // Leaving the lock-mode override gives lock mode back to the combo's own switch.
     [Fact]
     public void AfterTheOverrideIsDisabledLockModeCanBeEnteredAgain()

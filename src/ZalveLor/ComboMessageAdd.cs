@@ -18,8 +18,8 @@ namespace ZalveLor
 		public override void OnEnter () 
 		{
 			_m = Object.FindObjectOfType<ComboMessagesCtrl> ();
-			// With no ComboMessagesCtrl it logs and finishes; after adding a message it does not
-			// finish.
+			// With no ComboMessagesCtrl it logs and finishes; otherwise it adds the message and
+			// finishes.
 			if ( _m == null )
 			{
 				Debug.Log ("No ComboMessagesCtrl in the scene.");
@@ -27,6 +27,7 @@ namespace ZalveLor
 				return;
 			}
 			_m.AddMessage ( message.Value );
+			Finish ();
 		}
 	}
 }
