@@ -1269,6 +1269,37 @@ public class ComboTests : CombatTest
         Assert.False(combo.IsInLockMode);
     }
 
+    // The hit counter starts hidden in the player's colour and its first hit shows the text and the bar.
+    [Fact]
+    public void TheFirstComboHitShowsTheHitCounterAndItsBar()
+    {
+        ComboController combo = null;
+        PlayerController rhino = null;
+        TMPro.TextMeshProUGUI counter = null;
+        UnityEngine.UI.Image bar = null;
+        Engine.Build(() =>
+        {
+            var go = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            go.AddComponent<PlayableCharacterCtrl>().id = 0;
+            rhino = Player(go);
+            rhino.colorDefinition = Color.red;
+            combo = Child(go, "Combo", 0f).AddComponent<ComboController>();
+            var ui = new GameObject("HitCounter");
+            counter = ui.AddComponent<TMPro.TextMeshProUGUI>();
+            ui.AddComponent<Animator>();
+            bar = Child(ui, "Bar", 0f).AddComponent<UnityEngine.UI.Image>();
+            ui.AddComponent<HitCounterUICtrl>().counterImageBar = bar;
+        });
+        Engine.RunFrames(2);
+        Assert.Equal(0f, counter.color.a);
+        Assert.False(bar.enabled);
+
+        combo.AddMove(new ComboController.ComboMove(ScriptableObject.CreateInstance<ComboMoveType>()), rhino);
+
+        Assert.Equal(1f, counter.color.a);
+        Assert.True(bar.enabled);
+    }
+
     // A combo message state adds its message to the combo messages and finishes.
     [Fact]
     public void AComboMessageStateShowsItsMessageAndFinishes()

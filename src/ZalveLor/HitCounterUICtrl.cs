@@ -32,8 +32,8 @@ namespace ZalveLor
             _images = GetComponentsInChildren<Image>();
             _animator = GetComponent<Animator>();
 
-            EnableText(false);
             _text.color = _targetPlayer.colorDefinition;
+            EnableText(false);
         }
 
         private void OnEnable()
