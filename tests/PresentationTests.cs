@@ -1449,6 +1449,42 @@ public class DialogueTests : GameTest
         Assert.Equal("Go on.", screen.pageText.text);
     }
 
+    // A two-way dialogue opened after a one-way one starts on its first page with its arrows, dismiss button and progress ring.
+    [Fact]
+    public void ATwoWayDialogueAfterAOneWayOneShowsItsControlsFromItsFirstPage()
+    {
+        Boot();
+        DialogueScreenCtrl screen = null;
+        DialogueConversation oneWay = null, twoWay = null;
+        Engine.Build(() =>
+        {
+            screen = Screen();
+            screen.oneWayConfirmAction = InputManager.InputAction.Punch;
+            oneWay = ScriptableObject.CreateInstance<DialogueConversation>();
+            twoWay = ScriptableObject.CreateInstance<DialogueConversation>();
+            twoWay.type = DialogueConversation.DialogueType.BothWays;
+            oneWay.pages = twoWay.pages = new[]
+            {
+                new DialogueConversation.ConversationPage { characterName = "Guard", content = "Halt." },
+                new DialogueConversation.ConversationPage { characterName = "Guard", content = "Go on." },
+            };
+        });
+        Engine.RunFrames(2);
+        DialogueManager.Instance.StartDialogue(oneWay);
+        Engine.RunFrames(30);
+        Confirm();
+        DialogueManager.Instance.StopDialogue();
+
+        DialogueManager.Instance.StartDialogue(twoWay);
+        Engine.RunFrames(1);
+
+        Assert.Equal("1/2", screen.currentPageText.text);
+        Assert.True(screen.rightArrowImage.enabled);
+        Assert.True(screen.leftArrowImage.enabled);
+        Assert.True(screen.dismissButton.activeSelf);
+        Assert.True(screen.circularProgressImage.gameObject.activeSelf);
+    }
+
     static void Confirm()
     {
         InputScript.Set(0, "Punch", 1f);

@@ -88,8 +88,15 @@ namespace ZalveLor
                 leftArrowImage.enabled = false;
                 circularProgressImage.gameObject.SetActive(false);
                 dismissButton.SetActive(false);
-                _currentPageCounter = 0;
             }
+            else
+            {
+                rightArrowImage.enabled = true;
+                leftArrowImage.enabled = true;
+                circularProgressImage.gameObject.SetActive(true);
+                dismissButton.SetActive(true);
+            }
+            _currentPageCounter = 0;
 
             // Lets child components reset themselves each time a new conversation opens.
             gameObject.BroadcastMessage("OnConstruct", SendMessageOptions.DontRequireReceiver);
