@@ -174,8 +174,8 @@ public class AnimationController : MonoBehaviour
     }
 
     /// <summary>
-    /// Queues after the current entry with zero delay, yet the window math below uses the current
-    /// entry, because trackEntry still points at track 0's playing entry.
+    /// Queues after the current entry with zero delay; the window and start time are taken from the
+    /// queued entry, since trackEntry still points at track 0's playing entry.
     /// </summary>
     public void AddAnimation(string animationName, bool loop = false,
                              float startTime = 0, float endTime = 1f, bool absStartTime = false, bool absEndTime = false)
@@ -184,10 +184,10 @@ public class AnimationController : MonoBehaviour
 
         TrackEntry animEntry = animationState.AddAnimation(0, animationName, this.loop, 0);
 
-        normalizedStartTime = absStartTime ? (startTime / this.endTime) : startTime;
-        normalizedEndTime = absEndTime ? (endTime / this.endTime) : endTime;
+        normalizedStartTime = absStartTime ? (startTime / animEntry.AnimationEnd) : startTime;
+        normalizedEndTime = absEndTime ? (endTime / animEntry.AnimationEnd) : endTime;
 
-        this.time = absStartTime ? startTime : normalizedStartTime * this.endTime;
+        animEntry.TrackTime = absStartTime ? startTime : normalizedStartTime * animEntry.AnimationEnd;
     }
 
     public string GetCurrentAnimationName()

@@ -91,6 +91,24 @@ public class AnimationTests : GameTest
         Assert.Equal("Done", fsm.ActiveStateName);
     }
 
+    // Queuing an animation takes its window from the queued clip and leaves the playing one where it is.
+    [Fact]
+    public void AddAnimationLeavesThePlayingAnimationWhereItIs()
+    {
+        PlayerController rhino = null;
+        Engine.Build(() => rhino = Scenes.Character("Rhino", PlayerController.Character.Rhino, Vector3.zero).GetComponent<PlayerController>());
+        Engine.RunFrames(2);
+        rhino.AnimationCtrl.setAnimation("walk", true);
+        Engine.RunFrames(10);
+        var walked = rhino.AnimationCtrl.time;
+
+        rhino.AnimationCtrl.AddAnimation("idle", true, 0.5f, 1f, absStartTime: true);
+
+        Assert.Equal("walk", rhino.AnimationCtrl.currAnimation);
+        Assert.Equal(walked, rhino.AnimationCtrl.time);
+        Assert.Equal(0.5f, rhino.AnimationCtrl.normalizedStartTime);
+    }
+
     // A second hit pause while the first is still holding the animation hands back the running time scale when it ends.
     [Fact]
     public void OverlappingHitPausesResumeTheAnimation()
