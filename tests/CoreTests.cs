@@ -349,6 +349,43 @@ public class SaveGameTests : CoreTest
         Assert.True(level.endTrainBlockCollider.activeSelf);
     }
 
+    /// <summary>A saved bomb arena comes back done: its objects are off and its left and up gates open.</summary>
+    [Fact]
+    public void TrainStationRestoresACompletedBombArena()
+    {
+        SaveGameManager.SaveIdentifier(SaveGameIdentifier.TS_Arena_Bomb_Done, true);
+        TrainStationDataManager level = null;
+        Engine.Build(() =>
+        {
+            level = new GameObject("LevelData").AddComponent<TrainStationDataManager>();
+            level.arenaBombDisable = new[] { new GameObject("BombArenaWalls") };
+            level.bombaLeftGate = Gate("LeftGate");
+            level.bombaUpGate = Gate("UpGate");
+            level.enemiesGroup = new GameObject("Enemies");
+            level.pointEnemiesBefore = new GameObject("EnemiesBefore").transform;
+        });
+        Engine.RunFrames(60);
+
+        Assert.False(level.arenaBombDisable[0].activeSelf);
+        Assert.Equal(3f, level.bombaLeftGate.door.transform.position.y, 3);
+        Assert.Equal(3f, level.bombaUpGate.door.transform.position.y, 3);
+    }
+
+    static GateCtrl Gate(string name)
+    {
+        var go = new GameObject(name);
+        go.AddComponent<AudioSource>();
+        var gate = go.AddComponent<GateCtrl>();
+        gate.door = new GameObject(name + "Door");
+        gate.closedPoint = new GameObject(name + "Closed").transform;
+        gate.openPoint = new GameObject(name + "Open").transform;
+        gate.openPoint.position = new Vector3(0f, 3f, 0f);
+        gate.openDuration = 0.5f;
+        gate.propEnabled = true;
+        gate.initialPropState = GateCtrl.BinaryPropState.Inactive;
+        return gate;
+    }
+
     static FsmState Exists(PlayMakerFSM fsm, string name)
     {
         var state = fsm.Fsm.AddState(name);

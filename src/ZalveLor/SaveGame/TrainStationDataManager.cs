@@ -65,6 +65,18 @@ namespace ZalveLor.SaveGame {
                 this.streetsBigGate.OpenDoor(false);
             }
             
+            this.arenaBombDone =
+                SaveGameManager.LoadIdentifier(SaveGameIdentifier.TS_Arena_Bomb_Done, false);
+
+            if (this.arenaBombDone) {
+                foreach (GameObject go in this.arenaBombDisable) {
+                    go.SetActive(false);
+                }
+                
+                this.bombaLeftGate.OpenDoor(false);
+                this.bombaUpGate.OpenDoor(false);
+            }
+            
             this.bombDestroyed =
                 SaveGameManager.LoadIdentifier(SaveGameIdentifier.TS_Bomb_Exploded, false);
 
