@@ -256,6 +256,28 @@ public class LevelChangeTests : CoreTest
         Assert.Equal(40f, Rhino.transform.position.x, 3);
         Assert.Equal(12, Rhino.Coins);
     }
+
+    /// <summary>An async transition preloads its target with an additional scene, then switches to both.</summary>
+    [Fact]
+    public void AsyncTransitionPreloadsTheTargetAndAnAdditionalScene()
+    {
+        Ui();
+        AddLevel("Yard_Game", ("Default", 0f, true));
+        AddLevel("Station_Game", ("Default", 0f, true));
+        SceneManager.AddScene("StationLights_Game", () => new GameObject("Lights"));
+        Enter("Yard_Game");
+        Engine.Build(OldMenu.SceneTransitions);
+        Object.DontDestroyOnLoad(ZalveLor.SceneManager.instance.gameObject);
+
+        ZalveLor.SceneManager.AsyncTransitionTo("Station_Game", "StationLights_Game");
+        Engine.RunFrames(30);
+        Assert.True(ZalveLor.SceneManager.instance.ScenesPrealoaded);
+
+        Assert.True(ZalveLor.SceneManager.AsyncUnloadAndTransition());
+        Engine.RunFrames(60);
+        Assert.Equal("Station_Game", SceneManager.GetActiveScene().name);
+        Assert.True(SceneManager.GetSceneByName("StationLights_Game").isLoaded);
+    }
 }
 
 /// <summary>J4: save ids written, tested, read and cleared by the SaveGame* FSM actions; saved progress restored at level start.</summary>

@@ -261,8 +261,8 @@ namespace ZalveLor {
         }
 
         /// <summary>
-        /// Scenes are loaded one after another, each waiting at 0.9 before the next starts; none
-        /// activates until AsyncUnloader releases them.
+        /// Scenes are queued one after another; the first waits at 0.9 and blocks the rest, and
+        /// none activates until AsyncUnloader releases them.
         /// </summary>
         static IEnumerator AsyncPreloadScenes() {
             if (SceneLoadAsync != null)
@@ -294,7 +294,9 @@ namespace ZalveLor {
                 AsyncOperation asyncPreloadOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(scene, LoadSceneMode.Additive);
                 asyncPreloadOperation.allowSceneActivation = false;
                 instance.loadingAsyncOperations.Add(asyncPreloadOperation);
-                while ( asyncPreloadOperation.progress < MAX_LOAD_PROGRESS )
+                // A held load blocks those queued after it, so only a scene that no held load
+                // precedes is waited for; the others load once AsyncUnloader releases them.
+                while ( asyncPreloadOperation.progress < MAX_LOAD_PROGRESS && instance.loadingAsyncOperations.Find(op => !op.isDone) == asyncPreloadOperation )
                 {
                     Debug.Log($"SceneManager - AsyncPreloadScenes() - Additional scene Load progress: {asyncPreloadOperation.progress}");
 
