@@ -623,6 +623,22 @@ public class TimeTests : PropsTest
         Engine.RunFrames(2);
         Assert.Equal(0.5f, Time.timeScale, 3);
     }
+
+    [Fact]
+    public void SetTimeScaleScalesThePhysicsStepByItsFixedScale()
+    {
+        Engine.Build(() =>
+        {
+            new GameObject("SlowMotion").AddComponent<SlowMotionManager>();
+            var set = Fsm(new GameObject("Cutscene"), "Time").Fsm.AddState("Slow").AddAction<SetTimeScale>();
+            set.timeScale = 0.5f;
+            set.setFixedTimeScale = true;
+            set.fixedTimeScale = 0.5f;
+        });
+        Engine.Frame();
+
+        Assert.Equal(0.01f, Time.fixedDeltaTime, 4);
+    }
 }
 
 public class PostProcessingTests : PropsTest

@@ -34,7 +34,7 @@ namespace ZalveLor
                 if (setFixedTimeScale.Value)
                 {
                     _oldFixedDeltaTime = Time.fixedDeltaTime;
-                    Time.fixedDeltaTime = fixedTimeScale.Value;
+                    Time.fixedDeltaTime = Utilities.DEFAULT_FIXED_DELTA_TIME * fixedTimeScale.Value;
                 }
             }
         }
