@@ -20,7 +20,7 @@ public class TriggerReaction : PlayerStateAction
 	public FsmBool ifNonHittable;
 	public SensePlayerCondition[] conditions;
 	/// <summary>
-	/// perCharacterConditions is never read; per-player checks use conditions.
+	/// Checked for each hit player; conditions are checked once against the target player.
 	/// </summary>
 	public SensePlayerCondition[] perCharacterConditions;
     public FsmBool silent;
@@ -217,6 +217,6 @@ public class TriggerReaction : PlayerStateAction
 
 	private bool CharacterConditionsAreValid(PlayerController p)
 	{
-		return conditions.All(c => c.Check(playerCtrl, p));
+		return perCharacterConditions.All(c => c.Check(playerCtrl, p));
 	}
 }

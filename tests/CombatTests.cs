@@ -337,6 +337,32 @@ public class HitRuleTests : CombatTest
         Assert.Equal(970f, Player(sheep).life);
     }
 
+    // TriggerReaction's per-character conditions pick which of the hit players react.
+    [Fact]
+    public void TriggerReactionHitsOnlyThePlayersItsPerCharacterConditionsAllow()
+    {
+        GameObject boar = null;
+        Slam<TriggerReaction>(reaction =>
+        {
+            boar = Character("Boar", PlayerController.Character.Boar, 6f);
+            Reactions(boar);
+            reaction.player = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject };
+            reaction.player.GameObject.Value = sheep;
+            reaction.otherPlayers = new FsmArray { Values = new object[] { boar } };
+            reaction.reactionName = "HIT_HIGH";
+            reaction.damage = 40f;
+            var onlySheep = ScriptableObject.CreateInstance<ZalveLor.Conditions.SpecificCharacterCondition>();
+            onlySheep.character = PlayerController.Character.SheepNew;
+            reaction.perCharacterConditions = new ZalveLor.Conditions.SensePlayerCondition[] { onlySheep };
+        });
+
+        Fsm(rhino, "ActionTree").SendEvent("SLAM");
+        Engine.RunFrames(10);
+
+        Assert.Equal(960f, Player(sheep).life);
+        Assert.Equal(1000f, Player(boar).life);
+    }
+
     // A coin-rewarding TriggerReaction still hits a target that carries no coin reward, and only once.
     [Fact]
     public void TriggerReactionWithACoinRewardHitsATargetWithoutRewardOnce()
