@@ -278,6 +278,26 @@ public class LevelChangeTests : CoreTest
         Assert.Equal("Station_Game", SceneManager.GetActiveScene().name);
         Assert.True(SceneManager.GetSceneByName("StationLights_Game").isLoaded);
     }
+
+    /// <summary>A second async transition asked for while the first still preloads is refused; once preloaded, a new one starts.</summary>
+    [Fact]
+    public void AsyncTransitionIsRefusedWhileAnotherPreloads()
+    {
+        Ui();
+        AddLevel("Yard_Game", ("Default", 0f, true));
+        AddLevel("Station_Game", ("Default", 0f, true));
+        Enter("Yard_Game");
+        Engine.Build(OldMenu.SceneTransitions);
+        Object.DontDestroyOnLoad(ZalveLor.SceneManager.instance.gameObject);
+
+        Assert.NotNull(ZalveLor.SceneManager.AsyncTransitionTo("Station_Game"));
+        Assert.Null(ZalveLor.SceneManager.AsyncTransitionTo("Yard_Game"));
+        Engine.RunFrames(30);
+        Assert.True(ZalveLor.SceneManager.AsyncUnloadAndTransition());
+        Engine.RunFrames(60);
+        Assert.Equal("Station_Game", SceneManager.GetActiveScene().name);
+        Assert.NotNull(ZalveLor.SceneManager.AsyncTransitionTo("Yard_Game"));
+    }
 }
 
 /// <summary>J4: save ids written, tested, read and cleared by the SaveGame* FSM actions; saved progress restored at level start.</summary>

@@ -124,8 +124,7 @@ namespace ZalveLor {
         }
         
         /// <summary>
-        /// Guarded only by the preload coroutine field, which is never assigned, so this check
-        /// never rejects a call.
+        /// Returns null, and changes nothing, while an async preload is still running.
         /// </summary>
         public static Coroutine AsyncTransitionTo(string targetScene, params string[] additionalScenes)
         {
@@ -192,7 +191,8 @@ namespace ZalveLor {
             
             Debug.Log($"SceneManager - AsyncDoTransition() - eventArgs is set: {instance.eventArgs}");
 
-            return instance.StartCoroutine(AsyncPreloadScenes());
+            instance._asyncPreloadCoroutine = instance.StartCoroutine(AsyncPreloadScenes());
+            return instance._asyncPreloadCoroutine;
         }
 
 
@@ -312,6 +312,7 @@ namespace ZalveLor {
             }
             Debug.Log($"SceneManager - AsyncPreloadScenes() - Target scene preloaded correctly");
             instance.ScenesPrealoaded = true;
+            instance._asyncPreloadCoroutine = null;
             // Clears the scene lists, so unloadingScenes is empty by the time AsyncUnloader runs
             // unless alsoUnload is called again in between.
             instance.resetTransition();
