@@ -9,11 +9,12 @@ public class ReloadGameAction : MenuAction
 		string storyScene = PlayerPrefs.GetString("scene_name", "TrainStation");
         string gameType = PlayerPrefs.GetString("game_type", "Game");
 
-        // Only the "_Game" scene is transitioned to; for example, "TrainStation_Game".
-        string levelScene = storyScene + "_Game";
+        // Transitions to the "_Level" scene with the game-type scene on top; for example,
+        // "TrainStation_Level" and "TrainStation_Game".
+        string levelScene = storyScene + "_Level";
         string gameScene = storyScene + "_" + gameType;
 
-        ZalveLor.SceneManager.transitionTo(levelScene);
+        ZalveLor.SceneManager.transitionTo(levelScene, gameScene);
 
 	}
 }

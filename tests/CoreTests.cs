@@ -298,6 +298,26 @@ public class LevelChangeTests : CoreTest
         Assert.Equal("Station_Game", SceneManager.GetActiveScene().name);
         Assert.NotNull(ZalveLor.SceneManager.AsyncTransitionTo("Yard_Game"));
     }
+
+    /// <summary>Reload goes to the stored level scene with the stored game type's scene on top.</summary>
+    [Fact]
+    public void ReloadGoesToTheStoredLevelAndGameTypeScenes()
+    {
+        Ui();
+        AddLevel("Yard_Game", ("Default", 0f, true));
+        AddLevel("Station_Level", ("Default", 0f, true));
+        SceneManager.AddScene("Station_Arena", () => new GameObject("Arena"));
+        Enter("Yard_Game");
+        Engine.Build(OldMenu.SceneTransitions);
+        Object.DontDestroyOnLoad(ZalveLor.SceneManager.instance.gameObject);
+        PlayerPrefs.SetString("scene_name", "Station");
+        PlayerPrefs.SetString("game_type", "Arena");
+
+        new GameObject("Reload").AddComponent<ReloadGameAction>().ExecuteAction();
+        Engine.RunFrames(60);
+        Assert.Equal("Station_Level", SceneManager.GetActiveScene().name);
+        Assert.True(SceneManager.GetSceneByName("Station_Arena").isLoaded);
+    }
 }
 
 /// <summary>J4: save ids written, tested, read and cleared by the SaveGame* FSM actions; saved progress restored at level start.</summary>
