@@ -710,6 +710,29 @@ public class HudTests : GameTest
         PlayersManager.Instance.MainPlayer.Coins = 7;
         Assert.Equal("7", text.text);
     }
+
+    // PlayerHUDCtrl: the shotgun and specials unlocks saved while the HUD is up show the magazine and the adrenaline bar at once.
+    [Fact]
+    public void UnlocksSavedWhileTheHudIsUpShowAtOnce()
+    {
+        PlayerHUDCtrl hud = null;
+        Engine.Build(() =>
+        {
+            var go = new GameObject("HUD");
+            hud = go.AddComponent<PlayerHUDCtrl>();
+            hud.magazineIndicator = new GameObject("Magazine");
+            hud.adrenalineObjects = new[] { GameUi.Image(go).gameObject };
+            hud.borderKey = new GameObject("Key");
+        });
+        Engine.RunFrames(1);
+        Assert.False(hud.magazineIndicator.activeSelf);
+
+        ZalveLor.SaveGame.SaveGameManager.SaveIdentifier(ZalveLor.SaveGame.SaveGameIdentifier.G_Rhino_Shotgun_Unlocked, true);
+        ZalveLor.SaveGame.SaveGameManager.SaveIdentifier(ZalveLor.SaveGame.SaveGameIdentifier.G_All_Specials_Unlocked, true);
+
+        Assert.True(hud.magazineIndicator.activeSelf);
+        Assert.True(hud.adrenalineObjects[0].GetComponent<UnityEngine.UI.Image>().enabled);
+    }
 }
 
 /// <summary>J38: an animated HUD image (as LifeBar's gain animation) steps through every sprite of its sequence, the last one included.</summary>

@@ -47,6 +47,12 @@ namespace ZalveLor
 			ShowBorderKey(_keyBorderObtained);
 
 #endregion
+			SaveGameManager.BooleanIdSaved += OnBooleanIdSaved;
+		}
+
+		private void OnDisable()
+		{
+			SaveGameManager.BooleanIdSaved -= OnBooleanIdSaved;
 		}
 
 		private void OnBooleanIdSaved(BoolIdSavedEventArgs obj)
