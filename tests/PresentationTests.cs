@@ -959,6 +959,37 @@ public class MenuNavigationTests : GameTest
         Assert.True(options.gameObject.activeSelf);
         Assert.False(root.gameObject.activeSelf);
     }
+
+    // ZenroNix.UI.UIManager: a page enqueued twice in a row enters once and stays on top, without firing its leave event.
+    [Fact]
+    public void APageEnqueuedTwiceStaysOnTopWithoutLeaving()
+    {
+        Boot();
+        ZenroNix.UI.UIManager ui = null;
+        ZenroNix.UI.UIPageCtrl options = null;
+        Engine.Build(() =>
+        {
+            GameUi.Create();
+            ui = Object.FindObjectOfType<ZenroNix.UI.UIManager>();
+            ui.background = GameUi.Image(ui.gameObject);
+            var page = new GameObject("OptionsPage");
+            page.transform.SetParent(ui.transform);
+            page.AddComponent<RectTransform>();
+            options = page.AddComponent<ZenroNix.UI.UIPageCtrl>();
+            options.id = "Options";
+        });
+        Engine.RunFrames(1);
+        var left = 0;
+        options.onNavigationLeave.AddListener(() => left++);
+
+        ui.EnqueueTransitionTo("Options");
+        ui.EnqueueTransitionTo("Options");
+        Engine.RunFrames(150);
+
+        Assert.Same(options, ui.CurrentPage);
+        Assert.Equal(0, left);
+        Assert.Equal(ui.transform.childCount - 1, options.transform.GetSiblingIndex());
+    }
 }
 
 /// <summary>J44: a console command sets a player's life and is logged on the console.</summary>

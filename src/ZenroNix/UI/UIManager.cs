@@ -490,13 +490,13 @@ namespace ZenroNix.UI {
       // Runs while the previous transition has finished (no coroutines running), so
       // _currentUIPageCtrl is the page that finished entering last; it must be non-null here,
       // which Start guarantees via SetTo.
+      _enteringPageCtrl = _transitionToQueue.Dequeue();
+      // A queued duplicate of the current page is dropped here, before onNavigationLeave fires
+      // and the page is moved to first sibling.
+      if (_enteringPageCtrl.page == _currentUIPageCtrl) return;
+
       _currentUIPageCtrl.onNavigationLeave.Invoke();
       _currentUIPageCtrl.transform.SetAsFirstSibling();
-
-      _enteringPageCtrl = _transitionToQueue.Dequeue();
-      // A queued duplicate of the current page is dropped here, after onNavigationLeave has
-      // already fired and the page was moved to first sibling.
-      if (_enteringPageCtrl.page == _currentUIPageCtrl) return;
 
       if (debug)
         Debug.Log(Log + "Transition from " + _currentUIPageCtrl.gameObject.name + " to " + _enteringPageCtrl.page.gameObject.name + " started");
