@@ -733,6 +733,37 @@ public class HudTests : GameTest
         Assert.True(hud.magazineIndicator.activeSelf);
         Assert.True(hud.adrenalineObjects[0].GetComponent<UnityEngine.UI.Image>().enabled);
     }
+
+    // MoveUnlockedMessageCtrl: the unlock banner names the unlocked move, or the name Show is given instead.
+    [Fact]
+    public void TheUnlockBannerNamesTheMoveOrTheOverride()
+    {
+        Boot();
+        SpecialMovesManager manager = null;
+        MoveUnlockedMessageCtrl banner = null;
+        Engine.Build(() =>
+        {
+            GameUi.Create();
+            new GameObject("SlowMotion").AddComponent<SlowMotionManager>();
+            manager = new GameObject("Specials").AddComponent<SpecialMovesManager>();
+            manager.specialMoves = new[] { new SpecialMovesManager.SpecialMove { name = SpecialMovesManager.SpecialMoveType.Torpedo } };
+            var go = new GameObject("MoveUnlocked");
+            go.AddComponent<Animator>();
+            banner = go.AddComponent<MoveUnlockedMessageCtrl>();
+            banner.moveName = GameUi.Text(go);
+            banner.colorMoveName = GameUi.Text(go);
+            banner.moveNameBackground = GameUi.Image(go);
+            banner.animationDuration = 100f;
+        });
+        Engine.RunFrames(1);
+
+        manager.InvokeSpecialMoveUnlockedEvent(SpecialMovesManager.SpecialMoveType.Torpedo);
+        Assert.Equal("Torpedo", banner.moveName.text);
+        Assert.Equal("Torpedo", banner.colorMoveName.text);
+
+        banner.Show(null, "All moves");
+        Assert.Equal("All moves", banner.colorMoveName.text);
+    }
 }
 
 /// <summary>J38: an animated HUD image (as LifeBar's gain animation) steps through every sprite of its sequence, the last one included.</summary>

@@ -70,8 +70,9 @@ namespace ZalveLor
             // so black is used instead of a move colour.
             moveNameBackground.color = move == null ? Color.black : move.color;
             colorMoveName.color = move == null ? Color.black : move.color;
-            // The coloured label mirrors whatever text moveName already holds; this method never
-            // writes moveName itself.
+            // moveName takes the override, else the move's name; with neither it keeps its text.
+            // The coloured label mirrors it.
+            moveName.text = overrideName ?? (move != null ? move.name.ToString() : moveName.text);
             colorMoveName.text = moveName.text;
             _uiManager.PreventPauseMenuLoading = true;
             _uiManager.PreventPauseMenuStack.Push(true);
