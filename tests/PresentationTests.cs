@@ -533,6 +533,29 @@ public class AudioTests : GameTest
         Assert.Equal("Done", fsm.ActiveStateName);
     }
 
+    // StopSound releases the source a PlaySound saved and finishes its state.
+    [Fact]
+    public void StopSoundReleasesTheSavedSourceAndFinishes()
+    {
+        PlayMakerFSM fsm = null;
+        Engine.Build(() =>
+        {
+            Sound.Create();
+            fsm = new GameObject("Speaker").AddComponent<PlayMakerFSM>();
+            var sound = fsm.FsmVariables.GetFsmGameObject("Sound");
+            var play = fsm.Fsm.AddState("Play").AddTransition("STOP", "Stop").AddAction<PlaySound>();
+            play.clip = new AudioClip { length = 5f };
+            play.saveInstance = sound;
+            fsm.Fsm.AddState("Stop").AddTransition(FsmEvent.Finished.Name, "Done").AddAction<StopSound>().soundVariable = sound;
+            fsm.Fsm.AddState("Done");
+        });
+        Engine.RunFrames(2);
+        fsm.SendEvent("STOP");
+        Engine.RunFrames(1);
+        Assert.Empty(Object.FindObjectsOfType<AudioSourceController>());
+        Assert.Equal("Done", fsm.ActiveStateName);
+    }
+
     [Fact]
     public void FirstLevelMusicWaitsForTheFirstButtonPressOnAFirstRun()
     {

@@ -16,7 +16,7 @@ namespace ZalveLor
     {
       
       // An empty variable or a missing component logs an error and finishes; on success the action
-      // does not call Finish.
+      // stops the source and finishes too.
       if (soundVariable.Value == null) 
       {
         Debug.LogError("Chosen variable is empty.");
@@ -34,6 +34,7 @@ namespace ZalveLor
       }
       
       AudioManager.Instance.Stop(source, useUnityDestroy.Value);
+      Finish();
     }
   }
 }
