@@ -1258,6 +1258,26 @@ public class QteTests : GameTest
         Assert.Empty(Object.FindObjectsOfType<QTESliderCtrl>());
     }
 
+    // A step set to the second player's input completes on the second player's press, not the prefab's first player.
+    [Fact]
+    public void AStepListensToTheInputSourceOfItsData()
+    {
+        Boot();
+        var fsm = SliderFsm(4f, 0.05f, 0.1f);
+        foreach (var step in Object.FindObjectOfType<QTESliderCtrl>().steps)
+            step.inputSource = InputManager.InputSource.Player2;
+
+        for (int i = 0; i < 20 && fsm.ActiveStateName == "Slider"; i++)
+        {
+            InputScript.Set(1, "Punch", 1f);
+            Engine.RunFrames(1);
+            InputScript.Set(1, "Punch", 0f);
+            Engine.RunFrames(1);
+        }
+
+        Assert.Equal("Won", fsm.ActiveStateName);
+    }
+
     [Fact]
     public void TheSliderTakesItsTimeLimitAndCursorSpeedFromTheState()
     {

@@ -57,9 +57,8 @@ namespace ZalveLor
                 instantiated.transform.SetAsFirstSibling();
 
                 QTESliderStepCtrl instantiatedProperties = instantiated.GetComponent<QTESliderStepCtrl>();
-                // inputSource is not copied, so a step uses its prefab value rather than the
-                // data's value.
                 instantiatedProperties.inputRequired = stepData.inputRequired;
+                instantiatedProperties.inputSource = stepData.inputSource;
                 instantiatedProperties.position = stepData.position;
                 instantiatedProperties.width = stepData.width;
                 instantiatedProperties.Completed = false;
