@@ -819,6 +819,37 @@ public class AnimatedImageTests : GameTest
         Assert.False(animation.IsPlaying);
         Assert.Equal(3, shown.Count);
     }
+
+    static AnimatedImageCtrl LoopingAnimation()
+    {
+        AnimatedImageCtrl animation = null;
+        Engine.Build(() =>
+        {
+            var go = new GameObject("Adrenaline");
+            animation = go.AddComponent<AnimatedImageCtrl>();
+            animation.targetImage = GameUi.Image(go);
+            animation.spriteSequence = ScriptableObject.CreateInstance<SpriteSequence>();
+            animation.spriteSequence.frames = new[] { new Sprite(), new Sprite(), new Sprite() };
+            animation.fps = 10f;
+            animation.loop = true;
+        });
+        Engine.RunFrames(1);
+        return animation;
+    }
+
+    // PlayOnce on a looping animation plays it once; a later Play loops again.
+    [Fact]
+    public void PlayAfterPlayOnceStillLoops()
+    {
+        var animation = LoopingAnimation();
+        animation.PlayOnce();
+        Engine.RunFrames(60);
+        Assert.False(animation.IsPlaying);
+
+        animation.Play();
+        Engine.RunFrames(60);
+        Assert.True(animation.IsPlaying);
+    }
 }
 
 /// <summary>Button prompts shown over the HUD by UIPromptsManager.</summary>

@@ -92,10 +92,6 @@ namespace ZalveLor
             IsPlaying = true;
             _currentFrame = 0;
             ShowTargetImage(true);
-            // This clears the serialized loop flag for good, so later Play calls no longer loop
-            // either.
-            if (justOnce)
-                loop = false;
 
             while (true)
             {
@@ -109,7 +105,7 @@ namespace ZalveLor
 
                     if (_currentFrame == spriteSequence.frames.Length)
                     {
-                        if (!loop)
+                        if (!loop || justOnce)
                             break;
                         
                         _currentFrame = 0;
