@@ -850,6 +850,21 @@ public class AnimatedImageTests : GameTest
         Engine.RunFrames(60);
         Assert.True(animation.IsPlaying);
     }
+
+    // PlayOnce during a running Play replaces it, so Stop halts the sprites.
+    [Fact]
+    public void StopAfterPlayOnceDuringPlayHaltsTheSprites()
+    {
+        var animation = LoopingAnimation();
+        animation.Play();
+        Engine.RunFrames(5);
+        animation.PlayOnce();
+        Engine.RunFrames(5);
+        animation.Stop();
+        var sprite = animation.targetImage.sprite;
+        Engine.RunFrames(30);
+        Assert.Same(sprite, animation.targetImage.sprite);
+    }
 }
 
 /// <summary>Button prompts shown over the HUD by UIPromptsManager.</summary>

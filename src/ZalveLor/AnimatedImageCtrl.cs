@@ -64,7 +64,10 @@ namespace ZalveLor
 
         public void PlayOnce()
         {
-            // Unlike Play, any running coroutine is not stopped first.
+            // Like Play, stop an already running animation first.
+            if (IsPlaying)
+                Stop();
+
             _animator = StartCoroutine(UpdateSprites(true));
         }
 
