@@ -76,7 +76,7 @@ public class UnparentTransform : FsmStateAction
             }
             else
             {
-                activatedGameObject.SetActive(!activate.Value);
+                activatedGameObject.transform.SetParent(null);
             }
         }
     }
@@ -90,6 +90,7 @@ public class UnparentTransform : FsmStateAction
             return;
         }
 
+        // With recursiveSearch off, transformName is ignored and the target itself is unparented.
         if (recursiveSearch.Value)
         {
             stopSearch = false;
@@ -97,7 +98,7 @@ public class UnparentTransform : FsmStateAction
         }
         else
         {
-            go.SetActive(activate.Value);
+            go.transform.SetParent(null);
         }
 
         activatedGameObject = go;

@@ -454,6 +454,30 @@ public class PositionActionTests : GameTest
         Assert.Equal(5f, rhino.transform.position.x, 3);
         Assert.Equal(1f, rhino.transform.position.z, 3);
     }
+
+    // UnparentTransform without recursive search unparents its target itself, and leaves it active on entry and on a reset exit.
+    [Fact]
+    public void UnparentTransformWithoutRecursiveSearchUnparentsTheTarget()
+    {
+        GameObject lid = null;
+        Engine.Build(() =>
+        {
+            var crate = new GameObject("Crate");
+            lid = new GameObject("Lid");
+            lid.transform.SetParent(crate.transform);
+            var fsm = new GameObject("Crane").AddComponent<PlayMakerFSM>();
+            fsm.FsmName = "Props";
+            var unparent = fsm.Fsm.AddState("Drop").AddTransition("FINISHED", "Done").AddAction<UnparentTransform>();
+            unparent.gameObject = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = lid };
+            unparent.recursiveSearch = false;
+            unparent.resetOnExit = true;
+            fsm.Fsm.AddState("Done");
+        });
+        Engine.RunFrames(1);
+
+        Assert.Null(lid.transform.parent);
+        Assert.True(lid.activeSelf);
+    }
 }
 
 public class VelocityTests : MovementTest
