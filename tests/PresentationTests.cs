@@ -293,6 +293,32 @@ public class EffectsTests : GameTest
 
         Assert.True(piece == null || !piece.activeSelf);
     }
+
+    // VelocityFXActivatorCtrl measures each step's speed change against the step before, so a steady run after a burst plays the effect.
+    [Fact]
+    public void VelocityEffectPlaysOnceTheSpeedHoldsSteady()
+    {
+        Rigidbody body = null;
+        GameObject sparks = null;
+        Engine.Build(() =>
+        {
+            body = new GameObject("Cart").AddComponent<Rigidbody>();
+            body.useGravity = false;
+            sparks = Particles("Sparks");
+            var fx = new GameObject("Trail");
+            fx.transform.SetParent(body.transform, false);
+            var ctrl = fx.AddComponent<VelocityFXActivatorCtrl>();
+            ctrl.target = sparks;
+            ctrl.minThreshold = 0.5f;
+            ctrl.maxThreshold = 2f;
+        });
+        Engine.RunFrames(2);
+
+        body.velocity = new Vector3(6f, 0f, 0f);
+        Engine.RunFrames(5);
+
+        Assert.True(sparks.GetComponent<ParticleSystem>().isPlaying);
+    }
 }
 
 /// <summary>J29: a held CameraZoom lasts the camera's maxZoomDuration, and so does the next one.</summary>

@@ -40,6 +40,7 @@ namespace ZalveLor
             _currVelocity = _rb.velocity.x;
             
             var delta = _currVelocity - _lastVelocity;
+            _lastVelocity = _currVelocity;
             
             if (Mathf.Abs(delta) < maxThreshold)
             {
