@@ -22,13 +22,13 @@ public class ForwardChargeListener : PlayerStateAction
 	public override void OnEnter()
 	{
 		inputCtrl = playerCtrl.GetComponent<BaseInputController>();
+		inputCtrl.Input += onInput;
 		// With fromTime at or below zero, input already queued is checked at once and not only on
 		// new input.
 		if (fromTime.Value <= 0f)
 		{
 			checkInput();
 		}
-		inputCtrl.Input += onInput;
 	}
 
 	public override void OnExit()

@@ -929,6 +929,36 @@ public class MoveInputTests : MovementTest
         Assert.Equal("Idle", State);
     }
 
+    // ForwardChargeListener that fires on entry from queued input leaves no handler behind: the same combo later is not sent into the next state.
+    [Fact]
+    public void ForwardChargeListenerFiringOnEntryHearsNoLaterCombo()
+    {
+        Level((go, fsm) =>
+        {
+            fsm.Fsm.AddState("Stand").AddTransition("CHARGE", "Charge");
+            var listener = fsm.Fsm.AddState("Charge").AddAction<ForwardChargeListener>();
+            listener.inputEvent = FsmEvent.GetFsmEvent("MOVE");
+            fsm.Fsm.GetState("Charge").AddTransition("MOVE", "Move");
+            fsm.Fsm.AddState("Move").AddTransition("MOVE", "Move2");
+            fsm.Fsm.AddState("Move2");
+        });
+        Tap("MoveHorizontal");
+        Press("MoveHorizontal");
+        Press("Punch");
+        Engine.Frame();
+        player.actionsFsm.SendEvent("CHARGE");
+        Assert.Equal("Move", State);
+
+        Press("Punch", 0f);
+        Engine.Frame();
+        Press("MoveHorizontal", 0f);
+        Engine.Frame();
+        Press("MoveHorizontal");
+        Press("Punch");
+        Engine.Frame();
+        Assert.Equal("Move", State);
+    }
+
     // CombosCtrl: a combo whose last section is a pause completes when the pause runs out and starts over.
     [Fact]
     public void ComboEndingInAPauseCompletesAndStartsOver()
