@@ -21,14 +21,14 @@ public class GatePlayerListener : FsmStateAction {
     public override void OnEnter() {
         // Inactive sensors are included too, so players they still hold are counted.
         this.playerSensors = Fsm.GetOwnerDefaultTarget(this.gateObject).GetComponentsInChildren<PlayerSensor>(true);
-        // The count is checked before subscribing, so the state reacts at once to players already
-        // present.
-        this.checkPlayersCount();
-
         foreach (var playerSensor in this.playerSensors) {
             playerSensor.PlayerFound += this.onPlayerFound;
             playerSensor.PlayerLost += this.onPlayerLost;
         }
+
+        // The count is checked after subscribing, so the state reacts at once to players already
+        // present and an event that leaves the state still has OnExit remove the handlers.
+        this.checkPlayersCount();
     }
 
     public override void OnExit() {

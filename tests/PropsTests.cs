@@ -409,6 +409,36 @@ public class GateLookupTests : PropsTest
         Assert.Same(near, fsm.FsmVariables.GetFsmGameObject("gate").Value);
         Assert.Equal("Found", fsm.ActiveStateName);
     }
+
+    // GatePlayerListener whose entry check leaves its state at once no longer hears the sensor: a player stepping in later sends nothing.
+    [Fact]
+    public void GatePlayerListenerLeftOnEntryHearsNoLaterPlayer()
+    {
+        PlayMakerFSM fsm = null;
+        GameObject rhino = null;
+        Engine.Build(() =>
+        {
+            var gate = new GameObject("Gate");
+            var sensor = new GameObject("Sensor");
+            sensor.transform.SetParent(gate.transform, false);
+            sensor.AddComponent<BoxCollider>().isTrigger = true;
+            sensor.AddComponent<PlayerSensor>();
+            rhino = Character("Rhino", PlayerController.Character.Rhino, new Vector3(20f, 0f, 0f));
+            fsm = Fsm(gate, "Gate");
+            var listener = fsm.Fsm.AddState("Watch").AddAction<GatePlayerListener>();
+            listener.somePlayersEvent = FsmEvent.GetFsmEvent("SOME");
+            listener.noPlayersEvent = FsmEvent.GetFsmEvent("NONE");
+            fsm.Fsm.GetState("Watch").AddTransition("NONE", "Closed");
+            fsm.Fsm.AddState("Closed").AddTransition("SOME", "Open");
+            fsm.Fsm.AddState("Open");
+        });
+        Engine.RunFrames(2);
+        Assert.Equal("Closed", fsm.ActiveStateName);
+
+        rhino.transform.position = Vector3.zero;
+        Engine.RunFrames(3);
+        Assert.Equal("Closed", fsm.ActiveStateName);
+    }
 }
 
 public class TeleporterTests : PropsTest
