@@ -82,8 +82,9 @@ public class JGListener : PlayerStateAction
         bool jump = inputCtrl.getInput(InputManager.InputAction.Jump) > 0f;
         float t = animationCtrl.normalizedTime;
         bool beforeFromTime = t < fromTime.Value;
+        bool afterToTime = t > toTime.Value;
 
-        if (punch && jump)
+        if (punch && jump && !beforeFromTime && !afterToTime)
         {
             ConditionVerified();
         }

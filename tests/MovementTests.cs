@@ -914,7 +914,7 @@ public class MoveInputTests : MovementTest
             listener.exitTime = 0.8f;
         });
         player.actionsFsm.Fsm.GetState("Move").AddTransition("BACK", "Idle");
-        Engine.RunFrames(70);
+        Engine.RunFrames(50);
         Assert.Equal("Idle", State);
 
         Press("Punch");
@@ -926,6 +926,28 @@ public class MoveInputTests : MovementTest
         Press("Jump", 0f);
         player.actionsFsm.SendEvent("BACK");
         Engine.RunFrames(70);
+        Assert.Equal("Idle", State);
+    }
+
+    // JGListener arms the grab only for Punch and Jump inside its fromTime..toTime window of the animation.
+    [Theory]
+    [InlineData(2)]
+    [InlineData(55)]
+    public void JGListenerIgnoresPunchAndJumpOutsideItsWindow(int frames)
+    {
+        Listening(idle =>
+        {
+            idle.AddAction<PlayAnimation>().name = "idle";
+            var listener = idle.AddAction<JGListener>();
+            listener.grabEvent = FsmEvent.GetFsmEvent("MOVE");
+            listener.waitAnimationEnd = false;
+            listener.fromTime = 0.3f;
+            listener.toTime = 0.7f;
+        });
+        Engine.RunFrames(frames);
+        Press("Punch");
+        Press("Jump");
+        Engine.Frame();
         Assert.Equal("Idle", State);
     }
 
