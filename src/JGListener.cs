@@ -26,14 +26,14 @@ public class JGListener : PlayerStateAction
     {
         inputCtrl = playerCtrl.GetComponent<BaseInputController>();
         _inputOk = _eventTriggered = false;
+        inputCtrl.Input += OnInput;
+        animationCtrl.AnimationComplete += OnAnimationComplete;
         // A window that opens at zero or earlier lets input already held on entry count before any
         // new input arrives.
         if (fromTime.Value <= 0f)
         {
             CheckInput();
         }
-        inputCtrl.Input += OnInput;
-        animationCtrl.AnimationComplete += OnAnimationComplete;
     }
     
     void OnInput(InputEntry inputEntry)

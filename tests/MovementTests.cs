@@ -951,6 +951,40 @@ public class MoveInputTests : MovementTest
         Assert.Equal("Idle", State);
     }
 
+    // JGListener that grabs on entry from held Punch and Jump leaves no handler behind to grab again from a later state.
+    [Fact]
+    public void JGListenerGrabbingOnEntryHearsNoPressInALaterState()
+    {
+        Level((go, fsm) =>
+        {
+            fsm.Fsm.AddState("Stand").AddTransition("GRAB", "Grab");
+            var grab = fsm.Fsm.AddState("Grab");
+            grab.AddAction<PlayAnimation>().name = "idle";
+            var listener = grab.AddAction<JGListener>();
+            listener.grabEvent = FsmEvent.GetFsmEvent("MOVE");
+            listener.waitAnimationEnd = false;
+            grab.AddTransition("MOVE", "Move").AddTransition("AWAY", "Away");
+            fsm.Fsm.AddState("Move").AddTransition("BACK", "Grab");
+            fsm.Fsm.AddState("Away").AddTransition("MOVE", "Wrong");
+            fsm.Fsm.AddState("Wrong");
+        });
+        Press("Punch");
+        Press("Jump");
+        Engine.Frame();
+        player.actionsFsm.SendEvent("GRAB");
+        Assert.Equal("Move", State);
+        Press("Punch", 0f);
+        Press("Jump", 0f);
+        Engine.Frame();
+
+        player.actionsFsm.SendEvent("BACK");
+        player.actionsFsm.SendEvent("AWAY");
+        Press("Punch");
+        Press("Jump");
+        Engine.Frame();
+        Assert.Equal("Away", State);
+    }
+
     // ForwardChargeListener that fires on entry from queued input leaves no handler behind: the same combo later is not sent into the next state.
     [Fact]
     public void ForwardChargeListenerFiringOnEntryHearsNoLaterCombo()
