@@ -161,9 +161,9 @@ public class CheckEvasion : PlayerStateAction
 
         var etc = (EvasionTargetController)sender;
 
-        // Unlike the check on enter, this path tests neither the facing conditions nor
-        // AvoidableBy.
-        if (IsTargetingMe(etc) && readyToGetTech) TriggerEvasion(etc);
+        // Like the check on enter, this path tests AvoidableBy and the facing conditions.
+        if ((etc.AvoidableBy == counterType || etc.AvoidableBy == CounterType.ParryAndEvasion)
+            && IsTargetingMe(etc) && AreConditionsVerified(playerCtrl, etc.PlayerCtrl) && readyToGetTech) TriggerEvasion(etc);
 
         
     }

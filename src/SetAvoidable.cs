@@ -39,8 +39,8 @@ public class SetAvoidable : PlayerStateAction {
             if (customTargetIsCharacter.Value) {
                 _evasionTargetController.CustomTarget = _customTarget;
             }
-            _evasionTargetController.Avoidable = true;
             _evasionTargetController.AvoidableBy = allowedType;
+            _evasionTargetController.Avoidable = true;
             return;
         }
 
@@ -69,8 +69,8 @@ public class SetAvoidable : PlayerStateAction {
                 if (customTargetIsCharacter.Value) {
                     _evasionTargetController.CustomTarget = _customTarget;
                 }
-                _evasionTargetController.Avoidable = true;
                 _evasionTargetController.AvoidableBy = allowedType;
+                _evasionTargetController.Avoidable = true;
             } else {
                 if (customTargetIsCharacter.Value) {
                     _evasionTargetController.CustomTarget = null;
@@ -93,8 +93,8 @@ public class SetAvoidable : PlayerStateAction {
             if (customTargetIsCharacter.Value) {
                 _evasionTargetController.CustomTarget = _customTarget;
             }
-            _evasionTargetController.Avoidable = true;
             _evasionTargetController.AvoidableBy = allowedType;
+            _evasionTargetController.Avoidable = true;
         } else {
             if (customTargetIsCharacter.Value) {
                 _evasionTargetController.CustomTarget = null;
@@ -110,8 +110,8 @@ public class SetAvoidable : PlayerStateAction {
             if (customTargetIsCharacter.Value) {
                 _evasionTargetController.CustomTarget = _customTarget;
             }
-            _evasionTargetController.Avoidable = true;
             _evasionTargetController.AvoidableBy = allowedType;
+            _evasionTargetController.Avoidable = true;
         } else {
             if (customTargetIsCharacter.Value) {
                 _evasionTargetController.CustomTarget = null;

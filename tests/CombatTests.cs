@@ -727,9 +727,14 @@ public class DefenceTests : CombatTest
         Assert.Equal(2, evasions);
     }
 
-    /// <summary>An attacker already in the front sensor when the guard starts is evaded once its attack becomes avoidable.</summary>
-    [Fact]
-    public void GuardEvadesAnAttackerAlreadyInRangeWhenItsAttackBecomesAvoidable()
+    /// <summary>An attacker already in the front sensor when the guard starts is evaded once its attack becomes avoidable,
+    /// but only when the attack is avoidable by evasion and the attacker faces the guard.</summary>
+    [Theory]
+    [InlineData(CounterType.Evasion, true, "Evade")]
+    [InlineData(CounterType.ParryAndEvasion, true, "Evade")]
+    [InlineData(CounterType.Parry, true, "Guard")]
+    [InlineData(CounterType.Evasion, false, "Guard")]
+    public void GuardEvadesAnAttackerAlreadyInRangeWhenItsAttackBecomesAvoidable(CounterType allowed, bool facesGuard, string after)
     {
         GameObject rhino = null, sheep = null;
         Engine.Build(() =>
@@ -757,7 +762,8 @@ public class DefenceTests : CombatTest
             avoidable.alwaysInState = true;
             avoidable.customTargetIsCharacter = true;
             avoidable.customCharacterTarget = PlayerController.Character.Rhino;
-            avoidable.allowedType = CounterType.Evasion;
+            avoidable.allowedType = allowed;
+            Player(sheep).facingRight = !facesGuard;
         });
         Engine.RunFrames(2);
         var angry = ScriptableObject.CreateInstance<PlayerVersion>();
@@ -770,8 +776,9 @@ public class DefenceTests : CombatTest
         Fsm(sheep, "ActionTree").SendEvent("ATTACK");
         Engine.RunFrames(1);
 
-        Assert.Equal("Evade", State(rhino, "ActionTree"));
-        Assert.Equal(sheep, Fsm(rhino, "ActionTree").FsmVariables.GetFsmGameObject("offender").Value);
+        Assert.Equal(after, State(rhino, "ActionTree"));
+        if (after == "Evade")
+            Assert.Equal(sheep, Fsm(rhino, "ActionTree").FsmVariables.GetFsmGameObject("offender").Value);
     }
 }
 
