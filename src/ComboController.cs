@@ -538,6 +538,7 @@ public class ComboController : MonoBehaviour
 			}
 
 			_moveCounter = 0;
+			timeCounter = 0;
 		}
 	}
 

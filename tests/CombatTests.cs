@@ -1359,6 +1359,31 @@ public class ComboTests : CombatTest
         Assert.Equal("Done", fsm.ActiveStateName);
     }
 
+    // A combo that times out ends once with its count, not again on every later frame.
+    [Fact]
+    public void ATimedOutComboEndsOnce()
+    {
+        ComboController combo = null;
+        PlayerController rhino = null;
+        Engine.Build(() =>
+        {
+            var go = Character("Rhino", PlayerController.Character.Rhino, 0f);
+            go.AddComponent<ZalveLor.NewZalveLor.Scripts.Controllers.SpecialMovesFsmCtrl>();
+            rhino = Player(go);
+            combo = Child(go, "Combo", 0f).AddComponent<ComboController>();
+            combo.enableRageMode = true;
+            combo.timeBeforeReset = 0.5f;
+        });
+        Engine.RunFrames(2);
+        var ended = new System.Collections.Generic.List<int>();
+        combo.ComboEnded += (s, e) => ended.Add(e.hitCounter);
+
+        combo.AddMove(new ComboController.ComboMove(ScriptableObject.CreateInstance<ComboMoveType>()), rhino);
+        Engine.RunFrames(45);
+
+        Assert.Equal(new[] { 1 }, ended);
+    }
+
     // Leaving the lock-mode override gives lock mode back to the combo's own switch.
     [Fact]
     public void AfterTheOverrideIsDisabledLockModeCanBeEnteredAgain()
