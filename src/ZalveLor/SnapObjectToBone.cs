@@ -61,11 +61,11 @@ namespace ZalveLor
 
 		public override void OnExit()
 		{
-			// Both added components are removed so the follower carries nothing over into the next
-			// use.
-			Object.Destroy(_draggerRb);
-
+			// Both added components are removed, the joint before the body it depends on, so the
+			// follower carries nothing over into the next use.
 			Object.Destroy(_draggerJoint);
+
+			Object.Destroy(_draggerRb);
 			target.Value.transform.SetParent(_oldParent);
 			_draggedRb.constraints = _oldConstraints;
 		}
