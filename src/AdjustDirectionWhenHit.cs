@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Orients knockBack x by the enemy's facing; PlayerBack flips before the facing rule applies.
+/// Orients knockBack x by the enemy's facing; PlayerBack then flips it.
 /// </summary>
 public class AdjustDirectionWhenHit : PlayerStateAction
 {
@@ -46,9 +46,6 @@ public class AdjustDirectionWhenHit : PlayerStateAction
             var xDifference = backX - frontX;
             var orientationCorrection = Mathf.Sign(xDifference);
 
-            if (forceDirection == EDirection.PlayerBack)
-                orientationCorrection *= -1;
-
             // Facing forces the sign, so the movement sign only matters when it is 0.
             if (! enemyController.isFacingRight)
             {
@@ -60,6 +57,9 @@ public class AdjustDirectionWhenHit : PlayerStateAction
                 if (orientationCorrection < 0)
                     orientationCorrection *= -1;
             }
+
+            if (forceDirection == EDirection.PlayerBack)
+                orientationCorrection *= -1;
 
             // Mathf.Sign never returns 0, so this fallback does not run.
             if (orientationCorrection == 0)

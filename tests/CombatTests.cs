@@ -287,6 +287,26 @@ public class HitRuleTests : CombatTest
         Assert.Equal(970f, Player(sheep).life);
     }
 
+    // Knockback follows the hitter's facing (Sheep faces right); PlayerBack turns it the other way.
+    [Theory]
+    [InlineData(AdjustDirectionWhenHit.EDirection.PlayerFront, 3f)]
+    [InlineData(AdjustDirectionWhenHit.EDirection.PlayerBack, -3f)]
+    public void KnockbackFollowsTheHittersFacingAndPlayerBackReversesIt(AdjustDirectionWhenHit.EDirection direction, float x)
+    {
+        var knockBack = new FsmVector3 { Value = new Vector3(3f, 1f, 0f) };
+        Slam<AdjustDirectionWhenHit>(adjust =>
+        {
+            adjust.enemy = sheep;
+            adjust.knockBack = knockBack;
+            adjust.forceDirection = direction;
+        });
+
+        Fsm(rhino, "ActionTree").SendEvent("SLAM");
+        Engine.RunFrames(1);
+
+        Assert.Equal(new Vector3(x, 1f, 0f), knockBack.Value);
+    }
+
     [Fact]
     public void TriggerReactionHitsTheTargetAndAnUnknownReactionFallsBackToReaction()
     {
