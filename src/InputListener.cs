@@ -66,6 +66,8 @@ public class InputListener : PlayerStateAction
         startTime = Time.time;
         inputOk = false;
         eventTriggered = false;
+        inputCtrl.Input += onInput;
+        animationCtrl.AnimationComplete += onAnimationComplete;
 
         // Times are seconds from entering the state, and a non-positive fromTime makes an input
         // already pending count.
@@ -73,9 +75,6 @@ public class InputListener : PlayerStateAction
         {
             checkInput();
         }
-
-        inputCtrl.Input += onInput;
-        animationCtrl.AnimationComplete += onAnimationComplete;
     }
 
     /// <summary>

@@ -1015,6 +1015,44 @@ public class MoveInputTests : MovementTest
         Assert.Equal("Move", State);
     }
 
+    // Enters Listen with input that sends MOVE at once, comes back to Listen and leaves for Away: the same input again sends nothing from Away.
+    static void HeardOnEntryOnly(System.Action<FsmState> listener, System.Action input)
+    {
+        Level((go, fsm) =>
+        {
+            fsm.Fsm.AddState("Stand").AddTransition("LISTEN", "Listen");
+            var listen = fsm.Fsm.AddState("Listen");
+            listener(listen);
+            listen.AddTransition("MOVE", "Move").AddTransition("AWAY", "Away");
+            fsm.Fsm.AddState("Move").AddTransition("BACK", "Listen");
+            fsm.Fsm.AddState("Away").AddTransition("MOVE", "Wrong");
+            fsm.Fsm.AddState("Wrong");
+        });
+        input();
+        player.actionsFsm.SendEvent("LISTEN");
+        Assert.Equal("Move", State);
+
+        player.actionsFsm.SendEvent("BACK");
+        player.actionsFsm.SendEvent("AWAY");
+        input();
+        Assert.Equal("Away", State);
+    }
+
+    // InputListener that fires on entry from a tap made as its state is entered leaves no handler behind to fire from a later state.
+    [Fact]
+    public void InputListenerFiringOnEntryHearsNoTapInALaterState()
+    {
+        HeardOnEntryOnly(listen =>
+        {
+            var listener = listen.AddAction<InputListener>();
+            listener.input = InputManager.InputAction.Punch;
+            listener.inputType = InputEntry.Type.Tap;
+            listener.toTime = 10f;
+            listener.waitAnimationEnd = false;
+            listener.inputEvent = FsmEvent.GetFsmEvent("MOVE");
+        }, () => Tap("Punch"));
+    }
+
     // CombosCtrl: a combo whose last section is a pause completes when the pause runs out and starts over.
     [Fact]
     public void ComboEndingInAPauseCompletesAndStartsOver()
