@@ -24,10 +24,10 @@ public class StruggleListener : PlayerStateAction
 	{
 		inputCtrl = playerCtrl.GetComponent<BaseInputController>();
 		startTime = Time.time;
+		inputCtrl.Input += onInput;
 		// Checked once on entry so a tap already queued is counted without waiting for the next
 		// input.
 		checkInput();
-		inputCtrl.Input += onInput;
 	}
 
 	public override void OnExit()

@@ -1053,6 +1053,19 @@ public class MoveInputTests : MovementTest
         }, () => Tap("Punch"));
     }
 
+    // StruggleListener that releases on entry from a tap made as its state is entered leaves no handler behind to release from a later state.
+    [Fact]
+    public void StruggleListenerReleasingOnEntryHearsNoTapInALaterState()
+    {
+        HeardOnEntryOnly(listen =>
+        {
+            var listener = listen.AddAction<StruggleListener>();
+            listener.struggleCounter = 0;
+            listener.struggleGoal = 1;
+            listener.releaseEvent = FsmEvent.GetFsmEvent("MOVE");
+        }, () => Tap("MoveHorizontal"));
+    }
+
     // CombosCtrl: a combo whose last section is a pause completes when the pause runs out and starts over.
     [Fact]
     public void ComboEndingInAPauseCompletesAndStartsOver()
