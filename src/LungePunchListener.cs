@@ -26,13 +26,12 @@ public class LungePunchListener : PlayerStateAction
     public override void OnEnter()
     {
         inputCtrl = playerCtrl.GetComponent<BaseInputController>();
+        inputCtrl.Input += onInput;
 
         // With no start delay the buffer is checked at once, so input pressed before the state
         // began still counts; after that each new input triggers a check.
         if (fromTime.Value <= 0)
             checkInput();
-
-        inputCtrl.Input += onInput;
     }
 
     public override void OnExit()

@@ -1066,6 +1066,22 @@ public class MoveInputTests : MovementTest
         }, () => Tap("MoveHorizontal"));
     }
 
+    // LungePunchListener that lunges on entry from a tap and punch just made leaves no handler behind to lunge from a later state.
+    [Fact]
+    public void LungePunchListenerFiringOnEntryHearsNoLungeInALaterState()
+    {
+        HeardOnEntryOnly(listen =>
+        {
+            listen.AddAction<LungePunchListener>().inputEvent = FsmEvent.GetFsmEvent("MOVE");
+        }, () =>
+        {
+            Press("Punch", 0f);
+            Tap("MoveHorizontal");
+            Press("Punch");
+            Engine.Frame();
+        });
+    }
+
     // CombosCtrl: a combo whose last section is a pause completes when the pause runs out and starts over.
     [Fact]
     public void ComboEndingInAPauseCompletesAndStartsOver()
