@@ -49,14 +49,14 @@ public class MultipleTapListener : PlayerStateAction
         inputOk = false;
         eventTriggered = false;
         tapCount = 0;
+        inputCtrl.Input += onInput;
+        animationCtrl.AnimationComplete += onAnimationComplete;
 
         // Taps buffered before entry can only count when the window opens at zero or earlier.
         if (fromTime.Value <= 0f)
         {
             checkInput();
         }
-        inputCtrl.Input += onInput;
-        animationCtrl.AnimationComplete += onAnimationComplete;
     }
 
     public override void OnExit()

@@ -1082,6 +1082,21 @@ public class MoveInputTests : MovementTest
         });
     }
 
+    // MultipleTapListener needing one tap that fires on entry leaves no handler behind to fire from a later state.
+    [Fact]
+    public void MultipleTapListenerFiringOnEntryHearsNoTapInALaterState()
+    {
+        HeardOnEntryOnly(listen =>
+        {
+            var listener = listen.AddAction<MultipleTapListener>();
+            listener.input = InputManager.InputAction.Punch;
+            listener.taps = 1;
+            listener.toTime = 10f;
+            listener.waitAnimationEnd = false;
+            listener.inputEvent = FsmEvent.GetFsmEvent("MOVE");
+        }, () => Tap("Punch"));
+    }
+
     // CombosCtrl: a combo whose last section is a pause completes when the pause runs out and starts over.
     [Fact]
     public void ComboEndingInAPauseCompletesAndStartsOver()
