@@ -80,14 +80,13 @@ public class DirectedInputListener : PlayerStateAction {
 
 		// Seeds the previous value so edge detection needs a fresh crossing of 0.5 after entry.
 		_prevDirectionValue = DirectionValue;
+		inputCtrl.Input += onInput;
+		animationCtrl.AnimationComplete += onAnimationComplete;
 
 		// With no lower time bound, a buffered input can be accepted on the same frame as entry.
 		if(fromTime.Value <= 0){
 			checkInput();
 		}
-
-		inputCtrl.Input += onInput;
-		animationCtrl.AnimationComplete += onAnimationComplete;
 	}
 	
 	public override void OnExit(){

@@ -1097,6 +1097,24 @@ public class MoveInputTests : MovementTest
         }, () => Tap("Punch"));
     }
 
+    // DirectedInputListener that fires on entry from a tap made as its state is entered leaves no handler behind to fire from a later state.
+    [Fact]
+    public void DirectedInputListenerFiringOnEntryHearsNoTapInALaterState()
+    {
+        HeardOnEntryOnly(listen =>
+        {
+            var listener = listen.AddAction<DirectedInputListener>();
+            listener.input = InputManager.InputAction.Punch;
+            listener.toTime = 10f;
+            listener.waitAnimationEnd = false;
+            listener.inputEvent = FsmEvent.GetFsmEvent("MOVE");
+        }, () =>
+        {
+            Press("MoveHorizontal");
+            Tap("Punch");
+        });
+    }
+
     // CombosCtrl: a combo whose last section is a pause completes when the pause runs out and starts over.
     [Fact]
     public void ComboEndingInAPauseCompletesAndStartsOver()
