@@ -586,6 +586,29 @@ public class TimerTests : GameTest
         Engine.RunFrames(6);
         Assert.Equal("Rang", fsm.ActiveStateName);
     }
+
+    // FloatAddOvertime with clamping on holds a value stepped from just below the maximum at the maximum.
+    [Fact]
+    public void FloatAddOvertimeClampsAStepPastTheMaximum()
+    {
+        FloatAddOvertime add = null;
+        Engine.Build(() =>
+        {
+            var fsm = new GameObject("Gauge").AddComponent<PlayMakerFSM>();
+            add = fsm.Fsm.AddState("Fill").AddAction<FloatAddOvertime>();
+            add.value = 9.5f;
+            add.increase = 1f;
+            add.interval = 0.1f;
+            add.startDelay = 0f;
+            add.clampValue = true;
+            add.clampMin = 0f;
+            add.clampMax = 10f;
+        });
+
+        Engine.RunFrames(30);
+
+        Assert.Equal(10f, add.value.Value);
+    }
 }
 
 public class FsmChangeActionsTests : CombatTest

@@ -25,8 +25,8 @@ namespace ZalveLor
         IEnumerator IncreaseFloat()
         {
             // Delays of 0.001 s or less are skipped. With clamping on, a value outside min and max
-            // is held rather than clamped and is checked again each interval. A value just inside
-            // the range can still step past it.
+            // is held rather than clamped and is checked again each interval. A step from inside
+            // the range is clamped to it.
             if (startDelay.Value > 0.001f)
                 yield return new WaitForSeconds(startDelay.Value);
             while (true)
@@ -40,6 +40,7 @@ namespace ZalveLor
                     }
                 }
                 value.Value += increase.Value;
+                if (clampValue.Value) value.Value = Mathf.Clamp(value.Value, clampMin.Value, clampMax.Value);
                 yield return new WaitForSeconds(interval.Value);
             }
         }
