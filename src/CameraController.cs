@@ -338,6 +338,8 @@ public class CameraController : BaseBehaviour {
                 // zero; with z of zero the factor is infinite or NaN.
                 float factor = resultOffset.y / resultOffset.z;
                 resultOffset.y = resultOffset.z * factor;
+                // Pushes the camera back along its offset by the distance that fits the width.
+                resultOffset += resultOffset.normalized * distance;
 
                 // Without zFollow, depth is pinned to the current zone, or to the first player's
                 // starting z when no zone is set.

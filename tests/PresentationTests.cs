@@ -499,6 +499,27 @@ public class CameraTargetTests : GameTest
 
         Assert.True(cameraCtrl.transform.position.x > before + 5f, $"camera at {cameraCtrl.transform.position.x}, was {before}");
     }
+
+    // Players spread wider than tall pull the camera back along its offset, the further the wider they spread.
+    [Fact]
+    public void WiderSpreadPlayersPullTheCameraFurtherBack()
+    {
+        Handover();
+        cameraCtrl.profile.positionOffset = new Vector3(0f, 3f, -10f);
+        cameraCtrl.profile.zFollow = true;
+        cameraCtrl.targetPlayers = new System.Collections.Generic.List<PlayerController> { rhino, sheep };
+        float Pullback(float sheepX)
+        {
+            sheep.transform.position = rhino.transform.position + new Vector3(sheepX, 0f, 0f);
+            var centre = (rhino.transform.position + sheep.transform.position) / 2f;
+            return (cameraCtrl.TargetPosition - centre).magnitude;
+        }
+
+        var narrow = Pullback(10f);
+        var wide = Pullback(20f);
+
+        Assert.True(wide > narrow + 2f, $"pulled back {wide} at 20 apart, {narrow} at 10 apart");
+    }
 }
 
 /// <summary>J34: PlaySound in an FSM plays its clip through AudioManager's pooled source, which is released when it ends.</summary>
